@@ -1,0 +1,36 @@
+using System;
+using System.Linq;
+using System.Diagnostics.CodeAnalysis;
+
+using Intel.PerfTune.CommonDefs;
+
+namespace Intel.PerfTune.CommonDefs
+{
+    /// <summary>
+    /// Error type flags
+    /// </summary>
+    [Flags]
+    public enum ErrorTypes : byte
+    {
+        /// <summary>
+        /// NoError has no bits set. The other values are single bits, so one result can carry
+        /// several, e.g. 3 = ErrorSending | ErrorResponse.
+        /// </summary>
+        NoError = 0,
+        ErrorSending = 1,
+        ErrorResponse = 2,
+        ErrorUnexpected = 4,
+    }
+
+    /// <summary>
+    /// Exception handler used to exceute the handler when there was an exception in an async call back
+    /// </summary>
+    /// <param name="e">Exception being handled</param>
+    public delegate void ExceptionHandler(Exception e, object vdCmd);
+
+    /// <summary>
+    /// Delegate that overrides the way auto tune handles the stop requests
+    /// </summary>
+    /// <param name="reboot_requested">Specifies if the stop had to reboot the system, it is taken from the stop response property</param>
+    public delegate void DelegateAutoTuneStopped(bool reboot_requested, bool? done_auto_tuning);
+}
