@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 
 namespace Intel.Utilities
 {
@@ -8,9 +9,12 @@ namespace Intel.Utilities
         {
             string localData = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
 
-            // The path ends with a backslash, so callers append file names without a separator.
-            return localData + @"\" + Properties.Resources.Directory_AppDataCoreDirectory + @"\"
-                + Properties.Resources.Directory_AppDataSpecificDirectory + @"\";
+            string directory = Path.Combine(localData, Properties.Resources.Directory_AppDataCoreDirectory,
+                Properties.Resources.Directory_AppDataSpecificDirectory);
+            // Created when missing (the installer's part), so callers can write into it at once.
+            Directory.CreateDirectory(directory);
+            // The path ends with a separator, so callers append file names without one.
+            return directory + Path.DirectorySeparatorChar;
         }
     }
 }

@@ -24,7 +24,22 @@ namespace Intel.Utilities
             EagleLake,
             Montevina,
             Nehalem,
-            Unknown
+            Unknown,
+            // Names used by the server, client and tools. Bloomfield and Lynnfield/Clarksfield chipsets
+            // are detected (see CachePlatformType); the others are never reported by this detection.
+            IntelCore_Bloomfield = Nehalem,
+            Unsupported = Unknown,
+            IntelCore_Lynnfield,
+            Lynnfield = IntelCore_Lynnfield,
+            IntelCore_Clarksdale,
+            IntelCore_SandyBridge,
+            MeroM53,
+            Kryptonite,
+            QpiHost,
+            DesktopPlatform,
+            Laptop,
+            BAYTRAIL,
+            DifferentPlatform
         }
 
         public enum ProcessorType
@@ -32,7 +47,8 @@ namespace Intel.Utilities
             Bloomfield,
             LynnfieldClarkfield,
             Other,
-            Unknown
+            Unknown,
+            Server
         }
 
         private static UInt16[]  _Dev_BearLake = { (UInt16)0x29C0, (UInt16)0x29D0, (UInt16)0x29E0 };
@@ -300,8 +316,8 @@ namespace Intel.Utilities
         // detect the platform type
         private static void CachePlatformType()
         {
-            // An ID of 0 leaves _Platform as Unknown. Both Bloomfield and Lynnfield/Clarksfield
-            // IDs map to Nehalem.
+            // An ID of 0 leaves _Platform as Unknown. Bloomfield IDs map to Nehalem, Lynnfield/Clarksfield
+            // IDs to Lynnfield, the name the auto-tune voltage limits are kept under.
             UInt16 theDevID = _PlatformID;
             // don't cache detection.  Detection uses cache anyways.
             if (theDevID != 0)
@@ -328,7 +344,7 @@ namespace Intel.Utilities
                 }
                 else if ((new List<UInt16>(_Dev_LynnfieldClarksfield)).Contains(theDevID))
                 {
-                    _Platform = Platform.Nehalem;
+                    _Platform = Platform.Lynnfield;
                 }
             }
         }
@@ -382,7 +398,7 @@ namespace Intel.Utilities
                 // read in data
                 SmbiosData theData = new SmbiosData();
                 List<SmbiosTypeData> theList = new List<SmbiosTypeData>();
-                theList = theData.GetStructureList(SMBIOSData.SMBIOSStructureTypes.BASEBOARD_INFORMATION);
+                theList = theData.GetStructureList((byte)SmbiosTypes.BaseboardInformation);
 
                 if (theList.Count > 0)
                 {

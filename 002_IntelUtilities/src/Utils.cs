@@ -50,19 +50,22 @@ namespace Intel.Utilities
         /// </summary>
         /// <param name="msg_type">EventType description for the event log.</param>
         /// <param name="reason">Description of why we are logging, heading for the event log entry.</param>
-        /// <param name="exceptions">Exception list being logged.</param>
+        /// <param name="exception_list">Exception list being logged.</param>
         /// <param name="app_name">Optional parameter for setting the event log application name, or 
         /// null to log to the default application name for non-informational messages.</param>
         /// <param name="file_name">Optional parameter for appending a logged entry to a text file,
         /// or null not to.</param>
-        /// <remarks>If both app_name and file_name are null then no logging will occur.</remarks>
-        public static void Log(
+        /// <remarks>If both app_name and file_name are null then no logging will occur. Generic, so
+        /// that a null exception argument binds to the single-exception overload.</remarks>
+        public static void Log<TException>(
             EventLogEntryType msg_type,
             string reason,
-            ICollection<Exception> exceptions,
+            ICollection<TException> exception_list,
             string app_name,
-            string file_name)
+            string file_name) where TException : Exception
         {
+            ICollection<Exception> exceptions = (exception_list == null) ? null : new List<Exception>(exception_list);
+
             // Bail of no app name and no file specified.
             //
             if ((app_name == null) && (file_name == null))
@@ -139,18 +142,18 @@ namespace Intel.Utilities
         /// </summary>
         /// <param name="msg_type">EventType description for the event log.</param>
         /// <param name="reason">Description of why we are logging, heading for the event log entry.</param>
-        /// <param name="exception">Exception being logged.</param>
+        /// <param name="e">Exception being logged.</param>
         /// <param name="app_name">Optional parameter for setting the event log application name, or 
         /// null to log to the default application name for non-informational messages.</param>
-        /// <param name="file_name">Optional parameter for appending a logged entry to a text file,
+        /// <param name="fileName">Optional parameter for appending a logged entry to a text file,
         /// or null not to.</param>
-        /// <remarks>If both app_name and file_name are null then no logging will occur.</remarks>
+        /// <remarks>If both app_name and fileName are null then no logging will occur.</remarks>
         public static void Log(
             EventLogEntryType msg_type,
             string reason,
-            Exception exception,
-            string app_name,
-            string file_name)
+            Exception e,
+            string app_name = null,
+            string fileName = null)
         {
             // Arguing whether passing a null, or an empty list is better.  Going with a
             // list for now--but if there's a performance issue can be easily changed.
@@ -158,9 +161,32 @@ namespace Intel.Utilities
 
             // A null exception is added as an entry; BuildLogMessage skips it because the inner
             // loop stops on null, though it still counts as one exception for the reason text.
-            exceptions.Add(exception);
+            exceptions.Add(e);
 
-            Log(msg_type, reason, exceptions, app_name, file_name);
+            Log(msg_type, reason, exceptions, app_name, fileName);
+        }
+
+        /// <summary>
+        /// Log overloads without a file name append to the debug file, as Log(msg_type, reason) does.
+        /// </summary>
+        public static void Log(EventLogEntryType msg_type, string reason, Exception e)
+        {
+            Log(msg_type, reason, e, null, DefaultFileName);
+        }
+
+        public static void Log(EventLogEntryType msg_type, string reason, Exception e, string app_name)
+        {
+            Log(msg_type, reason, e, app_name, DefaultFileName);
+        }
+
+        public static void Log<TException>(EventLogEntryType msg_type, string reason, ICollection<TException> exception_list) where TException : Exception
+        {
+            Log(msg_type, reason, exception_list, null, DefaultFileName);
+        }
+
+        public static void Log<TException>(EventLogEntryType msg_type, string reason, ICollection<TException> exception_list, string app_name) where TException : Exception
+        {
+            Log(msg_type, reason, exception_list, app_name, DefaultFileName);
         }
 
         /// <summary>

@@ -1,0 +1,13 @@
+using System;
+
+namespace Intel.Utilities
+{
+    /// <summary>
+    /// A value together with the type it is to be read back as.
+    /// </summary>
+    public interface IValueTypePair
+    {
+        IComparable Value { get; set; }
+        Type Type { get; set; }
+    }
+}
