@@ -47,9 +47,8 @@ namespace Intel.Utilities.Smbios
         protected void _GetStartAndEndIndex(int index, ref int start, ref int end)
         {
             int j = 0;
-            // Starts one past m_Length; this is only correct if m_smbiosStructureInfo is laid out
-            // so the formatted area ends at index m_Length.
-            start = (int)m_Length + 1;
+            // The formatted area holds m_Length bytes, so the first string starts at index m_Length.
+            start = (int)m_Length;
             end = 0;
             int value = m_smbiosStructureInfo[index];
 
