@@ -7,7 +7,6 @@ using System.Management;
 using System.Xml.Serialization;
 using Intel.GenericParameters;
 using Intel.GenericParameters.FullControl;
-using Intel.GenericParameters.InputOnly;
 using Intel.PerfTune.CmdHandler.Properties;
 using Intel.PerfTune;
 using Intel.PerfTune.ConfigurationCollection.FullControl;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Intel.GenericParameters.Input;
 using Intel.GenericParameters.ReadOnly;
-using Intel.GenericParameters.ValueChecking;
 
 using Intel.PerfTune.CommonDefs;
 using Intel.PerfTune.DeviceData.Thermals;
