@@ -49,6 +49,16 @@ namespace SimulatedMachine
             return List(element, attribute).Select(v => (byte)v).ToArray();
         }
 
+        /// <summary>A space-separated list of two-digit hex bytes (a device's registers), empty when the attribute is absent.</summary>
+        public static byte[] HexBytes(XElement element, string attribute)
+        {
+            XAttribute a = element == null ? null : element.Attribute(attribute);
+            if (a == null)
+                return new byte[0];
+            return a.Value.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)
+                .Select(b => byte.Parse(b, NumberStyles.HexNumber, CultureInfo.InvariantCulture)).ToArray();
+        }
+
         /// <summary>The first child element of that name whose attribute has the given number, or null.</summary>
         public static XElement Find(XElement parent, string name, string attribute, ulong value)
         {

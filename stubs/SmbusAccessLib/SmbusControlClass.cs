@@ -33,7 +33,7 @@ namespace SmbusAccessLib
                 foreach (XElement e in Machine.Section("Smbus").Elements("Device"))
                 {
                     Device device = new Device();
-                    Values.Bytes(e, "bytes").CopyTo(device.Registers, 0);
+                    Values.HexBytes(e, "bytes").CopyTo(device.Registers, 0);
                     if (e.Attribute("countRegister") != null)
                         device.CountRegister = (int)Values.Number(e, "countRegister");
                     s_devices[(byte)Values.Number(e, "address")] = device;
