@@ -7,7 +7,7 @@ namespace Intel.PerfTune.Public
 {
     public static class PerfTuneStrings
     {
-        public static String GetLocalizedString(Enum value)
+        public static String GetLocalizedString(this Enum value)
         {     
             // set the name of the String we have to look for
             StringBuilder resourcename = new StringBuilder();
