@@ -439,6 +439,10 @@ namespace Intel.PerfTune.Profile {
     /// ones.
     /// </summary>
     public enum ProfileSource {
-        ActiveState, ProposedState
+        ActiveState, ProposedState,
+        // The names the callers pass: the applied values (also of a state-at-boot copy or of the
+        // running session), or the values proposed for the next apply.
+        Value = ActiveState, Actual = ActiveState, CurrentSession = ActiveState, InternalFile = ActiveState,
+        CurrentDefault = ProposedState, PerfTuneRsvDll = ProposedState
     }
 }

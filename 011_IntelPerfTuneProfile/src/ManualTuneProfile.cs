@@ -3151,7 +3151,7 @@ namespace Intel.PerfTune.Profile
                 case ConfigurableVoltages.MCH:
                     rv.Input = this.MchVoltage;
                     break;
-                case ConfigurableVoltages.MEMORY:
+                case ConfigurableVoltages.Memory:
                     rv.Input = this.MemoryVoltage;
                     break;
                 case ConfigurableVoltages.IOH:
