@@ -1444,7 +1444,7 @@ namespace Intel.PerfTune.CmdHandler
             // The Single flag is treated as a commit-only change that needs a reboot, so the
             // method returns straight after requesting it. Settings under the Multiple flag are
             // applied immediately.
-            if ((m_PerfTune.ManualTune.DirtyFlags & ManualTuneDirtyFlags.Single) == ManualTuneDirtyFlags.Single)
+            if ((m_PerfTune.ManualTune.DirtyFlags & DirtyFlags.Single) == DirtyFlags.Single)
             {
                 m_PerfTune.CommitManualTune();
                 // This flag makes RebootRequested return true whatever the state of the current
@@ -1452,7 +1452,7 @@ namespace Intel.PerfTune.CmdHandler
                 m_StopRestoreRebootRequested = true;
                 return;
             }
-            if ((m_PerfTune.ManualTune.DirtyFlags & ManualTuneDirtyFlags.Multiple) == ManualTuneDirtyFlags.Multiple)
+            if ((m_PerfTune.ManualTune.DirtyFlags & DirtyFlags.Multiple) == DirtyFlags.Multiple)
             {
                 m_PerfTune.ApplyManualTune();
             }

@@ -100,10 +100,10 @@ namespace Intel.PerfTune.CmdHandler
                         if (configure_this.Acoustics.AcousticLimit != null)
                         {
                             List<IComparable> svs = new List<IComparable>();
-                            svs.Add(AcousticLimits.SilentAndCool);
+                            svs.Add(AcousticLimits.Quiet);
 
                             _OverrideParameter(configure_this.Acoustics.AcousticLimit,
-                                AcousticLimits.SilentAndCool,
+                                AcousticLimits.Quiet,
                                 svs.AsReadOnly(),
                                 false);
 
@@ -143,12 +143,12 @@ namespace Intel.PerfTune.CmdHandler
                         foreach (CoolableComponents cc in configure_this.Acoustics.ComponentCooling.CoolingOptions.Keys)
                         {
                             List<IComparable> svs = new List<IComparable>();
-                            svs.Add(CoolingTypes.Active);
-                            svs.Add(CoolingTypes.Passive);
+                            svs.Add(CoolingTypes.HeatsinkWithFan);
+                            svs.Add(CoolingTypes.HeatsinkOnly);
                             if (configure_this.Acoustics.ComponentCooling.CoolingOptions[cc] != null)
                             {
                                 _OverrideParameter(configure_this.Acoustics.ComponentCooling.CoolingOptions[cc],
-                                    cc == CoolableComponents.CPU ? CoolingTypes.Passive : CoolingTypes.Active,
+                                    cc == CoolableComponents.CPU ? CoolingTypes.HeatsinkOnly : CoolingTypes.HeatsinkWithFan,
                                     svs.AsReadOnly(),
                                     false);
 
@@ -552,7 +552,7 @@ namespace Intel.PerfTune.CmdHandler
                 voltage_stress_tests.Add(ConfigurableVoltages.CPU, cpu_test);
                 voltage_stress_tests.Add(ConfigurableVoltages.Memory, memory_test);
                 voltage_stress_tests.Add(ConfigurableVoltages.FSB, full_pc_test);
-                voltage_stress_tests.Add(ConfigurableVoltages.Graphics, full_pc_test);
+                voltage_stress_tests.Add(ConfigurableVoltages.Gfx, full_pc_test);
                 voltage_stress_tests.Add(ConfigurableVoltages.IMCIO, memory_test);
 
                 foreach (ConfigurableVoltages cv in input.VoltageLimits.ConfigurableVoltageInfo.Keys)
@@ -907,7 +907,7 @@ namespace Intel.PerfTune.CmdHandler
                     tmr_setting.CommitSupported)
                 {
                     script.AddRange(_CreateSetStep<bool>(ntt, ItemId.TransmetaPowerUsage, true));
-                    // The increase is scaled by the chosen spec limit, so Extreme halves it and
+                    // The increase is scaled by the chosen spec limit, so BeyondSpec halves it and
                     // None leaves the default unchanged. This happens only after turbo power usage
                     // has been enabled.
                     script.AddRange(_CreateSetFromPercentageIncrease(ntt, ItemId.Tdc, m_Config.TdcTuneMaxIncrease, input.VoltageLimits.SpecLimit.Value));
@@ -1211,19 +1211,19 @@ namespace Intel.PerfTune.CmdHandler
         }
 
         /// <summary>
-        /// This passes SpecLimits.Official, so the increase applies without halving.
+        /// This passes SpecLimits.WithinSpec, so the increase applies without halving.
         /// </summary>
         protected virtual IList<IAutoTuneStage> _CreateSetFromPercentageIncrease(NormativeTaskTimes ntt,
                     ItemId id,
                     float percentage)
         {
-            return _CreateSetFromPercentageIncrease(ntt, id, percentage, SpecLimits.Official);
+            return _CreateSetFromPercentageIncrease(ntt, id, percentage, SpecLimits.WithinSpec);
         }
 
 
         /// <summary>
         /// This sets the setting to the supported value nearest the system default scaled up by (1
-        /// + percentage). A 10 percent increase over 100 targets 110, and Extreme halves it to 5
+        /// + percentage). A 10 percent increase over 100 targets 110, and BeyondSpec halves it to 5
         /// percent, targeting 105. When the percentage is not positive or the limit is None, the
         /// default index is used. With fewer than two values, index stays at -1.
         /// </summary>
@@ -1243,7 +1243,7 @@ namespace Intel.PerfTune.CmdHandler
 
                 if (percentage > 0.0f && sel_limit != SpecLimits.None)
                 {
-                    if (sel_limit == SpecLimits.Extreme)
+                    if (sel_limit == SpecLimits.BeyondSpec)
                     {
                         percentage = percentage * 0.5f;
                     }

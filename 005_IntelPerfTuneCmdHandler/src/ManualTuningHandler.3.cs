@@ -504,7 +504,7 @@ namespace Intel.PerfTune.CmdHandler
                         valueSystemTimings = (IParameterDiscrete<T>)m_ManualTune.MemoryTiming.MemorySticks[index].TimingInfo.CPC;
                         break;
                     case ItemId.MemSubtimingtRD:
-                        m_ManualTune.MemoryTiming.MemorySticks[index].TimingInfo.AddTimingParameter(MemoryTimingParameters.tRD, value);
+                        m_ManualTune.MemoryTiming.MemorySticks[index].TimingInfo.AddTimingParameter(MemoryTimingParameters.Static_tRD, value);
                         // tRD is added under its own enum, but the parameter that receives the
                         // supported values is Static_tRD.
                         valueSystemTimings = (IParameterDiscrete<T>)m_ManualTune.MemoryTiming.MemorySticks[index].TimingInfo.Static_tRD;

@@ -419,7 +419,7 @@ namespace Intel.PerfTune.CmdHandler
                                     _InitMemoryTuningFeature();
                             }
                             _EnableMemoryStickTuningFeature<int>(IdOfItem, (IInitializedSetting<int>)ReturnValue);
-                            _AddTimingParameter<int>(MemoryTimingParameters.tRAS, (IInitializedSetting<int>)ReturnValue);
+                            _AddTimingParameter<int>(MemoryTimingParameters.tRASmin, (IInitializedSetting<int>)ReturnValue);
                             // MEM_TRAS_TREF binds to tRASmin on the system timing, while the
                             // parameter list entry is tRAS.
                             _EnableMemoryTuningFeature<int>(IdOfItem, m_ManualTune.MemoryTiming.SystemMemoryTiming.tRASmin, (IInitializedSetting<int>)ReturnValue);

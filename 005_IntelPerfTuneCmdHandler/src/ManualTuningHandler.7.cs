@@ -705,7 +705,7 @@ namespace Intel.PerfTune.CmdHandler
 					m_ManualTune.ResetProposedValue(ResetOperations.ToDefaultValues);
 					// A commit is sent only when committed or instruction changes are dirty after
 					// the reset; only that path reports that a reboot is required.
-					if ((m_ManualTune.DirtyFlags & (DirtyStatus.Committed | DirtyStatus.Instruction)) > 0)
+					if ((m_ManualTune.DirtyFlags & (DirtyFlags.Committed | DirtyFlags.Instruction)) > 0)
 					{
 						OnManualTuneCommit();
 						rebootRequired = true;

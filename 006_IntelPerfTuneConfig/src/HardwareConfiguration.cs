@@ -386,8 +386,8 @@ namespace Intel.PerfTune.Config
             DefaultValues[InputParameters.AutoTune.OptimizeCPU] = true.ToString();
             // Enum defaults are stored by name, so renaming a CoolingTypes member changes the
             // stored text and breaks matching against saved values.
-            DefaultValues[InputParameters.AutoTune.CpuCooler] = CoolingTypes.Standard.ToString();
-            DefaultValues[InputParameters.AutoTune.GmchCooler] = CoolingTypes.Passive.ToString();
+            DefaultValues[InputParameters.AutoTune.CpuCooler] = CoolingTypes.HeatsinkWithFan.ToString();
+            DefaultValues[InputParameters.AutoTune.GmchCooler] = CoolingTypes.HeatsinkOnly.ToString();
 
             // default all the confifurable parameters to be modifiable
             ReadOnlyValues = new SerializableDictionary<InputParameters.AutoTune, bool>();

@@ -120,21 +120,21 @@ namespace PerfTuneGui
                         this.m_Acoustics.ComponentCooling.SupportedComponents;
                     IDictionary<CoolableComponents, IParameterInputDiscrete<CoolingTypes>> InputComponents =
                         this.m_Acoustics.ComponentCooling.CoolingOptions;
-                    if (Components.Contains(Intel.PerfTune.Public.CoolableComponents.Processor))
+                    if (Components.Contains(Intel.PerfTune.Public.CoolableComponents.CPU))
                     {
                         this.iptgCoolingRadioButtonCpu.Enabled = true;
                         this.iptgCoolingRadioButtonCpu.Disconnect();
                         this.iptgCoolingRadioButtonCpu.Connect(this.Client, 
-                            Intel.PerfTune.Public.CoolableComponents.Processor, 
-                            InputComponents[Intel.PerfTune.Public.CoolableComponents.Processor]);
+                            Intel.PerfTune.Public.CoolableComponents.CPU, 
+                            InputComponents[Intel.PerfTune.Public.CoolableComponents.CPU]);
                     }
-                    if (Components.Contains(Intel.PerfTune.Public.CoolableComponents.GraphicsController))
+                    if (Components.Contains(Intel.PerfTune.Public.CoolableComponents.MCH))
                     {
                         this.iptgCoolingRadioButtonMch.Enabled = true;
                         this.iptgCoolingRadioButtonMch.Disconnect();
                         this.iptgCoolingRadioButtonMch.Connect(this.Client, 
-                            Intel.PerfTune.Public.CoolableComponents.GraphicsController, 
-                            InputComponents[Intel.PerfTune.Public.CoolableComponents.GraphicsController]);
+                            Intel.PerfTune.Public.CoolableComponents.MCH, 
+                            InputComponents[Intel.PerfTune.Public.CoolableComponents.MCH]);
                     }
                 }
                 else
@@ -178,7 +178,7 @@ namespace PerfTuneGui
                     this.m_Acoustics.ComponentCooling.SupportedComponents;
                 IDictionary<CoolableComponents, IParameterInputDiscrete<CoolingTypes>> InputComponents =
                     this.m_Acoustics.ComponentCooling.CoolingOptions;
-                m_CoolingRadioButtonCpu = Components.Contains(Intel.PerfTune.Public.CoolableComponents.Processor);
+                m_CoolingRadioButtonCpu = Components.Contains(Intel.PerfTune.Public.CoolableComponents.CPU);
                     this.iptgCoolingRadioButtonCpu.Visible = m_CoolingRadioButtonCpu;
                     this.labelCPUCooling.Visible = m_CoolingRadioButtonCpu;
                     if (!m_CoolingRadioButtonCpu)
@@ -186,7 +186,7 @@ namespace PerfTuneGui
                         this.iptgCoolingRadioButtonMch.Top = this.iptgCoolingRadioButtonCpu.Top;
                         this.labelMCH.Top = this.labelCPUCooling.Top;
                     }
-                m_CoolingRadioButtonMch = Components.Contains(Intel.PerfTune.Public.CoolableComponents.GraphicsController);
+                m_CoolingRadioButtonMch = Components.Contains(Intel.PerfTune.Public.CoolableComponents.MCH);
                     this.iptgCoolingRadioButtonMch.Visible = m_CoolingRadioButtonMch;
                     this.labelMCH.Visible = m_CoolingRadioButtonMch;
             }
@@ -237,7 +237,7 @@ namespace PerfTuneGui
 
                 this.iptgRadioButtonQuiet.Connect(client, AcousticLimits.Quiet, this.m_Acoustics.AcousticLimit);
                 this.iptgRadioButtonNormal.Connect(client, AcousticLimits.Normal, this.m_Acoustics.AcousticLimit);
-                this.iptgRadioButtonPerformance.Connect(client, AcousticLimits.Performance, this.m_Acoustics.AcousticLimit);
+                this.iptgRadioButtonPerformance.Connect(client, AcousticLimits.NoLimitPerformance, this.m_Acoustics.AcousticLimit);
                 // The detail controls start disabled. CoolingDetailsEnabled then enables them
                 // according to the check box.
                 this.checkBoxEnableCoolingDetails.Enabled = true;

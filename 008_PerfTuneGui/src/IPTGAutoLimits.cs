@@ -99,9 +99,9 @@ namespace PerfTuneGui
                             }
                             if (client.PerfTune.ManualTune.Processor.UncoreVoltage != null)
                             {
-                                if (m_AutoTuneInput.VoltageLimits.MaxVoltages.TryGetValue(ConfigurableVoltages.Uncore, out pr))
+                                if (m_AutoTuneInput.VoltageLimits.MaxVoltages.TryGetValue(ConfigurableVoltages.UNCORE, out pr))
                                 {
-                                    ConnectMaxVoltage(client, pr, ConfigurableVoltages.Uncore);
+                                    ConnectMaxVoltage(client, pr, ConfigurableVoltages.UNCORE);
                                 }
                             }
                             if (client.PerfTune.ManualTune.Processor.QpiVoltage != null)
@@ -193,7 +193,7 @@ namespace PerfTuneGui
                     return Properties.Resources.ParameterVoltageMch;
                 case Intel.PerfTune.Public.ConfigurableVoltages.Memory:
                     return Properties.Resources.ParameterVoltageMemory;
-                case Intel.PerfTune.Public.ConfigurableVoltages.Uncore:
+                case Intel.PerfTune.Public.ConfigurableVoltages.UNCORE:
                     return Properties.Resources.ParameterVoltageUncore;
                 case Intel.PerfTune.Public.ConfigurableVoltages.QPI:
                     return Properties.Resources.ParameterVoltageQpi;

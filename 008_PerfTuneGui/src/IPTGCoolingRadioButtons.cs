@@ -63,9 +63,9 @@ namespace PerfTuneGui
             // before any change event arrives.
             CoolingTypesChanged(input, input.SupportedValues);
 
-            iptgCoolingRadioButtonPassive.Connect(client, CoolableComponent, CoolingTypes.Passive, input, null);
-            iptgCoolingRadioButtonActive.Connect(client, CoolableComponent, CoolingTypes.Active, input, null);
-            iptgCoolingRadioButtonLiquidCooling.Connect(client, CoolableComponent, CoolingTypes.Liquid, input, null);
+            iptgCoolingRadioButtonPassive.Connect(client, CoolableComponent, CoolingTypes.HeatsinkOnly, input, null);
+            iptgCoolingRadioButtonActive.Connect(client, CoolableComponent, CoolingTypes.HeatsinkWithFan, input, null);
+            iptgCoolingRadioButtonLiquidCooling.Connect(client, CoolableComponent, CoolingTypes.LiquidCooling, input, null);
         }
 
         public override void Disconnect()
@@ -89,9 +89,9 @@ namespace PerfTuneGui
         /// </summary>
         private void CoolingTypesChanged(IParameterReaderDiscrete<CoolingTypes> sender, ReadOnlyCollection<CoolingTypes> CoolingTypeList)
         {
-            iptgCoolingRadioButtonActive.Enabled = CoolingTypeList.Contains(CoolingTypes.Active);
-            iptgCoolingRadioButtonPassive.Enabled = CoolingTypeList.Contains(CoolingTypes.Passive);
-            iptgCoolingRadioButtonLiquidCooling.Enabled = CoolingTypeList.Contains(CoolingTypes.Liquid);
+            iptgCoolingRadioButtonActive.Enabled = CoolingTypeList.Contains(CoolingTypes.HeatsinkWithFan);
+            iptgCoolingRadioButtonPassive.Enabled = CoolingTypeList.Contains(CoolingTypes.HeatsinkOnly);
+            iptgCoolingRadioButtonLiquidCooling.Enabled = CoolingTypeList.Contains(CoolingTypes.LiquidCooling);
         }
 
         protected override void Dispose(bool disposing)

@@ -73,7 +73,7 @@ namespace PerfTuneGui {
 
                 // XMP needs both a non-null XmpSupport and the Supported bit set in its status
                 // flags.
-                bool xmp = ((perfTune.ManualTune.XmpSupport != null) && ((perfTune.ManualTune.XmpSupport.XmpSupportStatus & XmpSupportStatus.Supported) == XmpSupportStatus.Supported));
+                bool xmp = ((perfTune.ManualTune.XmpSupport != null) && ((perfTune.ManualTune.XmpSupport.XmpSupportStatus & XmpStatus.Supported) == XmpStatus.Supported));
 
                 bool memoryMultipler = ((memBasics.MemoryMultiplier == null) ? false : true);
 

@@ -296,7 +296,7 @@ namespace PerfTuneGui
             // The checkbox is only ever hidden here, never shown again, so a later call with the
             // flag set does not bring it back. It stays visible only when XmpSupportStatus
             // includes SupportIntelVirtualizationTech.
-            if(0 == (xmpRead.XmpSupportStatus & XmpSupportStatus.SupportIntelVirtualizationTech))
+            if(0 == (xmpRead.XmpSupportStatus & XmpStatus.SupportIntelVirtualizationTech))
             {
                 this.iptgCheckBoxAllowUnsupported.Visible = false;
             }

@@ -284,14 +284,14 @@ namespace PerfTuneGui
     {
       switch (mtp)
       {
-        case MemoryTimingParameters.tCMD: return "CMD";
+        case MemoryTimingParameters.CPC: return "CMD";
         case MemoryTimingParameters.tRFC: return "tRFC";
         case MemoryTimingParameters.tRRD: return "tRRD";
         case MemoryTimingParameters.tWTR: return "tWTR";
         case MemoryTimingParameters.tRTP: return "tRTP";
-        case MemoryTimingParameters.tRD: return "tRD";
+        case MemoryTimingParameters.Static_tRD: return "tRD";
         case MemoryTimingParameters.tCL: return "tCL";
-        case MemoryTimingParameters.tRAS: return "tRAS";
+        case MemoryTimingParameters.tRASmin: return "tRAS";
         case MemoryTimingParameters.tRCD: return "tRCD";
         case MemoryTimingParameters.tRP: return "tRP";
         case MemoryTimingParameters.tWR: return "tWR";
@@ -398,12 +398,12 @@ namespace PerfTuneGui
         // Only the live summary is checked for the key, and the snapshot is then indexed with the
         // same key. When a column is ValueAtAutoTuneStart, the snapshot must therefore hold every
         // voltage that the live summary holds.
-        if (summary.VoltageSummaries.ContainsKey(Intel.PerfTune.Public.ConfigurableVoltages.Cpu))
+        if (summary.VoltageSummaries.ContainsKey(Intel.PerfTune.Public.ConfigurableVoltages.CPU))
         {
           _ConnectLine<float>(m_LineVoltageCpu, PerfTuneGui.Properties.Resources.ParameterVoltageCpu, PerfTuneGui.Properties.Resources.VFormat,
-            (state_at_auto_tune_start_summary != null && Columns[0] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[Intel.PerfTune.Public.ConfigurableVoltages.Cpu].Input : summary.VoltageSummaries[Intel.PerfTune.Public.ConfigurableVoltages.Cpu].Input,
-            (state_at_auto_tune_start_summary != null && Columns[1] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[Intel.PerfTune.Public.ConfigurableVoltages.Cpu].Input : summary.VoltageSummaries[Intel.PerfTune.Public.ConfigurableVoltages.Cpu].Input,
-            (state_at_auto_tune_start_summary != null && Columns[2] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[Intel.PerfTune.Public.ConfigurableVoltages.Cpu].Input : summary.VoltageSummaries[Intel.PerfTune.Public.ConfigurableVoltages.Cpu].Input);
+            (state_at_auto_tune_start_summary != null && Columns[0] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[Intel.PerfTune.Public.ConfigurableVoltages.CPU].Input : summary.VoltageSummaries[Intel.PerfTune.Public.ConfigurableVoltages.CPU].Input,
+            (state_at_auto_tune_start_summary != null && Columns[1] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[Intel.PerfTune.Public.ConfigurableVoltages.CPU].Input : summary.VoltageSummaries[Intel.PerfTune.Public.ConfigurableVoltages.CPU].Input,
+            (state_at_auto_tune_start_summary != null && Columns[2] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[Intel.PerfTune.Public.ConfigurableVoltages.CPU].Input : summary.VoltageSummaries[Intel.PerfTune.Public.ConfigurableVoltages.CPU].Input);
         }
         if (summary.VoltageSummaries.ContainsKey(ConfigurableVoltages.FSB))
         {
@@ -412,20 +412,20 @@ namespace PerfTuneGui
             (state_at_auto_tune_start_summary != null && Columns[1] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[ConfigurableVoltages.FSB].Input : summary.VoltageSummaries[ConfigurableVoltages.FSB].Input,
             (state_at_auto_tune_start_summary != null && Columns[2] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[ConfigurableVoltages.FSB].Input : summary.VoltageSummaries[ConfigurableVoltages.FSB].Input);
         }
-        if (summary.VoltageSummaries.ContainsKey(ConfigurableVoltages.System_Agent))
+        if (summary.VoltageSummaries.ContainsKey(ConfigurableVoltages.IOH))
         {
           _ConnectLine<float>(m_LineVoltageMch, PerfTuneGui.Properties.Resources.ParameterVoltageMch, PerfTuneGui.Properties.Resources.VFormat,
-            (state_at_auto_tune_start_summary != null && Columns[0] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[ConfigurableVoltages.System_Agent].Input : summary.VoltageSummaries[ConfigurableVoltages.System_Agent].Input,
-            (state_at_auto_tune_start_summary != null && Columns[1] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[ConfigurableVoltages.System_Agent].Input : summary.VoltageSummaries[ConfigurableVoltages.System_Agent].Input,
-            (state_at_auto_tune_start_summary != null && Columns[2] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[ConfigurableVoltages.System_Agent].Input : summary.VoltageSummaries[ConfigurableVoltages.System_Agent].Input);
+            (state_at_auto_tune_start_summary != null && Columns[0] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[ConfigurableVoltages.IOH].Input : summary.VoltageSummaries[ConfigurableVoltages.IOH].Input,
+            (state_at_auto_tune_start_summary != null && Columns[1] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[ConfigurableVoltages.IOH].Input : summary.VoltageSummaries[ConfigurableVoltages.IOH].Input,
+            (state_at_auto_tune_start_summary != null && Columns[2] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[ConfigurableVoltages.IOH].Input : summary.VoltageSummaries[ConfigurableVoltages.IOH].Input);
         }
 
-        if (summary.VoltageSummaries.ContainsKey(ConfigurableVoltages.Uncore))
+        if (summary.VoltageSummaries.ContainsKey(ConfigurableVoltages.UNCORE))
         {
           _ConnectLine<float>(m_LineVoltageUncore, PerfTuneGui.Properties.Resources.ParameterVoltageUncore, PerfTuneGui.Properties.Resources.VFormat,
-            (state_at_auto_tune_start_summary != null && Columns[0] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[ConfigurableVoltages.Uncore].Input : summary.VoltageSummaries[ConfigurableVoltages.Uncore].Input,
-            (state_at_auto_tune_start_summary != null && Columns[1] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[ConfigurableVoltages.Uncore].Input : summary.VoltageSummaries[ConfigurableVoltages.Uncore].Input,
-            (state_at_auto_tune_start_summary != null && Columns[2] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[ConfigurableVoltages.Uncore].Input : summary.VoltageSummaries[ConfigurableVoltages.Uncore].Input);
+            (state_at_auto_tune_start_summary != null && Columns[0] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[ConfigurableVoltages.UNCORE].Input : summary.VoltageSummaries[ConfigurableVoltages.UNCORE].Input,
+            (state_at_auto_tune_start_summary != null && Columns[1] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[ConfigurableVoltages.UNCORE].Input : summary.VoltageSummaries[ConfigurableVoltages.UNCORE].Input,
+            (state_at_auto_tune_start_summary != null && Columns[2] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[ConfigurableVoltages.UNCORE].Input : summary.VoltageSummaries[ConfigurableVoltages.UNCORE].Input);
         }
 
         if (summary.VoltageSummaries.ContainsKey(ConfigurableVoltages.QPI))
@@ -443,12 +443,12 @@ namespace PerfTuneGui
             (state_at_auto_tune_start_summary != null && Columns[1] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[ConfigurableVoltages.IOH].Input : summary.VoltageSummaries[ConfigurableVoltages.IOH].Input,
             (state_at_auto_tune_start_summary != null && Columns[2] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[ConfigurableVoltages.IOH].Input : summary.VoltageSummaries[ConfigurableVoltages.IOH].Input);
         }
-        if (summary.VoltageSummaries.ContainsKey(ConfigurableVoltages.ICH_IO))
+        if (summary.VoltageSummaries.ContainsKey(ConfigurableVoltages.ICH))
         {
           _ConnectLine<float>(m_LineVoltageIch, PerfTuneGui.Properties.Resources.ParameterVoltageIch, PerfTuneGui.Properties.Resources.VFormat,
-            (state_at_auto_tune_start_summary != null && Columns[0] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[ConfigurableVoltages.ICH_IO].Input : summary.VoltageSummaries[ConfigurableVoltages.ICH_IO].Input,
-            (state_at_auto_tune_start_summary != null && Columns[1] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[ConfigurableVoltages.ICH_IO].Input : summary.VoltageSummaries[ConfigurableVoltages.ICH_IO].Input,
-            (state_at_auto_tune_start_summary != null && Columns[2] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[ConfigurableVoltages.ICH_IO].Input : summary.VoltageSummaries[ConfigurableVoltages.ICH_IO].Input);
+            (state_at_auto_tune_start_summary != null && Columns[0] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[ConfigurableVoltages.ICH].Input : summary.VoltageSummaries[ConfigurableVoltages.ICH].Input,
+            (state_at_auto_tune_start_summary != null && Columns[1] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[ConfigurableVoltages.ICH].Input : summary.VoltageSummaries[ConfigurableVoltages.ICH].Input,
+            (state_at_auto_tune_start_summary != null && Columns[2] == IPTGSummaryLine.IPTGLabelDisplaySelectionEx.ValueAtAutoTuneStart) ? state_at_auto_tune_start_summary.VoltageSummaries[ConfigurableVoltages.ICH].Input : summary.VoltageSummaries[ConfigurableVoltages.ICH].Input);
         }
         if (summary.VoltageSummaries.ContainsKey(Intel.PerfTune.Public.ConfigurableVoltages.Memory))
         {

@@ -41,9 +41,9 @@ namespace Intel.PerfTune.Implementation
         // List of the mainboards coolable components
         private List<CoolableComponents> m_SupportedComponents = new List<CoolableComponents>();
         private Dictionary<CoolableComponents, IParameterDiscrete<CoolingTypes>> m_CoolingOptions = new Dictionary<CoolableComponents, IParameterDiscrete<CoolingTypes>>();
-        private IParameterDiscrete<AcousticLimits> m_AcousticLimit = GenericParameters.Implementation.ParameterFactory.CreateDiscrete<AcousticLimits>(AcousticLimits.Typical, null);
+        private IParameterDiscrete<AcousticLimits> m_AcousticLimit = GenericParameters.Implementation.ParameterFactory.CreateDiscrete<AcousticLimits>(AcousticLimits.Normal, null);
         private IParameter<bool> m_PreviewNoise = GenericParameters.Implementation.ParameterFactory.CreateSimple<bool>();
-        private IParameterDiscrete<SpecLimits> m_SpecLimit = GenericParameters.Implementation.ParameterFactory.CreateDiscrete<SpecLimits>(SpecLimits.ProcessorSpec, null);
+        private IParameterDiscrete<SpecLimits> m_SpecLimit = GenericParameters.Implementation.ParameterFactory.CreateDiscrete<SpecLimits>(SpecLimits.WithinSpec, null);
         private Dictionary<ConfigurableVoltages, IVoltageInfo> m_VoltageInfo = new Dictionary<ConfigurableVoltages, IVoltageInfo>();
         /// <summary>
         /// Starts at a zero TimeSpan.
@@ -51,7 +51,7 @@ namespace Intel.PerfTune.Implementation
         private IParameterDiscrete<TimeSpan> m_TuningTime = GenericParameters.Implementation.ParameterFactory.CreateDiscrete<TimeSpan>(new TimeSpan(), null);
         private List<TuningStageInfo> m_Tasks = new List<TuningStageInfo>();
         private IParameter<int> m_NumSelectedTasks = GenericParameters.Implementation.ParameterFactory.CreateSimple<int>();
-        private IParameterDiscrete<ApplicationTargets> m_AppTarget = GenericParameters.Implementation.ParameterFactory.CreateDiscrete<ApplicationTargets>(ApplicationTargets.Mixed, null);
+        private IParameterDiscrete<ApplicationTargets> m_AppTarget = GenericParameters.Implementation.ParameterFactory.CreateDiscrete<ApplicationTargets>(ApplicationTargets.Balanced, null);
         private IParameter<bool> m_OptimizeCpu = GenericParameters.Implementation.ParameterFactory.CreateSimple<bool>();
         private IParameter<bool> m_OptimizeMemory = GenericParameters.Implementation.ParameterFactory.CreateSimple<bool>();
         private IParameter<bool> m_OptimizePcie = GenericParameters.Implementation.ParameterFactory.CreateSimple<bool>();
@@ -140,8 +140,8 @@ namespace Intel.PerfTune.Implementation
             // These fixed caps apply only when PlatformDetection reports Lynnfield. Every other
             // platform falls back to the percentage rule in _GetMaxVoltage.
             _AddVoltageLimit(Platform.Lynnfield, ConfigurableVoltages.Memory, VOLTAGE_LIMIT_NHLM_MEMORY);
-            _AddVoltageLimit(Platform.Lynnfield, ConfigurableVoltages.Uncore, VOLTAGE_LIMIT_NHLM_UNCORE);
-            _AddVoltageLimit(Platform.Lynnfield, ConfigurableVoltages.Processor, VOLTAGE_LIMIT_NHLM_CPU);
+            _AddVoltageLimit(Platform.Lynnfield, ConfigurableVoltages.UNCORE, VOLTAGE_LIMIT_NHLM_UNCORE);
+            _AddVoltageLimit(Platform.Lynnfield, ConfigurableVoltages.CPU, VOLTAGE_LIMIT_NHLM_CPU);
         }
 
         private void _AddVoltageLimit(Platform platform, ConfigurableVoltages cv, Single voltage)
@@ -623,16 +623,16 @@ namespace Intel.PerfTune.Implementation
                 if(normalVoltage == null || maxVoltage == null || avl == null) continue;
 
                 maxVoltageInWindows = _GetMaxVoltage(voltageType, voltageInfo);
-                // Each spec level picks a different ceiling. VendorSpec takes the highest allowed
-                // voltage under the cap, Extreme takes the midpoint, and ProcessorSpec pins the
+                // Each spec level picks a different ceiling. WayBeyondSpec takes the highest allowed
+                // voltage under the cap, BeyondSpec takes the midpoint, and WithinSpec pins the
                 // maximum to the normal voltage. Unknown values leave MaxVoltage unchanged.
                 switch(m_SpecLimit.Value)
                 {
-                    case SpecLimits.VendorSpec: 
+                    case SpecLimits.WayBeyondSpec: 
                         maxVoltage.Value = maxVoltageInWindows;
                         break;
-                    case SpecLimits.Extreme: 
-                        // Extreme places the limit halfway between the normal and the capped
+                    case SpecLimits.BeyondSpec: 
+                        // BeyondSpec places the limit halfway between the normal and the capped
                         // maximum by position in the allowed list, not by value, with integer
                         // division rounding down. For example, normal at index 2 and cap at index
                         // 7 give index 4, so the limit is whatever voltage sits fourth in the
@@ -643,7 +643,7 @@ namespace Intel.PerfTune.Implementation
                         midIndex = midIndex == normalIndex && midIndex + 1 < maxIndex ? midIndex + 1 : midIndex;
                         maxVoltage.Value = avl[midIndex];
                         break;
-                    case SpecLimits.ProcessorSpec: 
+                    case SpecLimits.WithinSpec: 
                         m_VoltageInfo[voltageType].MaxVoltage.Value = normalVoltage.Value;  
                         break;
                     default: break;
@@ -661,7 +661,7 @@ namespace Intel.PerfTune.Implementation
                 return m_SupportedComponents.AsReadOnly();
             }
             // Components that are no longer supported lose their cooling parameter. Newly
-            // supported ones get a PassiveCooling default, and components present before and after
+            // supported ones get a HeatsinkOnly default, and components present before and after
             // keep their current choice. Duplicates in value stay in the list but create only one
             // parameter. The value is enumerated twice, so it must be a collection that can be
             // read more than once.
@@ -686,7 +686,7 @@ namespace Intel.PerfTune.Implementation
                     foreach (CoolableComponents component in value)
                         if(!m_CoolingOptions.ContainsKey(component))
                         {
-                            new_param = GenericParameters.Implementation.ParameterFactory.CreateDiscrete<CoolingTypes>(CoolingTypes.PassiveCooling, null);
+                            new_param = GenericParameters.Implementation.ParameterFactory.CreateDiscrete<CoolingTypes>(CoolingTypes.HeatsinkOnly, null);
                             new_param.OnProposedValueChanged += _OnProposedValueChanged<CoolingTypes>;
                             m_CoolingOptions.Add(component, new_param);
                         }
@@ -831,7 +831,7 @@ namespace Intel.PerfTune.Implementation
                     return null;
                 // Processor, Memory, FSB and Chipset always have entries, because only voltages in
                 // the exclusion list are left out of m_VoltageInfo.
-                return m_VoltageInfo[ConfigurableVoltages.Processor].MaxVoltage;
+                return m_VoltageInfo[ConfigurableVoltages.CPU].MaxVoltage;
             }
         }
 
@@ -841,7 +841,7 @@ namespace Intel.PerfTune.Implementation
             {
                 if (m_DisabledFeatures[AutoTuneFeatures.CPUVoltageLimit])
                     return null;
-                return m_VoltageInfo[ConfigurableVoltages.Processor].NormalVoltage;
+                return m_VoltageInfo[ConfigurableVoltages.CPU].NormalVoltage;
             }
         }
 
@@ -891,7 +891,7 @@ namespace Intel.PerfTune.Implementation
             {
                 if (m_DisabledFeatures[AutoTuneFeatures.ChipsetVoltageLimit])
                     return null;
-                return m_VoltageInfo[ConfigurableVoltages.Chipset].MaxVoltage;
+                return m_VoltageInfo[ConfigurableVoltages.MCH].MaxVoltage;
             }
         }
 
@@ -901,7 +901,7 @@ namespace Intel.PerfTune.Implementation
             {
                 if (m_DisabledFeatures[AutoTuneFeatures.ChipsetVoltageLimit])
                     return null;
-                return m_VoltageInfo[ConfigurableVoltages.Chipset].NormalVoltage;
+                return m_VoltageInfo[ConfigurableVoltages.MCH].NormalVoltage;
             }
         }
 

@@ -513,7 +513,7 @@ namespace Intel.PerfTune.Implementation
         /// Builds the input and measured pair for one configurable voltage. When the feature is
         /// disabled, both fields stay null. Some rails have no measured meter at all, so a non-null
         /// Input can come with a null Actual. The rail names and meter types here are paired by
-        /// these cases, not by their names: Mem reads VMchPll and System reads Vccddr.
+        /// these cases, not by their names: Memory reads VMchPll and IOH reads Vccddr.
         /// </summary>
         private VoltageSummary _GetVoltageSummary(ConfigurableVoltages cv)
         {
@@ -521,7 +521,7 @@ namespace Intel.PerfTune.Implementation
 
             switch (cv)
             {
-                case ConfigurableVoltages.Cpu:
+                case ConfigurableVoltages.CPU:
                     if (!m_DisabledFeatures[ManualTuneFeatures.InputCpuVoltage])
                     {
                         summary.Input = (IParameterReader<float>)m_CloneableInterfaces[ManualTuneFeatures.InputCpuVoltage];
@@ -536,20 +536,20 @@ namespace Intel.PerfTune.Implementation
                         summary.Input = (IParameterReader<float>)m_CloneableInterfaces[ManualTuneFeatures.InputCpuAioVoltage];
                     }
                     break;
-                case ConfigurableVoltages.Iqpi:
+                case ConfigurableVoltages.QPI:
                     if (!m_DisabledFeatures[ManualTuneFeatures.InputQpiVoltage])
                     {
                         summary.Input = (IParameterReader<float>)m_CloneableInterfaces[ManualTuneFeatures.InputQpiVoltage];
                     }
                     break;
-                case ConfigurableVoltages.Mem:
+                case ConfigurableVoltages.Memory:
                     if (!m_DisabledFeatures[ManualTuneFeatures.InputMemoryVoltage])
                     {
                         summary.Input = (IParameterReader<float>)m_CloneableInterfaces[ManualTuneFeatures.InputMemoryVoltage];
                         summary.Actual = (IMeterReader<float>)((IHardwareMonitorReader)m_CopyByRefStuff[_ImpliedFeatures.HardwareMonitor]).GetMeter(MeterTypes.VMchPll);
                     }
                     break;
-                case ConfigurableVoltages.System:
+                case ConfigurableVoltages.IOH:
                     if (!m_DisabledFeatures[ManualTuneFeatures.InputIohVoltage])
                     {
                         summary.Input = (IParameterReader<float>)m_CloneableInterfaces[ManualTuneFeatures.InputIohVoltage];
@@ -563,13 +563,13 @@ namespace Intel.PerfTune.Implementation
                         summary.Actual = (IMeterReader<float>)((IHardwareMonitorReader)m_CopyByRefStuff[_ImpliedFeatures.HardwareMonitor]).GetMeter(MeterTypes.Vrccupll);
                     }
                     break;
-                case ConfigurableVoltages.Ich:
+                case ConfigurableVoltages.ICH:
                     if (!m_DisabledFeatures[ManualTuneFeatures.InputIchVoltage])
                     {
                         summary.Input = (IParameterReader<float>)m_CloneableInterfaces[ManualTuneFeatures.InputIchVoltage];
                     }
                     break;
-                case ConfigurableVoltages.Mch:
+                case ConfigurableVoltages.MCH:
                     if (!m_DisabledFeatures[ManualTuneFeatures.InputMchVoltage])
                     {
                         summary.Input = (IParameterReader<float>)m_CloneableInterfaces[ManualTuneFeatures.InputMchVoltage];

@@ -384,19 +384,19 @@ namespace Intel.PerfTune.Implementation
                     {
                         switch (param)
                         {
-                            case MemoryTimingParameters.Tcas:
-                            case MemoryTimingParameters.Trc:
-                            case MemoryTimingParameters.Tras:
-                            case MemoryTimingParameters.Trp:
-                            case MemoryTimingParameters.Trcd:
-                            case MemoryTimingParameters.Twr:
-                            case MemoryTimingParameters.Trfc:
-                            case MemoryTimingParameters.Trrd:
-                            case MemoryTimingParameters.Twtr:
-                            case MemoryTimingParameters.Trtp:
-                            case MemoryTimingParameters.Tfaw:
-                            case MemoryTimingParameters.Trtw:
-                            case MemoryTimingParameters.TaveRefresh:
+                            case MemoryTimingParameters.tCL:
+                            case MemoryTimingParameters.tRC:
+                            case MemoryTimingParameters.tRASmin:
+                            case MemoryTimingParameters.tRP:
+                            case MemoryTimingParameters.tRCD:
+                            case MemoryTimingParameters.tWR:
+                            case MemoryTimingParameters.tRFC:
+                            case MemoryTimingParameters.tRRD:
+                            case MemoryTimingParameters.tWTR:
+                            case MemoryTimingParameters.tRTP:
+                            case MemoryTimingParameters.tFAW:
+                            case MemoryTimingParameters.Static_tRD:
+                            case MemoryTimingParameters.CPC:
                                 // All handled timings are synced as int values; a timing of
                                 // another type would need its own case.
                                 _AssignNormativeTimingParameters<int>(param, imtmt);

@@ -750,7 +750,7 @@ namespace Intel.PerfTune.Server
                                 case CoolableComponents.CPU:
                                     _ConfigureAutoTuneFeature(iat.Acoustics.ComponentCooling.CoolingOptions[cc], InputParameters.AutoTune.CPU_Cooling,   atc.ReadOnlyValues, atc.DefaultValues, atc.AllowedCoolers[cc]);
                                     break;
-                                case CoolableComponents.GFX:
+                                case CoolableComponents.MCH:
                                     _ConfigureAutoTuneFeature(iat.Acoustics.ComponentCooling.CoolingOptions[cc], InputParameters.AutoTune.GFX_Cooling,   atc.ReadOnlyValues, atc.DefaultValues, atc.AllowedCoolers[cc]);
                                     break;
                                 default:

@@ -385,26 +385,26 @@ namespace PerfTuneServerFullTestApp
             IAutoTune tune = base.PerfTune.AutoTune;
             switch (new_value)
             {
-                // Main matches the values InitAutoTuneVoltageLimits writes at startup.
-                case SpecLimits.Main:
-                    tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.VCC5].MaxVoltage.Value = 1.50f;
-					tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.VCC5SB].MaxVoltage.Value = 1.525f;
-                    tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.VCCP].MaxVoltage.Value = 1.25f;
-                    tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.VCCCPU].MaxVoltage.Value = 1.25f;
+                // WithinSpec matches the values InitAutoTuneVoltageLimits writes at startup.
+                case SpecLimits.WithinSpec:
+                    tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.Memory].MaxVoltage.Value = 1.50f;
+					tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.MCH].MaxVoltage.Value = 1.525f;
+                    tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.FSB].MaxVoltage.Value = 1.25f;
+                    tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.CPU].MaxVoltage.Value = 1.25f;
                     break;
-                // Relaxed raises every limit above Main.
-                case SpecLimits.Relaxed:
-                    tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.VCC5].MaxVoltage.Value = 1.65f;
-					tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.VCC5SB].MaxVoltage.Value = 1.7f;
-                    tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.VCCP].MaxVoltage.Value = 1.3f;
-                    tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.VCCCPU].MaxVoltage.Value = 1.3f;
+                // BeyondSpec raises every limit above WithinSpec.
+                case SpecLimits.BeyondSpec:
+                    tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.Memory].MaxVoltage.Value = 1.65f;
+					tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.MCH].MaxVoltage.Value = 1.7f;
+                    tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.FSB].MaxVoltage.Value = 1.3f;
+                    tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.CPU].MaxVoltage.Value = 1.3f;
                     break;
-                // Max raises every limit above Relaxed.
-                case SpecLimits.Max:
-                    tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.VCC5].MaxVoltage.Value = 1.70f;
-					tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.VCC5SB].MaxVoltage.Value = 1.9f;
-                    tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.VCCP].MaxVoltage.Value = 1.4f;
-                    tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.VCCCPU].MaxVoltage.Value = 1.4f;
+                // WayBeyondSpec raises every limit above BeyondSpec.
+                case SpecLimits.WayBeyondSpec:
+                    tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.Memory].MaxVoltage.Value = 1.70f;
+					tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.MCH].MaxVoltage.Value = 1.9f;
+                    tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.FSB].MaxVoltage.Value = 1.4f;
+                    tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.CPU].MaxVoltage.Value = 1.4f;
                     break;
             }
         }
@@ -416,15 +416,15 @@ namespace PerfTuneServerFullTestApp
         void InitAutoTuneVoltageLimits()
         {
             IAutoTune tune = base.PerfTune.AutoTune;
-            tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.VCC5].MaxVoltage.Value = 1.50f;
-			tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.VCC5SB].MaxVoltage.Value = 1.525f;
-			tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.VCCP].MaxVoltage.Value = 1.25f;
-            tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.VCCCPU].MaxVoltage.Value = 1.25f;
+            tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.Memory].MaxVoltage.Value = 1.50f;
+			tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.MCH].MaxVoltage.Value = 1.525f;
+			tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.FSB].MaxVoltage.Value = 1.25f;
+            tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.CPU].MaxVoltage.Value = 1.25f;
 
-            tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.VCC5].NormalVoltage.Value = 1.50f;
-			tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.VCC5SB].NormalVoltage.Value = 1.525f;
-            tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.VCCP].NormalVoltage.Value = 1.25f;
-            tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.VCCCPU].NormalVoltage.Value = 1.25f;
+            tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.Memory].NormalVoltage.Value = 1.50f;
+			tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.MCH].NormalVoltage.Value = 1.525f;
+            tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.FSB].NormalVoltage.Value = 1.25f;
+            tune.VoltageLimits.ConfigurableVoltageInfo[ConfigurableVoltages.CPU].NormalVoltage.Value = 1.25f;
 
         }
 
@@ -793,43 +793,43 @@ namespace PerfTuneServerFullTestApp
 
             // Each timing is added with its value, then given a range and re-seeded with matching
             // Value and ProposedValue.
-            mem.TimingInfo.AddTimingParameter<int>(MemoryTimingParameters.CAS, 7);
+            mem.TimingInfo.AddTimingParameter<int>(MemoryTimingParameters.tCL, 7);
             mem.TimingInfo.tCL.SupportedValues = GenerateValuesList(4, 20, 1);
             mem.TimingInfo.tCL.Value = mem.TimingInfo.tCL.ProposedValue = 7;
 
-            mem.TimingInfo.AddTimingParameter<int>(MemoryTimingParameters.RAS_TO_CAS, 7);
+            mem.TimingInfo.AddTimingParameter<int>(MemoryTimingParameters.tRCD, 7);
             mem.TimingInfo.tRCD.SupportedValues = GenerateValuesList(4, 20, 1);
             mem.TimingInfo.tRCD.Value = mem.TimingInfo.tRCD.ProposedValue = 7;
 
-            mem.TimingInfo.AddTimingParameter<int>(MemoryTimingParameters.RAS_PRECHARGE, 7);
+            mem.TimingInfo.AddTimingParameter<int>(MemoryTimingParameters.tRP, 7);
             mem.TimingInfo.tRP.SupportedValues = GenerateValuesList(4, 20, 1);
             mem.TimingInfo.tRP.Value = mem.TimingInfo.tRP.ProposedValue = 7;
 
-            mem.TimingInfo.AddTimingParameter<int>(MemoryTimingParameters.ACTIVE_TO_PRECHARGE, 20);
+            mem.TimingInfo.AddTimingParameter<int>(MemoryTimingParameters.tRASmin, 20);
             mem.TimingInfo.tRASmin.SupportedValues = GenerateValuesList(4, 28, 1);
             mem.TimingInfo.tRASmin.Value = mem.TimingInfo.tRASmin.ProposedValue = 20;
 
-            mem.TimingInfo.AddTimingParameter<int>(MemoryTimingParameters.RFC_CYCLE_TIME, 48);
+            mem.TimingInfo.AddTimingParameter<int>(MemoryTimingParameters.tRFC, 48);
 			mem.TimingInfo.tRFC.SupportedValues = GenerateValuesList(10, 60, 1);
             mem.TimingInfo.tRFC.Value = mem.TimingInfo.tRFC.ProposedValue = 48;
 
-            mem.TimingInfo.AddTimingParameter<int>(MemoryTimingParameters.WRITE_RECOVERY_TIME, 8);
+            mem.TimingInfo.AddTimingParameter<int>(MemoryTimingParameters.tWR, 8);
             mem.TimingInfo.tWR.SupportedValues = GenerateValuesList(2, 16, 1); ;
             mem.TimingInfo.tWR.Value = mem.TimingInfo.tWR.ProposedValue = 8;
 
-            mem.TimingInfo.AddTimingParameter<int>(MemoryTimingParameters.RAS_TO_RAS, 4);
+            mem.TimingInfo.AddTimingParameter<int>(MemoryTimingParameters.tRRD, 4);
             mem.TimingInfo.tRRD.SupportedValues = GenerateValuesList(1, 12, 1);
             mem.TimingInfo.tRRD.Value = mem.TimingInfo.tRRD.ProposedValue = 4;
 
-            mem.TimingInfo.AddTimingParameter<int>(MemoryTimingParameters.WRITE_TO_READ_CMD_DELAY, 4);
+            mem.TimingInfo.AddTimingParameter<int>(MemoryTimingParameters.tWTR, 4);
             mem.TimingInfo.tWTR.SupportedValues = GenerateValuesList(1, 12, 1);
             mem.TimingInfo.tWTR.Value = mem.TimingInfo.tWTR.ProposedValue = 4;
 
-            mem.TimingInfo.AddTimingParameter<int>(MemoryTimingParameters.READ_PRECHARGE_DELAY, 4);
+            mem.TimingInfo.AddTimingParameter<int>(MemoryTimingParameters.tRTP, 4);
             mem.TimingInfo.tRTP.SupportedValues = GenerateValuesList(1, 12, 1);
             mem.TimingInfo.tRTP.Value = mem.TimingInfo.tRTP.ProposedValue = 4;
 
-            mem.TimingInfo.AddTimingParameter<int>(MemoryTimingParameters.REFRESH_PERIOD, 2);
+            mem.TimingInfo.AddTimingParameter<int>(MemoryTimingParameters.CPC, 2);
             // CPC has only the values 1 and 2.
             mem.TimingInfo.CPC.SupportedValues = GenerateValuesList(1, 2, 1);
             mem.TimingInfo.CPC.Value = mem.TimingInfo.CPC.ProposedValue = 2;
