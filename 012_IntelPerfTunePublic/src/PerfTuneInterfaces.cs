@@ -47,7 +47,7 @@ namespace Intel.PerfTune.Public
 
     public interface IPerfTunePublicFactoryEx : IPerfTunePublicFactory
     {
-        new IPerfTuneReader GetPerfTuneReadOnly(MarshalByRefObject client_object);
+        IPerfTuneReader GetPerfTuneReadOnly(MarshalByRefObject client_object);
     }
 
     public interface IApplyCommitTransaction

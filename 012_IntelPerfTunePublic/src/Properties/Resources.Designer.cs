@@ -390,15 +390,6 @@ namespace Intel.PerfTune.Public.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Memory Voltage.
-        /// </summary>
-        internal static string MeterTypes_Vccddr {
-            get {
-                return ResourceManager.GetString("MeterTypes_Vccddr", resourceCulture);
-            }
-        }
-        
-        /// <summary>
         ///   Looks up a localized string similar to Uncore Voltage.
         /// </summary>
         internal static string MeterTypes_Uncore {
