@@ -153,6 +153,9 @@ namespace Intel.PerfTune.Public
         Single = CommitNeeded,
         Committed = CommitNeeded,
         Instruction = RebootNeeded,
+        ProposedValues = ApplyNeeded,
+        StartingValues = CommitNeeded,
+        RestartPC = RebootNeeded,
     }
 
     /// <summary>
@@ -171,6 +174,13 @@ namespace Intel.PerfTune.Public
         ServerOutOfRange_XtuServiceShutdown = ServerStopping,
         AT_RebootRequested = AutoTuneReboot,
         MT_RebootRequested = ManualTuneReboot,
+        ServerAutoStopped = ServerStopping,
+        ServerIsTakenOver = PreferredClient,
+        ServerError = ServerDisappeared,
+        ConnectionError = ServerDisappeared,
+        // Either reboot ends the session with the reboot notice.
+        ServerSystemReboot = AutoTuneReboot,
+        ServerSystemShutdown = ManualTuneReboot,
     }
 
     public enum FanUsages : byte
