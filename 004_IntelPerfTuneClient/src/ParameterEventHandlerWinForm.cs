@@ -55,7 +55,7 @@ namespace Intel.PerfTune.Client
         /// notifications.
         /// </summary>
         public ParameterEventHandlerWinForm(PerfTuneClient client, IParameterInputContinuousNumeric<T> parameter, DelegatePropertyChanged<IParameterReader<T>, T> value_change_callback, DelegatePropertyChanged<IParameterReader<T>, T> proposedvalue_change_callback, DelegatePropertyChanged<IParameterInput, bool> iswritable_change_callback, DelegatePropertyChanged<IParameterReaderContinuousNumeric<T>, T> minimum_change_callback, DelegatePropertyChanged<IParameterReaderContinuousNumeric<T>, T> maximum_change_callback, Control control)
-            : base(client, parameter, value_change_callback, proposedvalue_change_callback, iswritable_change_callback)
+            : base(client, parameter, value_change_callback, proposedvalue_change_callback, iswritable_change_callback, minimum_change_callback, maximum_change_callback)
         {
             if (control == null)
             {

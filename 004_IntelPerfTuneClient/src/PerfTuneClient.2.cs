@@ -67,7 +67,10 @@ namespace Intel.PerfTune.Client
                     props[PerfTuneChannelConfig.portName] = PerfTuneChannelConfig.PortNameValue + System.DateTime.Now.Ticks;
                     props[PerfTuneChannelConfig.secure] = PerfTuneChannelConfig.SecureValue;
 
-                    IpcChannel channel = new IpcChannel(props, new BinaryClientFormatterSinkProvider(props, null), new BinaryServerFormatterSinkProvider(props, null));
+                    // The formatter sink providers get only the key they take; Mono's refuse the channel's keys.
+                    ListDictionary formatter_props = new ListDictionary();
+                    formatter_props[PerfTuneChannelConfig.typeFilterLevel] = PerfTuneChannelConfig.typeFilterLevelValue;
+                    IpcChannel channel = new IpcChannel(props, new BinaryClientFormatterSinkProvider(formatter_props, null), new BinaryServerFormatterSinkProvider(formatter_props, null));
                     ChannelServices.RegisterChannel(channel, bool.Parse(PerfTuneChannelConfig.SecureValue));
 
                     Registered = true;
@@ -112,7 +115,7 @@ namespace Intel.PerfTune.Client
             }
             if (b && OnDisconnect != null)
             {
-                OnDisconnect(this, DisconnectFlags.ConnectionError);
+                OnDisconnect(this, DisconnectFlags.ServerDisappeared);
             }
         }
 
