@@ -115,7 +115,7 @@ namespace Intel.PerfTune.Client
             }
             if (b && OnDisconnect != null)
             {
-                OnDisconnect(this, DisconnectFlags.ServerDisappeared);
+                OnDisconnect(this, DisconnectFlags.ConnectionError);
             }
         }
 
