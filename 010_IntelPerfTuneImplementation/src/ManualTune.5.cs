@@ -117,28 +117,28 @@ namespace Intel.PerfTune.Implementation
             this.AcquireWriterLock(int.MaxValue);
             try
             {
-                this._ResetInputParameterProposedValue(((IManualTuneProcessor)this).CpuVoltage, reset_op);
-                this._ResetInputParameterProposedValue(((IManualTuneProcessor)this).FsbVoltage, reset_op);
-                this._ResetInputParameterProposedValue(((IManualTuneProcessor)this).HostClockFrequency, reset_op);
-                this._ResetInputParameterProposedValue(((IManualTuneProcessor)this).IchVoltage, reset_op);
-                this._ResetInputParameterProposedValue(((IManualTuneProcessor)this).MchVoltage, reset_op);
-                this._ResetInputParameterProposedValue(((IManualTuneProcessor)this).Multiplier, reset_op);
-                this._ResetInputParameterProposedValue(((IManualTuneProcessor)this).TurboModeEnable, reset_op);
-                this._ResetInputParameterProposedValue(((IManualTuneProcessor)this).TurboCurrentMax, reset_op);
-                this._ResetInputParameterProposedValue(((IManualTuneProcessor)this).TurboPowerMax, reset_op);
-                this._ResetInputParameterProposedValue(((IManualTuneProcessor)this).TurboCurrentLimiter, reset_op);
-                this._ResetInputParameterProposedValue(((IManualTuneProcessor)this).OneCoreMaxTurboRatio, reset_op);
-                this._ResetInputParameterProposedValue(((IManualTuneProcessor)this).TwoCoreMaxTurboRatio, reset_op);
-                this._ResetInputParameterProposedValue(((IManualTuneProcessor)this).ThreeCoreMaxTurboRatio, reset_op);
-                this._ResetInputParameterProposedValue(((IManualTuneProcessor)this).FourCoreMaxTurboRatio, reset_op);
-                this._ResetInputParameterProposedValue(((IManualTuneProcessor)this).UncoreVoltage, reset_op);
-                this._ResetInputParameterProposedValue(((IManualTuneProcessor)this).QpiVoltage, reset_op);
-                this._ResetInputParameterProposedValue(((IManualTuneProcessor)this).IohVoltage, reset_op);
-                this._ResetInputParameterProposedValue(((IManualTuneProcessor)this).PllSwitch, reset_op);
-                this._ResetInputParameterProposedValue(((IManualTuneProcessor)this).QpiMultiplier, reset_op);
-                this._ResetInputParameterProposedValue(((IManualTuneProcessor)this).UncoreMultiplier, reset_op);
-                this._ResetInputParameterProposedValue(((IManualTuneProcessor)this).PchVoltage, reset_op);
-                this._ResetInputParameterProposedValue(((IManualTuneProcessor)this).EISTEnable, reset_op);
+                _ResetInputParameterProposedValue(((IManualTuneProcessor)this).CpuVoltage, reset_op);
+                _ResetInputParameterProposedValue(((IManualTuneProcessor)this).FsbVoltage, reset_op);
+                _ResetInputParameterProposedValue(((IManualTuneProcessor)this).HostClockFrequency, reset_op);
+                _ResetInputParameterProposedValue(((IManualTuneProcessor)this).IchVoltage, reset_op);
+                _ResetInputParameterProposedValue(((IManualTuneProcessor)this).MchVoltage, reset_op);
+                _ResetInputParameterProposedValue(((IManualTuneProcessor)this).Multiplier, reset_op);
+                _ResetInputParameterProposedValue(((IManualTuneProcessor)this).TurboModeEnable, reset_op);
+                _ResetInputParameterProposedValue(((IManualTuneProcessor)this).TurboCurrentMax, reset_op);
+                _ResetInputParameterProposedValue(((IManualTuneProcessor)this).TurboPowerMax, reset_op);
+                _ResetInputParameterProposedValue(((IManualTuneProcessor)this).TurboCurrentLimiter, reset_op);
+                _ResetInputParameterProposedValue(((IManualTuneProcessor)this).OneCoreMaxTurboRatio, reset_op);
+                _ResetInputParameterProposedValue(((IManualTuneProcessor)this).TwoCoreMaxTurboRatio, reset_op);
+                _ResetInputParameterProposedValue(((IManualTuneProcessor)this).ThreeCoreMaxTurboRatio, reset_op);
+                _ResetInputParameterProposedValue(((IManualTuneProcessor)this).FourCoreMaxTurboRatio, reset_op);
+                _ResetInputParameterProposedValue(((IManualTuneProcessor)this).UncoreVoltage, reset_op);
+                _ResetInputParameterProposedValue(((IManualTuneProcessor)this).QpiVoltage, reset_op);
+                _ResetInputParameterProposedValue(((IManualTuneProcessor)this).IohVoltage, reset_op);
+                _ResetInputParameterProposedValue(((IManualTuneProcessor)this).PllSwitch, reset_op);
+                _ResetInputParameterProposedValue(((IManualTuneProcessor)this).QpiMultiplier, reset_op);
+                _ResetInputParameterProposedValue(((IManualTuneProcessor)this).UncoreMultiplier, reset_op);
+                _ResetInputParameterProposedValue(((IManualTuneProcessor)this).PchVoltage, reset_op);
+                _ResetInputParameterProposedValue(((IManualTuneProcessor)this).EISTEnable, reset_op);
             }
             finally
             {
@@ -157,28 +157,28 @@ namespace Intel.PerfTune.Implementation
             this.AcquireWriterLock(int.MaxValue);
             try
             {
-                this._ResetParameterProposedValue(((IManualTuneProcessor)this).CpuVoltage, reset_op);
-                this._ResetParameterProposedValue(((IManualTuneProcessor)this).FsbVoltage, reset_op);
-                this._ResetParameterProposedValue(((IManualTuneProcessor)this).HostClockFrequency, reset_op);
-                this._ResetParameterProposedValue(((IManualTuneProcessor)this).IchVoltage, reset_op);
-                this._ResetParameterProposedValue(((IManualTuneProcessor)this).MchVoltage, reset_op);
-                this._ResetParameterProposedValue(((IManualTuneProcessor)this).Multiplier, reset_op);
-                this._ResetParameterProposedValue(((IManualTuneProcessor)this).TurboModeEnable, reset_op);
-                this._ResetParameterProposedValue(((IManualTuneProcessor)this).TurboCurrentMax, reset_op);
-                this._ResetParameterProposedValue(((IManualTuneProcessor)this).TurboPowerMax, reset_op);
-                this._ResetParameterProposedValue(((IManualTuneProcessor)this).TurboCurrentLimiter, reset_op);
-                this._ResetParameterProposedValue(((IManualTuneProcessor)this).OneCoreMaxTurboRatio, reset_op);
-                this._ResetParameterProposedValue(((IManualTuneProcessor)this).TwoCoreMaxTurboRatio, reset_op);
-                this._ResetParameterProposedValue(((IManualTuneProcessor)this).ThreeCoreMaxTurboRatio, reset_op);
-                this._ResetParameterProposedValue(((IManualTuneProcessor)this).FourCoreMaxTurboRatio, reset_op);
-                this._ResetParameterProposedValue(((IManualTuneProcessor)this).UncoreVoltage, reset_op);
-                this._ResetParameterProposedValue(((IManualTuneProcessor)this).QpiVoltage, reset_op);
-                this._ResetParameterProposedValue(((IManualTuneProcessor)this).IohVoltage, reset_op);
-                this._ResetParameterProposedValue(((IManualTuneProcessor)this).PllSwitch, reset_op);
-                this._ResetParameterProposedValue(((IManualTuneProcessor)this).QpiMultiplier, reset_op);
-                this._ResetParameterProposedValue(((IManualTuneProcessor)this).UncoreMultiplier, reset_op);
-                this._ResetParameterProposedValue(((IManualTuneProcessor)this).PchVoltage, reset_op);
-                this._ResetParameterProposedValue(((IManualTuneProcessor)this).EISTEnable, reset_op);
+                _ResetParameterProposedValue(((IManualTuneProcessor)this).CpuVoltage, reset_op);
+                _ResetParameterProposedValue(((IManualTuneProcessor)this).FsbVoltage, reset_op);
+                _ResetParameterProposedValue(((IManualTuneProcessor)this).HostClockFrequency, reset_op);
+                _ResetParameterProposedValue(((IManualTuneProcessor)this).IchVoltage, reset_op);
+                _ResetParameterProposedValue(((IManualTuneProcessor)this).MchVoltage, reset_op);
+                _ResetParameterProposedValue(((IManualTuneProcessor)this).Multiplier, reset_op);
+                _ResetParameterProposedValue(((IManualTuneProcessor)this).TurboModeEnable, reset_op);
+                _ResetParameterProposedValue(((IManualTuneProcessor)this).TurboCurrentMax, reset_op);
+                _ResetParameterProposedValue(((IManualTuneProcessor)this).TurboPowerMax, reset_op);
+                _ResetParameterProposedValue(((IManualTuneProcessor)this).TurboCurrentLimiter, reset_op);
+                _ResetParameterProposedValue(((IManualTuneProcessor)this).OneCoreMaxTurboRatio, reset_op);
+                _ResetParameterProposedValue(((IManualTuneProcessor)this).TwoCoreMaxTurboRatio, reset_op);
+                _ResetParameterProposedValue(((IManualTuneProcessor)this).ThreeCoreMaxTurboRatio, reset_op);
+                _ResetParameterProposedValue(((IManualTuneProcessor)this).FourCoreMaxTurboRatio, reset_op);
+                _ResetParameterProposedValue(((IManualTuneProcessor)this).UncoreVoltage, reset_op);
+                _ResetParameterProposedValue(((IManualTuneProcessor)this).QpiVoltage, reset_op);
+                _ResetParameterProposedValue(((IManualTuneProcessor)this).IohVoltage, reset_op);
+                _ResetParameterProposedValue(((IManualTuneProcessor)this).PllSwitch, reset_op);
+                _ResetParameterProposedValue(((IManualTuneProcessor)this).QpiMultiplier, reset_op);
+                _ResetParameterProposedValue(((IManualTuneProcessor)this).UncoreMultiplier, reset_op);
+                _ResetParameterProposedValue(((IManualTuneProcessor)this).PchVoltage, reset_op);
+                _ResetParameterProposedValue(((IManualTuneProcessor)this).EISTEnable, reset_op);
             }
             finally
             {
@@ -598,7 +598,7 @@ namespace Intel.PerfTune.Implementation
             this.AcquireWriterLock(int.MaxValue);
             try
             {
-                this._ResetInputParameterProposedValue(((IManualTuneThermals)this).Mode, reset_op);
+                _ResetInputParameterProposedValue(((IManualTuneThermals)this).Mode, reset_op);
                 // The check goes through the input view, but the call goes through the
                 // full-control view cast to the input duty-cycle interface. Both return this
                 // object, or null for the same disabled flag.
@@ -626,7 +626,7 @@ namespace Intel.PerfTune.Implementation
             this.AcquireWriterLock(int.MaxValue);
             try
             {
-                this._ResetParameterProposedValue(((IManualTuneThermals)this).Mode, reset_op);
+                _ResetParameterProposedValue(((IManualTuneThermals)this).Mode, reset_op);
                 if (((IManualTuneThermals)this).ManualThermalControl != null)
                     ((IManualTuneThermals)this).ManualThermalControl.ResetProposedValue(reset_op);
                 if (my_thermals.HecetaAuto != null)

@@ -10,7 +10,6 @@ using Intel.GenericParameters.ReadOnly.Implementation;
 using Intel.PerfTune.FullControl;
 using Intel.PerfTune.Public;
 using Intel.PerfTune.Profile;
-using Intel.PerfTune.Utilities;
 using System.Collections;
  
 namespace Intel.PerfTune.Implementation

@@ -68,7 +68,7 @@ namespace Intel.PerfTune.Implementation
         List<IManualTuneThermalsHecetaFanController> _HecetaFanControllers { get { return (List<IManualTuneThermalsHecetaFanController>)m_CloneableInterfaces[_ImpliedFeatures.HecetaFanControllers]; } }
         List<IManualTuneThermalsManualDutyCycleFanController> _ManualFanControllers { get { return (List<IManualTuneThermalsManualDutyCycleFanController>)m_CloneableInterfaces[_ImpliedFeatures.ManualDutyCycleFanControllers]; } }
         IParameterDiscrete<bool> _ProcessorThermalThrottling { get { return (IParameterDiscrete<bool>)m_CloneableInterfaces[ManualTuneFeatures.ThermalThrottling]; } }
-        IMeter<float> _ProcessorThermalThrottleMonitor { get { return m_CopyByRefStuff.ContainsKey(ManualTuneFeatures.ThermalThrottleMonitor) ? (IMeter<float>)m_CopyByRefStuff[ManualTuneFeatures.ThermalThrottleMonitor] : null; } }
+        IMeter<float> _ProcessorThermalThrottleMonitor { get { return m_CopyByRefStuff.ContainsKey(ManualTuneFeatures.PprocessorThermalThrottle) ? (IMeter<float>)m_CopyByRefStuff[ManualTuneFeatures.PprocessorThermalThrottle] : null; } }
         IMeter<float> _ActualCpuVoltage { get { return m_CopyByRefStuff.ContainsKey(_ImpliedFeatures.ActualCpuVoltage) ? (IMeter<float>)m_CopyByRefStuff[_ImpliedFeatures.ActualCpuVoltage] : null; } }
         IMeter<float> _ActualMchVoltage { get { return m_CopyByRefStuff.ContainsKey(_ImpliedFeatures.ActualMchVoltage) ? (IMeter<float>)m_CopyByRefStuff[_ImpliedFeatures.ActualMchVoltage] : null; } }
         IMeter<float> _ActualIohVoltage { get { return m_CopyByRefStuff.ContainsKey(_ImpliedFeatures.ActualIohVoltage) ? (IMeter<float>)m_CopyByRefStuff[_ImpliedFeatures.ActualIohVoltage] : null; } }

@@ -56,6 +56,41 @@ namespace Intel.PerfTune.Implementation
             }
             // By default, all of the feature parameter inputs are disabled.
 
+            m_CloneableInterfaces.Add(ManualTuneFeatures.TurboModeEnable, ParameterFactory.CreateDiscrete<bool>(false, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.TurboCurrentMax, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.TurboPowerMax, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.TurboCurrentLimiter, ParameterFactory.CreateDiscrete<bool>(false, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.OneCoreMaxTurboRatio, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.TwoCoreMaxTurboRatio, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.ThreeCoreMaxTurboRatio, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.FourCoreMaxTurboRatio, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.UncoreVoltage, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.QpiVoltage, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.IohVoltage, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.PllSwitch, ParameterFactory.CreateDiscrete<bool>(false, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.QpiMultiplier, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.UncoreMultiplier, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.Multiplier, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.HostClockFrequency, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.CpuVoltage, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.FsbVoltage, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.MchVoltage, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.IchVoltage, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.PchVoltage, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.EISTEnable, ParameterFactory.CreateDiscrete<bool>(false, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.MemoryMultiplier, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.MemoryFrequency, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.ReferenceFrequency, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.MemoryVoltage, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.PcieFrequency, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.PciFrequency, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.ThermalThrottling, ParameterFactory.CreateDiscrete<bool>(false, null));
+            m_CloneableInterfaces.Add(SummaryFeatures.CpuSpeed, ParameterFactory.CreateSimple<float>());
+            m_CloneableInterfaces.Add(SummaryFeatures.MaxTurboCpuSpeed, ParameterFactory.CreateSimple<float>());
+            m_CloneableInterfaces.Add(SummaryFeatures.QpiSpeed, ParameterFactory.CreateSimple<float>());
+            m_CloneableInterfaces.Add(SummaryFeatures.UncoreSpeed, ParameterFactory.CreateSimple<float>());
+            m_CloneableInterfaces.Add(SummaryFeatures.SystemBusSpeed, ParameterFactory.CreateSimple<float>());
+            m_CloneableInterfaces.Add(SummaryFeatures.SystemMemoryMhz, ParameterFactory.CreateSimple<float>());
             m_CloneableInterfaces.Add(ManualTuneFeatures.CpuPStateManual, ParameterFactory.CreateDiscrete<float>(0f, null));
             m_CloneableInterfaces.Add(ManualTuneFeatures.CpuPStateMin, ParameterFactory.CreateDiscrete<float>(0f, null));
             m_CloneableInterfaces.Add(ManualTuneFeatures.CpuPState, ParameterFactory.CreateDiscrete<bool>(false, null));

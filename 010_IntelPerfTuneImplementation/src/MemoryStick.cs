@@ -60,7 +60,7 @@ namespace Intel.PerfTune.Implementation
 		/// Gives null unless Type is CUSTOM, but the stored name is kept, so switching back to
 		/// CUSTOM shows the earlier value again.
 		/// </summary>
-		IParameterReader<String> Public.IMemoryStickReader.CustomRamType { get { return (((FullControl.IMemoryStick)this).Type == PerfTune.Public.RamTypes.CUSTOM ? m_CustomRamTypes : null); } }
+		IParameterReader<String> Public.IMemoryStickReader.CustomRamType { get { return (((FullControl.IMemoryStick)this).Type == Intel.PerfTune.Public.RamTypes.CUSTOM ? m_CustomRamTypes : null); } }
 		Public.IMemoryTimingReader Public.IMemoryStickReader.TimingInfo { get { return this.TimingInfo; } }
 		/// <summary>
 		/// Copies the list on each call, so readers get a snapshot that later additions do not
@@ -73,7 +73,7 @@ namespace Intel.PerfTune.Implementation
 		Int32 FullControl.IMemoryStick.Size { get { return this.Size; } set { this.Size = value; } }
 		Single FullControl.IMemoryStick.Mhz { get { return this.Mhz; } set { this.Mhz = value; } }
 		Intel.PerfTune.Public.RamTypes FullControl.IMemoryStick.Type { get { return this.Type; } set { this.Type = value; } }
-		GenericParameters.FullControl.IParameter<String> FullControl.IMemoryStick.CustomRamType { get { return (((FullControl.IMemoryStick)this).Type == PerfTune.Public.RamTypes.CUSTOM ? m_CustomRamTypes : null); } }
+		GenericParameters.FullControl.IParameter<String> FullControl.IMemoryStick.CustomRamType { get { return (((FullControl.IMemoryStick)this).Type == Intel.PerfTune.Public.RamTypes.CUSTOM ? m_CustomRamTypes : null); } }
 		FullControl.IMemoryTiming FullControl.IMemoryStick.TimingInfo { get { return (FullControl.IMemoryTiming)this.TimingInfo; } }
 		/// <summary>
 		/// Hands out the live list, so edits change this stick directly and do not take SyncRoot.

@@ -117,7 +117,7 @@ namespace Intel.PerfTune.Implementation
 		/// Snapshot taken under the lock in fixed order: fans, temperatures, voltages, then custom
 		/// meters. Later additions do not appear in a list already returned.
 		/// </summary>
-		ReadOnlyCollection<IMeterReader> PerfTune.Public.IHardwareMonitorReader.All
+		ReadOnlyCollection<IMeterReader> Intel.PerfTune.Public.IHardwareMonitorReader.All
 		{
 			get
 			{
@@ -136,7 +136,7 @@ namespace Intel.PerfTune.Implementation
 			}
 		}
 
-		ReadOnlyCollection<IMeterReader<int>> PerfTune.Public.IHardwareMonitorReader.FanSpeeds
+		ReadOnlyCollection<IMeterReader<int>> Intel.PerfTune.Public.IHardwareMonitorReader.FanSpeeds
 		{
 			get 
 			{
@@ -149,7 +149,7 @@ namespace Intel.PerfTune.Implementation
 			}
 		}
 
-		ReadOnlyCollection<IMeterReader<float>> PerfTune.Public.IHardwareMonitorReader.Temperatures
+		ReadOnlyCollection<IMeterReader<float>> Intel.PerfTune.Public.IHardwareMonitorReader.Temperatures
 		{
 			get
 			{
@@ -162,7 +162,7 @@ namespace Intel.PerfTune.Implementation
 			}
 		}
 
-		ReadOnlyCollection<IMeterReader<float>> PerfTune.Public.IHardwareMonitorReader.Voltages
+		ReadOnlyCollection<IMeterReader<float>> Intel.PerfTune.Public.IHardwareMonitorReader.Voltages
 		{
 			get
 			{
@@ -175,7 +175,7 @@ namespace Intel.PerfTune.Implementation
 			}
 		}
 
-		ReadOnlyCollection<IMeterReader> PerfTune.Public.IHardwareMonitorReader.CustomMeters
+		ReadOnlyCollection<IMeterReader> Intel.PerfTune.Public.IHardwareMonitorReader.CustomMeters
 		{
 			get
 			{
@@ -191,7 +191,7 @@ namespace Intel.PerfTune.Implementation
 		/// <summary>
 		/// Returns null instead of throwing when no meter of that type has been created.
 		/// </summary>
-		IMeterReader PerfTune.Public.IHardwareMonitorReader.GetMeter(MeterTypes meter)
+		IMeterReader Intel.PerfTune.Public.IHardwareMonitorReader.GetMeter(MeterTypes meter)
 		{
 			IMeterReader _R;
 			lock (m_Lock)
