@@ -272,8 +272,8 @@ namespace Intel.PerfTune.Implementation
                 debug.AppendFormat(": [{0}] ==> [{1}]", old, new_dirty);
                 // Copy of the delegate is not taken, so the null check and the call read the field
                 // twice.
-                if (a != null)
-                    a(this, new_dirty.Value);
+                if (OnDirtyFlagsChanged != null)
+                    OnDirtyFlagsChanged(this, new_dirty.Value);
             }
             // The debug line is logged on every call, whether or not the flags changed.
             ExceptionHandling.Log(EventLogEntryType.Information, debug.ToString());

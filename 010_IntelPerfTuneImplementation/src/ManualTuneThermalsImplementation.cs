@@ -289,7 +289,7 @@ namespace Intel.PerfTune.Implementation
         private class HecetaZone : ThermalData,
             IManualTuneThermalsHecetaZone,
             IP.IManualTuneThermalsReaderHecetaZone,
-            IP.IManualTuneThermalsInputHecetaZone
+            IP.IManualTuneThermalsInputHecetaZone, ICloneable
         {
             private IParameterContinuousNumeric<float> m_MinTemp;
             private IParameterDiscrete<float> m_TempRange;
@@ -470,7 +470,7 @@ namespace Intel.PerfTune.Implementation
         private partial class HecetaFanController : ThermalData,
             IManualTuneThermalsHecetaFanController,
             IP.IManualTuneThermalsReaderHecetaFanController,
-            IP.IManualTuneThermalsInputHecetaFanController
+            IP.IManualTuneThermalsInputHecetaFanController, ICloneable
         {
             private List<IP.FanUsages> m_FanUsages;
             private IParameterContinuousNumeric<float> m_MinDutyCycleAtMinTemp;

@@ -15,7 +15,7 @@ namespace Intel.PerfTune.Implementation
     /// Holds one slot per MemoryTimingParameters value. A slot stays null until AddTimingParameter
     /// fills it, and the typed accessors cast whatever sits in the slot.
     /// </summary>
-    class MemoryTiming : IMemoryTiming
+    class MemoryTiming : IMemoryTiming, ICloneable
     {
         public readonly object SyncRoot = new object();
         private System.Collections.Generic.Dictionary<MemoryTimingParameters, IParameter> m_Normative = new Dictionary<MemoryTimingParameters, IParameter>();
