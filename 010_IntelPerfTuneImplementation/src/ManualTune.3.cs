@@ -8,7 +8,6 @@ namespace Intel.PerfTune.Implementation
 
     using Intel.GenericParameters.FullControl;
     using Intel.GenericParameters.Implementation;
-    using Intel.GenericParameters.Implementation.UI;
     using Intel.GenericParameters.ReadOnly;
     using Intel.PerfTune.FullControl;
     using Intel.PerfTune.Public;

@@ -10,7 +10,6 @@ using Intel.PerfTune.FullControl;
 using Intel.GenericParameters.FullControl;
 using Intel.GenericParameters.Input;
 using Intel.GenericParameters.ReadOnly;
-using Intel.GenericParameters.Boxed;
 
 namespace Intel.PerfTune.Implementation
 {

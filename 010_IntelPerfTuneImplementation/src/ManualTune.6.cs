@@ -8,7 +8,6 @@ namespace Intel.PerfTune.Implementation
     using System.Linq;
     using Intel.Utilities;
     using GenericParametersFullControl = Intel.GenericParameters.FullControl;
-    using GenericParametersInputOnly = Intel.GenericParameters.InputOnly;
     using GenericParametersReadOnly = Intel.GenericParameters.ReadOnly;
 
     partial class ManualTune : IManualTune

@@ -5,9 +5,7 @@ using Intel.PerfTune.Public;
 using Intel.GenericParameters.FullControl;
 using Intel.GenericParameters.Implementation;
 using Intel.GenericParameters.Input;
-using Intel.GenericParameters.Input.Implementation;
 using Intel.GenericParameters.ReadOnly;
-using Intel.GenericParameters.ReadOnly.Implementation;
 using System.Collections.ObjectModel;
 
 namespace Intel.PerfTune.Implementation

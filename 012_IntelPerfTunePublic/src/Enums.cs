@@ -7,6 +7,7 @@ namespace Intel.PerfTune.Public
         Quiet = 0,
         Normal = 1,
         NoLimitPerformance = 2,
+        Typical = Normal,
     }
 
     public enum ApplicationTargets : int
@@ -14,6 +15,7 @@ namespace Intel.PerfTune.Public
         Multimedia = 0,
         Gaming = 1,
         Balanced = 2,
+        Mixed = Balanced,
     }
 
     public enum AutoTuneLogEntryTypes : int
@@ -93,6 +95,15 @@ namespace Intel.PerfTune.Public
         Gfx = 11,
         VXR = 12,
         IMCIO = 13,
+        Uncore = UNCORE,
+        Processor = CPU,
+        Chipset = MCH,
+        Cpu = CPU,
+        Iqpi = QPI,
+        Mem = Memory,
+        System = IOH,
+        Ich = ICH,
+        Mch = MCH,
     }
 
     public enum CoolableComponents : int
@@ -123,6 +134,7 @@ namespace Intel.PerfTune.Public
         HeatsinkOnly = 0,
         HeatsinkWithFan = 1,
         LiquidCooling = 2,
+        PassiveCooling = HeatsinkOnly,
     }
 
     /// <summary>
@@ -222,6 +234,19 @@ namespace Intel.PerfTune.Public
         tRTP = 10,
         tFAW = 11,
         tRC = 12,
+        Tcas = tCL,
+        Trc = tRC,
+        Tras = tRASmin,
+        Trp = tRP,
+        Trcd = tRCD,
+        Twr = tWR,
+        Trfc = tRFC,
+        Trrd = tRRD,
+        Twtr = tWTR,
+        Trtp = tRTP,
+        Tfaw = tFAW,
+        Trtw = 13,
+        TaveRefresh = 14,
     }
 
     public enum MemoryModes : int
@@ -416,6 +441,9 @@ namespace Intel.PerfTune.Public
         WithinSpec = 1,
         BeyondSpec = 2,
         WayBeyondSpec = 3,
+        ProcessorSpec = WithinSpec,
+        VendorSpec = BeyondSpec,
+        Extreme = WayBeyondSpec,
     }
 
     /// <summary>
