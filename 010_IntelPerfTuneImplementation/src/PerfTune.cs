@@ -86,7 +86,7 @@ namespace Intel.PerfTune.Implementation {
         }
 
         IPerfTuneStatistics IPerfTune.Statistics {
-            get { throw new Exception("The method or operation is not implemented."); }
+            get { return m_Statistics; }
         }
 
         IHardwareMonitor IPerfTune.HardwareMonitor {
@@ -101,6 +101,11 @@ namespace Intel.PerfTune.Implementation {
         /// </summary>
         void IPerfTune.FinishedInitialization() {
             m_ProposedManualTuningState.CheckInitialization();
+            // The server has set the watchdog recovery flag by now: it marks a start after an
+            // improper shutdown.
+            if (true.Equals(((IManualTuneReader)m_ProposedManualTuningState).Properties["WDTRecover"])) {
+                m_Statistics.LastImproperShutdown.Value = DateTime.Now;
+            }
         }
         #endregion
         #endregion
@@ -138,6 +143,7 @@ namespace Intel.PerfTune.Implementation {
 
         #region Server notification of AutoTune and other progress
         AutoTuningProgress m_AutoTuneProgress = new AutoTuningProgress();
+        PerfTuneStatistics m_Statistics = new PerfTuneStatistics();
 
         /// <summary>
         /// The old progress is compared with the new one before it is replaced. This ensures the
@@ -149,6 +155,9 @@ namespace Intel.PerfTune.Implementation {
             lock (m_Lock) {
                 notify_transition = m_AutoTuneProgress.InProgress != progress.InProgress;
                 m_AutoTuneProgress = progress;
+                if (notify_transition && !progress.InProgress) {
+                    m_Statistics.AutoTuningFinished(progress, ((IAutoTune)m_ProposedAutoTune).TuningTarget);
+                }
                 // Handlers run while the lock is held, so a handler that blocks stalls start/stop
                 // requests and other progress updates.
                 if (OnAutoTuningProgress != null) {
@@ -175,11 +184,8 @@ namespace Intel.PerfTune.Implementation {
             get { return m_ProposedManualTuningState; }
         }
 
-        /// <summary>
-        /// Readers always get null here and must handle it.
-        /// </summary>
         IPerfTuneReaderStatistics IPerfTuneReader.Statistics {
-            get { return null; }
+            get { return m_Statistics; }
         }
 
         IHardwareMonitorReader IPerfTuneReader.HardwareMonitor {
