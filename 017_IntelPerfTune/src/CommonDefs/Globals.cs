@@ -20,6 +20,31 @@ namespace Intel.PerfTune.CommonDefs
         ErrorSending = 1,
         ErrorResponse = 2,
         ErrorUnexpected = 4,
+        /// <summary>
+        /// The handlers check the internal state of a transaction and of the virtual devices.
+        /// </summary>
+        InternalChecksum = 8,
+        FunctionalVirtualDevice = 16,
+        // The other vocabularies name the same bits.
+        ErrorNone = NoError,
+        NoErrors = NoError,
+        None = NoError,
+        noError = NoError,
+        Success = NoError,
+        SUCCESS = NoError,
+        DeviceNotAvailable = ErrorSending,
+        ErrorDeviceUnavailable = ErrorSending,
+        DeviceNotReady = ErrorSending,
+        ERROR_DEVICE_NOT_READY = ErrorSending,
+        DeviceCommunication = ErrorSending,
+        DeviceRejectedMessage = ErrorResponse,
+        ERROR_DEVICE_CONTROL = ErrorResponse,
+        ErrorComponent = ErrorResponse,
+        HardwareException = ErrorResponse,
+        Unknown = ErrorUnexpected,
+        ErrorUnknown = ErrorUnexpected,
+        ERROR_UNEXPECTED = ErrorUnexpected,
+        GeneralErrorException = ErrorUnexpected,
     }
 
     /// <summary>
