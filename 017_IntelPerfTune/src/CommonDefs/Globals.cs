@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics.CodeAnalysis;
 
@@ -58,4 +59,11 @@ namespace Intel.PerfTune.CommonDefs
     /// </summary>
     /// <param name="reboot_requested">Specifies if the stop had to reboot the system, it is taken from the stop response property</param>
     public delegate void DelegateAutoTuneStopped(bool reboot_requested, bool? done_auto_tuning);
+
+    /// <summary>
+    /// Delegate that receives the errors of an apply or commit that no caller waits for
+    /// </summary>
+    /// <param name="sender">The handler that got the errors</param>
+    /// <param name="errors">The errors of the response</param>
+    public delegate void DelegateUnhandledErrors(object sender, List<Exception> errors);
 }

@@ -17,7 +17,7 @@ namespace Intel.PerfTune.CommonDefs
         /// <summary>
         /// This convenience overload never logs a missing translation.
         /// </summary>
-        public static string GetLocalizedItemIdString(ItemId item_id)
+        public static string GetLocalizedItemIdString(this ItemId item_id)
         {
             return GetLocalizedItemIdString(item_id, false);
         }

@@ -917,6 +917,25 @@ High = 1,
 Normal,
 Low,
 }
+/// <summary>
+/// Identifies an event sent through the virtual devices; EventIdGenerator numbers them from 1.
+/// </summary>
+public enum EventId : long
+{
+}
+public static class PerfTuneServerUtilities
+{
+/// <summary>
+/// Ids of the BIOS setting devices that describe the voltage monitors of the Heceta chip. They lie
+/// above the ids of BiosImplementationType, which name the other BIOS setting devices.
+/// </summary>
+public enum DEVICE_ID : byte
+{
+HarleyCPU = 0xF0,
+HarleyDDR = 0xF1,
+LGYHarley = 0xF2,
+}
+}
 public static class ServerPathUtility
 {
 /// <summary>

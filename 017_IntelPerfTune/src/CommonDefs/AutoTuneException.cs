@@ -1,0 +1,14 @@
+using System;
+
+namespace Intel.PerfTune.CommonDefs
+{
+    /// <summary>
+    /// An exception that is generated when auto tuning cannot go on.
+    /// </summary>
+    public class AutoTuneException : Exception
+    {
+        public AutoTuneException(string message) : base(message)
+        {
+        }
+    }
+}
