@@ -4,13 +4,10 @@ using System.Collections.ObjectModel;
 using Intel.GenericParameters.FullControl;
 using Intel.GenericParameters.Implementation;
 using Intel.GenericParameters.Input;
-using Intel.GenericParameters.Input.Implementation;
 using Intel.GenericParameters.ReadOnly;
-using Intel.GenericParameters.ReadOnly.Implementation;
 using Intel.PerfTune.FullControl;
 using Intel.PerfTune.Public;
 using Intel.PerfTune.Profile;
-using Intel.PerfTune.Utilities;
 using System.Collections;
  
 namespace Intel.PerfTune.Implementation
