@@ -47,6 +47,10 @@ namespace Intel.PerfTune.Config
             Thermals_TempMonitor_QstAbsolute_RangeMax,
             Thermals_TempInputRelativeHecetaRangeMax,
             Thermals_TempInputAbsoluteHecetaRangeMax,
+
+            // Bounds of one fan controller's duty cycle, as ManualTuneConfig.FanControllerLimits keys them
+            Min,
+            Max,
         }
     }
 
