@@ -8,7 +8,6 @@ using Intel.GenericParameters.ReadOnly;
 using Intel.PerfTune.FullControl;
 using Intel.PerfTune.Public;
 using Intel.PerfTune.Profile;
-using Intel.PerfTune.Utilities;
 using System.Collections;
  
 namespace Intel.PerfTune.Implementation

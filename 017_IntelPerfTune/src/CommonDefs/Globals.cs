@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics.CodeAnalysis;
 
@@ -20,6 +21,31 @@ namespace Intel.PerfTune.CommonDefs
         ErrorSending = 1,
         ErrorResponse = 2,
         ErrorUnexpected = 4,
+        /// <summary>
+        /// The handlers check the internal state of a transaction and of the virtual devices.
+        /// </summary>
+        InternalChecksum = 8,
+        FunctionalVirtualDevice = 16,
+        // The other vocabularies name the same bits.
+        ErrorNone = NoError,
+        NoErrors = NoError,
+        None = NoError,
+        noError = NoError,
+        Success = NoError,
+        SUCCESS = NoError,
+        DeviceNotAvailable = ErrorSending,
+        ErrorDeviceUnavailable = ErrorSending,
+        DeviceNotReady = ErrorSending,
+        ERROR_DEVICE_NOT_READY = ErrorSending,
+        DeviceCommunication = ErrorSending,
+        DeviceRejectedMessage = ErrorResponse,
+        ERROR_DEVICE_CONTROL = ErrorResponse,
+        ErrorComponent = ErrorResponse,
+        HardwareException = ErrorResponse,
+        Unknown = ErrorUnexpected,
+        ErrorUnknown = ErrorUnexpected,
+        ERROR_UNEXPECTED = ErrorUnexpected,
+        GeneralErrorException = ErrorUnexpected,
     }
 
     /// <summary>
@@ -33,4 +59,11 @@ namespace Intel.PerfTune.CommonDefs
     /// </summary>
     /// <param name="reboot_requested">Specifies if the stop had to reboot the system, it is taken from the stop response property</param>
     public delegate void DelegateAutoTuneStopped(bool reboot_requested, bool? done_auto_tuning);
+
+    /// <summary>
+    /// Delegate that receives the errors of an apply or commit that no caller waits for
+    /// </summary>
+    /// <param name="sender">The handler that got the errors</param>
+    /// <param name="errors">The errors of the response</param>
+    public delegate void DelegateUnhandledErrors(object sender, List<Exception> errors);
 }
