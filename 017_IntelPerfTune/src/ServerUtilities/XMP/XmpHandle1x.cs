@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Globalization;
 
 using Intel.PerfTune.Public;
-using Intel.PerfTune.Utilities;
 using Intel.PerfTune.FullControl;
 
 namespace Intel.PerfTune.ServerUtilities.XMP

@@ -249,7 +249,7 @@ namespace Intel.PerfTune.ServerUtilities.XMP
                 foreach (KeyValuePair<XmpSelection, IBindableXmpProfile> entry in m_profiles) {
                      // Manual tune gets unbound clones; the bound originals stay private to this
                      // class.
-                     retProfs.Add(entry.Key, entry.Value.Clone(false));
+                     retProfs.Add(entry.Key, (IXmpProfile)entry.Value.Clone(false));
                 }
             }
              
