@@ -7,7 +7,6 @@ namespace Intel.PerfTune.Public
         Quiet = 0,
         Normal = 1,
         NoLimitPerformance = 2,
-        Typical = Normal,
     }
 
     public enum ApplicationTargets : int
@@ -15,7 +14,6 @@ namespace Intel.PerfTune.Public
         Multimedia = 0,
         Gaming = 1,
         Balanced = 2,
-        Mixed = Balanced,
     }
 
     public enum AutoTuneLogEntryTypes : int
@@ -95,15 +93,6 @@ namespace Intel.PerfTune.Public
         Gfx = 11,
         VXR = 12,
         IMCIO = 13,
-        Uncore = UNCORE,
-        Processor = CPU,
-        Chipset = MCH,
-        Cpu = CPU,
-        Iqpi = QPI,
-        Mem = Memory,
-        System = IOH,
-        Ich = ICH,
-        Mch = MCH,
     }
 
     public enum CoolableComponents : int
@@ -134,7 +123,6 @@ namespace Intel.PerfTune.Public
         HeatsinkOnly = 0,
         HeatsinkWithFan = 1,
         LiquidCooling = 2,
-        PassiveCooling = HeatsinkOnly,
     }
 
     /// <summary>
@@ -234,19 +222,6 @@ namespace Intel.PerfTune.Public
         tRTP = 10,
         tFAW = 11,
         tRC = 12,
-        Tcas = tCL,
-        Trc = tRC,
-        Tras = tRASmin,
-        Trp = tRP,
-        Trcd = tRCD,
-        Twr = tWR,
-        Trfc = tRFC,
-        Trrd = tRRD,
-        Twtr = tWTR,
-        Trtp = tRTP,
-        Tfaw = tFAW,
-        Trtw = 13,
-        TaveRefresh = 14,
     }
 
     public enum MemoryModes : int
@@ -441,9 +416,6 @@ namespace Intel.PerfTune.Public
         WithinSpec = 1,
         BeyondSpec = 2,
         WayBeyondSpec = 3,
-        ProcessorSpec = WithinSpec,
-        VendorSpec = BeyondSpec,
-        Extreme = WayBeyondSpec,
     }
 
     /// <summary>

@@ -10,7 +10,7 @@ namespace Intel.GenericParameters.Implementation
     /// A parameter that accepts values from Minimum to Maximum, both included, as made by
     /// ParameterFactory.CreateContinuousNumeric.
     /// </summary>
-    internal class ContinuousNumericParameter<T> : Parameter<T>, IParameterContinuousNumeric<T>
+    public class ContinuousNumericParameter<T> : Parameter<T>, IParameterContinuousNumeric<T>
         where T : IComparable
     {
         T m_Minimum;
@@ -18,7 +18,7 @@ namespace Intel.GenericParameters.Implementation
         DelegatePropertyChanged<IParameterReaderContinuousNumeric, IComparable> m_OnMinimumChangedBoxed;
         DelegatePropertyChanged<IParameterReaderContinuousNumeric, IComparable> m_OnMaximumChangedBoxed;
 
-        internal ContinuousNumericParameter(T initial_value, T minimum, T maximum)
+        protected internal ContinuousNumericParameter(T initial_value, T minimum, T maximum)
             : base(initial_value)
         {
             m_Minimum = minimum;

@@ -14,7 +14,7 @@ namespace Intel.GenericParameters.Implementation
     /// Every property raises its change events once per change, generic event first, and not at
     /// all when the written value equals the old one.
     /// </summary>
-    internal class Parameter<T> : IParameter<T>, IParameterProposedValue
+    public class Parameter<T> : IParameter<T>, IParameterProposedValue
         where T : IComparable
     {
         #region Private members
@@ -29,7 +29,7 @@ namespace Intel.GenericParameters.Implementation
         /// Value and ProposedValue both start at initial_value; IsValueWritable starts false, so
         /// the owner has to open a parameter for input.
         /// </summary>
-        internal Parameter(T initial_value)
+        protected internal Parameter(T initial_value)
         {
             m_Value = initial_value;
             m_ProposedValue = initial_value;
