@@ -28,7 +28,7 @@ namespace Intel.PerfTune.Implementation
             {
                 // Callers must check for null before use, because a disabled feature yields no
                 // parameter object at all rather than one holding a default.
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneBus_PcieFrequency]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.PcieFrequency]) { return null; }
 
                 return (_PcieFrequency);
             }
@@ -38,7 +38,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneBus_PciFrequency]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.PciFrequency]) { return null; }
 
                 return (_PciFrequency);
             }
@@ -118,7 +118,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneMemoryBasics_MemoryMultiplier]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.MemoryMultiplier]) { return null; }
 
                 return (_MemoryMultiplier);
             }
@@ -148,7 +148,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneMemoryBasics_MemoryFrequencyMhz]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.MemoryFrequencyMhz]) { return null; }
 
                 return (_MemoryFrequency);
             }
@@ -158,7 +158,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneMemoryBasics_ReferenceFrequencyMhz]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.ReferenceFrequencyMhz]) { return null; }
 
                 return (_ReferenceFrequency);
             }
@@ -168,7 +168,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneMemoryBasics_MemoryVoltage]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.MemoryVoltage]) { return null; }
 
                 return (_MemoryVoltage);
             }
@@ -182,7 +182,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneMemoryBasics_MemoryMultiplier]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.MemoryMultiplier]) { return null; }
 
                 return (_MemoryMultiplier);
             }
@@ -208,7 +208,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneMemoryBasics_MemoryFrequencyMhz]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.MemoryFrequencyMhz]) { return null; }
 
                 return (_MemoryFrequency);
             }
@@ -218,7 +218,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneMemoryBasics_ReferenceFrequencyMhz]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.ReferenceFrequencyMhz]) { return null; }
 
                 return (_ReferenceFrequency);
             }
@@ -228,7 +228,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneMemoryBasics_MemoryVoltage]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.MemoryVoltage]) { return null; }
 
                 return (_MemoryVoltage);
             }
@@ -238,7 +238,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneMemoryBasics_MemoryMultiplier]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.MemoryMultiplier]) { return null; }
 
                 return (_MemoryMultiplier);
             }
@@ -307,7 +307,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneMemoryBasics_MemoryFrequencyMhz]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.MemoryFrequencyMhz]) { return null; }
 
                 return (_MemoryFrequency);
             }
@@ -317,7 +317,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneMemoryBasics_ReferenceFrequencyMhz]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.ReferenceFrequencyMhz]) { return null; }
 
                 return (_ReferenceFrequency);
             }
@@ -327,7 +327,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneMemoryBasics_MemoryVoltage]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.MemoryVoltage]) { return null; }
 
                 return (_MemoryVoltage);
             }
@@ -526,7 +526,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_TurboModeEnable]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.TurboModeEnable]) { return null; }
                 return _TurboModeEnable;
             }
         }
@@ -535,7 +535,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_TurboCurrentMax]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.TurboCurrentMax]) { return null; }
                 return _TurboCurrentMax;
             }
         }
@@ -544,7 +544,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_TurboPowerMax]) { return null;  }
+                if (m_DisabledFeatures[ManualTuneFeatures.TurboPowerMax]) { return null;  }
                 return _TurboPowerMax;
             }
         }
@@ -553,7 +553,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_TurboCurrentLimiter]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.TurboCurrentLimiter]) { return null; }
                 return _TurboCurrentLimiter;
             }
         }
@@ -566,7 +566,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_OneCoreMaxTurboRatio]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.OneCoreMaxTurboRatio]) { return null; }
                 return _OneCoreMaxTurboRatio;
             }
         }
@@ -575,7 +575,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_TwoCoreMaxTurboRatio]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.TwoCoreMaxTurboRatio]) { return null; }
                 return _TwoCoreMaxTurboRatio;
             }
         }
@@ -584,7 +584,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_ThreeCoreMaxTurboRatio]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.ThreeCoreMaxTurboRatio]) { return null; }
                 return _ThreeCoreMaxTurboRatio;
             }
         }
@@ -593,7 +593,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_FourCoreMaxTurboRatio]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.FourCoreMaxTurboRatio]) { return null; }
                 return _FourCoreMaxTurboRatio;
             }
         }
@@ -602,7 +602,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_UncoreVoltage]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.UncoreVoltage]) { return null; }
                 return _UncoreVoltage;
             }
         }
@@ -611,7 +611,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_QpiVoltage]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.QpiVoltage]) { return null; }
                 return _QpiVoltage;
             }
         }
@@ -620,7 +620,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_IohVoltage]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.IohVoltage]) { return null; }
                 return _IohVoltage;
             }
         }
@@ -629,7 +629,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_PllSwitch]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.PllSwitch]) { return null; }
                 return _PllSwitch;
             }
         }
@@ -638,7 +638,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_QpiMultiplier]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.QpiMultiplier]) { return null; }
                 return _QpiMultiplier;
             }
         }
@@ -647,7 +647,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_UncoreMultiplier]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.UncoreMultiplier]) { return null; }
                 return _UncoreMultiplier;
             }
         }
@@ -655,7 +655,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_Multiplier]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.Multiplier]) { return null; }
                 return _Multiplier;
             }
         }
@@ -664,7 +664,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_HostClockFrequency]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.HostClockFrequency]) { return null; }
                 return _HostClockFrequency;
             }
         }
@@ -673,7 +673,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_CpuVoltage]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.CpuVoltage]) { return null; }
                 return _CpuVoltage;
             }
         }
@@ -682,7 +682,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_FsbVoltage]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.FsbVoltage]) { return null; }
                 return _FsbVoltage;
             }
         }
@@ -691,7 +691,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_MchVoltage]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.MchVoltage]) { return null; }
                 return _MchVoltage;
             }
         }
@@ -700,7 +700,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_IchVoltage]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.IchVoltage]) { return null; }
                 return _IchVoltage;
             }
         }
@@ -709,7 +709,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_PchVoltage]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.PchVoltage]) { return null; }
                 return _PchVoltage;
             }
         }
@@ -718,7 +718,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_EISTEnable]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.EISTEnable]) { return null; }
                 return _EISTEnable;
             }
         }
@@ -731,7 +731,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_TurboModeEnable]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.TurboModeEnable]) { return null; }
                 return _TurboModeEnable;
             }
         }
@@ -740,7 +740,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_TurboCurrentMax]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.TurboCurrentMax]) { return null; }
                 return _TurboCurrentMax;
             }
         }
@@ -749,7 +749,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_TurboPowerMax]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.TurboPowerMax]) { return null; }
                 return _TurboPowerMax;
             }
         }
@@ -758,7 +758,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_TurboCurrentLimiter]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.TurboCurrentLimiter]) { return null; }
                 return _TurboCurrentLimiter;
             }
         }
@@ -767,7 +767,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_OneCoreMaxTurboRatio]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.OneCoreMaxTurboRatio]) { return null; }
                 return _OneCoreMaxTurboRatio;
             }
         }
@@ -776,7 +776,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_TwoCoreMaxTurboRatio]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.TwoCoreMaxTurboRatio]) { return null; }
                 return _TwoCoreMaxTurboRatio;
             }
         }
@@ -785,7 +785,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_ThreeCoreMaxTurboRatio]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.ThreeCoreMaxTurboRatio]) { return null; }
                 return _ThreeCoreMaxTurboRatio;
             }
         }
@@ -794,7 +794,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_FourCoreMaxTurboRatio]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.FourCoreMaxTurboRatio]) { return null; }
                 return _FourCoreMaxTurboRatio;
             }
         }
@@ -803,7 +803,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_UncoreVoltage]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.UncoreVoltage]) { return null; }
                 return _UncoreVoltage;
             }
         }
@@ -812,7 +812,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_QpiVoltage]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.QpiVoltage]) { return null; }
                 return _QpiVoltage;
             }
         }
@@ -821,7 +821,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_IohVoltage]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.IohVoltage]) { return null; }
                 return _IohVoltage;
             }
         }
@@ -830,7 +830,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_PllSwitch]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.PllSwitch]) { return null; }
                 return _PllSwitch;
             }
         }
@@ -839,7 +839,7 @@ namespace Intel.PerfTune.Implementation
         {
             get
             {
-                if (m_DisabledFeatures[ManualTuneFeatures.IManualTuneProcessor_QpiMultiplier]) { return null; }
+                if (m_DisabledFeatures[ManualTuneFeatures.QpiMultiplier]) { return null; }
                 return _QpiMultiplier;
             }
         }

@@ -143,8 +143,8 @@ namespace Intel.PerfTune.Implementation
             _EnforceInputHandled(ManualTuneFeatures.PchVoltage, _PchVoltage, true, "IManualTuneProcessor.PchVoltage");
             _EnforceInputHandled(ManualTuneFeatures.EISTEnable, _EISTEnable, true, "IManualtuneProcessor.EISTEnable");
             
-            _EnforceInputHandled(ManualTuneFeatures.ReferenceFrequency, _ReferenceFrequency, true, "IManualTuneMemoryBasics.ReferenceFrequencyMhz");
-            _EnforceInputHandled(ManualTuneFeatures.MemoryFrequency, _MemoryFrequency, true, "IManualTuneMemoryBasics.MemoryFrequencyMhz");
+            _EnforceInputHandled(ManualTuneFeatures.ReferenceFrequencyMhz, _ReferenceFrequency, true, "IManualTuneMemoryBasics.ReferenceFrequencyMhz");
+            _EnforceInputHandled(ManualTuneFeatures.MemoryFrequencyMhz, _MemoryFrequency, true, "IManualTuneMemoryBasics.MemoryFrequencyMhz");
 
             // Each memory stick goes through its own overload, which takes no feature argument.
             foreach (IMemoryStick ms in _MemorySticks)
@@ -153,7 +153,7 @@ namespace Intel.PerfTune.Implementation
             }
 
             _EnforceInputHandled(ManualTuneFeatures.MemoryVoltage, _MemoryVoltage, true, "IManualTuneMemoryBasics.MemoryVoltage");
-            _EnforceInputHandled(ManualTuneFeatures.MemoryFrequency, _MemoryFrequency, true, "IManualTuneMemoryBasics.MemoryFrequencyMhz");
+            _EnforceInputHandled(ManualTuneFeatures.MemoryFrequencyMhz, _MemoryFrequency, true, "IManualTuneMemoryBasics.MemoryFrequencyMhz");
             _EnforceInputHandled(_SystemMemoryTiming, true, "IManualTuneMemoryTiming.SystemMemoryTiming");
 
             _EnforceInputHandled(ManualTuneFeatures.PcieFrequency, _PcieFrequency, true, "IManualTuneBus.PcieFrequency");

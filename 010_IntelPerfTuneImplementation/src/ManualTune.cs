@@ -50,8 +50,8 @@ namespace Intel.PerfTune.Implementation
         IParameterDiscrete<float> _PchVoltage { get { return (IParameterDiscrete<float>)m_CloneableInterfaces[ManualTuneFeatures.PchVoltage]; } }
         IParameterDiscrete<bool> _EISTEnable { get { return (IParameterDiscrete<bool>)m_CloneableInterfaces[ManualTuneFeatures.EISTEnable]; } }
         IParameterDiscrete<float> _MemoryMultiplier { get { return (IParameterDiscrete<float>)m_CloneableInterfaces[ManualTuneFeatures.MemoryMultiplier]; } }
-        IParameterDiscrete<float> _MemoryFrequency { get { return (IParameterDiscrete<float>)m_CloneableInterfaces[ManualTuneFeatures.MemoryFrequency]; } }
-        IParameterDiscrete<float> _ReferenceFrequency { get { return (IParameterDiscrete<float>)m_CloneableInterfaces[ManualTuneFeatures.ReferenceFrequency]; } }
+        IParameterDiscrete<float> _MemoryFrequency { get { return (IParameterDiscrete<float>)m_CloneableInterfaces[ManualTuneFeatures.MemoryFrequencyMhz]; } }
+        IParameterDiscrete<float> _ReferenceFrequency { get { return (IParameterDiscrete<float>)m_CloneableInterfaces[ManualTuneFeatures.ReferenceFrequencyMhz]; } }
         IParameterDiscrete<float> _MemoryVoltage { get { return (IParameterDiscrete<float>)m_CloneableInterfaces[ManualTuneFeatures.MemoryVoltage]; } }
         IMemoryTiming _SystemMemoryTiming { get { return (IMemoryTiming)m_CloneableInterfaces[_ImpliedFeatures.SystemMemoryTiming]; } }
         IParameterDiscrete<MemoryModes> _MemoryMode { get { return (IParameterDiscrete<MemoryModes>) m_CloneableInterfaces[_ImpliedFeatures.MemoryMode]; } }

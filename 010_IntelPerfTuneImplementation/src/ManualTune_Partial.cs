@@ -79,8 +79,8 @@ namespace Intel.PerfTune.Implementation
             m_CloneableInterfaces.Add(ManualTuneFeatures.PchVoltage, ParameterFactory.CreateDiscrete<float>(0f, null));
             m_CloneableInterfaces.Add(ManualTuneFeatures.EISTEnable, ParameterFactory.CreateDiscrete<bool>(false, null));
             m_CloneableInterfaces.Add(ManualTuneFeatures.MemoryMultiplier, ParameterFactory.CreateDiscrete<float>(0f, null));
-            m_CloneableInterfaces.Add(ManualTuneFeatures.MemoryFrequency, ParameterFactory.CreateDiscrete<float>(0f, null));
-            m_CloneableInterfaces.Add(ManualTuneFeatures.ReferenceFrequency, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.MemoryFrequencyMhz, ParameterFactory.CreateDiscrete<float>(0f, null));
+            m_CloneableInterfaces.Add(ManualTuneFeatures.ReferenceFrequencyMhz, ParameterFactory.CreateDiscrete<float>(0f, null));
             m_CloneableInterfaces.Add(ManualTuneFeatures.MemoryVoltage, ParameterFactory.CreateDiscrete<float>(0f, null));
             m_CloneableInterfaces.Add(ManualTuneFeatures.PcieFrequency, ParameterFactory.CreateDiscrete<float>(0f, null));
             m_CloneableInterfaces.Add(ManualTuneFeatures.PciFrequency, ParameterFactory.CreateDiscrete<float>(0f, null));
