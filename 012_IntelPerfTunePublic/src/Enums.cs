@@ -165,6 +165,9 @@ namespace Intel.PerfTune.Public
         Single = CommitNeeded,
         Committed = CommitNeeded,
         Instruction = RebootNeeded,
+        ProposedValues = ApplyNeeded,
+        StartingValues = CommitNeeded,
+        RestartPC = RebootNeeded,
     }
 
     /// <summary>
@@ -183,6 +186,13 @@ namespace Intel.PerfTune.Public
         ServerOutOfRange_XtuServiceShutdown = ServerStopping,
         AT_RebootRequested = AutoTuneReboot,
         MT_RebootRequested = ManualTuneReboot,
+        ServerAutoStopped = ServerStopping,
+        ServerIsTakenOver = PreferredClient,
+        ServerError = ServerDisappeared,
+        ConnectionError = ServerDisappeared,
+        // Either reboot ends the session with the reboot notice.
+        ServerSystemReboot = AutoTuneReboot,
+        ServerSystemShutdown = ManualTuneReboot,
     }
 
     public enum FanUsages : byte
