@@ -52,11 +52,12 @@ namespace StressTestWrapper
                 string x = null;
                 try
                 {
-                    // CodeBase is a URI, so the directory comes back prefixed with "file:\" and
-                    // that prefix is stripped after combining.
+                    // CodeBase is a URI, so the directory comes back prefixed with "file:\" (on
+                    // Unix "file:") and that prefix is stripped after combining.
                     x = Path.GetDirectoryName( Assembly.GetExecutingAssembly().GetName().CodeBase );
                     x = Path.Combine( x, STRESSTEST_FILENAME );
                     x = x.Replace( "file:\\", "" );
+                    x = x.Replace( "file:", "" );
                 }
                 catch
                 {
