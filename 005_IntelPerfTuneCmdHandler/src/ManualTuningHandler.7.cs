@@ -509,8 +509,8 @@ namespace Intel.PerfTune.CmdHandler
 						}
 						if (m_InitializedSettings.ContainsKey (ItemId.QpiMultiplier) && m_InitializedSettings.ContainsKey (ItemId.HostClockFrequencyMhz))
 						{
-							m_ManualTune.EnableFeature (SummaryFeatures.QPISpeed, true);
-							_AssignSummaryIdString (m_ManualTune.Summary.QPISpeed, SummaryFeatures.QPISpeed);
+							m_ManualTune.EnableFeature (SummaryFeatures.QpiSpeed, true);
+							_AssignSummaryIdString (m_ManualTune.Summary.QPISpeed, SummaryFeatures.QpiSpeed);
 							m_ManualTune.AddSummaryInfo<float> (m_ManualTune.Summary.QPISpeed, false);
 						}
 						if (m_InitializedSettings.ContainsKey (ItemId.UncoreMultiplier) && m_InitializedSettings.ContainsKey (ItemId.HostClockFrequencyMhz))

@@ -1,3 +1,5 @@
+using Intel.PerfTune.Public;
+
 namespace Intel.PerfTune.FullControl
 {
     /// <summary>
@@ -140,40 +142,42 @@ namespace Intel.PerfTune.FullControl
     }
 
     /// <summary>
-    /// Features of automatic tuning; every feature starts disabled.
+    /// Features of automatic tuning; every feature starts disabled. The server enables some of
+    /// them under other names (the aliases below), and one feature per configurable voltage at
+    /// VoltageMaxOffset plus the voltage's ConfigurableVoltages value.
     /// </summary>
     public enum AutoTuneFeatures
     {
-        AcousticLimit,
-        AcousticsOptions,
         AllowReboots,
-        ApplicationTarget,
-        CPUTuning,
-        CPUVoltageLimit,
-        CaseFanOptions,
-        CaseFans,
-        ChipsetVoltageLimit,
-        ComponentCooling,
-        ComponentCoolingOptions,
-        CpuOptimization,
-        MemoryOptimization,
-        MemoryTuning,
-        MemoryVoltageLimit,
-        PCIETuning,
-        Reboot,
-        SpecLimit,
         TargetApp,
-        TuningTime,
+        CPUTuning,
+        MemoryTuning,
+        PCIETuning,
         TuningTimeOptions,
-        UncoreVoltageLimit,
         VoltageLimits,
-        VoltageLimits_ConfigurableVoltages_Cmd,
+        AcousticsOptions,
+        CaseFanOptions,
+        ComponentCoolingOptions,
+        VoltageLimits_ConfigurableVoltages_Normal,
         VoltageLimits_ConfigurableVoltages_Max,
         VoltageLimits_ConfigurableVoltages_Min,
-        VoltageLimits_ConfigurableVoltages_Normal,
+        VoltageLimits_ConfigurableVoltages_Cmd,
         VoltageLimits_ConfigurableVoltages_Reset,
         VoltageMaxOffset,
-        VoltageMaxPairedK,
+        VoltageMaxPairedK = VoltageMaxOffset + (int)ConfigurableVoltages.IMCIO,
+        CPUVoltageLimit = VoltageMaxOffset + (int)ConfigurableVoltages.CPU,
+        UncoreVoltageLimit = VoltageMaxOffset + (int)ConfigurableVoltages.FSB,
+        MemoryVoltageLimit = VoltageMaxOffset + (int)ConfigurableVoltages.Memory,
+        ChipsetVoltageLimit = VoltageMaxOffset + (int)ConfigurableVoltages.MCH,
+        Reboot = AllowReboots,
+        ApplicationTarget = TargetApp,
+        CpuOptimization = CPUTuning,
+        MemoryOptimization = MemoryTuning,
+        TuningTime = TuningTimeOptions,
+        SpecLimit = VoltageLimits,
+        AcousticLimit = AcousticsOptions,
+        CaseFans = CaseFanOptions,
+        ComponentCooling = ComponentCoolingOptions,
     }
 
     /// <summary>
@@ -189,7 +193,6 @@ namespace Intel.PerfTune.FullControl
         MaxTurboCpuSpeed,
         Multiplier,
         PcieFrequency,
-        QPISpeed,
         QpiSpeed,
         SystemBusSpeed,
         SystemMemoryMhz,
