@@ -146,7 +146,7 @@ namespace Intel.PerfTune.RemotingServer
 				throw new Exception("Caller does not have access to call this method or property.");
 		}
 
-		protected T _GetWrapper<T>(bool supports_input, T underlying)
+		protected T _GetWrapper<T>(bool supports_input, object underlying)
 			where T: class
 		{
 			_GeneralPreconditionTests(supports_input);
@@ -157,7 +157,7 @@ namespace Intel.PerfTune.RemotingServer
             return (T)m_UnderlyingToWrapper[underlying];
 		}
 
-		protected BaseMultiObjectWrapper _GetThis<T>(bool supports_input, T the_interface)
+		protected BaseMultiObjectWrapper _GetThis<T>(bool supports_input, object the_interface)
 			where T: class
 		{
 			_GeneralPreconditionTests(supports_input);

@@ -167,8 +167,11 @@ namespace Intel.PerfTune.RemotingServer
                 properties[PerfTuneChannelConfig.portName] = new StringBuilder().AppendFormat("{0}{1}{2}", PerfTuneChannelConfig.PortNameValue, PerfTuneChannelConfig.PortNameSeparator, properties[PerfTuneChannelConfig.name]).ToString();
                 properties[PerfTuneChannelConfig.typeFilterLevel] = PerfTuneChannelConfig.typeFilterLevelValue;
 
-                BinaryClientFormatterSinkProvider cprov = new BinaryClientFormatterSinkProvider(properties, null);
-                BinaryServerFormatterSinkProvider sprov = new BinaryServerFormatterSinkProvider(properties, null);
+                // The formatter sink providers get only the key they take; Mono's refuse the channel's keys.
+                ListDictionary formatter_properties = new ListDictionary();
+                formatter_properties[PerfTuneChannelConfig.typeFilterLevel] = PerfTuneChannelConfig.typeFilterLevelValue;
+                BinaryClientFormatterSinkProvider cprov = new BinaryClientFormatterSinkProvider(formatter_properties, null);
+                BinaryServerFormatterSinkProvider sprov = new BinaryServerFormatterSinkProvider(formatter_properties, null);
 
                 IpcChannel channel = new IpcChannel(properties, cprov, sprov);
                 ChannelServices.RegisterChannel(channel, bool.Parse(PerfTuneChannelConfig.SecureValue));
