@@ -1,9 +1,11 @@
 // Stand-in for the QST access COM library (IQuietSystemTechnology, QuietSystemTechnologyClass). The
 // subsystem comes from <Thermal><Qst> of the simulated machine: <FanController index= fans= (fan usages)
-// tempUnits= weights=/>, and monitors by usage, <Fan usage= value= (rpm) start= max= runThreshold=
-// stopThreshold=/>, <Temperature usage= value= limitConfig= critical= capacity= max= min=/>,
-// <Voltage usage= value= default= min= max= critical= capacity= unused= nominal=/>. Readings are the
-// monitors' values in the description; temperature weights written are kept in memory and read back.
+// tempUnits= weights= minDuty= maxDuty= off= onDuty= manualDuty= (duty cycles in %)/>, and monitors by
+// usage, <Fan usage= value= (rpm) start= max= runThreshold= stopThreshold=/>, <Temperature usage= value=
+// limitConfig= critical= capacity= max= min= autoFanMinTemp= highRangeMin=/>, <Voltage usage= value=
+// default= min= max= critical= capacity= unused= nominal=/>. Readings are the monitors' values in the
+// description; temperature weights, fan controller settings and temperature limits written are kept in
+// memory and read back.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,6 +33,12 @@ namespace QstAccessLib
         void ReadFanMonitor(byte usage, out ushort rpm);
         void ReadTemperatureMonitor(byte usage, out float degrees);
         void ReadVoltageMonitor(byte usage, out float volts);
+        void GetFanControllerSettings(byte fanController, out float minDutyCycle, out float maxDutyCycle, out bool offMode, out float onDutyCycle);
+        void SetFanControllerSettings(byte fanController, float minDutyCycle, float maxDutyCycle, bool offMode, float onDutyCycle);
+        void GetManualDutyCycle(byte fanController, out float dutyCycle);
+        void SetManualDutyCycle(byte fanController, float dutyCycle);
+        void GetTempResponseUnitLimits(byte usage, out float autoFanMinTemp, out float highRangeMin);
+        void SetTempResponseUnitLimits(byte usage, float autoFanMinTemp, float highRangeMin);
     }
 
     public class QuietSystemTechnologyClass : IQuietSystemTechnology
@@ -38,6 +46,7 @@ namespace QstAccessLib
         private static readonly object s_lock = new object();
         private static XElement s_root;
         private static Dictionary<byte, byte[][]> s_weights;
+        private static Dictionary<string, float[]> s_settings;
 
         private readonly XElement m_Qst;
 
@@ -76,11 +85,7 @@ namespace QstAccessLib
         {
             lock (s_lock)
             {
-                if (s_root != Machine.Root)
-                {
-                    s_root = Machine.Root;
-                    s_weights = new Dictionary<byte, byte[][]>();
-                }
+                _ResetOnNewMachine();
                 byte[][] set;
                 if (!s_weights.TryGetValue(fanController, out set))
                 {
@@ -147,5 +152,89 @@ namespace QstAccessLib
         public void ReadFanMonitor(byte usage, out ushort rpm) { rpm = (ushort)Values.Number(Find("Fan", "usage", usage), "value"); }
         public void ReadTemperatureMonitor(byte usage, out float degrees) { degrees = Values.Float(Find("Temperature", "usage", usage), "value"); }
         public void ReadVoltageMonitor(byte usage, out float volts) { volts = Values.Float(Find("Voltage", "usage", usage), "value"); }
+    
+        private static void _ResetOnNewMachine()
+        {
+            if (s_root != Machine.Root)
+            {
+                s_root = Machine.Root;
+                s_weights = new Dictionary<byte, byte[][]>();
+                s_settings = new Dictionary<string, float[]>();
+            }
+        }
+
+        /// <summary>The values last set under the key, else the attributes of the element in the description.</summary>
+        private float[] Settings(string kind, string attribute, byte number, params string[] names)
+        {
+            lock (s_lock)
+            {
+                _ResetOnNewMachine();
+                string key = kind + number + names[0];
+                float[] values;
+                if (!s_settings.TryGetValue(key, out values))
+                {
+                    XElement e = Find(kind, attribute, number);
+                    values = names.Select(n => Values.Float(e, n)).ToArray();
+                    s_settings[key] = values;
+                }
+                return values;
+            }
+        }
+
+        private void Store(float[] values, params float[] newValues)
+        {
+            lock (s_lock)
+                newValues.CopyTo(values, 0);
+        }
+
+        public void GetFanControllerSettings(byte fanController, out float minDutyCycle, out float maxDutyCycle, out bool offMode, out float onDutyCycle)
+        {
+            float[] v = Settings("FanController", "index", fanController, "minDuty", "maxDuty", "off", "onDuty");
+            lock (s_lock)
+            {
+                minDutyCycle = v[0];
+                maxDutyCycle = v[1];
+                offMode = v[2] != 0;
+                onDutyCycle = v[3];
+            }
+        }
+
+        public void SetFanControllerSettings(byte fanController, float minDutyCycle, float maxDutyCycle, bool offMode, float onDutyCycle)
+        {
+            if (minDutyCycle < 0 || minDutyCycle > maxDutyCycle || maxDutyCycle > 100 || onDutyCycle < 0 || onDutyCycle > 100)
+                throw new COMException("Fan controller duty cycles must lie in 0..100 with the minimum not above the maximum.");
+            Store(Settings("FanController", "index", fanController, "minDuty", "maxDuty", "off", "onDuty"), minDutyCycle, maxDutyCycle, offMode ? 1 : 0, onDutyCycle);
+        }
+
+        public void GetManualDutyCycle(byte fanController, out float dutyCycle)
+        {
+            float[] v = Settings("FanController", "index", fanController, "manualDuty");
+            lock (s_lock)
+                dutyCycle = v[0];
+        }
+
+        public void SetManualDutyCycle(byte fanController, float dutyCycle)
+        {
+            if (dutyCycle < 0 || dutyCycle > 100)
+                throw new COMException("A duty cycle must lie in 0..100.");
+            Store(Settings("FanController", "index", fanController, "manualDuty"), dutyCycle);
+        }
+
+        public void GetTempResponseUnitLimits(byte usage, out float autoFanMinTemp, out float highRangeMin)
+        {
+            float[] v = Settings("Temperature", "usage", usage, "autoFanMinTemp", "highRangeMin");
+            lock (s_lock)
+            {
+                autoFanMinTemp = v[0];
+                highRangeMin = v[1];
+            }
+        }
+
+        public void SetTempResponseUnitLimits(byte usage, float autoFanMinTemp, float highRangeMin)
+        {
+            if (autoFanMinTemp > highRangeMin)
+                throw new COMException("The auto fan minimum temperature must not lie above the high range minimum.");
+            Store(Settings("Temperature", "usage", usage, "autoFanMinTemp", "highRangeMin"), autoFanMinTemp, highRangeMin);
+        }
     }
 }

@@ -43,7 +43,7 @@ namespace Intel.PerfTune.DeviceData
     /// Base classes are absolutely required to implement the basic methods.  Implementation for the Message-producing 
     /// operations is recommended.
     /// </summary>
-    public interface ISettingItemData<T>: ISettingItemData, IItemData<T>
+    public interface ISettingItemData<T>: ISettingItemData, IItemData<T> where T : IComparable
     {
         /// <summary>
         /// The ICollection of messages used to effect the hardware apply operation
@@ -121,7 +121,7 @@ namespace Intel.PerfTune.DeviceData
     /// interface.  They should never implement both.
     /// </summary>
     /// <typeparam name="T">The type of the ISetting Interface</typeparam>
-    public interface IItemData<T>: IInitializedSetting<T>, IParameterInput<T>, IParameterReader<T>, IItemData
+    public interface IItemData<T>: IInitializedSetting<T>, IParameterInput<T>, IParameterReader<T>, IItemData where T : IComparable
     {
         /// <summary>
         /// Parse the data received back from the hardware and return the proper data

@@ -1,7 +1,6 @@
 using System;
 
 using Intel.PerfTune.CommonDefs;
-using Intel.PerfTune.DllAccess;
 using Intel.PerfTune.DeviceData;
 
 namespace Intel.PerfTune.HardwareAbstraction

@@ -670,9 +670,7 @@ namespace Intel.PerfTune.HardwareAbstraction
                 {
                     try
                     {
-                        // Unlike the other calls in this file, the width passed here is
-                        // m_DataWidthInBytes.Value itself, with no multiplication by 8.
-                        m_Io.PortIndexIoReadModifyWrite(m_IoIndexPort.Value, m_IoIndexValue.Value, m_IoDataPort.Value, m_IoAndMask.Value, m_IoOrMask.Value, m_DataWidthInBytes.Value);
+                        m_Io.PortIndexIoReadModifyWrite(m_IoIndexPort.Value, m_IoIndexValue.Value, m_IoDataPort.Value, m_IoAndMask.Value, m_IoOrMask.Value, m_DataWidthInBytes.Value * 8);
                         responseData = true;
                     }
                     catch (Exception e)
