@@ -13,6 +13,4 @@ namespace Intel.PerfTune.FullControl
     /// Called once a restore of the manual tuning state has been carried out.
     /// </summary>
     public delegate void DelegateFinalizeManualTuneRestore(bool rebootRequired);
-
-    public delegate void DelegateUnhandledErrors(object sender, List<Exception> exceptions);
 }
