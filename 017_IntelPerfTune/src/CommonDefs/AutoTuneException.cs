@@ -10,5 +10,9 @@ namespace Intel.PerfTune.CommonDefs
         public AutoTuneException(string message) : base(message)
         {
         }
+
+        public AutoTuneException(string message, Exception innerException) : base(message, innerException)
+        {
+        }
     }
 }
