@@ -674,7 +674,7 @@ namespace Intel.PerfTune.CmdHandler
                             int index = dis.SupportedValues.IndexOf(TypeHelperFunctions.ConvertNumericIComparable(dis.DataType, restore_values[id]));
                             if (index >= 0)
                             {
-                                IAutoTuneStage stage;
+                                ApplyCommitResult stage;
                                 bool success;
                                 string message;
 

@@ -1,11 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-using Intel.IATAgent.Configuration;
 using Intel.Utilities;
-using Intel.Utilities.Generic;
-using Intel.Utilities.Ranges;
-using Intel.Utilities.StressTest;
 using Intel.PerfTune.CommonDefs;
 using Intel.PerfTune.VirtualDevices;
 using Intel.GenericParameters.ReadOnly;

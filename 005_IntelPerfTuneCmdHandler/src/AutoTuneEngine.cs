@@ -7,12 +7,9 @@ using System.Runtime.Serialization;
 using System.Runtime.Remoting;
 
 using Intel.Utilities;
-using Intel.Utilities.CoolingDeviceControl;
 using Intel.PerfTune.Public;
 using Intel.PerfTune.FullControl;
 using Intel.PerfTune.ServerUtilities;
-using Intel.PerfTune.ServerUtilities.Automation;
-using Intel.PerfTune.ServerUtilities.Automation.Logging;
 using Intel.PerfTune.VirtualDevices;
 using Intel.PerfTune.CommonDefs;
 using Intel.GenericParameters.Input;
@@ -525,8 +522,8 @@ namespace Intel.PerfTune.CmdHandler
 
                 TuningStageTestCollection test_both = new TuningStageTestCollection(false, ntt);
 
-                test_both.Tests.Add(cpu_test.Clone());
-                test_both.Tests.Add(memory_test.Clone());
+                test_both.Tests.Add((IAutoTuneStageTest)cpu_test.Clone());
+                test_both.Tests.Add((IAutoTuneStageTest)memory_test.Clone());
 
                 //
                 // reset all settings to default values
@@ -611,7 +608,7 @@ namespace Intel.PerfTune.CmdHandler
                                            m_Config.HcfNumValuesRequireReboot,
                                            null,
                                            m_Config.HcfTuneMarginShort,
-                                           cpu_test.Clone(), hcf_time,
+                                           (IAutoTuneStageTest)cpu_test.Clone(), hcf_time,
                                            true));
                                 }
                             }
@@ -731,7 +728,7 @@ namespace Intel.PerfTune.CmdHandler
                            m_Config.HcfNumValuesRequireReboot,
                            null,
                            m_Config.PcieStressTestMargin,
-                           full_pc_test.Clone(),
+                           (IAutoTuneStageTest)full_pc_test.Clone(),
                            pcie_stress_test_time,
                            true));
                 }
@@ -761,7 +758,7 @@ namespace Intel.PerfTune.CmdHandler
                                     ((IAutoTuneInputVoltageLimits)input.VoltageLimits).NormalVoltages[cv].Value,
                                     null,
                                     null,
-                                    voltage_stress_tests[cv].Clone(),
+                                    (IAutoTuneStageTest)voltage_stress_tests[cv].Clone(),
                                     script_length == _ScriptLength.Medium ? TimeSpan.FromMinutes(10.0) : TimeSpan.FromMinutes(30.0)));
 
                             }
@@ -824,8 +821,8 @@ namespace Intel.PerfTune.CmdHandler
 
                 TuningStageTestCollection test_both = new TuningStageTestCollection(false, ntt);
 
-                test_both.Tests.Add(cpu_test.Clone());
-                test_both.Tests.Add(memory_test.Clone());
+                test_both.Tests.Add((IAutoTuneStageTest)cpu_test.Clone());
+                test_both.Tests.Add((IAutoTuneStageTest)memory_test.Clone());
 
                 if (m_Config.PerformInitialRestoreToDefaults)
                 {
@@ -1196,7 +1193,7 @@ namespace Intel.PerfTune.CmdHandler
                         m_Config.HcfNumValuesRequireReboot,
                         null,
                         m_Config.PcieStressTestMargin,
-                        full_pc_test.Clone(),
+                        (IAutoTuneStageTest)full_pc_test.Clone(),
                         pcie_stress_test_time,
                         true));
                 }

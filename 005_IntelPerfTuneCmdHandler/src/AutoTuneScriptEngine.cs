@@ -9,17 +9,11 @@ using Intel.GenericParameters;
 using Intel.GenericParameters.FullControl;
 using Intel.PerfTune.CmdHandler.Properties;
 using Intel.PerfTune;
-using Intel.PerfTune.ConfigurationCollection.FullControl;
-using Intel.PerfTune.ConfigurationCollection.ReadOnly;
 using Intel.PerfTune.CommonDefs;
-using Intel.PerfTune.EventLogging;
 using Intel.PerfTune.FullControl;
 using Intel.PerfTune.Profile;
 using Intel.PerfTune.Public;
-using Intel.PerfTune.Server;
-using Intel.PerfTune.Server.FullControl;
 using Intel.PerfTune.VirtualDevices;
-using Intel.PerfTune.VirtualDevices.FullControl;
 using Intel.Utilities;
 using System.Security.Policy;
 

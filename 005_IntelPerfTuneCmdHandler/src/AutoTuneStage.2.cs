@@ -10,12 +10,7 @@ using Intel.GenericParameters.FullControl;
 using Intel.PerfTune.CmdHandler.Properties;
 using Intel.PerfTune;
 using Intel.PerfTune.CommonDefs;
-using Intel.PerfTune.ConfigurationCollection.FullControl;
-using Intel.PerfTune.ConfigurationCollection.ReadOnly;
-using Intel.PerfTune.EventLogging;
 using Intel.PerfTune.FullControl;
-using Intel.PerfTune.Server;
-using Intel.PerfTune.Server.FullControl;
 using Intel.Utilities;
 
 namespace Intel.PerfTune.CmdHandler

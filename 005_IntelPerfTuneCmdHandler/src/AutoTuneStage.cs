@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Intel.PerfTune.Public;
+using Intel.PerfTune.CommonDefs;
 using Intel.Utilities;
 using System.Threading;
 using Intel.PerfTune.CmdHandler.Properties;

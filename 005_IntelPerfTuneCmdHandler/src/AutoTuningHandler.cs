@@ -9,6 +9,7 @@ namespace Intel.PerfTune.CmdHandler
     using System.Reflection;
     using System.Runtime.InteropServices;
     using System.Runtime.Serialization.Formatters.Binary;
+    using Intel.PerfTune.CommonDefs;
     using CommonDefs = Intel.PerfTune.CommonDefs;
     using ExceptionHandling = Intel.Utilities.ExceptionHandling;
     using GenericParameters = Intel.GenericParameters;

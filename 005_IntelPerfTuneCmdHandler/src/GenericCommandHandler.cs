@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Threading;
 
-using Intel.IATAgent.Commands;
-using Intel.IATAgent.Configuration;
-using Intel.IATAgent.NamedPipesCommunication;
 using Intel.Utilities;
 using Intel.PerfTune.CommonDefs;
 using Intel.PerfTune.Profile;

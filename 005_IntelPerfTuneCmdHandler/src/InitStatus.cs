@@ -1,8 +1,6 @@
 using Intel.PerfTune.Public;
 using Intel.PerfTune.CommonDefs;
 using Intel.Utilities;
-using Intel.PerfTune.Common.HardwareResources;
-using Intel.PerfTune.WmiAccessClient;
 using CmnDefs = Intel.PerfTune.CommonDefs;
 
 namespace Intel.PerfTune.CmdHandler

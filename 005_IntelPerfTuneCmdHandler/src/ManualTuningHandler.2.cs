@@ -3,25 +3,17 @@ using System.Diagnostics;
 using System.Threading;
 using System.Collections.Generic;
 using System.Management;
-using Intel.Management;
 using Intel.PerfTune.Client;
 using Intel.PerfTune.Config;
-using Intel.PerfTune.Config.ProfileXml;
-using Intel.PerfTune.Config.ItemXml;
 using Intel.PerfTune.CommonDefs;
 using Intel.PerfTune.Public;
 using Intel.PerfTune.FullControl;
-using Intel.PerfTune.ReadOnly;
 using Intel.PerfTune.VirtualDevices;
-using Intel.PerfTune.Server;
 using Intel.Utilities;
-using Intel.Utilities.ExceptionHandling;
-using Intel.Utilities.CommandLine.Parsers;
-using Intel.Compression;
+using static Intel.Utilities.ExceptionHandling;
 using Intel.GenericParameters.ReadOnly;
 using Intel.GenericParameters.FullControl;
 using Intel.GenericParameters;
-using Intel.StressTest.Wrapper;
 using ChipsetAccessLib;
 
 namespace Intel.PerfTune.CmdHandler
@@ -288,7 +280,7 @@ namespace Intel.PerfTune.CmdHandler
             // The values are read before the null checks below, so a missing key throws
             // KeyNotFoundException rather than ArgumentException, and callers catch only
             // ArgumentException.
-            affected_parameter = m_ItemParameterList[item];
+            affected_parameter = (IParameter)m_ItemParameterList[item];
             proposed_value = affected_parameter.ProposedValue;
             active_value = affected_parameter.Value;
             last_committed_value = m_ManualTune.GetLastCommittedValue(affected_parameter);

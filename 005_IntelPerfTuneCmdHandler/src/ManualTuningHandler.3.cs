@@ -10,7 +10,6 @@ using Intel.Utilities.Smbios;
 using Intel.PerfTune.Public;
 using Intel.PerfTune.FullControl;
 using Intel.GenericParameters.FullControl;
-using Intel.PerfTune.Console;
 using Intel.PerfTune.VirtualDevices;
 using Intel.PerfTune.CommonDefs;
 namespace Intel.PerfTune.CmdHandler
@@ -238,13 +237,13 @@ namespace Intel.PerfTune.CmdHandler
 
                 // Listeners get the current state only after a change was applied. Failed
                 // responses do not trigger a broadcast.
-                if (OnCurrentStateChanged != null)
+                if (m_DelegateCurrentStateChanged != null)
                 {
                     if (bSucceededButWithException)
                     {
                         try
                         {
-                            OnCurrentStateChanged(this, GetCurrentState());
+                            m_DelegateCurrentStateChanged(this, GetCurrentState());
                         }
                         catch (Exception e)
                         {
@@ -588,7 +587,7 @@ namespace Intel.PerfTune.CmdHandler
         /// Otherwise the parameter is mapped, and passing the wrong combination throws. After each
         /// item, the overall finalize is attempted under m_InitObject.
         /// </summary>
-        void _FinalizeManualTuneItemInit<T>(ItemId item_id, IParameter<T> parameter, IInitializedSetting<T> init_setting)
+        void _FinalizeManualTuneItemInit<T>(ItemId item_id, IParameter<T> parameter, IInitializedSetting<T> init_setting) where T : IComparable
         {
             lock (m_InitObject)
             {

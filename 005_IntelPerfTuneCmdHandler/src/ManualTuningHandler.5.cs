@@ -8,8 +8,6 @@ namespace Intel.PerfTune.CmdHandler
     using Intel.PerfTune.FullControl;
     using Intel.PerfTune.Public;
     using Utilities;
-    using Utilities.IpcCommunication;
-    using Interop.ChipsetAccessLib;
 
     public partial class ManualTuningHandler : GenericCommandHandler, ITuningFunctions, IDisposable, IProcThrottleEventDispatch
     {

@@ -45,7 +45,7 @@ namespace Intel.PerfTune.CmdHandler
                 else
                 {
                     // When a reboot is required for a commit, we want to capture the new committed value in our snapshot.
-                    current_value = initSetting.ValueOnBoot;
+                    current_value = (T)initSetting.ValueOnBoot;
                 }
                 m_ManualTune.MemoryTiming.SystemMemoryTiming.AddTimingParameter<T> (mtp, current_value);
             }
@@ -336,7 +336,7 @@ namespace Intel.PerfTune.CmdHandler
 				List<ItemId> derived_items = null;
 				// Derived items and dependencies are recomputed only once initialization is
 				// complete, so proposes made during setup do not cascade.
-				if (State.Complete == m_Complete)
+				if (InitStatus.INITIALIZED == m_Complete)
 				{
 					derived_items = m_VdCommandProcessor.GetItemsDerivedFrom (m_ParameterItemList[sender]);
 					// If the state is not complete, then do not notify other items about the changes.
@@ -384,7 +384,7 @@ namespace Intel.PerfTune.CmdHandler
 											// Only initialized dependencies are passed in; if none
 											// are initialized, no recompute message is sent for
 											// that derived item.
-											if (m_ItemInitList.ContainsKey(derivedDependencies[i]) && m_ItemInitList[derivedDependencies[i]] == InitStatusType.Initialized)
+											if (m_ItemInitList.ContainsKey(derivedDependencies[i]) && m_ItemInitList[derivedDependencies[i]] == InitStatus.INITIALIZED)
 											{
 												itemDependencyDictionary.Add(derivedDependencies[i], m_ItemParameterList[derivedDependencies[i]].ProposedValue); // cached!
 											}
@@ -559,12 +559,12 @@ namespace Intel.PerfTune.CmdHandler
 				[MethodImpl(MethodImplOptions.Synchronized)]
 				add
 				{
-					g = (DelegateCurrentStateChanged)Delegate.Combine(g, value);
+					m_DelegateCurrentStateChanged = (DelegateCurrentStateChanged)Delegate.Combine(m_DelegateCurrentStateChanged, value);
 				}
 				[MethodImpl(MethodImplOptions.Synchronized)]
 				remove
 				{
-					g = (DelegateCurrentStateChanged)Delegate.Remove(g, value);
+					m_DelegateCurrentStateChanged = (DelegateCurrentStateChanged)Delegate.Remove(m_DelegateCurrentStateChanged, value);
 				}
 			}
 
@@ -628,12 +628,12 @@ namespace Intel.PerfTune.CmdHandler
 				[MethodImpl(MethodImplOptions.Synchronized)]
 				add
 				{
-					h = (DelegatePropertyChanged<ManualTuningHandler, IDictionary<String, IComparable>>) Delegate.Combine(h, value);
+					m_DelegateValuesApplied = (DelegatePropertyChanged<ManualTuningHandler, IDictionary<String, IComparable>>) Delegate.Combine(m_DelegateValuesApplied, value);
 				}
 				[MethodImpl(MethodImplOptions.Synchronized)]
 				remove
 				{
-					h = (DelegatePropertyChanged<ManualTuningHandler, IDictionary<String, IComparable>>) Delegate.Remove(h, value);
+					m_DelegateValuesApplied = (DelegatePropertyChanged<ManualTuningHandler, IDictionary<String, IComparable>>) Delegate.Remove(m_DelegateValuesApplied, value);
 				}
 			}
 
@@ -648,12 +648,12 @@ namespace Intel.PerfTune.CmdHandler
 				[MethodImpl(MethodImplOptions.Synchronized)]
 				add
 				{
-					i = (DelegatePropertyChanged<ManualTuningHandler, IDictionary<String, IComparable>>) Delegate.Combine(i, value);
+					m_DelegateValuesCommitted = (DelegatePropertyChanged<ManualTuningHandler, IDictionary<String, IComparable>>) Delegate.Combine(m_DelegateValuesCommitted, value);
 				}
 				[MethodImpl(MethodImplOptions.Synchronized)]
 				remove
 				{
-					i = (DelegatePropertyChanged<ManualTuningHandler, IDictionary<String, IComparable>>) Delegate.Remove(i, value);
+					m_DelegateValuesCommitted = (DelegatePropertyChanged<ManualTuningHandler, IDictionary<String, IComparable>>) Delegate.Remove(m_DelegateValuesCommitted, value);
 				}
 			}
 
@@ -677,16 +677,16 @@ namespace Intel.PerfTune.CmdHandler
 				// subscriber an empty dictionary is returned.
 				if (snapshot_on_next_boot == false)
 				{
-					if (null != h)
+					if (null != m_DelegateValuesApplied)
 					{
-						h(this, snapshot);
+						m_DelegateValuesApplied(this, snapshot);
 					}
 				}
 				else
 				{
-					if (null != i)
+					if (null != m_DelegateValuesCommitted)
 					{
-						i(this, snapshot);
+						m_DelegateValuesCommitted(this, snapshot);
 					}
 				}
 

@@ -14,7 +14,6 @@ namespace Intel.PerfTune.CmdHandler
     using Intel.GenericParameters.FullControl;
     using Intel.GenericParameters.Input;
     using Intel.PerfTune.CommonDefs;
-    using Intel.PerfTune.PerfTuneConfig;
     using Intel.PerfTune.VirtualDevices;
     using Intel.PerfTune.Public;
     using Intel.PerfTune.FullControl;
@@ -332,12 +331,12 @@ namespace Intel.PerfTune.CmdHandler
 
                     if (value_to_set != null)
                     {
-                        IParameter parameter = null;
+                        IParameterReader parameter = null;
                         if (m_ItemParameterList.TryGetValue(item_id, out parameter) == true)
                         {
                             // ProposedValue is set before sending so the message handler sees the
                             // target value.
-                            parameter.ProposedValue = value_to_set;
+                            ((IParameter)parameter).ProposedValue = value_to_set;
                         }
                         else
                         {
@@ -816,12 +815,12 @@ namespace Intel.PerfTune.CmdHandler
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add
             {
-                j += value;
+                m_DelegateProcThermalThrottle += value;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove
             {
-                j -= value;
+                m_DelegateProcThermalThrottle -= value;
             }
         }
         #endregion // Event Skeleton
@@ -857,9 +856,9 @@ namespace Intel.PerfTune.CmdHandler
 
         void IProcThrottleEventDispatch.DispatchProcThrottleEvent()
         {
-            if (j != null)
+            if (m_DelegateProcThermalThrottle != null)
             {
-                j(this);
+                m_DelegateProcThermalThrottle(this);
             }
         }
 		#endregion // Event Supports

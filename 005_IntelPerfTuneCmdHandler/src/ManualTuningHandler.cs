@@ -10,12 +10,10 @@ using ChipsetAccessLib;
 using Intel.PerfTune.Public;
 using Intel.PerfTune.FullControl;
 using Intel.PerfTune.CommonDefs;
-using Intel.PerfTune.GenericParameters.ReadOnly;
 using Intel.GenericParameters;
 using Intel.PerfTune.ServerUtilities;
 using Intel.PerfTune.ServerUtilities.XMP;
 using Intel.PerfTune.VirtualDevices;
-using Intel.PerfTune.StressTestWrapper;
 using Intel.PerfTune.Config;
 using Intel.PerfTune.Client;
 using Intel.PerfTune.Profile;
@@ -605,13 +603,13 @@ namespace Intel.PerfTune.CmdHandler
                     m_Transactions.Remove(transaction);
 
                     // Raise the transaction complete event
-                    if (!Object.ReferenceEquals(null, m_DelegateTransactionComplete))
+                    if (!Object.ReferenceEquals(null, OnTransactionComplete))
                     {
                         // The event carries a copy made by CopyToRemotedACTransWrapper instead of
                         // the live transaction object.
                         IApplyCommitTransaction actTrans = transaction.CopyToRemotedACTransWrapper();
                         // Transaction done, raise the event
-                        m_DelegateTransactionComplete(null, actTrans);
+                        OnTransactionComplete(null, actTrans);
                     }
                 }
             }

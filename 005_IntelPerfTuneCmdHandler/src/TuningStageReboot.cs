@@ -10,7 +10,6 @@ namespace Intel.PerfTune.CmdHandler
     using Intel.Utilities;
     using Intel.PerfTune.CommonDefs;
     using System.Collections.ObjectModel;
-    using Intel.PerfTune.ServerUtilities.Filenames;
     using System.Runtime.Serialization;
     #endregion
 

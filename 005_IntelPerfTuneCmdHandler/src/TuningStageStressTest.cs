@@ -7,7 +7,6 @@ using Intel.PerfTune.Public;
 using Intel.PerfTune.CmdHandler.Properties;
 using StressTestWrapper;
 using System.Runtime.Serialization;
-using Intel.PerfTune.Enums;
 
 
 namespace Intel.PerfTune.CmdHandler
