@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Intel.PerfTune.CommonDefs;
 using Intel.PerfTune.HardwareAbstraction;
 using Intel.PerfTune.ItemPrioritization;
-using Intel.PerfTune.ServerUtilitiesNS;
-using Intel.PerfTune.TunePublic;
 using Intel.PerfTune.VirtualDevices.Properties;
 using Intel.Utilities;
 

@@ -1,7 +1,6 @@
 using Intel.PerfTune.CommonDefs;
 using Intel.PerfTune.HardwareAbstraction;
 using Intel.PerfTune.Public;
-using Utilities;
 
 namespace Intel.PerfTune.VirtualDevices
 {

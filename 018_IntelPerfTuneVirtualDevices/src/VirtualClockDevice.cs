@@ -5,7 +5,6 @@ using System;
 using Intel.PerfTune.CommonDefs;
 using Intel.PerfTune.HardwareAbstraction;
 using Intel.PerfTune.ItemPrioritization;
-using Intel.PerfTune.IntelUtilityLibrary;
 using Intel.PerfTune.VirtualDevices.Properties;
 using Intel.Utilities;
 

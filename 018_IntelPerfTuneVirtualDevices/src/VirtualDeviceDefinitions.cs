@@ -45,7 +45,16 @@ namespace Intel.PerfTune.VirtualDevices
         READ_ITEM_DEFAULT,
         READ_ITEM_VALUE_AT_BOOT,
         CALCULATE_DERIVED_VALUE,
-        READ_DERIVED_DEPENDENCY
+        READ_DERIVED_DEPENDENCY,
+        // The names the command classes use.
+        Read = READ_ITEM,
+        Apply = APPLY_ITEM,
+        Commit = COMMIT_ITEM,
+        Init = INITIALIZE_ITEM,
+        ReadDefault = READ_ITEM_DEFAULT,
+        ReadValueAtBoot = READ_ITEM_VALUE_AT_BOOT,
+        CALCULATE_DERIVED = CALCULATE_DERIVED_VALUE,
+        ReadDerivedDependency = READ_DERIVED_DEPENDENCY
     }
 
     /** Passing the following struct and enum around internal.*/

@@ -1,7 +1,6 @@
 using System;
 using System.Security.Cryptography.X509Certificates;
 
-using Utilities;
 
 using Intel.PerfTune.CommonDefs;
 using Intel.PerfTune.HardwareAbstraction;

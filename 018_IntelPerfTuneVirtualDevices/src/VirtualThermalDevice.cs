@@ -1,4 +1,3 @@
-using Utilities;
 
 using Intel.PerfTune.CommonDefs;
 using Intel.PerfTune.HardwareAbstraction;
