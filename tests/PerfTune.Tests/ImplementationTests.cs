@@ -116,5 +116,23 @@ namespace PerfTune.Tests
             Assert.Equal(120f, meter.RawValue);
             Assert.Equal(100f, ((IParameterReader<float>)meter).Value);
         }
+
+        [Fact]
+        public void StatisticsCountTheComponentsOfAFinishedAutoTuneRun()
+        {
+            IAutoTune auto_tune = m_PerfTune.AutoTune;
+            auto_tune.EnableFeature(AutoTuneFeatures.TargetApp, true).EnableFeature(AutoTuneFeatures.CPUTuning, true).EnableFeature(AutoTuneFeatures.MemoryTuning, true);
+            auto_tune.TuningTarget.OptimizeCPU.Value = true;
+            IPerfTuneReaderStatistics statistics = ((IPerfTuneReader)m_PerfTune).Statistics;
+
+            m_PerfTune.UpdateAutoTuningProgress(new AutoTuningProgress { InProgress = true });
+            m_PerfTune.UpdateAutoTuningProgress(new AutoTuningProgress { InProgress = false });
+            Assert.True(statistics.IsCpuTuned.Value);
+            Assert.False(statistics.IsMemoryTuned.Value);
+
+            m_PerfTune.UpdateAutoTuningProgress(new AutoTuningProgress { InProgress = true });
+            m_PerfTune.UpdateAutoTuningProgress(new AutoTuningProgress { InProgress = false, Cancelled = true });
+            Assert.False(statistics.IsCpuTuned.Value);
+        }
     }
 }
