@@ -5,9 +5,11 @@ using System.Threading;
 
 using Intel.PerfTune.CommonDefs;
 using Intel.PerfTune.Config;
+using Intel.PerfTune.FullControl;
 using Intel.PerfTune.Public;
 using Intel.PerfTune.ServerUtilities;
 using Intel.PerfTune.ServerUtilities.ProcessorDetails;
+using Intel.PerfTune.ServerUtilities.XMP;
 using Xunit;
 
 namespace PerfTune.Tests
@@ -106,6 +108,27 @@ namespace PerfTune.Tests
             {
                 msr.MsrWrite(16, status);
             }
+        }
+    }
+
+    public class XmpTests
+    {
+        [Fact]
+        public void BothXmpProfilesAreReadFromTheSpdBytesOfTheDimms()
+        {
+            IManualTune manualTune = Intel.PerfTune.Implementation.PerfTuneFactory.CreatePerfTune().ManualTune;
+            XmpSupport xmp = new XmpSupport();
+            xmp.ReadXmpData();
+            xmp.JoinReadXmpData(manualTune);
+
+            Assert.Equal(XmpStatus.Success, manualTune.XmpSupport.XmpSupportStatus & XmpStatus.Success);
+            IXmpProfile a = manualTune.XmpSupport.GetXmpProfile(XmpSelection.A);
+            IXmpProfile b = manualTune.XmpSupport.GetXmpProfile(XmpSelection.B);
+            Assert.Equal(1600f, a.ProfileSettings[XmpProfileSettings.FrequencyMHz].Profile.Value);
+            Assert.Equal(8, Convert.ToInt32(a.ProfileSettings[XmpProfileSettings.MinCasLatency].Profile.Value));
+            Assert.Equal(1.65f, a.ProfileSettings[XmpProfileSettings.VDD].Profile.Value);
+            Assert.Equal(1333f, b.ProfileSettings[XmpProfileSettings.FrequencyMHz].Profile.Value);
+            Assert.Equal(7, Convert.ToInt32(b.ProfileSettings[XmpProfileSettings.MinCasLatency].Profile.Value));
         }
     }
 

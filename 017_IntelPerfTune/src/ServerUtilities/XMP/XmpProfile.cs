@@ -385,6 +385,11 @@ namespace Intel.PerfTune.ServerUtilities.XMP
         #endregion
 
 
+        public override bool Equals(object obj)
+        {
+            return ((IEquatable<IXmpProfile>)this).Equals(obj as IXmpProfile);
+        }
+
         public override int GetHashCode()
         {
  	         // Equality is value based while this hash is reference based, so equal profiles can
