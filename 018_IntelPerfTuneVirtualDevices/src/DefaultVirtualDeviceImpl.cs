@@ -111,6 +111,11 @@ namespace Intel.PerfTune.VirtualDevices
             try
             {
                 IItemData data = _GetItemData(item);
+                bool initialized;
+                lock (m_Lock)
+                {
+                    initialized = m_ItemData.ContainsKey(item);
+                }
                 switch (cmdMsg.MessageCommandType)
                 {
                     case VirtualDeviceCommandType.APPLY_ITEM:
@@ -122,7 +127,7 @@ namespace Intel.PerfTune.VirtualDevices
                     case VirtualDeviceCommandType.READ_ITEM_DEFAULT:
                     case VirtualDeviceCommandType.READ_ITEM_VALUE_AT_BOOT:
                         // Known once the item has been read; otherwise read it first.
-                        if (m_ItemData.ContainsKey(item))
+                        if (initialized)
                         {
                             _Respond(cmdMsg, ErrorTypes.SUCCESS, _ResultOf(cmdMsg, data), null);
                             break;
@@ -130,7 +135,7 @@ namespace Intel.PerfTune.VirtualDevices
                         goto default;
                     default:
                         List<IHardwareCommandMessage> messages = new List<IHardwareCommandMessage>();
-                        if (!m_ItemData.ContainsKey(item))
+                        if (!initialized)
                         {
                             messages.AddRange(data.GetInitializationMessage(_HardwareCommandResponse, cmdMsg));
                         }
