@@ -8,11 +8,9 @@ using System.Security.Principal;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels.Ipc;
 
-using Intel.FrameworkUIUtil;
 using Intel.PerfTune.Public;
 using Intel.PerfTune.Server;
 using Intel.PerfTune.ServerUtilities;
-using Intel.RuntimeToolsCommon;
 
 using PerfTuneServerFullTestApp;
 using Intel.Utilities;
@@ -77,7 +75,7 @@ namespace Intel.PerfTune.ServerConsole
         public delegate void DelegateServerStarted(bool success);
 
         private PerfTuneServer m_PerfTuneServer = null;
-        private PerfTuneServerFullTestApp.Simulator.SimulatorMode m_SimulatorMode = PerfTuneServerFullTestApp.Simulator.SimulatorMode.ConcreteSynchronization;
+        private PerfTuneServerFullTestApp.Simulator.SimulatorMode m_SimulatorMode = PerfTuneServerFullTestApp.Simulator.SimulatorMode.Smackover;
         private Simulator m_PerfTuneSimulator = null;
 
         private static volatile PerfTuneServerConsole instance;
@@ -220,7 +218,7 @@ namespace Intel.PerfTune.ServerConsole
                             break;
 
                         case var _ when temp_arg != null && (temp_arg.ToLower().Equals("-fsb") || temp_arg.ToLower().Equals("fsb")):
-                            psc.m_SimulatorMode = PerfTuneServerFullTestApp.Simulator.SimulatorMode.FineSynchronization;
+                            psc.m_SimulatorMode = PerfTuneServerFullTestApp.Simulator.SimulatorMode.Bearlake;
                             break;
                         // Flags are applied in order, so a later "realserver" cancels an earlier
                         // "simulator", and the reverse also holds.
