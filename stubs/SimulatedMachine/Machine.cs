@@ -22,7 +22,8 @@ namespace SimulatedMachine
                 string path = Environment.GetEnvironmentVariable(PathVariable);
                 if (!string.IsNullOrEmpty(path))
                     return path;
-                return System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(Machine).Assembly.Location), "SimulatedMachine.xml");
+                // The code base, not the location, so a shadow-copied assembly (test runners) still finds the file.
+                return System.IO.Path.Combine(System.IO.Path.GetDirectoryName(new Uri(typeof(Machine).Assembly.CodeBase).LocalPath), "SimulatedMachine.xml");
             }
         }
 

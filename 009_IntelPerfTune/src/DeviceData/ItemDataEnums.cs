@@ -13,6 +13,11 @@ namespace Intel.PerfTune.DeviceData
 
         /// <summary>PCI clock.</summary>
         PCI,
+
+        // The names the clock device data uses for them.
+        IoClock = HOST,
+        CoreBaseRatio = PCI_EXPRESS,
+        MemoryClock = PCI,
     }
 
     /// <summary>
@@ -48,7 +53,19 @@ namespace Intel.PerfTune.DeviceData
         CPU_VOLTAGE_OFFSET,
 
         /// <summary>Platform Controller Hub Voltage Regulator.</summary>
-        PCH
+        PCH,
+
+        // The names the voltage device data uses, each the implementation type of the voltage its
+        // ItemId stands for.
+        CfgRoGpioGtCpuVcc = CPU,
+        CfgRoSmbusGtGpuVidMsr = MCH,
+        CfgRoGpioGtCpuVtt = FSB,
+        CfgRoSmbusGtGpuVidMsrBoot = ICH,
+        CfgRoGpioGtCpuVid = MEMORY,
+        CfgRoGpioGtCpuVccBoot = IOH,
+        CfgRoGpioGtCpuVttBoot = QPI,
+        CfgRoGpioGtCpuVidBoot = UNCORE,
+        CfgRoSmbusGtGpuVidMsrOv = PCH
     }
 
     /// <summary>
@@ -180,7 +197,51 @@ namespace Intel.PerfTune.DeviceData
         TFAW_LATENCY,
 
         /// <summary>Energy Efficient Turbo (EET).</summary>
-        EIST_ENABLE
+        EIST_ENABLE,
+
+        // The names the BIOS device data uses: those whose ItemId stands for a setting above are
+        // its aliases; the others are settings of their own.
+        CFG_RW_TEST_FrequencyCoreBase = PROCESSOR_MULTIPLIER,
+        CFG_RW_TEST_ClockAdc = HOST_CLOCK_FREQUENCY,
+        CFG_RW_TEST_GpioGtCpuVcc = CPU_VOLTAGE,
+        CFG_RW_TEST_GpioGtCpuVtt = FSB_VOLTAGE,
+        CFG_RW_TEST_SmbusGtGpuVidMsr = MCH_VOLTAGE,
+        CFG_RW_TEST_CPU_VccIOVID = MEMORY_VOLTAGE,
+        CFG_RW_TEST_ClockPci = PCI_FREQUENCY,
+        CFG_RW_TEST_SmbusGtGpuVidMsrBoot = ICH_VOLTAGE,
+        CFG_RW_TEST_GpioGtCpuVccBoot = IOH_VOLTAGE,
+        CFG_RW_TEST_GpioGtCpuVttBoot = QPI_VOLTAGE,
+        CFG_RW_TEST_GpioGtCpuVidBoot = UNCORE_VOLTAGE,
+        CFG_RW_TEST_SmbusGtGpuVidMsrOv = PCH_VOLTAGE,
+        CFG_RO_TEST_MemoryMonitor2 = EIST_ENABLE + 1,
+        CFG_RW_TEST_SmbusClockSlewUpDocked,
+        CFG_RW_TEST_SmbusClockSlewDownDocked,
+        CFG_RW_TEST_PowerClass1,
+        CFG_RW_TEST_CpuOcRatio,
+        CFG_RW_TEST_FrequencyDmi,
+        CFG_RW_TEST_FrequencyDmi2,
+        CFG_RW_TEST_SmbusRatioDimms,
+        CFG_RW_TEST_SmbusRatioGtGpu,
+        CFG_RW_TEST_SmbusClockSlewRate,
+        CFG_RW_TEST_SmbusClockSsc,
+        CFG_RW_TEST_AcLoadline,
+        CFG_RW_TEST_DcLoadline,
+        CFG_RW_TEST_FLEX_RATIO,
+        CFG_RW_TEST_FrequencyGt,
+        CFG_RW_TEST_FrequencyCoreTurbo_01C,
+        CFG_RW_TEST_CpuOcSsRatio,
+        CFG_RW_TurboBoostDynamicDeltaRatioFrequencyCore,
+        CFG_RW_TEST_MaximumNumberCoresInRatio,
+        CFG_RW_TEST_MaximumNumberCoresInRatio_01C,
+        CFG_RW_TEST_TurboBoostThermalDesign,
+        CFG_RW_TEST_DisableTurboBoostProcHot,
+        CFG_RW_TEST_GpioGtCpuVccSlewRate,
+        CFG_RW_TEST_GpioGtCpuVttSlewRate,
+        CFG_RW_TEST_GpioGtCpuVidSlewRate,
+        CFG_RW_TEST_SmbusGtGpuVidSlewRate,
+        CFG_RW_SmbusGtGpuVidSlewUpDocked,
+        CFG_RW_SmbusGtGpuVidSlewDownDocked,
+        CFG_RW_TEST_MaximumNumberSliceInRatio
 
     }
 
@@ -214,6 +275,9 @@ namespace Intel.PerfTune.DeviceData
         DATA_TYPE_AMPS,
 
         /// <summary>Watts data type.</summary>
-        DATA_TYPE_WATTS
+        DATA_TYPE_WATTS,
+
+        BIOS_DATA_TYPE_ENABLE_ENABLED = DATA_TYPE_ENABLE,
+        BIOS_DATA_TYPE_ENABLE_DISABLED = DATA_TYPE_DISABLE
     }
 }

@@ -102,6 +102,9 @@ namespace Intel.PerfTune.HardwareAbstraction
                 if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) ||
                     type == typeof(DateTime) || type == typeof(IComparable))
                     return true;
+                // Mono writes the dictionary's default comparer through the runtime's holder.
+                if (type.FullName == "System.UnitySerializationHolder" && type.Assembly == typeof(object).Assembly)
+                    return true;
                 // A generic collection type is accepted only if every one of its type arguments
                 // passes the same check, applied recursively.
                 if (type.IsGenericType && type.Namespace == "System.Collections.Generic")
