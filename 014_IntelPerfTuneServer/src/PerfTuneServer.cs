@@ -199,7 +199,7 @@ namespace Intel.PerfTune.Server
                         m_PerfTune = perftune;
                         perftune.Start(this);
                         // Required to do an initial hardware monitor update before manual tuning queries it
-                        HwMonitorHandler.UpdateHardwareMonitors(HwMonitorHandler.UpdateHardwareMonitorFlags.HW_MONITOR_TUNING, true, true);
+                        HwMonitorHandler.UpdateHardwareMonitors(HwMonitorHandler.UpdateHardwareMonitorFlags.DerivedSettings, true, true);
                         dictionary = new SerializableDictionary<string, IComparable>();
                         // The snapshot reads both m_HardwareMonitor and m_ManualTuning, so both
                         // must have been created by the time perftune.Start returns.
@@ -281,19 +281,19 @@ namespace Intel.PerfTune.Server
         /// </summary>
         private void _ManualTuning_OnGetSystemStateSnapshot(ManualTuningHandler sender, IDictionary<string, IComparable> new_value)
         {
-            HwMonitorHandler.UpdateHardwareMonitors(HwMonitorHandler.UpdateHardwareMonitorFlags.HW_MONITOR_COMPLETE, true, true);
+            HwMonitorHandler.UpdateHardwareMonitors(HwMonitorHandler.UpdateHardwareMonitorFlags.DerivedSettings, true, true);
             GetSystemStateSnapshot(ref new_value, false);
         }
 
         private void _ManualTuning_OnGetExpectedSystemStateSnapshotOnNextBoot(ManualTuningHandler sender, IDictionary<string, IComparable> new_value)
         {
-            HwMonitorHandler.UpdateHardwareMonitors(HwMonitorHandler.UpdateHardwareMonitorFlags.HW_MONITOR_COMPLETE, true, true);
+            HwMonitorHandler.UpdateHardwareMonitors(HwMonitorHandler.UpdateHardwareMonitorFlags.DerivedSettings, true, true);
             GetSystemStateSnapshot(ref new_value, true);
         }
 
         private void _OnGetSystemStateSnapshot(IPerfTune sender, IDictionary<string, IComparable> new_value)
         {
-            HwMonitorHandler.UpdateHardwareMonitors(HwMonitorHandler.UpdateHardwareMonitorFlags.HW_MONITOR_COMPLETE, true, true);
+            HwMonitorHandler.UpdateHardwareMonitors(HwMonitorHandler.UpdateHardwareMonitorFlags.DerivedSettings, true, true);
             GetSystemStateSnapshot(ref new_value, false);
         }
 
@@ -456,7 +456,7 @@ namespace Intel.PerfTune.Server
                 manual_tune.SetManualTuneRestoreFinalizeDelegate(new DelegateFinalizeManualTuneRestore(_OnManualTuneFinalizeRestore));
 
                 _InitManualTuning(manual_tune, hardware_monitor, synch);
-                m_ManualTuning.OnInitialized += new DelegateCommandHandler(_OnCommandHandlerInitializedSubSystem);
+                m_ManualTuning.OnInitialized += _OnCommandHandlerInitializedSubSystem;
                 m_ManualTuning.OnTransactionComplete += new DelegatePropertyChanged<IPerfTuneInput, IApplyCommitTransaction>(_ManualTuning_OnTransactionComplete);
                 m_ManualTuning.InitManualTuningHandler();
                 // takes care: m_SubsystemInitialized is used to sync init
@@ -482,7 +482,7 @@ namespace Intel.PerfTune.Server
                 
                     m_HardwareMonitor = new HwMonitorHandler(manual_tune, hardware_monitor, m_VdCommandProcessor, synch);
 
-                    m_HardwareMonitor.OnInitialized += new DelegateCommandHandler(_OnCommandHandlerInitializedSubSystem);
+                    m_HardwareMonitor.OnInitialized += _OnCommandHandlerInitializedSubSystem;
                     m_HardwareMonitor.InitHardwareMonitoringHandler();
                     m_SubsystemInitialized.WaitOne();
                     m_SubsystemInitialized.Reset();
@@ -602,8 +602,8 @@ namespace Intel.PerfTune.Server
         /// </summary>
         protected bool _EnableAutoTuningFeature(IAutoTune iat, AutoTuneFeatures feature,  InputParameters.AutoTune ipa, AutoTuneConfig atc)
         {
-            iat.EnableFeature(feature,            atc.EnabledParameters[InputParameters.AutoTune.ApplicationTarget]);
-            return atc.EnabledParameters[InputParameters.AutoTune.ApplicationTarget];
+            iat.EnableFeature(feature,            atc.EnabledParameters[InputParameters.AutoTune.TuningTarget]);
+            return atc.EnabledParameters[InputParameters.AutoTune.TuningTarget];
         }
 
         private void _ConfigureVoltageOptions(IAutoTune iat, ConfigurableVoltages voltage_feature)
@@ -690,12 +690,12 @@ namespace Intel.PerfTune.Server
         {
             if (atc.Enabled)
             {
-                if (_EnableAutoTuningFeature(iat, AutoTuneFeatures.Reboot, InputParameters.AutoTune.RebootAllowed, atc))
-                    _ConfigureAutoTuneFeature(iat.AllowReboots, InputParameters.AutoTune.RebootAllowed, atc.ReadOnlyValues, atc.DefaultValues, null);
+                if (_EnableAutoTuningFeature(iat, AutoTuneFeatures.Reboot, InputParameters.AutoTune.AllowReboots, atc))
+                    _ConfigureAutoTuneFeature(iat.AllowReboots, InputParameters.AutoTune.AllowReboots, atc.ReadOnlyValues, atc.DefaultValues, null);
 
-                if (_EnableAutoTuningFeature(iat, AutoTuneFeatures.ApplicationTarget, InputParameters.AutoTune.ApplicationTarget, atc))
+                if (_EnableAutoTuningFeature(iat, AutoTuneFeatures.ApplicationTarget, InputParameters.AutoTune.TuningTarget, atc))
                 {
-                    _ConfigureAutoTuneFeature(iat.TuningTarget.ApplicationTarget, InputParameters.AutoTune.ApplicationTarget, atc.ReadOnlyValues, atc.DefaultValues, atc.AllowedAppTargets);
+                    _ConfigureAutoTuneFeature(iat.TuningTarget.ApplicationTarget, InputParameters.AutoTune.TuningTarget, atc.ReadOnlyValues, atc.DefaultValues, atc.AllowedAppTargets);
 
                     if (_EnableAutoTuningFeature(iat, AutoTuneFeatures.CpuOptimization, InputParameters.AutoTune.OptimizeCPU, atc))
                         _ConfigureAutoTuneFeature(iat.TuningTarget.OptimizeCPU, InputParameters.AutoTune.OptimizeCPU, atc.ReadOnlyValues, atc.DefaultValues, null);
@@ -727,17 +727,17 @@ namespace Intel.PerfTune.Server
                     }
                 }
 
-                if (_EnableAutoTuningFeature(iat, AutoTuneFeatures.AcousticLimit, InputParameters.AutoTune.AcousticLimit, atc))
+                if (_EnableAutoTuningFeature(iat, AutoTuneFeatures.AcousticLimit, InputParameters.AutoTune.NoiseLimit, atc))
                 {
-                    _ConfigureAutoTuneFeature(iat.Acoustics.AcousticLimit, InputParameters.AutoTune.AcousticLimit, atc.ReadOnlyValues, atc.DefaultValues, atc.AllowedAcousticLimits);
+                    _ConfigureAutoTuneFeature(iat.Acoustics.AcousticLimit, InputParameters.AutoTune.NoiseLimit, atc.ReadOnlyValues, atc.DefaultValues, atc.AllowedAcousticLimits);
 
                     // Despite changes the user un-checking to mute fans, this should always start off false
                     iat.Acoustics.PreviewNoise.Value = false;
                     iat.Acoustics.PreviewNoise.IsValueWritable=true;
 
-                    if (_EnableAutoTuningFeature(iat, AutoTuneFeatures.CaseFans, InputParameters.AutoTune.CaseFans, atc))
+                    if (_EnableAutoTuningFeature(iat, AutoTuneFeatures.CaseFans, InputParameters.AutoTune.NumCaseFans, atc))
                     {
-                        _ConfigureAutoTuneFeature(iat.Acoustics.CaseFans.NumCaseFans, InputParameters.AutoTune.CaseFans, atc.ReadOnlyValues, atc.DefaultValues, null);
+                        _ConfigureAutoTuneFeature(iat.Acoustics.CaseFans.NumCaseFans, InputParameters.AutoTune.NumCaseFans, atc.ReadOnlyValues, atc.DefaultValues, null);
 
                         iat.EnableFeature(AutoTuneFeatures.ComponentCooling, true);
                         // Supported components cover every configured cooler, but only CPU and GFX
@@ -748,10 +748,10 @@ namespace Intel.PerfTune.Server
                             switch (cc)
                             {
                                 case CoolableComponents.CPU:
-                                    _ConfigureAutoTuneFeature(iat.Acoustics.ComponentCooling.CoolingOptions[cc], InputParameters.AutoTune.CPU_Cooling,   atc.ReadOnlyValues, atc.DefaultValues, atc.AllowedCoolers[cc]);
+                                    _ConfigureAutoTuneFeature(iat.Acoustics.ComponentCooling.CoolingOptions[cc], InputParameters.AutoTune.CpuCooler,   atc.ReadOnlyValues, atc.DefaultValues, atc.AllowedCoolers[cc]);
                                     break;
                                 case CoolableComponents.MCH:
-                                    _ConfigureAutoTuneFeature(iat.Acoustics.ComponentCooling.CoolingOptions[cc], InputParameters.AutoTune.GFX_Cooling,   atc.ReadOnlyValues, atc.DefaultValues, atc.AllowedCoolers[cc]);
+                                    _ConfigureAutoTuneFeature(iat.Acoustics.ComponentCooling.CoolingOptions[cc], InputParameters.AutoTune.GmchCooler,   atc.ReadOnlyValues, atc.DefaultValues, atc.AllowedCoolers[cc]);
                                     break;
                                 default:
                                     break;
