@@ -341,7 +341,7 @@ namespace Intel.PerfTune.RemotingServer
                                 
                                 if ( valid )
                                 {
-                                    if ( preferred_client_type.Equals(clt_type) )
+                                    if ( clt_type.Equals(preferred_client_type) )
                                     {
                                         TheMRE.Reset();
                                         TheCurrentWrapper.Dispose();
