@@ -58,21 +58,26 @@ namespace PerfTune.Tests
         }
 
         [Fact]
-        public void SmbusByteAndBlockSettingsAreWrittenAndReadBack()
+        public void SmbusAndPortSettingsAreWrittenAndReadBack()
         {
             IItemData<float> voltage, clock;
             m_Devices.GetVoltageData(ItemId.CoreVoltage, out voltage);
             m_Devices.GetClockData(ItemId.HostClockNominalFrequencyMHz, out clock);
             Assert.Equal(1.25f, ApplyAndRead(voltage, 1.25f));
             Assert.Equal(150f, ApplyAndRead(clock, 150f));
+            IItemData<float> gpio;
+            m_Devices.GetVoltageData(ItemId.CFG_RO_GpioGtCpuVtt_Boot, out gpio);
+            Assert.Equal(1.25f, ApplyAndRead(gpio, 1.25f));
         }
 
         [Fact]
-        public void QstTemperatureMonitorIsRead()
+        public void QstMonitorIsReadAndFanControllerWritten()
         {
-            IItemData<float> temperature;
+            IItemData<float> temperature, dutyCycle;
             m_Devices.GetThermalFloat(ItemId.ATD_RW_AcpiThermalTemperatureData_01, out temperature);
+            m_Devices.GetThermalFloat(ItemId.CFG_RW_FAN_CONTROL_DEVICE_INDEX_01 + 1, out dutyCycle);
             Assert.Equal(46f, temperature.GetValueFromData(Run(temperature.GetReadMessage(null, null))));
+            Assert.Equal(70f, ApplyAndRead(dutyCycle, 70f));
         }
 
         [Fact]

@@ -151,7 +151,7 @@ namespace Intel.PerfTune.DeviceData
     {
         #region Ctor
         public QstData(T min, T max, ItemId item_id, bool value_writable, bool reboot_required)
-            : base(item_id, value_writable, reboot_required, global::Intel.PerfTune.CommonDefs.SettingModes.ByDefinition)
+            : base(min, max, item_id, value_writable, reboot_required, global::Intel.PerfTune.CommonDefs.SettingModes.ByDefinition)
         { }
         #endregion
 
