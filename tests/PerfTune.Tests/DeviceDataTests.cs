@@ -73,11 +73,13 @@ namespace PerfTune.Tests
         [Fact]
         public void QstMonitorIsReadAndFanControllerWritten()
         {
-            IItemData<float> temperature, dutyCycle;
+            IItemData<float> temperature, dutyCycle, minimumDutyCycle;
             m_Devices.GetThermalFloat(ItemId.ATD_RW_AcpiThermalTemperatureData_01, out temperature);
             m_Devices.GetThermalFloat(ItemId.CFG_RW_FAN_CONTROL_DEVICE_INDEX_01 + 1, out dutyCycle);
+            m_Devices.GetThermalFloat(ItemId.CFG_RW_FAN_CONTROL_GENERIC_QUIET_SPEED_01 + 1, out minimumDutyCycle);
             Assert.Equal(46f, temperature.GetValueFromData(Run(temperature.GetReadMessage(null, null))));
             Assert.Equal(70f, ApplyAndRead(dutyCycle, 70f));
+            Assert.Equal(35f, ApplyAndRead(minimumDutyCycle, 35f));
         }
 
         [Fact]

@@ -1174,11 +1174,16 @@ namespace Intel.PerfTune.DeviceData
                 else if ((item >= ItemId.CFG_RW_FAN_CONTROL_GENERIC_ACTIVE_SPEED_01) && (item <= ItemId.CFG_RW_FAN_CONTROL_GENERIC_ACTIVE_SPEED_08) ||
                          (item >= ItemId.CFG_RW_FAN_CONTROL_GENERIC_QUIET_SPEED_01) && (item <= ItemId.CFG_RW_FAN_CONTROL_GENERIC_QUIET_SPEED_08))
                 {
-                    if (m_Qst.Ranges.ContainsKey(item) && m_Qst.IsWritable.ContainsKey(item) && m_Qst.RebootRequired.ContainsKey(item) && m_Qst.MappingFanControllerToFans.ContainsKey((byte)(item - ItemId.CFG_RW_FAN_CONTROL_DEVICE_INDEX_01)))
+                    // The base is chosen so that active and quiet entries at the same
+                    // position resolve to the same controller. For example,
+                    // ACTIVE_SPEED_03 and QUIET_SPEED_03 both give index 2.
+                    fanControlUnit = ((item >= ItemId.CFG_RW_FAN_CONTROL_GENERIC_ACTIVE_SPEED_01 && item <= ItemId.CFG_RW_FAN_CONTROL_GENERIC_ACTIVE_SPEED_08) ?
+                                      ItemId.CFG_RW_FAN_CONTROL_GENERIC_ACTIVE_SPEED_01 : ItemId.CFG_RW_FAN_CONTROL_GENERIC_QUIET_SPEED_01);
+                    if (m_Qst.Ranges.ContainsKey(item) && m_Qst.IsWritable.ContainsKey(item) && m_Qst.RebootRequired.ContainsKey(item) && m_Qst.MappingFanControllerToFans.ContainsKey((byte)(item - fanControlUnit)))
                     {
-                        if (m_Qst.MappingFanControllerToWeights.ContainsKey((byte)(item - ItemId.CFG_RW_FAN_CONTROL_DEVICE_INDEX_01)))
+                        if (m_Qst.MappingFanControllerToWeights.ContainsKey((byte)(item - fanControlUnit)))
                         {
-                            TempWeights = m_Qst.MappingFanControllerToWeights[(byte)(item - ItemId.CFG_RW_FAN_CONTROL_DEVICE_INDEX_01)];
+                            TempWeights = m_Qst.MappingFanControllerToWeights[(byte)(item - fanControlUnit)];
 
                             // The weight list is turned into a lookup keyed by temperature
                             // response unit. Dictionary.Add throws if two weights name the same
@@ -1187,11 +1192,6 @@ namespace Intel.PerfTune.DeviceData
                             foreach (QstInfo.Weight weight in TempWeights)
                                 weightMap.Add(weight.TempResponseUnit, weight.TempWeight);
 
-                            // The base is chosen so that active and quiet entries at the same
-                            // position resolve to the same controller. For example,
-                            // ACTIVE_SPEED_03 and QUIET_SPEED_03 both give index 2.
-                            fanControlUnit = ((item >= ItemId.CFG_RW_FAN_CONTROL_GENERIC_ACTIVE_SPEED_01 && item <= ItemId.CFG_RW_FAN_CONTROL_GENERIC_ACTIVE_SPEED_08) ?
-                                              ItemId.CFG_RW_FAN_CONTROL_GENERIC_ACTIVE_SPEED_01 : ItemId.CFG_RW_FAN_CONTROL_GENERIC_QUIET_SPEED_01);
                             itemData = new QstDataAutoFanControllerConfigSetting((float)m_Qst.Ranges[item].Minimum,
                                                                        (float)m_Qst.Ranges[item].Maximum,
                                                                        item, m_Qst.IsWritable[item], m_Qst.RebootRequired[item],

@@ -398,9 +398,11 @@ namespace Intel.PerfTune.DeviceData
                         byte[] fan_usages)
             : base(min, max, item_id, value_writable, reboot_required)
         {
-            // Only the manual fan monitor ids 1..8 are accepted. Any other id throws before the
-            // fan usages are checked.
-            if (item_id < ItemId.MAN_FAN_MONITOR_1 || item_id > ItemId.MAN_FAN_MONITOR_8) { 
+            // Only the manual fan monitor ids 1..8 are accepted when this exact class is built (as
+            // in HecetaFanControllerSetting); the auto subclass checks its own ids. Any other id
+            // throws before the fan usages are checked.
+            if (this.GetType() == typeof(QstDataManualFanControllerConfigSetting) &&
+                (item_id < ItemId.MAN_FAN_MONITOR_1 || item_id > ItemId.MAN_FAN_MONITOR_8)) { 
                 throw new ArgumentException("item_id is not valid for this class: " + item_id, "item_id");
             }
 
