@@ -71,10 +71,12 @@ namespace PerfTune.Tests
         }
 
         [Fact]
-        public void QstMonitorIsReadAndFanControllerWritten()
+        public void QstAndAcpiMonitorsAreReadAndFanControllerWritten()
         {
-            IItemData<float> temperature, dutyCycle, minimumDutyCycle;
+            IItemData<float> temperature, voltage, dutyCycle, minimumDutyCycle;
             m_Devices.GetThermalFloat(ItemId.ATD_RW_AcpiThermalTemperatureData_01, out temperature);
+            m_Devices.GetVoltageData(ItemId.ATD_RW_AcpiThermalVoltageData_00 + 1, out voltage);
+            Assert.Equal(1.19f, voltage.GetValueFromData(Run(voltage.GetReadMessage(null, null))));
             m_Devices.GetThermalFloat(ItemId.CFG_RW_FAN_CONTROL_DEVICE_INDEX_01 + 1, out dutyCycle);
             m_Devices.GetThermalFloat(ItemId.CFG_RW_FAN_CONTROL_GENERIC_QUIET_SPEED_01 + 1, out minimumDutyCycle);
             Assert.Equal(46f, temperature.GetValueFromData(Run(temperature.GetReadMessage(null, null))));
