@@ -60,13 +60,12 @@ namespace PerfTune.Tests
         [Fact]
         public void SmbusAndPortSettingsAreWrittenAndReadBack()
         {
-            IItemData<float> voltage, clock;
+            IItemData<float> voltage, clock, gpio;
             m_Devices.GetVoltageData(ItemId.CoreVoltage, out voltage);
             m_Devices.GetClockData(ItemId.HostClockNominalFrequencyMHz, out clock);
+            m_Devices.GetVoltageData(ItemId.CFG_RO_GpioGtCpuVtt_Boot, out gpio);
             Assert.Equal(1.25f, ApplyAndRead(voltage, 1.25f));
             Assert.Equal(150f, ApplyAndRead(clock, 150f));
-            IItemData<float> gpio;
-            m_Devices.GetVoltageData(ItemId.CFG_RO_GpioGtCpuVtt_Boot, out gpio);
             Assert.Equal(1.25f, ApplyAndRead(gpio, 1.25f));
         }
 
@@ -76,10 +75,10 @@ namespace PerfTune.Tests
             IItemData<float> temperature, voltage, dutyCycle, minimumDutyCycle;
             m_Devices.GetThermalFloat(ItemId.ATD_RW_AcpiThermalTemperatureData_01, out temperature);
             m_Devices.GetVoltageData(ItemId.ATD_RW_AcpiThermalVoltageData_00 + 1, out voltage);
-            Assert.Equal(1.19f, voltage.GetValueFromData(Run(voltage.GetReadMessage(null, null))));
             m_Devices.GetThermalFloat(ItemId.CFG_RW_FAN_CONTROL_DEVICE_INDEX_01 + 1, out dutyCycle);
             m_Devices.GetThermalFloat(ItemId.CFG_RW_FAN_CONTROL_GENERIC_QUIET_SPEED_01 + 1, out minimumDutyCycle);
             Assert.Equal(46f, temperature.GetValueFromData(Run(temperature.GetReadMessage(null, null))));
+            Assert.Equal(1.19f, voltage.GetValueFromData(Run(voltage.GetReadMessage(null, null))));
             Assert.Equal(70f, ApplyAndRead(dutyCycle, 70f));
             Assert.Equal(35f, ApplyAndRead(minimumDutyCycle, 35f));
         }
