@@ -29,6 +29,9 @@ namespace Intel.PerfTune.VirtualDevices
             m_Overrides.Add(ItemId.ProcessorFamily, handlers);
             m_Overrides.Add(ItemId.ProcessorModel, handlers);
             m_Overrides.Add(ItemId.ProcessorStepping, handlers);
+            // The other two processor items the processor detection serves.
+            m_Overrides.Add(ItemId.ThermalDesignPowerRatio, handlers);
+            m_Overrides.Add(ItemId.CpuOneCoreRatioDisabled, handlers);
 
             // Must run after the overrides are filled in, since it registers the commands for
             // those items with the command processor.
