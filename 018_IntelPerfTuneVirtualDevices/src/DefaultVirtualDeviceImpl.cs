@@ -53,16 +53,22 @@ namespace Intel.PerfTune.VirtualDevices
         /// </summary>
         private Dictionary<CommandTrackingKey, MessageCount> m_ReadMessages = new Dictionary<CommandTrackingKey, MessageCount>();
 
+        /// <summary>
+        /// The item data each command in progress works on.
+        /// </summary>
+        private Dictionary<CommandTrackingKey, IItemData> m_CommandItemData = new Dictionary<CommandTrackingKey, IItemData>();
+
         public DefaultVirtualDeviceImpl(HardwareCommandProcessor hwCommandProcessor, VirtualDeviceCommandProcessor vdCommandProcessor)
             : base(hwCommandProcessor, vdCommandProcessor)
         {
         }
 
         /// <summary>
-        /// Registers the commands of every item in m_Overrides: init, read, apply, commit, read
-        /// default and read value at boot. Input: the device is the live source of its items and
-        /// takes them over from a device registered earlier. Output: it also answers reads of the
-        /// committed value. Derived: the derived items of m_OverridesDerived are registered too.
+        /// Registers the commands of every item in m_Overrides: init, read, apply, read default and
+        /// read value at boot, served live from the hardware. Input: the device is the live source of
+        /// its items and takes them over from a device registered earlier. Output: the device also
+        /// keeps what is committed (commit, read of the committed value). Derived: the derived items
+        /// of m_OverridesDerived are registered too.
         /// </summary>
         protected void _DefaultInit(bool Input, bool Output, bool Derived)
         {
@@ -72,7 +78,6 @@ namespace Intel.PerfTune.VirtualDevices
                 _Register(entry.Key, VirtualDeviceCommandType.INITIALIZE_ITEM, null, Input);
                 _Register(entry.Key, VirtualDeviceCommandType.READ_ITEM, handlers.ProcessRead, Input);
                 _Register(entry.Key, VirtualDeviceCommandType.APPLY_ITEM, handlers.ProcessApply == null ? null : new ProcessVirtualDeviceCommand(handlers.ProcessApply), Input);
-                _Register(entry.Key, VirtualDeviceCommandType.COMMIT_ITEM, null, Input);
                 _Register(entry.Key, VirtualDeviceCommandType.READ_ITEM_DEFAULT, handlers.ProcessReadDefault, Input);
                 _Register(entry.Key, VirtualDeviceCommandType.READ_ITEM_VALUE_AT_BOOT, handlers.ProcessReadValueAtBoot, Input);
                 if (handlers.ProcessReadDerivedDependency != null)
@@ -81,7 +86,8 @@ namespace Intel.PerfTune.VirtualDevices
                 }
                 if (Output)
                 {
-                    _Register(entry.Key, VirtualDeviceCommandType.READ_COMMITTED_ITEM, null, Input);
+                    _Register(entry.Key, VirtualDeviceCommandType.COMMIT_ITEM, null, false);
+                    _Register(entry.Key, VirtualDeviceCommandType.READ_COMMITTED_ITEM, null, false);
                 }
             }
             if (Derived)
@@ -119,10 +125,10 @@ namespace Intel.PerfTune.VirtualDevices
                 switch (cmdMsg.MessageCommandType)
                 {
                     case VirtualDeviceCommandType.APPLY_ITEM:
-                        _SendHardwareMessages(cmdMsg, ((ISettingItemData)data).GetApplyMessage(_ParameterOf(cmdMsg, data), _HardwareCommandResponse, cmdMsg), null);
+                        _SendHardwareMessages(cmdMsg, data, ((ISettingItemData)data).GetApplyMessage(_ParameterOf(cmdMsg, data), _HardwareCommandResponse, cmdMsg), null);
                         break;
                     case VirtualDeviceCommandType.COMMIT_ITEM:
-                        _SendHardwareMessages(cmdMsg, ((ISettingItemData)data).GetCommitMessage(_ParameterOf(cmdMsg, data), _HardwareCommandResponse, cmdMsg), null);
+                        _SendHardwareMessages(cmdMsg, data, ((ISettingItemData)data).GetCommitMessage(_ParameterOf(cmdMsg, data), _HardwareCommandResponse, cmdMsg), null);
                         break;
                     case VirtualDeviceCommandType.READ_ITEM_DEFAULT:
                     case VirtualDeviceCommandType.READ_ITEM_VALUE_AT_BOOT:
@@ -141,14 +147,13 @@ namespace Intel.PerfTune.VirtualDevices
                         }
                         List<IHardwareCommandMessage> readMessages = data.GetReadMessage(_HardwareCommandResponse, cmdMsg);
                         messages.AddRange(readMessages);
-                        _SendHardwareMessages(cmdMsg, messages, readMessages);
+                        _SendHardwareMessages(cmdMsg, data, messages, readMessages);
                         break;
                 }
             }
-            catch (DeviceNotPresentException e)
+            catch (DeviceNotPresentException)
             {
-                // Answered, and passed on so that the processor reports the item as not supported.
-                _Respond(cmdMsg, ErrorTypes.DeviceNotAvailable, null, e);
+                // The processor answers this one: it reports the item as not supported.
                 throw;
             }
             catch (Exception e)
@@ -158,7 +163,8 @@ namespace Intel.PerfTune.VirtualDevices
         }
 
         /// <summary>
-        /// The item data of an item, from the getter of its value type on first use.
+        /// The item data of an item, from the getter of its value type on first use; an item the
+        /// device detection does not know or finds no hardware for is not present.
         /// </summary>
         protected IItemData _GetItemData(ItemId item)
         {
@@ -171,17 +177,28 @@ namespace Intel.PerfTune.VirtualDevices
                 }
             }
             OverrideHandlers handlers = m_Overrides.ContainsKey(item) ? m_Overrides[item] : _GetDerivedOverride(item);
-            Type type = ItemIdUtil.GetType(item);
-            if (type == typeof(float))
-                data = _Get(handlers.GetItemDataFloat, item);
-            else if (type == typeof(int))
-                data = _Get(handlers.GetItemDataInt, item);
-            else if (type == typeof(bool))
-                data = _Get(handlers.GetItemDataBool, item);
-            else if (type == typeof(ushort))
-                data = _Get(handlers.GetItemDataUShort, item);
-            else if (type == typeof(ThermalControlMode))
-                data = _Get(handlers.GetItemDataTcm, item);
+            try
+            {
+                Type type = ItemIdUtil.GetType(item);
+                if (type == typeof(float))
+                    data = _Get(handlers.GetItemDataFloat, item);
+                else if (type == typeof(int))
+                    data = _Get(handlers.GetItemDataInt, item);
+                else if (type == typeof(bool))
+                    data = _Get(handlers.GetItemDataBool, item);
+                else if (type == typeof(ushort))
+                    data = _Get(handlers.GetItemDataUShort, item);
+                else if (type == typeof(ThermalControlMode))
+                    data = _Get(handlers.GetItemDataTcm, item);
+            }
+            catch (DeviceNotPresentException)
+            {
+                throw;
+            }
+            catch (Exception e)
+            {
+                throw new DeviceNotPresentException("No hardware for " + item, e);
+            }
             if (data == null)
             {
                 throw new DeviceNotPresentException("No hardware for " + item);
@@ -221,7 +238,7 @@ namespace Intel.PerfTune.VirtualDevices
         /// reply arrives (at once when there are none). readMessages: those whose replies give the
         /// value of the item.
         /// </summary>
-        protected void _SendHardwareMessages(IVirtualDeviceCommandProcessing cmdMsg, List<IHardwareCommandMessage> messages, List<IHardwareCommandMessage> readMessages)
+        protected void _SendHardwareMessages(IVirtualDeviceCommandProcessing cmdMsg, IItemData data, List<IHardwareCommandMessage> messages, List<IHardwareCommandMessage> readMessages)
         {
             CommandTrackingKey key = _KeyOf(cmdMsg);
             HwCommandCompletionSet completion = new HwCommandCompletionSet();
@@ -243,7 +260,7 @@ namespace Intel.PerfTune.VirtualDevices
             }
             if (messages.Count == 0)
             {
-                _CompleteCommand(cmdMsg, new List<object>());
+                _CompleteCommand(cmdMsg, data, new List<object>());
                 return;
             }
             lock (m_Lock)
@@ -251,6 +268,7 @@ namespace Intel.PerfTune.VirtualDevices
                 m_CommandMessageList.Add(cmdMsg.IdOfEvent, cmdMsg);
                 m_HwCommandCompletionDictionary.Add(key, completion);
                 m_ReadMessages.Add(key, reads);
+                m_CommandItemData.Add(key, data);
             }
             MessagePriority priority = Prioritization.GetPriority(key.KeyItemId);
             foreach (IHardwareCommandMessage message in messages)
@@ -268,6 +286,7 @@ namespace Intel.PerfTune.VirtualDevices
             HwEventIdAndUpdate update = new HwEventIdAndUpdate();
             update.CurrentCommandTrackingKey = _KeyOf(cmdMsg);
             List<object> values = new List<object>();
+            IItemData data = null;
             lock (m_Lock)
             {
                 HwCommandCompletionSet completion;
@@ -292,8 +311,10 @@ namespace Intel.PerfTune.VirtualDevices
                                 values.Add(entry.value);
                             }
                         }
+                        data = m_CommandItemData[update.CurrentCommandTrackingKey];
                         m_HwCommandCompletionDictionary.Remove(update.CurrentCommandTrackingKey);
                         m_ReadMessages.Remove(update.CurrentCommandTrackingKey);
+                        m_CommandItemData.Remove(update.CurrentCommandTrackingKey);
                         m_CommandMessageList.Remove(cmdMsg.IdOfEvent);
                     }
                 }
@@ -304,21 +325,20 @@ namespace Intel.PerfTune.VirtualDevices
             }
             if (update.UpdateComplete)
             {
-                _CompleteCommand(cmdMsg, values);
+                _CompleteCommand(cmdMsg, data, values);
             }
         }
 
         /// <summary>
         /// All replies are in: decode the value (reads), keep the item data up to date and answer.
         /// </summary>
-        private void _CompleteCommand(IVirtualDeviceCommandProcessing cmdMsg, List<object> values)
+        private void _CompleteCommand(IVirtualDeviceCommandProcessing cmdMsg, IItemData data, List<object> values)
         {
             ItemId item = ((IVirtualDeviceCommandMessage)cmdMsg).IdOfItem;
             ErrorTypes status = _StatusOf(cmdMsg);
             object result = null;
             try
             {
-                IItemData data = _GetItemData(item);
                 IParameterInput input = data;
                 switch (cmdMsg.MessageCommandType)
                 {
@@ -344,7 +364,7 @@ namespace Intel.PerfTune.VirtualDevices
                             if (data.ValueOnBoot == null)
                                 data.ValueOnBoot = input.Value;
                             data.ApplySupported = data is ISettingItemData && data.IsValueWritable;
-                            data.CommitSupported = data.ApplySupported;
+                            data.CommitSupported = data is ISettingItemData && m_VdCommandProcessor.m_ProcessCommandDictionary.ContainsKey(new CommandKey(item, VirtualDeviceCommandType.COMMIT_ITEM));
                             lock (m_Lock)
                             {
                                 m_ItemData[item] = data;
@@ -376,8 +396,9 @@ namespace Intel.PerfTune.VirtualDevices
         }
 
         /// <summary>
-        /// Applies a value in steps of at most stepSize from the present value (through the supported
-        /// values in between for a discrete item), all as one command.
+        /// Applies a value in steps of at most stepSize from the present value, through the supported
+        /// values in between for a discrete item, all as one command. An item not read yet goes to
+        /// the value at once.
         /// </summary>
         protected void _ProcessApplySteppedItem(IVirtualDeviceCommandProcessing cmdMsg, IComparable stepSize)
         {
@@ -386,34 +407,34 @@ namespace Intel.PerfTune.VirtualDevices
             {
                 IItemData data = _GetItemData(item);
                 double target = Convert.ToDouble(_ParameterOf(cmdMsg, data));
-                double step = Convert.ToDouble(stepSize);
-                double last = Convert.ToDouble(((IParameterReader)data).Value);
-                List<double> stops = new List<double>();
-                IParameterReaderDiscrete discrete = data as IParameterReaderDiscrete;
-                if (discrete != null && data.ConstraintType == ParameterConstraintTypes.Discrete)
+                double step = Convert.ToDouble(stepSize) + 1e-6;
+                double last = target;
+                lock (m_Lock)
                 {
-                    List<double> supported = new List<double>();
-                    foreach (IComparable value in discrete.SupportedValues)
-                        supported.Add(Convert.ToDouble(value));
-                    supported.Sort();
-                    if (target < last)
-                        supported.Reverse();
-                    foreach (double value in supported)
-                    {
-                        if ((value - last) * (target - value) > 0 && Math.Abs(value - last) >= step && Math.Abs(value - last) <= 2 * step)
-                        {
-                            stops.Add(value);
-                            last = value;
-                        }
-                    }
+                    if (m_ItemData.ContainsKey(item))
+                        last = Convert.ToDouble(((IParameterReader)data).Value);
                 }
-                else
+                IParameterReaderDiscrete discrete = data.ConstraintType == ParameterConstraintTypes.Discrete ? data as IParameterReaderDiscrete : null;
+                List<double> stops = new List<double>();
+                while (Math.Abs(target - last) > step)
                 {
-                    while (Math.Abs(target - last) > step)
+                    double next = last + (target > last ? step : -step);
+                    if (discrete != null)
                     {
-                        last += target > last ? step : -step;
-                        stops.Add(last);
+                        // The supported value between here and the target farthest within one step.
+                        double best = last;
+                        foreach (IComparable value in discrete.SupportedValues)
+                        {
+                            double v = Convert.ToDouble(value);
+                            if ((v - last) * (target - v) > 0 && Math.Abs(v - last) <= step && Math.Abs(v - last) > Math.Abs(best - last))
+                                best = v;
+                        }
+                        if (best == last)
+                            break;
+                        next = best;
                     }
+                    stops.Add(next);
+                    last = next;
                 }
                 stops.Add(target);
                 List<IHardwareCommandMessage> messages = new List<IHardwareCommandMessage>();
@@ -421,11 +442,10 @@ namespace Intel.PerfTune.VirtualDevices
                 {
                     messages.AddRange(((ISettingItemData)data).GetApplyMessage(TypeHelperFunctions.ConvertNumericIComparable(data.DataType, stop), _HardwareCommandResponse, cmdMsg));
                 }
-                _SendHardwareMessages(cmdMsg, messages, null);
+                _SendHardwareMessages(cmdMsg, data, messages, null);
             }
-            catch (DeviceNotPresentException e)
+            catch (DeviceNotPresentException)
             {
-                _Respond(cmdMsg, ErrorTypes.DeviceNotAvailable, null, e);
                 throw;
             }
             catch (Exception e)
