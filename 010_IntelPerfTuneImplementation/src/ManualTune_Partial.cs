@@ -45,7 +45,8 @@ namespace Intel.PerfTune.Implementation
             {
                 // Every feature starts marked disabled; a feature becomes usable only once its
                 // entry is set to false elsewhere.
-                m_DisabledFeatures.Add(feature, true);
+                if (!m_DisabledFeatures.ContainsKey(feature))
+                    m_DisabledFeatures.Add(feature, true);
             }
 
             foreach (SummaryFeatures feature in Enum.GetValues(typeof(SummaryFeatures)))

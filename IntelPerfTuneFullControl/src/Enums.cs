@@ -4,11 +4,11 @@ namespace Intel.PerfTune.FullControl
 {
     /// <summary>
     /// Features of the manual tuning state that the server switches on for the hardware it finds;
-    /// every feature starts disabled.
+    /// every feature starts disabled. The command handlers enable the groups under other names
+    /// (CpuInfo, Memory, THERMALS, ...), aliases of the groups the manual tuning state checks.
     /// </summary>
     public enum ManualTuneFeatures
     {
-        Bus,
         BusFrequency,
         BusFrequencyAuto,
         BusFrequencyMin,
@@ -18,7 +18,6 @@ namespace Intel.PerfTune.FullControl
         CpuGtPStateManual,
         CpuGtPStateMin,
         CpuGtRasLimit,
-        CpuInfo,
         CpuLLC,
         CpuLLCManual,
         CpuLLCMin,
@@ -61,7 +60,6 @@ namespace Intel.PerfTune.FullControl
         IohVoltage,
         ManualThermalControl,
         MchVoltage,
-        Memory,
         MemoryBasics,
         MemoryBasics_MemoryFrequencyMhz,
         MemoryBasics_MemoryMultiplier,
@@ -71,13 +69,9 @@ namespace Intel.PerfTune.FullControl
         MemoryFrequencyMhz,
         MemoryMultiplier,
         MemoryTiming,
-        MemoryTimings,
         MemoryVoltage,
         Multiplier,
         OneCoreMaxTurboRatio,
-        ParamTCProcThrottleFlag,
-        ParamTCProcThrottleMeter,
-        ParamTCProcThrottleMonitor,
         PchVoltage,
         PciFrequency,
         PcieFrequency,
@@ -114,9 +108,6 @@ namespace Intel.PerfTune.FullControl
         QstThermalControl,
         ReferenceFrequencyMhz,
         SystemMemoryTiming,
-        THERMALS,
-        THERMAL_QST_AUTO,
-        THERMAL_QST_FAN_CTRL,
         THROTTLE_MONITOR,
         ThermalControl,
         ThermalControlMode,
@@ -139,6 +130,16 @@ namespace Intel.PerfTune.FullControl
         VRInputCurrent,
         VoltageOffset,
         XmpSupport,
+        Bus = BusFrequency,
+        CpuInfo = Processor,
+        Memory = MemoryBasics,
+        MemoryTimings = MemoryTiming,
+        ParamTCProcThrottleFlag = ProcessorThermalThrottling,
+        ParamTCProcThrottleMeter = PprocessorThermalThrottle,
+        ParamTCProcThrottleMonitor = ProcessorThermalThrottleMonitor,
+        THERMALS = Thermals,
+        THERMAL_QST_AUTO = QstAuto,
+        THERMAL_QST_FAN_CTRL = ManualThermalControl,
     }
 
     /// <summary>
