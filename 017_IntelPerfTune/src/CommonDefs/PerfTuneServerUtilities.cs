@@ -578,9 +578,10 @@ Fan2AssociatedTemp = TEMP_CPU_CORE_HCTA_RANGE,
 Fan3AssociatedTemp = TEMP_CPU_DIE_HCTA_RANGE,
 CFG_RW_ZONE_1_FAN1_CONTROL = TEMP_UNKNOWN_OTHER_HCTA_RANGE,
 CFG_RW_ZONE_4_FAN2_CONTROL = TEMP_MEM_HCTA_RANGE,
-// Monitors of the virtual thermal device: fan speeds and temperatures
+// Monitors of the virtual thermal device: fan speeds, temperatures and the voltages the thermal chip
+// (QST, Heceta) reports
 System_Temperature = RESERVED_MONITOR_FAN_SPEED_START,
-System_Temperature_8 = RESERVED_MONITOR_TEMPERATURE_END,
+System_Temperature_8 = RESERVED_MONITOR_VOLT_END,
 CFG_RO_FAN_UNIT_RPM_1 = UNKNOWN_OTHER_FAN_SPEED_MONITOR,
 CFG_RO_FAN_UNIT_RPM_14 = AUX_FAN_SPEED_MONITOR,
 FanSpeedBackup = UNKNOWN_OTHER_FAN_SPEED_MONITOR,
