@@ -349,6 +349,9 @@ namespace Intel.PerfTune.DeviceData.Thermals
                 _AddRange(CommonDefs.ItemId.FanCurveTargetTemp + tempUsage,  // target temp
                           adjustableRange,
                           CommonDefs.ItemId.FanCurveTargetTemp, CommonDefs.ItemId.StrategyFansHysteresis);
+                // The target temperature is a setting: writable, effective without a reboot.
+                IsWritable.Add(CommonDefs.ItemId.FanCurveTargetTemp + tempUsage, true);
+                RebootRequired.Add(CommonDefs.ItemId.FanCurveTargetTemp + tempUsage, false);
             }
         }
 
