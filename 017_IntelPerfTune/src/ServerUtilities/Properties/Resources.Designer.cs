@@ -1020,7 +1020,7 @@ namespace Intel.PerfTune.ServerUtilities.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to FAN_SPEED_MONITOR.
+        ///   Looks up a localized string similar to {0}_FAN_SPEED_MONITOR.
         /// </summary>
         internal static string ItemId_xx_FAN_SPEED_MONITOR {
             get {
@@ -1029,7 +1029,7 @@ namespace Intel.PerfTune.ServerUtilities.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to TEMPERATURE_MONITOR.
+        ///   Looks up a localized string similar to {0}_TEMPERATURE_MONITOR.
         /// </summary>
         internal static string ItemId_xx_TEMPERATURE_MONITOR {
             get {
@@ -1038,7 +1038,7 @@ namespace Intel.PerfTune.ServerUtilities.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to TURBO_MODE.
+        ///   Looks up a localized string similar to {0}_TURBO_MODE.
         /// </summary>
         internal static string ItemId_xx_TURBO_MODE {
             get {
@@ -1047,7 +1047,7 @@ namespace Intel.PerfTune.ServerUtilities.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to VOLT_RAIL_MONITOR.
+        ///   Looks up a localized string similar to {0}_VOLT_RAIL_MONITOR.
         /// </summary>
         internal static string ItemId_xx_VOLT_RAIL_MONITOR {
             get {
@@ -1056,7 +1056,7 @@ namespace Intel.PerfTune.ServerUtilities.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to VOLTAGE.
+        ///   Looks up a localized string similar to {0}_VOLTAGE.
         /// </summary>
         internal static string ItemId_xx_VOLTAGE {
             get {
@@ -1065,7 +1065,7 @@ namespace Intel.PerfTune.ServerUtilities.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to VOLTAGE_MONITOR.
+        ///   Looks up a localized string similar to {0}_VOLTAGE_MONITOR.
         /// </summary>
         internal static string ItemId_xx_VOLTAGE_MONITOR {
             get {
