@@ -581,6 +581,13 @@ namespace Intel.PerfTune.Implementation
                         summary.Actual = (IMeterReader<float>)((IHardwareMonitorReader)m_CopyByRefStuff[_ImpliedFeatures.HardwareMonitor]).GetMeter(MeterTypes.Vccgt);
                     }
                     break;
+                case ConfigurableVoltages.FSB:
+                case ConfigurableVoltages.UNCORE:
+                case ConfigurableVoltages.PCH:
+                case ConfigurableVoltages.VXR:
+                case ConfigurableVoltages.IMCIO:
+                    // Rails the public enum names for other callers; this state has no input for them.
+                    break;
                 default:
                     // Any enum member added without a case here will throw from VoltageSummaries,
                     // because that property visits every value of the enum.
