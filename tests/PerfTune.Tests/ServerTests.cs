@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 
 using Intel.PerfTune.Public;
@@ -23,6 +24,10 @@ namespace PerfTune.Tests
             string config = Path.Combine(Path.GetTempPath(), "PerfTune.ServerTests.config.xml");
             // Power-event switching reads the battery through WinForms, which Mono does not implement.
             File.WriteAllText(config, "<PerfTuneConfig><ManualTune><EnablePowerEventSwitching>false</EnablePowerEventSwitching></ManualTune></PerfTuneConfig>");
+            // Mono gives the test host no entry assembly, whose version the server logs as it
+            // starts; running a small program of the build in this domain sets one.
+            if (Assembly.GetEntryAssembly() == null)
+                AppDomain.CurrentDomain.ExecuteAssembly(Path.Combine(Path.GetDirectoryName(typeof(PerfTuneServer).Assembly.Location), "PlatformCheckExample.exe"));
             Server = new PerfTuneServer(false, config);
             Assert.True(Server.Start(typeof(PreferredClient)));
             Factory = (IPerfTunePublicFactory)Activator.GetObject(typeof(IPerfTunePublicFactory), "ipc://PerfTuneDaemonPort_0/" + typeof(IPerfTunePublicFactory));
@@ -73,6 +78,9 @@ namespace PerfTune.Tests
                 Assert.Equal(id, done.TransactionID);
                 Assert.Equal(target, ratio.Value);
                 Assert.Equal(target, reader.ManualTune.Processor.Multiplier.Value);
+                // The processor speed is read back from the stand-in: ratio times host clock.
+                float clock = reader.ManualTune.Processor.HostClockFrequency.Value;
+                Assert.Equal(target * clock, Convert.ToSingle(reader.GetSystemStateSnapshot()["CPU_SPEED_MONITOR"]), 1);
                 Assert.Throws<InvalidOperationException>(() => ((Intel.GenericParameters.Input.IParameterInput<float>)reader.ManualTune.Processor.Multiplier).Value = target);
             }
             finally
