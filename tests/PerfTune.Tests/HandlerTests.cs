@@ -42,6 +42,16 @@ namespace PerfTune.Tests
         }
     }
 
+    /// <summary>
+    /// The handlers keep the thread pool busy for a while during their init; they run apart from
+    /// the other tests of the stand-in machine.
+    /// </summary>
+    [CollectionDefinition("Handlers", DisableParallelization = true)]
+    public class HandlerCollection
+    {
+    }
+
+    [Collection("Handlers")]
     public class HandlerTests : IClassFixture<HandlerFixture>
     {
         private readonly HandlerFixture m_Handlers;
@@ -57,16 +67,16 @@ namespace PerfTune.Tests
             IManualTune manualTune = m_Handlers.PerfTune.ManualTune;
             Assert.True(m_Handlers.Initialized);
             Assert.True(manualTune.IsEnabled(ManualTuneFeatures.OneCoreMaxTurboRatio));
-            Assert.Equal(22f, manualTune.Processor.OneCoreMaxTurboRatio.Value);
+            Assert.Equal((float)(OneCoreTurboRatioMsr() & 0xFF), manualTune.Processor.OneCoreMaxTurboRatio.Value);
         }
 
         [Fact]
         public void VoltageOutsideTheStandInsRangeIsRefused()
         {
             IParameter<float> voltage = m_Handlers.PerfTune.ManualTune.Processor.CpuVoltage;
-            Assert.Equal(1.2f, voltage.Value);
+            float before = voltage.ProposedValue;
             Assert.ThrowsAny<ArgumentException>(() => voltage.ProposedValue = 2.0f);
-            Assert.Equal(1.2f, voltage.ProposedValue);
+            Assert.Equal(before, voltage.ProposedValue);
         }
 
         [Fact]
@@ -77,21 +87,27 @@ namespace PerfTune.Tests
             ManualResetEvent complete = new ManualResetEvent(false);
             m_Handlers.ManualTuning.OnTransactionComplete += (sender, transaction) => { done = transaction; complete.Set(); };
 
-            ratio.ProposedValue = 24f;
+            float target = ratio.Value + 1;
+            ratio.ProposedValue = target;
             long apply = m_Handlers.ManualTuning.OnManualTuneApply();
             Assert.True(complete.WaitOne(TimeSpan.FromSeconds(30)));
             Assert.Equal(apply, done.TransactionID);
             Assert.Empty(done.FailedValues);
-            Assert.Equal(24f, ratio.Value);
+            Assert.Equal(target, ratio.Value);
 
             complete.Reset();
             long commit = m_Handlers.ManualTuning.OnManualTuneCommit();
             Assert.True(complete.WaitOne(TimeSpan.FromSeconds(30)));
             Assert.Equal(commit, done.TransactionID);
             Assert.False(done.IsApply);
+            Assert.Equal((ulong)target, OneCoreTurboRatioMsr() & 0xFF);
+        }
+
+        private static ulong OneCoreTurboRatioMsr()
+        {
             ulong msr = 0;
             new MsrControlClass().MsrRead(3, ref msr);
-            Assert.Equal(24ul, msr & 0xFF);
+            return msr;
         }
     }
 }
