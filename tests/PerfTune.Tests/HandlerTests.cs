@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using System.Threading;
+using System.Xml.Linq;
 using ChipsetAccessLib;
 using Intel.GenericParameters.FullControl;
 using Intel.PerfTune.CmdHandler;
@@ -22,6 +24,7 @@ namespace PerfTune.Tests
         public readonly IPerfTune PerfTune = PerfTuneFactory.CreatePerfTune();
         public readonly VirtualDeviceCommandProcessor Devices;
         public readonly ManualTuningHandler ManualTuning;
+        public readonly HwMonitorHandler HardwareMonitor;
         public bool Initialized;
 
         public HandlerFixture()
@@ -34,10 +37,14 @@ namespace PerfTune.Tests
             Thread init = new Thread(ManualTuning.InitManualTuningHandler);
             init.Start();
             init.Join(TimeSpan.FromMinutes(3));
+            ManualTuning.InitSummary();
+            HardwareMonitor = new HwMonitorHandler(PerfTune.ManualTune, PerfTune.HardwareMonitor, Devices, null);
+            HardwareMonitor.InitHardwareMonitoringHandler();
         }
 
         public void Dispose()
         {
+            HardwareMonitor.Dispose();
             Devices.Shutdown();
         }
     }
@@ -68,6 +75,20 @@ namespace PerfTune.Tests
             Assert.True(m_Handlers.Initialized);
             Assert.True(manualTune.IsEnabled(ManualTuneFeatures.OneCoreMaxTurboRatio));
             Assert.Equal((float)(OneCoreTurboRatioMsr() & 0xFF), manualTune.Processor.OneCoreMaxTurboRatio.Value);
+        }
+
+        [Fact]
+        public void FanMeterFollowsTheStandInsReading()
+        {
+            XElement fan = SimulatedMachine.Machine.Section("Thermal").Element("Qst").Elements("Fan").First();
+            IMeter<int> meter = m_Handlers.PerfTune.HardwareMonitor.FanSpeeds[0];
+            Assert.Equal((int)SimulatedMachine.Values.Number(fan, "value"), meter.Value);
+
+            meter.OnMeterStateChanged += (sender, state) => { }; // a watched meter is polled
+            fan.SetAttributeValue("value", "1234");
+            for (int i = 0; i < 100 && meter.Value != 1234; i++)
+                Thread.Sleep(100);
+            Assert.Equal(1234, meter.Value);
         }
 
         [Fact]
