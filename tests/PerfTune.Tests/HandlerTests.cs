@@ -132,3 +132,43 @@ namespace PerfTune.Tests
         }
     }
 }
+
+namespace PerfTune.Tests
+{
+    /// <summary>
+    /// The auto-tune script as the server builds it in simulator mode, where the handlers have no
+    /// virtual devices and so no tunable items.
+    /// </summary>
+    [Collection("Handlers")]
+    public class AutoTuneScriptTests
+    {
+        [Fact]
+        public void ScriptFollowsTheAutoTuneConfiguration()
+        {
+            PerfTuneConfig config = new PerfTuneConfig();
+            config.ManualTune.EnablePowerEventSwitching = false;
+            IPerfTune perfTune = PerfTuneFactory.CreatePerfTune();
+            foreach (AutoTuneFeatures feature in Enum.GetValues(typeof(AutoTuneFeatures)))
+                perfTune.AutoTune.EnableFeature(feature, true);
+            ManualTuningHandler tuning = new ManualTuningHandler(perfTune.ManualTune, perfTune.HardwareMonitor, null, config.ManualTune, null);
+            tuning.InitManualTuningHandler();
+
+            config.AutoTune.PerformInitialRestoreToDefaults = true;
+            config.AutoTune.PerformSystemRebootOnATCompletion = true;
+            Assert.Equal(new[] { typeof(TuningStageRestoreSystemDefaults), typeof(TuningStageReboot) }, Script(tuning, perfTune, config));
+
+            config.AutoTune.PerformInitialRestoreToDefaults = false;
+            config.AutoTune.PerformSystemRebootOnATCompletion = false;
+            Assert.Empty(Script(tuning, perfTune, config));
+        }
+
+        private static Type[] Script(ManualTuningHandler tuning, IPerfTune perfTune, PerfTuneConfig config)
+        {
+            AutoTuneEngine engine = new AutoTuneEngine(tuning, perfTune, config.AutoTune);
+            engine.ConfigureAutoTuneInput(perfTune.AutoTune, null);
+            IParameter<TimeSpan> time = (IParameter<TimeSpan>)perfTune.AutoTune.TuningTime.TuningTime;
+            time.Value = (TimeSpan)((IParameterDiscrete<TimeSpan>)time).SupportedValues[0];
+            return engine.Generate(perfTune.AutoTune).Select(stage => stage.GetType()).ToArray();
+        }
+    }
+}
