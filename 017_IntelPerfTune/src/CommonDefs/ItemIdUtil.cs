@@ -553,6 +553,12 @@ namespace Intel.PerfTune.CommonDefs
                     }
                 }
             }
+            else if ((itemId >= ItemId.RESERVED_MONITOR_TEMPERATURE_START) && (itemId <= ItemId.RESERVED_MONITOR_TEMPERATURE_END))
+            {
+                // A temperature monitor's meter is its temperature usage, the offset from the start
+                // of the range, as MeterTypeConversion.FromTempUsage numbers the temperature meters.
+                returnVal = MeterTypeConversion.FromTempUsage((TempUsagesSensors)(itemId - ItemId.RESERVED_MONITOR_TEMPERATURE_START));
+            }
             else
                 throw new Exception("Unknown Meter Type requested");
             return returnVal;
