@@ -78,9 +78,12 @@ namespace PerfTune.Tests
         }
 
         [Fact]
-        public void FanMeterFollowsTheStandInsReading()
+        public void MetersFollowTheStandInsReadings()
         {
-            XElement fan = SimulatedMachine.Machine.Section("Thermal").Element("Qst").Elements("Fan").First();
+            XElement qst = SimulatedMachine.Machine.Section("Thermal").Element("Qst");
+            XElement cpuCore = qst.Elements("Temperature").Single(t => (string)t.Attribute("usage") == "1");
+            Assert.Equal(SimulatedMachine.Values.Float(cpuCore, "value"), m_Handlers.PerfTune.HardwareMonitor.Temperatures.Single().Value);
+            XElement fan = qst.Elements("Fan").First();
             IMeter<int> meter = m_Handlers.PerfTune.HardwareMonitor.FanSpeeds[0];
             Assert.Equal((int)SimulatedMachine.Values.Number(fan, "value"), meter.Value);
 
