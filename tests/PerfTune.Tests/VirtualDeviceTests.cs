@@ -118,6 +118,7 @@ namespace PerfTune.Tests
             float clock = (float)Value(r => new VirtualDeviceReadBootValueCommand(ItemId.HostClockNominalFrequencyMHz, r));
             float ratio = (float)Value(r => new VirtualDeviceReadBootValueCommand(ItemId.ProcessorCoreRatio, r));
             Assert.Equal(clock * ratio, Value(r => new VirtualDeviceReadCommand(ItemId.DerivedCoreClock, r)));
+            Assert.Equal(20f, ratio);
         }
 
         [Fact]

@@ -201,7 +201,7 @@ namespace Intel.PerfTune.DeviceData
 
         // The names the BIOS device data uses: those whose ItemId stands for a setting above are
         // its aliases; the others are settings of their own.
-        CFG_RW_TEST_FrequencyCoreBase = PROCESSOR_MULTIPLIER,
+        CFG_RW_TEST_FrequencyCoreBase = PCI_EXPRESS_FREQUENCY,
         CFG_RW_TEST_ClockAdc = HOST_CLOCK_FREQUENCY,
         CFG_RW_TEST_GpioGtCpuVcc = CPU_VOLTAGE,
         CFG_RW_TEST_GpioGtCpuVtt = FSB_VOLTAGE,

@@ -405,7 +405,6 @@ namespace Intel.PerfTune.CommonDefs
                 case ItemId.TURBO_MODE_TWO_CORE_MAX_RATIO:
                 case ItemId.TURBO_MODE_THREE_CORE_MAX_RATIO:
                 case ItemId.TURBO_MODE_FOUR_CORE_MAX_RATIO:
-                case ItemId.MAX_NON_TURBO_RATIO:
                 case ItemId.MEMORY_MULTIPLIER:
                 case ItemId.QPI_MULTIPLIER:
                 case ItemId.UNCORE_MULTIPLIER:
