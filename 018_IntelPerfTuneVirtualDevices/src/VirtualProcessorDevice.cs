@@ -29,10 +29,10 @@ namespace Intel.PerfTune.VirtualDevices
             m_Overrides.Add(ItemId.ProcessorFamily, handlers);
             m_Overrides.Add(ItemId.ProcessorModel, handlers);
             m_Overrides.Add(ItemId.ProcessorStepping, handlers);
-            // The turbo current limit, which the processor detection also serves. Its maximum
-            // non-turbo ratio stays unregistered: the manual tuning handler asks every item for
-            // init and has no use for that one, so an answer for it would stop its init.
+            // The other two processor items the processor detection serves: the turbo current
+            // limit and the processor ratio (item 1, the maximum non-turbo ratio).
             m_Overrides.Add(ItemId.ThermalDesignPowerRatio, handlers);
+            m_Overrides.Add(ItemId.CpuOneCoreRatioDisabled, handlers);
 
             // Must run after the overrides are filled in, since it registers the commands for
             // those items with the command processor.
