@@ -405,7 +405,6 @@ namespace Intel.PerfTune.CommonDefs
                 case ItemId.TURBO_MODE_TWO_CORE_MAX_RATIO:
                 case ItemId.TURBO_MODE_THREE_CORE_MAX_RATIO:
                 case ItemId.TURBO_MODE_FOUR_CORE_MAX_RATIO:
-                case ItemId.MAX_NON_TURBO_RATIO:
                 case ItemId.MEMORY_MULTIPLIER:
                 case ItemId.QPI_MULTIPLIER:
                 case ItemId.UNCORE_MULTIPLIER:
@@ -552,6 +551,12 @@ namespace Intel.PerfTune.CommonDefs
                             throw new Exception("Unsupported Voltage Monitor request encountered");
                     }
                 }
+            }
+            else if ((itemId >= ItemId.RESERVED_MONITOR_TEMPERATURE_START) && (itemId <= ItemId.RESERVED_MONITOR_TEMPERATURE_END))
+            {
+                // A temperature monitor's meter is its temperature usage, the offset from the start
+                // of the range, as MeterTypeConversion.FromTempUsage numbers the temperature meters.
+                returnVal = MeterTypeConversion.FromTempUsage((TempUsagesSensors)(itemId - ItemId.RESERVED_MONITOR_TEMPERATURE_START));
             }
             else
                 throw new Exception("Unknown Meter Type requested");
