@@ -378,6 +378,8 @@ namespace Intel.PerfTune.RemotingServer
                         else
                         {
                             Log(EventLogEntryType.Information, "Input Wrapper Construction: DECLINED");
+                            // Never a writer: its finalizer must not release the writer's lock and clients.
+                            GC.SuppressFinalize(this);
 
                             throw new InvalidOperationException("Cannot instantiate multiple instances. Currently " + TheCount + " instances exist.");
                         }

@@ -65,7 +65,7 @@ namespace PerfTune.Tests
             try
             {
                 var ratio = input.ManualTune.Processor.Multiplier;
-                float target = ratio.SupportedValues.First(v => v != ratio.Value);
+                float target = ratio.SupportedValues.First(v => v > ratio.Value);
                 ratio.Value = target;
                 Assert.Equal(target, ratio.ProposedValue);
                 Assert.NotEqual(target, ratio.Value);
