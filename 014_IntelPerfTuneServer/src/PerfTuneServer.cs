@@ -198,6 +198,10 @@ namespace Intel.PerfTune.Server
                         // running.
                         m_PerfTune = perftune;
                         perftune.Start(this);
+                        // The simulator builds its meters itself and creates no hardware monitor
+                        // handler: there is nothing to update or snapshot then.
+                        if (m_HardwareMonitor != null)
+                        {
                         // Required to do an initial hardware monitor update before manual tuning queries it
                         HwMonitorHandler.UpdateHardwareMonitors(HwMonitorHandler.UpdateHardwareMonitorFlags.HW_MONITOR_TUNING, true, true);
                         dictionary = new SerializableDictionary<string, IComparable>();
@@ -206,6 +210,7 @@ namespace Intel.PerfTune.Server
                         GetSystemStateSnapshot(ref dictionary, false);
                         s = AbstractAutoTuneEngine.GetSystemStateDictionaryString(dictionary, false);
                         ExceptionHandling.Log(EventLogEntryType.Information, s);
+                        }
                         perftune.PerfTune.EnableAutoTune(m_Configuration.AutoTune.Enabled);
 
                         // hook up manual tune event handlers

@@ -28,9 +28,11 @@ namespace PerfTuneServerFullTestApp
         /// <summary>
         /// Selects the platform layout. Smackover gets the wide processor and turbo set and a
         /// memory multiplier. Every other mode gets the reduced processor set, the reference and
-        /// memory frequency pair, and a SystemMemoryMhz summary.
+        /// memory frequency pair, and a SystemMemoryMhz summary. The console names the modes by
+        /// its arguments: the default (ConcreteSynchronization) is Smackover, "fsb"
+        /// (FineSynchronization) the front-side-bus platform Bearlake.
         /// </summary>
-        public enum SimulatorMode { Bearlake, Smackover };
+        public enum SimulatorMode { Bearlake, Smackover, ConcreteSynchronization = Smackover, FineSynchronization = Bearlake };
         private SimulatorMode m_mode;
         /// <summary>
         /// Baseline fan speeds in RPM, one per fan meter. HandleTimerElapsed reads indexes 0 to 3,
