@@ -100,6 +100,10 @@ namespace PerfTuneServerFullTestApp
         protected override void _LoadConfigurationData()
         {
             m_Configuration = new PerfTuneConfig();
+            // The simulated voltages are this class's own parameters, not items of the manual
+            // tuning handler, so none is configured from the handler (which would find no item
+            // and withdraw the voltage's limits that InitAutoTuneVoltageLimits sets).
+            m_Configuration.AutoTune.MaxVoltageLimitPercentage.Clear();
         }
 
         /// <summary>
@@ -481,6 +485,7 @@ namespace PerfTuneServerFullTestApp
             _InitManualTuning(manual_tune, hardware_monitor, null);
             m_ManualTune = manual_tune;
             // Define what we support.  We're doing all of it to show all the widgets.
+            manual_tune.EnableFeature(ManualTuneFeatures.Processor, true);
 
             manual_tune.EnableFeature(ManualTuneFeatures.Processor_CpuVoltage, true);
             // Common CPU voltage choices. The first entry is the 1.5 V base. Smackover replaces
@@ -932,6 +937,7 @@ namespace PerfTuneServerFullTestApp
 
 
             manual_tune.EnableFeature(ManualTuneFeatures.Thermals, true);
+            manual_tune.EnableFeature(ManualTuneFeatures.ThermalControlMode, true);
             // fanUsages and tempResponseUnitWeights are reused for each controller and cleared
             // before each use. The contents passed to each Add call are what that controller gets.
             List<FanUsages> fanUsages = new List<FanUsages>();
@@ -1148,7 +1154,7 @@ namespace PerfTuneServerFullTestApp
                 // Default CPU speed is the default host clock truncated to int times the
                 // multiplier. For example, 133 × 22 = 2926.
                 m_ManualTune.SetParameterDefault(summary.CpuSpeed,
-                    ((int)m_ManualTune.GetDefaultValue(manual_tune.Processor.HostClockFrequency) *
+                    ((int)(float)m_ManualTune.GetDefaultValue(manual_tune.Processor.HostClockFrequency) *
                     (float)m_ManualTune.GetDefaultValue(manual_tune.Processor.Multiplier)));
             }
             if (summary.SystemBusSpeed != null)
@@ -1156,7 +1162,7 @@ namespace PerfTuneServerFullTestApp
                 // Default bus speed is four times the host clock. For example, 133 gives 532 and
                 // 266 gives 1064.
                 m_ManualTune.SetParameterDefault(summary.SystemBusSpeed,
-                    (int)m_ManualTune.GetDefaultValue(manual_tune.Processor.HostClockFrequency) * 4);
+                    (int)(float)m_ManualTune.GetDefaultValue(manual_tune.Processor.HostClockFrequency) * 4);
             }
             if (summary.SystemMemoryMhz != null && m_mode != SimulatorMode.Smackover)
             {

@@ -104,10 +104,11 @@ namespace Intel.PerfTune.ServerUtilities
 
 		/// <summary>
 		/// Performs the cross-process calls requested through the operation event until the thread is stopped.
+		/// Each pass waits for a request first, so a shutdown requested before the thread runs is still answered.
 		/// </summary>
 		static void MutexThreadProc()
 		{
-			while (!s_StopMutexOpThread)
+			do
 			{
 				s_MutexOpEvent.WaitOne();
 				// The result is cleared before each operation so that a NOTHING request, as used
@@ -151,6 +152,7 @@ namespace Intel.PerfTune.ServerUtilities
 				// request is in flight at a time.
 				s_MutexOpResultEvent.Set();
 			}
+			while (!s_StopMutexOpThread);
 
 			ExceptionHandling.Log(EventLogEntryType.Information, "Mutex control operation thread exiting.");
 		}
