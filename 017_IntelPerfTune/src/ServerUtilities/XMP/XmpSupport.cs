@@ -162,7 +162,9 @@ namespace Intel.PerfTune.ServerUtilities.XMP
                 if (!m_initialized)
                 {
                     m_initialized = true;
-                    new Thread(_ReadXmpDataProc).Start();    /* Starts the async init processing */
+                    // A background thread: a server that never joins the data (the simulator)
+                    // still ends when it stops.
+                    new Thread(_ReadXmpDataProc) { IsBackground = true }.Start();    /* Starts the async init processing */
                 }
             }
         }
@@ -290,7 +292,9 @@ namespace Intel.PerfTune.ServerUtilities.XMP
                 /* Perform our manual tune initialization */
                 _InitManualTune();
             }
-            catch (Exception ex)
+            // An abort (the runtime ending this background thread at exit) is no failure to
+            // report to manual tune: waiting for it below would keep the process alive.
+            catch (Exception ex) when (!(ex is ThreadAbortException))
             {
                 //Handle any exceptions encountered during initialization and send a failure value
                 //over to manual tune
