@@ -42,6 +42,7 @@ namespace PerfTune.Tests
     {
     }
 
+    [Collection("IPC channels")]
     public class ServerTests : IClassFixture<ServerFixture>
     {
         readonly ServerFixture m_Server;
