@@ -80,6 +80,18 @@ unsigned char ReleasePerfTuneLock(void)
     return ok;
 }
 
+/* Each notice runs on a thread of its own that ends with the callback: the runtime the callback
+   enters adopts the calling thread, and would wait for a watcher that never ends when the process exits. */
+static void *notify(void *this_process)
+{
+    pthread_mutex_lock(&s_lock);
+    MutexAcquiredCallback cb = s_callback;
+    pthread_mutex_unlock(&s_lock);
+    if (cb)
+        cb(this_process != NULL);
+    return NULL;
+}
+
 static void *watch(void *arg)
 {
     long pid, count, seen;
@@ -91,13 +103,13 @@ static void *watch(void *arg)
         usleep(200 * 1000);
         pthread_mutex_lock(&s_lock);
         read_owner(&pid, &count);
-        MutexAcquiredCallback cb = s_callback;
         pthread_mutex_unlock(&s_lock);
         if (count != seen)
         {
+            pthread_t thread;
             seen = count;
-            if (cb)
-                cb(pid == (long)getpid());
+            if (pthread_create(&thread, NULL, notify, pid == (long)getpid() ? (void *)1 : NULL) == 0)
+                pthread_detach(thread);
         }
     }
     return arg;
