@@ -80,8 +80,8 @@ unsigned char ReleasePerfTuneLock(void)
     return ok;
 }
 
-/* Each notice runs on a thread of its own that ends with the callback: the runtime the callback
-   enters adopts the calling thread, and would wait for a watcher that never ends when the process exits. */
+/* Calls the callback on a thread of its own that ends with the call: a native thread that has
+ * called into the runtime counts as one of its threads, which the runtime waits for at exit. */
 static void *notify(void *this_process)
 {
     pthread_mutex_lock(&s_lock);
