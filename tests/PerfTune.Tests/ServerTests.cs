@@ -47,7 +47,6 @@ namespace PerfTune.Tests
     {
     }
 
-    [Collection("IPC channels")]
     public class ServerTests : IClassFixture<ServerFixture>
     {
         readonly ServerFixture m_Server;

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.ObjectModel;
+using System.IO;
 using System.Linq;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Ipc;
 using System.Threading;
 
 using Intel.PerfTune.Public;
@@ -11,31 +14,47 @@ using Xunit;
 
 namespace PerfTune.Tests
 {
-    /// <summary>
-    /// The simulator publishes on the server's IPC channels, so it runs apart from the server's tests.
-    /// </summary>
-    [Collection("IPC channels")]
     public class SimulatorServiceTests
     {
         [Fact]
         public void SimulatedMetersMoveForAClientOverIpc()
         {
-            Simulator simulator = new Simulator(Simulator.SimulatorMode.Smackover, 0, null);
-            Assert.True(simulator.Start(null));
+            // A process domain publishes the factory once, so the simulator runs in a domain of its
+            // own (the server's tests publish it in this one).
+            AppDomain domain = AppDomain.CreateDomain("simulator", null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
+                domain.DoCallBack(StartSimulator);
+                if (ChannelServices.GetChannel("ipc client") == null)
+                    ChannelServices.RegisterChannel(new IpcClientChannel(), false);
                 IPerfTunePublicFactory factory = (IPerfTunePublicFactory)Activator.GetObject(typeof(IPerfTunePublicFactory), "ipc://PerfTuneDaemonPort_0/" + typeof(IPerfTunePublicFactory));
                 ReadOnlyCollection<IMeterReader<int>> fans = factory.GetPerfTuneReadOnly().HardwareMonitor.FanSpeeds;
                 int[] before = fans.Select(f => f.Value).ToArray();
-                simulator.BeginSimulation();
                 Thread.Sleep(1500);
-                simulator.EndSimulation();
                 Assert.NotEqual(before, fans.Select(f => f.Value).ToArray());
             }
             finally
             {
-                simulator.Stop();
+                domain.DoCallBack(StopSimulator);
+                AppDomain.Unload(domain);
             }
+        }
+
+        static Simulator s_Simulator;
+
+        static void StartSimulator()
+        {
+            // The server logs the entry assembly's version; see ServerFixture.
+            AppDomain.CurrentDomain.ExecuteAssembly(Path.Combine(Path.GetDirectoryName(typeof(Simulator).Assembly.Location), "PlatformCheckExample.exe"));
+            s_Simulator = new Simulator(Simulator.SimulatorMode.Smackover, 0, null);
+            Assert.True(s_Simulator.Start(null));
+            s_Simulator.BeginSimulation();
+        }
+
+        static void StopSimulator()
+        {
+            s_Simulator.EndSimulation();
+            s_Simulator.Stop();
         }
 
         class Service : PerfTuneService
