@@ -1171,8 +1171,8 @@ namespace PerfTuneServerFullTestApp
                 // 800.
                 m_ManualTune.SetParameterDefault(summary.SystemMemoryMhz,
                     ((int)m_ManualTune.GetDefaultValue(summary.SystemBusSpeed) *
-                    (int)m_ManualTune.GetDefaultValue(manual_tune.MemoryBasics.ReferenceFrequencyMhz) /
-                    (int)m_ManualTune.GetDefaultValue(manual_tune.MemoryBasics.MemoryFrequencyMhz)));
+                    (int)(float)m_ManualTune.GetDefaultValue(manual_tune.MemoryBasics.ReferenceFrequencyMhz) /
+                    (int)(float)m_ManualTune.GetDefaultValue(manual_tune.MemoryBasics.MemoryFrequencyMhz)));
             }
 
             // Turbo starts off in Smackover mode, so the turbo limit and ratio fields become
@@ -1542,6 +1542,9 @@ namespace PerfTuneServerFullTestApp
         /// </summary>
         void UpdateTurboModeState()
         {
+            // The other mode has no turbo fields.
+            if (m_mode != SimulatorMode.Smackover)
+                return;
             if (!m_ManualTune.Processor.TurboModeEnable.Value)
             {
                 m_ManualTune.Processor.TurboCurrentMax.IsValueWritable = false;
