@@ -352,6 +352,11 @@ namespace Intel.PerfTune.DeviceData.Thermals
                 // The target temperature is a setting: writable, effective without a reboot.
                 IsWritable.Add(CommonDefs.ItemId.FanCurveTargetTemp + tempUsage, true);
                 RebootRequired.Add(CommonDefs.ItemId.FanCurveTargetTemp + tempUsage, false);
+                // The all-on temperature (high range minimum) is the unit's other setting, on the same range.
+                _AddRange(CommonDefs.ItemId.TEMP_HIGH_RANGE_MIN_1 + tempUsage, adjustableRange,
+                          CommonDefs.ItemId.TEMP_HIGH_RANGE_MIN_1, CommonDefs.ItemId.TEMP_HIGH_RANGE_MIN_17);
+                IsWritable.Add(CommonDefs.ItemId.TEMP_HIGH_RANGE_MIN_1 + tempUsage, true);
+                RebootRequired.Add(CommonDefs.ItemId.TEMP_HIGH_RANGE_MIN_1 + tempUsage, false);
             }
         }
 
