@@ -75,6 +75,7 @@ namespace PerfTune.Tests
             Assert.True(m_Handlers.Initialized);
             Assert.True(manualTune.IsEnabled(ManualTuneFeatures.OneCoreMaxTurboRatio));
             Assert.Equal((float)(OneCoreTurboRatioMsr() & 0xFF), manualTune.Processor.OneCoreMaxTurboRatio.Value);
+            Assert.Equal(4, manualTune.Thermals.QstAuto.TempResponseUnits.Count);
         }
 
         [Fact]
@@ -82,7 +83,7 @@ namespace PerfTune.Tests
         {
             XElement qst = SimulatedMachine.Machine.Section("Thermal").Element("Qst");
             XElement cpuCore = qst.Elements("Temperature").Single(t => (string)t.Attribute("usage") == "1");
-            Assert.Equal(SimulatedMachine.Values.Float(cpuCore, "value"), m_Handlers.PerfTune.HardwareMonitor.Temperatures.Single().Value);
+            Assert.Contains(m_Handlers.PerfTune.HardwareMonitor.Temperatures, t => t.Value == SimulatedMachine.Values.Float(cpuCore, "value"));
             XElement fan = qst.Elements("Fan").First();
             IMeter<int> meter = m_Handlers.PerfTune.HardwareMonitor.FanSpeeds[0];
             Assert.Equal((int)SimulatedMachine.Values.Number(fan, "value"), meter.Value);
