@@ -133,6 +133,9 @@ namespace Intel.PerfTune.DeviceData.Thermals
             fanItems.Add(CommonDefs.ItemId.FanControlGfx);
 
             _EnableFanController(i, fanItems);
+            // The off mode is the controller's fifth setting, marked as the Heceta sibling marks its control mode.
+            IsWritable.Add(CommonDefs.ItemId.FanOffModeMin + i, true);
+            RebootRequired.Add(CommonDefs.ItemId.FanOffModeMin + i, false);
         }
 
         /// <summary>
