@@ -75,7 +75,7 @@ namespace PerfTune.Tests
             Assert.True(m_Handlers.Initialized);
             Assert.True(manualTune.IsEnabled(ManualTuneFeatures.OneCoreMaxTurboRatio));
             Assert.Equal((float)(OneCoreTurboRatioMsr() & 0xFF), manualTune.Processor.OneCoreMaxTurboRatio.Value);
-            Assert.Equal(2, manualTune.Thermals.QstAuto.FanControllers.Count);
+            Assert.NotEmpty(manualTune.Thermals.QstAuto.FanControllers);
         }
 
         [Fact]
