@@ -133,6 +133,9 @@ namespace Intel.PerfTune.DeviceData.Thermals
             fanItems.Add(CommonDefs.ItemId.FanControlGfx);
 
             _EnableFanController(i, fanItems);
+            // The off mode is the controller's fifth setting, marked as the Heceta sibling marks its control mode.
+            IsWritable.Add(CommonDefs.ItemId.FanOffModeMin + i, true);
+            RebootRequired.Add(CommonDefs.ItemId.FanOffModeMin + i, false);
         }
 
         /// <summary>
@@ -352,6 +355,11 @@ namespace Intel.PerfTune.DeviceData.Thermals
                 // The target temperature is a setting: writable, effective without a reboot.
                 IsWritable.Add(CommonDefs.ItemId.FanCurveTargetTemp + tempUsage, true);
                 RebootRequired.Add(CommonDefs.ItemId.FanCurveTargetTemp + tempUsage, false);
+                // The all-on temperature (high range minimum) is the unit's other setting, on the same range.
+                _AddRange(CommonDefs.ItemId.TEMP_HIGH_RANGE_MIN_1 + tempUsage, adjustableRange,
+                          CommonDefs.ItemId.TEMP_HIGH_RANGE_MIN_1, CommonDefs.ItemId.TEMP_HIGH_RANGE_MIN_17);
+                IsWritable.Add(CommonDefs.ItemId.TEMP_HIGH_RANGE_MIN_1 + tempUsage, true);
+                RebootRequired.Add(CommonDefs.ItemId.TEMP_HIGH_RANGE_MIN_1 + tempUsage, false);
             }
         }
 
