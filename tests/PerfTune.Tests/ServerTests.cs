@@ -1,7 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Ipc;
 using System.Threading;
 
 using Intel.PerfTune.Public;
@@ -11,31 +12,49 @@ using Xunit;
 namespace PerfTune.Tests
 {
     /// <summary>
-    /// The server started in this process on the stand-ins and published on its IPC channels;
-    /// the tests reach it through the factory at the URL the client builds.
+    /// The server started in this process on the stand-ins, in a domain of its own (its handlers
+    /// are one per process, as are the handler tests'), and published on its IPC channels; the
+    /// tests reach it through the factory at the URL the client builds.
     /// </summary>
     public sealed class ServerFixture : IDisposable
     {
-        public readonly PerfTuneServer Server;
+        readonly ServerHost m_Host;
         public readonly IPerfTunePublicFactory Factory;
 
         public ServerFixture()
         {
-            string config = Path.Combine(Path.GetTempPath(), "PerfTune.ServerTests.config.xml");
-            // Power-event switching reads the battery through WinForms, which Mono does not implement.
-            File.WriteAllText(config, "<PerfTuneConfig><ManualTune><EnablePowerEventSwitching>false</EnablePowerEventSwitching></ManualTune></PerfTuneConfig>");
-            // Mono gives the test host no entry assembly, whose version the server logs as it
-            // starts; running a small program of the build in this domain sets one.
-            if (Assembly.GetEntryAssembly() == null)
-                AppDomain.CurrentDomain.ExecuteAssembly(Path.Combine(Path.GetDirectoryName(typeof(PerfTuneServer).Assembly.Location), "PlatformCheckExample.exe"));
-            Server = new PerfTuneServer(false, config);
-            Assert.True(Server.Start(typeof(PreferredClient)));
+            string bin = Path.GetDirectoryName(typeof(ServerFixture).Assembly.Location);
+            AppDomain domain = AppDomain.CreateDomain("PerfTuneServer", null, new AppDomainSetup { ApplicationBase = bin });
+            // The server logs the version of the entry assembly, which a program run in the domain sets.
+            domain.ExecuteAssembly(Path.Combine(bin, "PlatformCheckExample.exe"));
+            m_Host = (ServerHost)domain.CreateInstanceAndUnwrap(typeof(ServerHost).Assembly.FullName, typeof(ServerHost).FullName);
+            Assert.True(m_Host.Start(typeof(PreferredClient)));
+            ChannelServices.RegisterChannel(new IpcClientChannel("ServerTests", new BinaryClientFormatterSinkProvider()), false);
             Factory = (IPerfTunePublicFactory)Activator.GetObject(typeof(IPerfTunePublicFactory), "ipc://PerfTuneDaemonPort_0/" + typeof(IPerfTunePublicFactory));
         }
 
         public void Dispose()
         {
-            Server.Stop();
+            m_Host.Stop();
+        }
+    }
+
+    public class ServerHost : MarshalByRefObject
+    {
+        PerfTuneServer m_Server;
+
+        public bool Start(Type preferred_client_type)
+        {
+            string config = Path.Combine(Path.GetTempPath(), "PerfTune.ServerTests.config.xml");
+            // Power-event switching reads the battery through WinForms, which Mono does not implement.
+            File.WriteAllText(config, "<PerfTuneConfig><ManualTune><EnablePowerEventSwitching>false</EnablePowerEventSwitching></ManualTune></PerfTuneConfig>");
+            m_Server = new PerfTuneServer(false, config);
+            return m_Server.Start(preferred_client_type);
+        }
+
+        public void Stop()
+        {
+            m_Server.Stop();
         }
     }
 
@@ -45,6 +64,28 @@ namespace PerfTune.Tests
 
     public class PreferredClient : MarshalByRefObject
     {
+    }
+
+    /// <summary>
+    /// Receives the server's notices in the tests' domain.
+    /// </summary>
+    public class Listener : MarshalByRefObject
+    {
+        public readonly ManualResetEvent Told = new ManualResetEvent(false);
+        public IApplyCommitTransaction Transaction;
+        public DisconnectFlags Flags;
+
+        public void OnTransactionComplete(IPerfTuneInput sender, IApplyCommitTransaction transaction)
+        {
+            Transaction = transaction;
+            Told.Set();
+        }
+
+        public void OnDisconnect(IPerfTuneReader sender, DisconnectFlags flags)
+        {
+            Flags = flags;
+            Told.Set();
+        }
     }
 
     public class ServerTests : IClassFixture<ServerFixture>
@@ -70,12 +111,11 @@ namespace PerfTune.Tests
                 Assert.Equal(target, ratio.ProposedValue);
                 Assert.NotEqual(target, ratio.Value);
 
-                IApplyCommitTransaction done = null;
-                ManualResetEvent completed = new ManualResetEvent(false);
-                input.OnApplyCommitTransactionComplete += (sender, transaction) => { done = transaction; completed.Set(); };
+                Listener listener = new Listener();
+                input.OnApplyCommitTransactionComplete += listener.OnTransactionComplete;
                 long id = input.ApplyManualTune();
-                Assert.True(completed.WaitOne(20000));
-                Assert.Equal(id, done.TransactionID);
+                Assert.True(listener.Told.WaitOne(20000));
+                Assert.Equal(id, listener.Transaction.TransactionID);
                 Assert.Equal(target, ratio.Value);
                 Assert.Equal(target, reader.ManualTune.Processor.Multiplier.Value);
                 // The processor speed is read back from the stand-in: ratio times host clock.
@@ -94,15 +134,15 @@ namespace PerfTune.Tests
         {
             IPerfTunePublicFactory factory = m_Server.Factory;
             IPerfTuneInput first = factory.GetPerfTuneInput(new Client());
-            DisconnectFlags? told = null;
-            first.OnDisconnect += (sender, flags) => told = flags;
+            Listener listener = new Listener();
+            first.OnDisconnect += listener.OnDisconnect;
             Assert.False(factory.IsExclusiveWriteAccessAvailable);
             Assert.ThrowsAny<InvalidOperationException>(() => factory.GetPerfTuneInput(new Client()));
 
             IPerfTuneInput preferred = factory.GetPerfTuneInput(new PreferredClient());
             Assert.NotNull(preferred.ManualTune);
-            SpinWait.SpinUntil(() => told != null, 5000);
-            Assert.Equal(DisconnectFlags.ServerOutOfRange_XtuServiceShutdown, told);
+            Assert.True(listener.Told.WaitOne(5000));
+            Assert.Equal(DisconnectFlags.ServerOutOfRange_XtuServiceShutdown, listener.Flags);
             factory.ReleasePerfTuneInput(preferred);
             Assert.True(factory.IsExclusiveWriteAccessAvailable);
         }
