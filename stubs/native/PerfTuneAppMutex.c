@@ -22,12 +22,22 @@ static int s_fd = -1;
 static int s_held = 0;
 static MutexAcquiredCallback s_callback = NULL;
 
+static char s_path[4096];
+
+/* The file the environment names now; while the lock is not held, a newly named file replaces the old. */
 static int open_file(void)
 {
+    const char *path = getenv("PERFTUNE_APPMUTEX_FILE");
+    path = path ? path : "/tmp/PerfTuneAppMutex.lock";
+    if (s_fd >= 0 && !s_held && strcmp(path, s_path) != 0)
+    {
+        close(s_fd);
+        s_fd = -1;
+    }
     if (s_fd < 0)
     {
-        const char *path = getenv("PERFTUNE_APPMUTEX_FILE");
-        s_fd = open(path ? path : "/tmp/PerfTuneAppMutex.lock", O_RDWR | O_CREAT, 0666);
+        snprintf(s_path, sizeof(s_path), "%s", path);
+        s_fd = open(path, O_RDWR | O_CREAT, 0666);
     }
     return s_fd >= 0;
 }

@@ -88,6 +88,7 @@ namespace PerfTune.Tests
         }
     }
 
+    [Collection("Handlers")]
     public class ServerTests : IClassFixture<ServerFixture>
     {
         readonly ServerFixture m_Server;
