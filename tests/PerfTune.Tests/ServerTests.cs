@@ -45,9 +45,9 @@ namespace PerfTune.Tests
 
         public bool Start(Type preferred_client_type)
         {
+            // No file yet: the server writes the default configuration and runs with it.
             string config = Path.Combine(Path.GetTempPath(), "PerfTune.ServerTests.config.xml");
-            // Power-event switching reads the battery through WinForms, which Mono does not implement.
-            File.WriteAllText(config, "<PerfTuneConfig><ManualTune><EnablePowerEventSwitching>false</EnablePowerEventSwitching></ManualTune></PerfTuneConfig>");
+            File.Delete(config);
             m_Server = new PerfTuneServer(false, config);
             return m_Server.Start(preferred_client_type);
         }
