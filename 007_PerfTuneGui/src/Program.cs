@@ -9,10 +9,8 @@ using System.Security.Principal;
 
 using Intel.PerfTune.Client;
 using Intel.PerfTune.Public;
-using Intel.PerfTune.GuiLib;
 using Intel.Utilities;
 using PerfTuneGui.Properties;
-using Trace=Intel.Utilities.Trace;
 
 namespace PerfTuneGui
 {

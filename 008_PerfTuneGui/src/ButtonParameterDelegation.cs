@@ -6,7 +6,6 @@ using Intel.GenericParameters.ReadOnly;
 using Intel.GenericParameters.Input;
 using Intel.PerfTune.Client;
 using Intel.PerfTune.Public;
-using Utilities;
 using PerfTuneGui.Properties;
 
 namespace PerfTuneGui
@@ -46,6 +45,19 @@ namespace PerfTuneGui
         Control.Checked = false;
       } catch (Exception e) {
         f = new IPTGPopupMessageBox(Resources.ErrorButtonParameterDelegateConstructor,e);
+        f.ShowDialog();
+      }
+    }
+
+    /// <summary>
+    /// The user's click proposes the opposite of the parameter's value.
+    /// </summary>
+    private void m_Button_Click(object sender, EventArgs e)
+    {
+      try {
+        Parameter.Value = !Parameter.ProposedValue;
+      } catch (Exception ex) {
+        IPTGPopupMessageBox f = new IPTGPopupMessageBox(Resources.ErrorButtonParameterDelegateOnClick,ex);
         f.ShowDialog();
       }
     }

@@ -17,6 +17,39 @@ namespace PerfTuneGui
     InputParameterDelegation<PT,IPTGCheckBox,bool>, IDisposable
     where PT : IParameterInput<bool>
   {
+    public CheckBoxParameterDelegation(PerfTuneClient client, PT input, IPTGCheckBox control,
+      ParameterDelegation<bool>.DelegateGetAlternateRepresentations get_alternate_reps_method) :
+      base(client,input,control,get_alternate_reps_method)
+    {
+      try {
+        Parameter_OnValueChanged(input,input.ProposedValue);
+        m_ControlEventHandler = new EventHandler(m_CheckBox_Click);
+        Control.Click+= m_ControlEventHandler;
+      } catch (Exception e) {
+        IPTGPopupMessageBox f = new IPTGPopupMessageBox(Resources.ErrorCheckBoxParameterDelegateConstructor,e);
+        f.ShowDialog();
+      }
+    }
+
+    /// <summary>
+    /// The user's click proposes the box's new state as the parameter's value.
+    /// </summary>
+    private void m_CheckBox_Click(object sender, EventArgs e)
+    {
+      try {
+        Parameter.Value = Control.Checked;
+      } catch (Exception ex) {
+        IPTGPopupMessageBox f = new IPTGPopupMessageBox(Resources.ErrorCheckBoxParameterDelegateOnClick,ex);
+        f.ShowDialog();
+      }
+    }
+
+    public override void ResetControl(IPTGUserControl.ResetControlOperations operation)
+    {
+      Parameter_OnValueChanged(Parameter,
+        operation==IPTGUserControl.ResetControlOperations.CurrentValue ? Parameter.Value : Parameter.ProposedValue);
+    }
+
     /// <summary>
     /// Click is detached while setting Checked so the programmatic change is not treated as a user
     /// click.

@@ -9,7 +9,6 @@ using Intel.GenericParameters.Input;
 using Intel.PerfTune.Client;
 using Intel.PerfTune.Public;
 using PerfTuneGui.Properties;
-using Utilities;
 
 namespace PerfTuneGui
 {
@@ -22,6 +21,36 @@ namespace PerfTuneGui
     where PT : IParameterInputDiscrete<T>
     where T : IComparable
   {
+    public ComboBoxParameterDelegation(PerfTuneClient client, PT input, IPTGComboBox control,
+      ParameterDelegation<T>.DelegateGetAlternateRepresentations get_alternate_reps_method) :
+      base(client,input,control,get_alternate_reps_method)
+    {
+      try {
+        Parameter_OnSupportedValuesChanged(input,input.SupportedValues);
+        m_ControlEventHandler = new EventHandler(ComboBox_SelectedIndexChanged);
+        Control.ComboBox.SelectedIndexChanged+= m_ControlEventHandler;
+      } catch (Exception e) {
+        IPTGPopupMessageBox f = new IPTGPopupMessageBox(Resources.ErrorComboBoxParameterDelegateConstructor,e);
+        f.ShowDialog();
+      }
+    }
+
+    /// <summary>
+    /// The user's choice is proposed as the parameter's value.
+    /// </summary>
+    private void ComboBox_SelectedIndexChanged(object sender, EventArgs e)
+    {
+      try {
+        object item = Control.ComboBox.SelectedItem;
+        if (null!=item) {
+          Parameter.Value = null==m_GetAlternateRepresentations ? (T)item : m_AlternateToOriginal[item];
+        }
+      } catch (Exception ex) {
+        IPTGPopupMessageBox f = new IPTGPopupMessageBox(Resources.ErrorComboBoxParameterDelegateValueChanged,ex);
+        f.ShowDialog();
+      }
+    }
+
     /// <summary>
     /// Requeries the feature method and updates the Index Of current value, default value and boot value fields.
     /// </summary>

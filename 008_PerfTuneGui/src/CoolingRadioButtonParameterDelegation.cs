@@ -23,6 +23,30 @@ namespace PerfTuneGui
     private CoolableComponents m_CoolableComponent;
     private CoolingTypes m_CoolingType;
 
+    public CoolingRadioButtonParameterDelegation(PerfTuneClient client, PT input,
+      CoolableComponents CoolableComponent, T CheckValue, CoolingTypes CoolingType, IPTGCoolingRadioButton control,
+      ParameterDelegation<T>.DelegateGetAlternateRepresentations get_alternate_reps_method) :
+      base(client, input, control, get_alternate_reps_method)
+    {
+      try {
+        m_CheckValue = CheckValue;
+        m_CoolableComponent = CoolableComponent;
+        m_CoolingType = CoolingType;
+        Parameter_OnValueChanged(input, input.ProposedValue);
+        m_ControlEventHandler = new EventHandler(m_Button_Click);
+        Control.Click += m_ControlEventHandler;
+      } catch (Exception e) {
+        IPTGPopupMessageBox f = new IPTGPopupMessageBox(Resources.ErrorCoolingRadioButtonParameterDelegateConstructor, e);
+        f.ShowDialog();
+      }
+    }
+
+    public override void ResetControl(IPTGUserControl.ResetControlOperations operation)
+    {
+      Parameter_OnValueChanged(Parameter,
+        operation == IPTGUserControl.ResetControlOperations.CurrentValue ? Parameter.Value : Parameter.ProposedValue);
+    }
+
     protected override void Parameter_OnValueChanged(IParameterReader<T> sender, T new_value)
     {
       IPTGPopupMessageBox f;

@@ -10,6 +10,7 @@ namespace PerfTuneGui
     [System.ComponentModel.DefaultEvent("OnClick")]
     public partial class IPTGButton : PerfTuneGui.IPTGUserControl, System.Windows.Forms.IButtonControl
     {
+        private IDisposable m_ButtonParameterDelegation;
         /// <summary>
         /// Handlers go to the inner button, which fills this control and so receives the clicks in
         /// its place.
@@ -105,6 +106,15 @@ namespace PerfTuneGui
             return Button.Focus();
         }
 
+
+        /// <summary>
+        /// Connects without alternate representations.
+        /// </summary>
+        public bool Connect<U>(PerfTuneClient client, string OffLabel, string OnLabel, U input)
+            where U : IParameterInput<bool>
+        {
+            return Connect<U>(client, OffLabel, OnLabel, input, null);
+        }
 
         /// <summary>
         /// With a null input nothing is bound: the button shows OffLabel and returns false.

@@ -13,6 +13,7 @@ namespace PerfTuneGui
     [DefaultEvent("OnClick")]
     public partial class IPTGCheckBox : IPTGUserControl
     {
+        private System.IDisposable m_parameterDelegation;
         /// <summary>
         /// Gets or sets the text on the checkbox
         /// </summary>

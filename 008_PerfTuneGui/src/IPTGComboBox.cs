@@ -145,6 +145,19 @@ namespace PerfTuneGui
 		}
 		
         /// <summary>
+        /// Connects without alternate representations: the list shows the parameter's own values.
+        /// </summary>
+        public bool Connect<T>(PerfTuneClient client, IParameterInputDiscrete<T> input) where T : IComparable
+        {
+            return Connect<T, IParameterInputDiscrete<T>>(client, input, null);
+        }
+
+        public bool Connect<T, U>(PerfTuneClient client, U input) where T : IComparable where U : IParameterInputDiscrete<T>
+        {
+            return Connect<T, U>(client, input, null);
+        }
+
+        /// <summary>
         /// A null input returns false and keeps any existing delegation. Otherwise the previous
         /// delegation is disposed first, so only one ever feeds this control.
         /// </summary>

@@ -9,5 +9,6 @@ namespace PerfTuneGui
     /// </summary>
     public partial class IPTGLabel : IPTGUserControl
     {
+        private System.IDisposable m_ParameterDelegation;
     }
 }

@@ -14,6 +14,7 @@ namespace PerfTuneGui
     [DefaultEvent("SelectedIndexChanged")]
     public partial class IPTGListBox : IPTGUserControl
     {
+        private System.IDisposable m_parameterDelegation;
         /// <summary>
         /// Backs the hiding SelectedIndexChanged event, which is raised from the inner list box's
         /// event.

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using Intel.PerfTune.Client;
 using Intel.PerfTune.Public;
 using System.Windows.Forms;
-using Intel.PerfTune.Public.TuningParameters;
 using Intel.GenericParameters.Input;
 
 namespace PerfTuneGui {

@@ -136,6 +136,19 @@ namespace PerfTuneGui
             this.m_NumericUpDown_Leave(null, null);
         }
 
+        /// <summary>
+        /// Connects without alternate representations.
+        /// </summary>
+        public bool Connect(PerfTuneClient client, IParameterInputContinuousNumeric<int> input)
+        {
+            return Connect(client, input, null);
+        }
+
+        public bool Connect(PerfTuneClient client, IParameterInputContinuousNumeric<float> input)
+        {
+            return Connect(client, input, null);
+        }
+
         public bool Connect(PerfTuneClient client, IParameterInputContinuousNumeric<int> input, ParameterDelegation<int>.DelegateGetAlternateRepresentations get_alternate_reps_method)
         {
             // Client is set even when input is null and false is returned.

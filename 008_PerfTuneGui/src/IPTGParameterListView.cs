@@ -103,12 +103,12 @@ namespace PerfTuneGui
                 if (m_RegInfo.ContainsKey(parameter))
                 {
                     retval.Group = m_RegInfo[parameter].Group;
-                    ListViewSubItem sub_item;
+                    ListViewItem.ListViewSubItem sub_item;
                     foreach (ColumnHeader column in this.Columns)
                     {
                         // A column with no string method still gets an empty sub-item, so later
                         // columns stay aligned.
-                        sub_item = new ListViewSubItem();
+                        sub_item = new ListViewItem.ListViewSubItem();
                         if (m_RegInfo[parameter].StringMethods.ContainsKey(column))
                         {
                             sub_item.Text = m_RegInfo[parameter].StringMethods[column](column, parameter);

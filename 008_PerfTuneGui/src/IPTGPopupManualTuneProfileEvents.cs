@@ -114,7 +114,7 @@ namespace PerfTuneGui
             {
                 // Saving a set can make it valid, so the form is refreshed to enable the checkbox
                 // and update the status.
-                m_ManualTune.PowerEventSwitching.SaveAsPowerStateProfile(PowerState.DC);
+                m_ManualTune.PowerEventSwitching.SaveAsPowerStateProfile(Intel.PerfTune.Public.PowerState.DC);
                 UpdateFormState();
             }
         }
@@ -123,7 +123,7 @@ namespace PerfTuneGui
         {
             if (m_ManualTune.PowerEventSwitching != null)
             {
-                m_ManualTune.PowerEventSwitching.SaveAsPowerStateProfile(PowerState.AC);
+                m_ManualTune.PowerEventSwitching.SaveAsPowerStateProfile(Intel.PerfTune.Public.PowerState.AC);
                 UpdateFormState();
             }
         }

@@ -1,4 +1,3 @@
-using PerfTunePublic;
 
 namespace PerfTuneGui
 {

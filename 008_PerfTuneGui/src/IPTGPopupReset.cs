@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Intel.PerfTune.Utilities;
 using Intel.PerfTune.Public;
 
 namespace PerfTuneGui

@@ -1,7 +1,6 @@
 #region Using Directives
 
 using System.Windows.Forms;
-using PerfTunePublic;
 
 #endregion
 

@@ -11,6 +11,7 @@ namespace PerfTuneGui
     [System.ComponentModel.DefaultEvent("OnClick")]
     public partial class IPTGRadioButton : IPTGUserControl
     {
+        private IDisposable parameter_delegation;
         /// <summary>
         /// Text for RadioButton's label
         /// </summary>
@@ -73,6 +74,16 @@ namespace PerfTuneGui
             container.Add(this);
 
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Connect to a parameter without alternate representations
+        /// </summary>
+        public bool Connect<T, U>(PerfTuneClient client, T CheckValue, U input)
+            where U : IParameterInput<T>
+            where T : IComparable
+        {
+            return Connect<T, U>(client, CheckValue, input, null);
         }
 
         /// <summary>

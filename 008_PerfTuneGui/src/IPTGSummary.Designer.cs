@@ -58,9 +58,9 @@ namespace PerfTuneGui
       this.m_LineVoltageIOH = new PerfTuneGui.IPTGSummaryLine();
       this.m_LineVoltageUncore = new PerfTuneGui.IPTGSummaryLine();
       this.m_LineVoltageQpi = new PerfTuneGui.IPTGSummaryLine();
-      this.m_Value3 = new Intel.Utilities.IPTGLabel(this.components);
-      this.m_Value2 = new Intel.Utilities.IPTGLabel(this.components);
-      this.m_Value1 = new Intel.Utilities.IPTGLabel(this.components);
+      this.m_Value3 = new PerfTuneGui.IPTGLabel(this.components);
+      this.m_Value2 = new PerfTuneGui.IPTGLabel(this.components);
+      this.m_Value1 = new PerfTuneGui.IPTGLabel(this.components);
       ((System.ComponentModel.ISupportInitialize)(this.m_Divider)).BeginInit();
       this.m_LineVoltageQpi.SuspendLayout();
       this.SuspendLayout();

@@ -124,7 +124,8 @@ namespace PerfTuneGui
             ProposedValue = 1,
             DefaultValue = 2,
             ValueAtBoot = 3,
-            ValueAtAutoTuneStart = 4
+            ValueAtAutoTuneStart = 4,
+            Units = 5
         };
 
         private bool _Connect<T>(IPTGLabel label, IPTGLabelDisplaySelection display_selection, string display_selection_format, IParameterReader<T> parameter)

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using Intel.PerfTune.Client;
 using Intel.GenericParameters.Input;
-using Intel.PerfTune.Client.InputParameterClients;
 using Intel.PerfTune.Public;
 
 namespace PerfTuneGui
@@ -21,6 +20,43 @@ namespace PerfTuneGui
         where T :
             IComparable
     {
+        public ListBoxParameterDelegation(PerfTuneClient client, PT input, IPTGListBox control,
+            ParameterDelegation<T>.DelegateGetAlternateRepresentations get_alternate_reps_method) :
+            base(client, input, control, get_alternate_reps_method)
+        {
+            try
+            {
+                Parameter_OnSupportedValuesChanged(input, input.SupportedValues);
+                m_ControlEventHandler = new EventHandler(ListBox_SelectedIndexChanged);
+                Control.ListBox.SelectedIndexChanged += m_ControlEventHandler;
+            }
+            catch (Exception ex)
+            {
+                IPTGPopupMessageBox exdlg = new IPTGPopupMessageBox(PerfTuneGui.Properties.Resources.ErrorListBoxParameterDelegateConstructor, ex);
+                exdlg.ShowDialog();
+            }
+        }
+
+        /// <summary>
+        /// The user's choice is proposed as the parameter's value.
+        /// </summary>
+        private void ListBox_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            try
+            {
+                object item = Control.ListBox.SelectedItem;
+                if (null != item)
+                {
+                    Parameter.Value = null == m_GetAlternateRepresentations ? (T)item : m_AlternateToOriginal[item];
+                }
+            }
+            catch (Exception ex)
+            {
+                IPTGPopupMessageBox exdlg = new IPTGPopupMessageBox(PerfTuneGui.Properties.Resources.ErrorListBoxParameterDelegateValueChanged, ex);
+                exdlg.ShowDialog();
+            }
+        }
+
 		public override void ResetControl(IPTGUserControl.ResetControlOperations operation)
 		{
 			// Without alternate representations the list items are the setting's values

@@ -6,7 +6,6 @@ using Intel.GenericParameters.ReadOnly;
 using Intel.GenericParameters.Input;
 using Intel.PerfTune.Client;
 using Intel.PerfTune.Public;
-using Utilities;
 using PerfTuneGui.Properties;
 
 namespace PerfTuneGui
@@ -20,6 +19,41 @@ namespace PerfTuneGui
     IDisposable
     where  PT : IParameterInputContinuousNumeric<float>
   {
+    public NumericUpDownFloatParameterDelegation(PerfTuneClient client, PT input, IPTGNumericUpDown control,
+      ParameterDelegation<float>.DelegateGetAlternateRepresentations get_alternate_reps_method) :
+      base(client,input,control,get_alternate_reps_method)
+    {
+      try {
+        Control.NumericUpDown.Minimum = (decimal)input.Minimum;
+        Control.NumericUpDown.Maximum = (decimal)input.Maximum;
+        Parameter_OnValueChanged(input,input.ProposedValue);
+        m_ControlEventHandler = new EventHandler(NumericUpDown_ValueChanged);
+        Control.NumericUpDown.ValueChanged+= m_ControlEventHandler;
+      } catch (Exception e) {
+        IPTGPopupMessageBox f = new IPTGPopupMessageBox(Properties.Resources.ErrorUpDownFloatParameterDelegateConstructor,e);
+        f.ShowDialog();
+      }
+    }
+
+    /// <summary>
+    /// The user's edit is proposed as the parameter's value.
+    /// </summary>
+    private void NumericUpDown_ValueChanged(object sender, EventArgs e)
+    {
+      try {
+        Parameter.Value = (float)Control.NumericUpDown.Value;
+      } catch (Exception ex) {
+        IPTGPopupMessageBox f = new IPTGPopupMessageBox(Properties.Resources.ErrorUpDownFloatParameterDelegateValueChanged,ex);
+        f.ShowDialog();
+      }
+    }
+
+    public override void ResetControl(IPTGUserControl.ResetControlOperations operation)
+    {
+      Parameter_OnValueChanged(Parameter,
+        operation==IPTGUserControl.ResetControlOperations.CurrentValue ? Parameter.Value : Parameter.ProposedValue);
+    }
+
     protected override void Parameter_OnValueChanged(IParameterReader<float> sender, float new_value)
     {
       IPTGPopupMessageBox f;

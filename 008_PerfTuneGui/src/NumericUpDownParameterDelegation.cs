@@ -18,6 +18,41 @@ namespace PerfTuneGui
     IDisposable
     where PT : IParameterInputContinuousNumeric<int>
   {
+    public NumericUpDownParameterDelegation(PerfTuneClient client, PT input, IPTGNumericUpDown control,
+      ParameterDelegation<int>.DelegateGetAlternateRepresentations get_alternate_reps_method) :
+      base(client,input,control,get_alternate_reps_method)
+    {
+      try {
+        Control.NumericUpDown.Minimum = (decimal)input.Minimum;
+        Control.NumericUpDown.Maximum = (decimal)input.Maximum;
+        Parameter_OnValueChanged(input,input.ProposedValue);
+        m_ControlEventHandler = new EventHandler(NumericUpDown_ValueChanged);
+        Control.NumericUpDown.ValueChanged+= m_ControlEventHandler;
+      } catch (Exception e) {
+        IPTGPopupMessageBox f = new IPTGPopupMessageBox(Properties.Resources.ErrorUpDownIntParameterDelegateConstructor,e);
+        f.ShowDialog();
+      }
+    }
+
+    /// <summary>
+    /// The user's edit is proposed as the parameter's value.
+    /// </summary>
+    private void NumericUpDown_ValueChanged(object sender, EventArgs e)
+    {
+      try {
+        Parameter.Value = (int)Control.NumericUpDown.Value;
+      } catch (Exception ex) {
+        IPTGPopupMessageBox f = new IPTGPopupMessageBox(Properties.Resources.ErrorUpDownIntParameterDelegateValueChanged,ex);
+        f.ShowDialog();
+      }
+    }
+
+    public override void ResetControl(IPTGUserControl.ResetControlOperations operation)
+    {
+      Parameter_OnValueChanged(Parameter,
+        operation==IPTGUserControl.ResetControlOperations.CurrentValue ? Parameter.Value : Parameter.ProposedValue);
+    }
+
     protected override void Parameter_OnValueChanged(IParameterReader<int> sender, int new_value)
     {
       IPTGPopupMessageBox f;

@@ -26,6 +26,40 @@ namespace PerfTuneGui
     private T m_CheckValue;
     protected WinFormContextSwitcher<IParameterReader<T>,T> m_CsProposedValue;
 
+    public RadioButtonParameterDelegation(PerfTuneClient client, PT input, T CheckValue, IPTGRadioButton control,
+      ParameterDelegation<T>.DelegateGetAlternateRepresentations get_alternate_reps_method) :
+      base(client,input,control,get_alternate_reps_method)
+    {
+      try {
+        m_CheckValue = CheckValue;
+        Parameter_OnValueChanged(input,input.ProposedValue);
+        m_ControlEventHandler = new EventHandler(m_Button_Click);
+        Control.Button.Click+= m_ControlEventHandler;
+      } catch (Exception e) {
+        IPTGPopupMessageBox f = new IPTGPopupMessageBox(Resources.ErrorRadioButtonParameterDelegateConstructor,e);
+        f.ShowDialog();
+      }
+    }
+
+    /// <summary>
+    /// Choosing this button proposes the value it stands for.
+    /// </summary>
+    private void m_Button_Click(object sender, EventArgs e)
+    {
+      try {
+        Parameter.Value = m_CheckValue;
+      } catch (Exception ex) {
+        IPTGPopupMessageBox f = new IPTGPopupMessageBox(Resources.ErrorRadioButtonParameterDelegateOnClick,ex);
+        f.ShowDialog();
+      }
+    }
+
+    public override void ResetControl(IPTGUserControl.ResetControlOperations operation)
+    {
+      Parameter_OnValueChanged(Parameter,
+        operation==IPTGUserControl.ResetControlOperations.CurrentValue ? Parameter.Value : Parameter.ProposedValue);
+    }
+
     protected override void Parameter_OnValueChanged(IParameterReader<T> sender, T new_value)
     {
       IPTGPopupMessageBox f;

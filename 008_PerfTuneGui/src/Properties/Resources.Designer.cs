@@ -3577,5 +3577,1169 @@ namespace PerfTuneGui.Properties {
                 return ResourceManager.GetString("YesKeySmall", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to This application requires administrator rights.  Please run it as an administrator..
+        /// </summary>
+        internal static string AppRequiresAdministratorRights {
+            get {
+                return ResourceManager.GetString("AppRequiresAdministratorRights", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Back.
+        /// </summary>
+        internal static string AutoTuneBack {
+            get {
+                return ResourceManager.GetString("AutoTuneBack", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AutoTune profiles (*.xml)|*.xml.
+        /// </summary>
+        internal static string AutoTuneFileFilter {
+            get {
+                return ResourceManager.GetString("AutoTuneFileFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Next.
+        /// </summary>
+        internal static string AutoTuneNext {
+            get {
+                return ResourceManager.GetString("AutoTuneNext", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Start.
+        /// </summary>
+        internal static string AutoTuneStart {
+            get {
+                return ResourceManager.GetString("AutoTuneStart", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Stopping.
+        /// </summary>
+        internal static string AutoTuneStopping {
+            get {
+                return ResourceManager.GetString("AutoTuneStopping", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to DebugMode.
+        /// </summary>
+        internal static string DebugMode {
+            get {
+                return ResourceManager.GetString("DebugMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delete.
+        /// </summary>
+        internal static string DeleteManualTuneProfile {
+            get {
+                return ResourceManager.GetString("DeleteManualTuneProfile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cooling: set how the fans cool the system while it is tuned..
+        /// </summary>
+        internal static string DetailsAutoTuningCooling {
+            get {
+                return ResourceManager.GetString("DetailsAutoTuningCooling", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Limits: choose how far beyond the manufacturer's voltage limits tuning may go..
+        /// </summary>
+        internal static string DetailsAutoTuningLimits {
+            get {
+                return ResourceManager.GetString("DetailsAutoTuningLimits", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Time frame: choose how long AutoTune may take..
+        /// </summary>
+        internal static string DetailsAutoTuningTimeframe {
+            get {
+                return ResourceManager.GetString("DetailsAutoTuningTimeframe", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Bus: set the PCI Express and PCI bus frequencies..
+        /// </summary>
+        internal static string DetailsManualTuningBus {
+            get {
+                return ResourceManager.GetString("DetailsManualTuningBus", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Memory: set the memory frequency, multiplier and extreme memory profile..
+        /// </summary>
+        internal static string DetailsManualTuningMemory {
+            get {
+                return ResourceManager.GetString("DetailsManualTuningMemory", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Memory timing: set the memory latencies..
+        /// </summary>
+        internal static string DetailsManualTuningMemoryTiming {
+            get {
+                return ResourceManager.GetString("DetailsManualTuningMemoryTiming", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Processor: set the processor multiplier, host clock frequency and turbo mode..
+        /// </summary>
+        internal static string DetailsManualTuningProcessor {
+            get {
+                return ResourceManager.GetString("DetailsManualTuningProcessor", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ManualTuning.
+        /// </summary>
+        internal static string DirectoryNameManualTuningProfiles {
+            get {
+                return ResourceManager.GetString("DirectoryNameManualTuningProfiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Another client has taken over the connection to the service..
+        /// </summary>
+        internal static string DisconnectReasonPreferredClient {
+            get {
+                return ResourceManager.GetString("DisconnectReasonPreferredClient", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The service stopped responding..
+        /// </summary>
+        internal static string DisconnectReasonServerDisappeared {
+            get {
+                return ResourceManager.GetString("DisconnectReasonServerDisappeared", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The service has stopped..
+        /// </summary>
+        internal static string DisconnectReasonsServerStopped {
+            get {
+                return ResourceManager.GetString("DisconnectReasonsServerStopped", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The system is restarting.  The application will close..
+        /// </summary>
+        internal static string DisconnectReasonSystemReboot {
+            get {
+                return ResourceManager.GetString("DisconnectReasonSystemReboot", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error connecting to the AutoTune interfaces.
+        /// </summary>
+        internal static string ErrorAutoTuneConnectingToAutoTuneInterfaces {
+            get {
+                return ResourceManager.GetString("ErrorAutoTuneConnectingToAutoTuneInterfaces", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error disconnecting from the AutoTune interfaces.
+        /// </summary>
+        internal static string ErrorAutoTuneDisconnectingFromAutoTuneInterfaces {
+            get {
+                return ResourceManager.GetString("ErrorAutoTuneDisconnectingFromAutoTuneInterfaces", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error reading the time stamp of the last AutoTune.
+        /// </summary>
+        internal static string ErrorAutoTuneGettingTimeStamp {
+            get {
+                return ResourceManager.GetString("ErrorAutoTuneGettingTimeStamp", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error constructing the profile folder name.
+        /// </summary>
+        internal static string ErrorConstructingProfileFolderName {
+            get {
+                return ResourceManager.GetString("ErrorConstructingProfileFolderName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A profile name may not be empty or contain any of these characters: \ / : * ? " &lt; &gt; |.
+        /// </summary>
+        internal static string ErrorDetailInvalidProfileName {
+            get {
+                return ResourceManager.GetString("ErrorDetailInvalidProfileName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The connection to the service could not be established.  Make sure the service is running and try again..
+        /// </summary>
+        internal static string ErrorDetailsProgramServerConnection {
+            get {
+                return ResourceManager.GetString("ErrorDetailsProgramServerConnection", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Invalid profile name.
+        /// </summary>
+        internal static string ErrorInvalidProfileName {
+            get {
+                return ResourceManager.GetString("ErrorInvalidProfileName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error connecting to the manual tuning interfaces.
+        /// </summary>
+        internal static string ErrorManualTuneConnectingToManualTuneInterfaces {
+            get {
+                return ResourceManager.GetString("ErrorManualTuneConnectingToManualTuneInterfaces", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error disconnecting from the manual tuning interfaces.
+        /// </summary>
+        internal static string ErrorManualTuneDisonnectingToManualTuneInterfaces {
+            get {
+                return ResourceManager.GetString("ErrorManualTuneDisonnectingToManualTuneInterfaces", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error loading the profile.
+        /// </summary>
+        internal static string ErrorManualTuneLoadingProfile {
+            get {
+                return ResourceManager.GetString("ErrorManualTuneLoadingProfile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error restarting the computer.
+        /// </summary>
+        internal static string ErrorManualTuneRestartPC {
+            get {
+                return ResourceManager.GetString("ErrorManualTuneRestartPC", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error saving the profile.
+        /// </summary>
+        internal static string ErrorManualTuneSavingProfile {
+            get {
+                return ResourceManager.GetString("ErrorManualTuneSavingProfile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error reading the profile names.
+        /// </summary>
+        internal static string ErrorReadingProfileNames {
+            get {
+                return ResourceManager.GetString("ErrorReadingProfileNames", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The service could not be started..
+        /// </summary>
+        internal static string ErrorStartingService {
+            get {
+                return ResourceManager.GetString("ErrorStartingService", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to This platform is not supported..
+        /// </summary>
+        internal static string ErrorUnsupportedPlatform {
+            get {
+                return ResourceManager.GetString("ErrorUnsupportedPlatform", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Failed to connect to the service.
+        /// </summary>
+        internal static string FailedToConnect {
+            get {
+                return ResourceManager.GetString("FailedToConnect", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Failed to start or connect to the service.
+        /// </summary>
+        internal static string FailedToStartConnect {
+            get {
+                return ResourceManager.GetString("FailedToStartConnect", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The application did not shut down properly while settings were being applied.  Check your settings before continuing..
+        /// </summary>
+        internal static string GuiNotShutDownProperlyMessage {
+            get {
+                return ResourceManager.GetString("GuiNotShutDownProperlyMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Application not shut down properly.
+        /// </summary>
+        internal static string GuiNotShutDownProperlyTitle {
+            get {
+                return ResourceManager.GetString("GuiNotShutDownProperlyTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AutoTune.htm.
+        /// </summary>
+        internal static string HelpAutoTune {
+            get {
+                return ResourceManager.GetString("HelpAutoTune", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ManualTune.htm.
+        /// </summary>
+        internal static string HelpManual {
+            get {
+                return ResourceManager.GetString("HelpManual", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PerfTuneGuiHelp.chm.
+        /// </summary>
+        internal static string HelpPath {
+            get {
+                return ResourceManager.GetString("HelpPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ?.
+        /// </summary>
+        internal static string HelpSymbol {
+            get {
+                return ResourceManager.GetString("HelpSymbol", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to IntelWarning.
+        /// </summary>
+        internal static string IntelWarningPopUpKey {
+            get {
+                return ResourceManager.GetString("IntelWarningPopUpKey", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Load AutoTune Profile.
+        /// </summary>
+        internal static string LoadAutoTuneProfile {
+            get {
+                return ResourceManager.GetString("LoadAutoTuneProfile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Load Manual Tuning Profile.
+        /// </summary>
+        internal static string LoadManualTuneProfile {
+            get {
+                return ResourceManager.GetString("LoadManualTuneProfile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to LoadProfile.
+        /// </summary>
+        internal static string LoadProfileNotification {
+            get {
+                return ResourceManager.GetString("LoadProfileNotification", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ManualMenuButtonEdge {
+            get {
+                object obj = ResourceManager.GetObject("ManualMenuButtonEdge", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} setting(s) could not be applied.
+        /// </summary>
+        internal static string ManualTune_ErrorApply {
+            get {
+                return ResourceManager.GetString("ManualTune_ErrorApply", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to These settings failed: {0}.
+        /// </summary>
+        internal static string ManualTune_ErrorApplyCommitDetails {
+            get {
+                return ResourceManager.GetString("ManualTune_ErrorApplyCommitDetails", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} setting(s) could not be saved to the BIOS.
+        /// </summary>
+        internal static string ManualTune_ErrorCommit {
+            get {
+                return ResourceManager.GetString("ManualTune_ErrorCommit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Manual tuning profiles (*.xml)|*.xml.
+        /// </summary>
+        internal static string ManualTuneFileFilter {
+            get {
+                return ResourceManager.GetString("ManualTuneFileFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Monitor.
+        /// </summary>
+        internal static string Monitor {
+            get {
+                return ResourceManager.GetString("Monitor", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to -monitor {0} {1} "{2}".
+        /// </summary>
+        internal static string MonitorArgMonitor {
+            get {
+                return ResourceManager.GetString("MonitorArgMonitor", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No profiles available.
+        /// </summary>
+        internal static string NoProfilesAvailable {
+            get {
+                return ResourceManager.GetString("NoProfilesAvailable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to OemSplashLogo.png.
+        /// </summary>
+        internal static string OemSplashLogoFile {
+            get {
+                return ResourceManager.GetString("OemSplashLogoFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Intel&#174; Extreme Tuning Utility.
+        /// </summary>
+        internal static string OfficialApplicationName {
+            get {
+                return ResourceManager.GetString("OfficialApplicationName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Over Voltage %.
+        /// </summary>
+        internal static string OverVoltagePColHeader {
+            get {
+                return ResourceManager.GetString("OverVoltagePColHeader", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to LaunchFromStartup.
+        /// </summary>
+        internal static string ParameterLaunchFromStartup {
+            get {
+                return ResourceManager.GetString("ParameterLaunchFromStartup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to .xml.
+        /// </summary>
+        internal static string ProfileExtension {
+            get {
+                return ResourceManager.GetString("ProfileExtension", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ProfileLoaded.
+        /// </summary>
+        internal static string ProfileLoadedNotification {
+            get {
+                return ResourceManager.GetString("ProfileLoadedNotification", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to *.xml.
+        /// </summary>
+        internal static string ProfileSearchPattern {
+            get {
+                return ResourceManager.GetString("ProfileSearchPattern", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to connect to the service.
+        /// </summary>
+        internal static string ProgramServerConnectionErrorMessage {
+            get {
+                return ResourceManager.GetString("ProgramServerConnectionErrorMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Software\Intel\XTU\GuiLaunchMonitor.
+        /// </summary>
+        internal static string RegistryKeyGuiLaunchMonitor {
+            get {
+                return ResourceManager.GetString("RegistryKeyGuiLaunchMonitor", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Software\Intel\XTU\ManualTuning.
+        /// </summary>
+        internal static string RegistryKeyManualTuning {
+            get {
+                return ResourceManager.GetString("RegistryKeyManualTuning", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ManualTuneStartNeeded.
+        /// </summary>
+        internal static string RegistryKeyNameManualTuneStartNeeded {
+            get {
+                return ResourceManager.GetString("RegistryKeyNameManualTuneStartNeeded", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Software\Microsoft\Windows\CurrentVersion\RunOnce.
+        /// </summary>
+        internal static string RegistryKeyPathRunOnce {
+            get {
+                return ResourceManager.GetString("RegistryKeyPathRunOnce", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Software\Intel\XTU\Status.
+        /// </summary>
+        internal static string RegistryKeyStatus {
+            get {
+                return ResourceManager.GetString("RegistryKeyStatus", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Path.
+        /// </summary>
+        internal static string RegistryNameGuiLaunchMonitorPath {
+            get {
+                return ResourceManager.GetString("RegistryNameGuiLaunchMonitorPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PollingInterval.
+        /// </summary>
+        internal static string RegistryNameGuiLaunchMonitorPollingInterval {
+            get {
+                return ResourceManager.GetString("RegistryNameGuiLaunchMonitorPollingInterval", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AutoTuneTimeStamp.
+        /// </summary>
+        internal static string RegistryValueAutoTuneTimeStamp {
+            get {
+                return ResourceManager.GetString("RegistryValueAutoTuneTimeStamp", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to XtuGui.
+        /// </summary>
+        internal static string RegistryValueRunOnceName {
+            get {
+                return ResourceManager.GetString("RegistryValueRunOnceName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Launches the tuning application after logon to finish tuning..
+        /// </summary>
+        internal static string RestartDescription {
+            get {
+                return ResourceManager.GetString("RestartDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Save As.
+        /// </summary>
+        internal static string SaveAs {
+            get {
+                return ResourceManager.GetString("SaveAs", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Save AutoTune Profile.
+        /// </summary>
+        internal static string SaveAutoTuneProfile {
+            get {
+                return ResourceManager.GetString("SaveAutoTuneProfile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Save Manual Tuning Profile.
+        /// </summary>
+        internal static string SaveManualTuneProfile {
+            get {
+                return ResourceManager.GetString("SaveManualTuneProfile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to SaveToBios.
+        /// </summary>
+        internal static string SaveToBiosRegistryKey {
+            get {
+                return ResourceManager.GetString("SaveToBiosRegistryKey", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The service failed to start.
+        /// </summary>
+        internal static string ServiceStartFailedError {
+            get {
+                return ResourceManager.GetString("ServiceStartFailedError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Connecting to the service.
+        /// </summary>
+        internal static string StatusConnectingToService {
+            get {
+                return ResourceManager.GetString("StatusConnectingToService", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Waiting for the service to start.
+        /// </summary>
+        internal static string StatusWaitForService {
+            get {
+                return ResourceManager.GetString("StatusWaitForService", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap subNavBackground {
+            get {
+                object obj = ResourceManager.GetObject("subNavBackground", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap subTabSelected {
+            get {
+                object obj = ResourceManager.GetObject("subTabSelected", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Bus.
+        /// </summary>
+        internal static string TabBus {
+            get {
+                return ResourceManager.GetString("TabBus", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cooling.
+        /// </summary>
+        internal static string TabCooling {
+            get {
+                return ResourceManager.GetString("TabCooling", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Memory.
+        /// </summary>
+        internal static string TabMemory {
+            get {
+                return ResourceManager.GetString("TabMemory", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Memory Timing.
+        /// </summary>
+        internal static string TabMemoryTiming {
+            get {
+                return ResourceManager.GetString("TabMemoryTiming", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Processor.
+        /// </summary>
+        internal static string TabProcessor {
+            get {
+                return ResourceManager.GetString("TabProcessor", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Voltage.
+        /// </summary>
+        internal static string TabVoltage {
+            get {
+                return ResourceManager.GetString("TabVoltage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Apply.
+        /// </summary>
+        internal static string ToolstripApply {
+            get {
+                return ResourceManager.GetString("ToolstripApply", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reset All.
+        /// </summary>
+        internal static string ToolstripResetAll {
+            get {
+                return ResourceManager.GetString("ToolstripResetAll", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Restart PC.
+        /// </summary>
+        internal static string ToolstripRestartPC {
+            get {
+                return ResourceManager.GetString("ToolstripRestartPC", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Save to BIOS.
+        /// </summary>
+        internal static string ToolstripSaveToBIOS {
+            get {
+                return ResourceManager.GetString("ToolstripSaveToBIOS", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Apply the proposed settings.
+        /// </summary>
+        internal static string TooltipApply {
+            get {
+                return ResourceManager.GetString("TooltipApply", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Allow AutoTune to restart the computer while tuning.
+        /// </summary>
+        internal static string ToolTipAutoTuneAllowReboot {
+            get {
+                return ResourceManager.GetString("ToolTipAutoTuneAllowReboot", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Go back to the previous step.
+        /// </summary>
+        internal static string ToolTipAutoTuneBack {
+            get {
+                return ResourceManager.GetString("ToolTipAutoTuneBack", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Go on to the next step.
+        /// </summary>
+        internal static string ToolTipAutoTuneNext {
+            get {
+                return ResourceManager.GetString("ToolTipAutoTuneNext", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Start AutoTune.
+        /// </summary>
+        internal static string ToolTipAutoTuneStart {
+            get {
+                return ResourceManager.GetString("ToolTipAutoTuneStart", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AutoTune is stopping.
+        /// </summary>
+        internal static string TooltipAutoTuneStopping {
+            get {
+                return ResourceManager.GetString("TooltipAutoTuneStopping", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Bus settings.
+        /// </summary>
+        internal static string TooltipBus {
+            get {
+                return ResourceManager.GetString("TooltipBus", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cooling and thermal settings.
+        /// </summary>
+        internal static string TooltipCooling {
+            get {
+                return ResourceManager.GetString("TooltipCooling", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delete manual tuning profiles.
+        /// </summary>
+        internal static string TooltipDeleteManualTuneProfile {
+            get {
+                return ResourceManager.GetString("TooltipDeleteManualTuneProfile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Memory settings.
+        /// </summary>
+        internal static string TooltipMemory {
+            get {
+                return ResourceManager.GetString("TooltipMemory", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Memory timing settings.
+        /// </summary>
+        internal static string TooltipMemoryTiming {
+            get {
+                return ResourceManager.GetString("TooltipMemoryTiming", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Show the hardware monitor.
+        /// </summary>
+        internal static string TooltipMonitor {
+            get {
+                return ResourceManager.GetString("TooltipMonitor", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Processor settings.
+        /// </summary>
+        internal static string TooltipProcessor {
+            get {
+                return ResourceManager.GetString("TooltipProcessor", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reset all settings.
+        /// </summary>
+        internal static string TooltipResetAll {
+            get {
+                return ResourceManager.GetString("TooltipResetAll", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Restart the computer so the settings take effect.
+        /// </summary>
+        internal static string TooltipRestartPC {
+            get {
+                return ResourceManager.GetString("TooltipRestartPC", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Save the settings as a manual tuning profile.
+        /// </summary>
+        internal static string TooltipSaveManualTuningProfile {
+            get {
+                return ResourceManager.GetString("TooltipSaveManualTuningProfile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Save the applied settings to the BIOS.
+        /// </summary>
+        internal static string TooltipSaveToBIOS {
+            get {
+                return ResourceManager.GetString("TooltipSaveToBIOS", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Voltage settings.
+        /// </summary>
+        internal static string TooltipVoltage {
+            get {
+                return ResourceManager.GetString("TooltipVoltage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to XtuGuiLogonTrigger.
+        /// </summary>
+        internal static string TriggerId {
+            get {
+                return ResourceManager.GetString("TriggerId", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Tune using a saved profile.
+        /// </summary>
+        internal static string TuneUsingProfile {
+            get {
+                return ResourceManager.GetString("TuneUsingProfile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to read or clear the watchdog recovery flag.
+        /// </summary>
+        internal static string UnableToReadClearWdtrFlag {
+            get {
+                return ResourceManager.GetString("UnableToReadClearWdtrFlag", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The last known good settings could not be restored..
+        /// </summary>
+        internal static string WDTRecoverFailed {
+            get {
+                return ResourceManager.GetString("WDTRecoverFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The system was reset by the watchdog timer.  Restore the last known good settings?.
+        /// </summary>
+        internal static string WDTRecoverNoRestartNeeded {
+            get {
+                return ResourceManager.GetString("WDTRecoverNoRestartNeeded", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The system was reset by the watchdog timer.  Restore the last known good settings?  A restart is needed to complete the restore..
+        /// </summary>
+        internal static string WDTRecoverRestartNeeded {
+            get {
+                return ResourceManager.GetString("WDTRecoverRestartNeeded", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Watchdog timer recovery.
+        /// </summary>
+        internal static string WDTRecoverTitle {
+            get {
+                return ResourceManager.GetString("WDTRecoverTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to XtuGui.
+        /// </summary>
+        internal static string XtuGuiAppName {
+            get {
+                return ResourceManager.GetString("XtuGuiAppName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Manual Tuning.
+        /// </summary>
+        internal static string TabManualTuning {
+            get {
+                return ResourceManager.GetString("TabManualTuning", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AutoTune.
+        /// </summary>
+        internal static string TabAutoTuning {
+            get {
+                return ResourceManager.GetString("TabAutoTuning", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to About.
+        /// </summary>
+        internal static string TabAbout {
+            get {
+                return ResourceManager.GetString("TabAbout", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Turbo Mode.
+        /// </summary>
+        internal static string TurboModeTitle {
+            get {
+                return ResourceManager.GetString("TurboModeTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 1-core maximum turbo ratio.
+        /// </summary>
+        internal static string TurboOneCoreMaxRatio {
+            get {
+                return ResourceManager.GetString("TurboOneCoreMaxRatio", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 2-core maximum turbo ratio.
+        /// </summary>
+        internal static string TurboTwoCoreMaxRatio {
+            get {
+                return ResourceManager.GetString("TurboTwoCoreMaxRatio", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 3-core maximum turbo ratio.
+        /// </summary>
+        internal static string TurboThreeCoreMaxRatio {
+            get {
+                return ResourceManager.GetString("TurboThreeCoreMaxRatio", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 4-core maximum turbo ratio.
+        /// </summary>
+        internal static string TurboFourCoreMaxRatio {
+            get {
+                return ResourceManager.GetString("TurboFourCoreMaxRatio", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Turbo power maximum (W).
+        /// </summary>
+        internal static string TurboPowerMax {
+            get {
+                return ResourceManager.GetString("TurboPowerMax", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Turbo current maximum (A).
+        /// </summary>
+        internal static string TurboCurrentMax {
+            get {
+                return ResourceManager.GetString("TurboCurrentMax", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Turbo current limiter.
+        /// </summary>
+        internal static string TurboCurrentLimiter {
+            get {
+                return ResourceManager.GetString("TurboCurrentLimiter", resourceCulture);
+            }
+        }
     }
 }
