@@ -184,6 +184,10 @@ namespace PerfTuneGui
 
                         Application.EnableVisualStyles();
                         Application.SetCompatibleTextRenderingDefault(false);
+                        // Built before the splash thread starts: Mono's drawing library must not
+                        // measure text on two threads at once.
+                        TheMainForm = new MainForm();
+                        TheClient = new PerfTuneClientWinForm(TheMainForm);
                         // The splash runs its own modal loop on a separate STA thread so it keeps
                         // painting while this thread blocks on the service. It is a background
                         // thread so it cannot keep the process alive after Main returns.
@@ -191,9 +195,6 @@ namespace PerfTuneGui
                         ThreadSplash.SetApartmentState(ApartmentState.STA);
                         ThreadSplash.IsBackground = true;
                         ThreadSplash.Start();
-
-                        TheMainForm = new MainForm();
-                        TheClient = new PerfTuneClientWinForm(TheMainForm);
 
                         // TheSplashScreen is assigned on the splash thread, so this polls until it
                         // exists. Calling SetSplashMode before that would dereference null.

@@ -582,9 +582,9 @@ namespace Intel.PerfTune.Implementation
                     }
                     break;
                 default:
-                    // Any enum member added without a case here will throw from VoltageSummaries,
-                    // because that property visits every value of the enum.
-                    throw new ArgumentException("Unhandled configurable voltage: " + cv.ToString());
+                    // Rails this server has no input for (FSB, UNCORE, PCH, ...) stay empty, so
+                    // VoltageSummaries, which visits every value of the enum, leaves them out.
+                    break;
             }
 
             return summary;
