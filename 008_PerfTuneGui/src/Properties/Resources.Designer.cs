@@ -371,7 +371,7 @@ namespace PerfTuneGui.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0} / {1} GHz.
+        ///   Looks up a localized string similar to {0} GHz.
         /// </summary>
         internal static string CPUTypeFrequencyGHzFormat {
             get {
@@ -380,7 +380,7 @@ namespace PerfTuneGui.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0} / {1} MHz.
+        ///   Looks up a localized string similar to {0} MHz.
         /// </summary>
         internal static string CPUTypeFrequencyMHzFormat {
             get {
@@ -2057,7 +2057,7 @@ namespace PerfTuneGui.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}%.
+        ///   Looks up a localized string similar to 1.
         /// </summary>
         internal static string OnePercentFormat {
             get {
