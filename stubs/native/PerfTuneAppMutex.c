@@ -22,12 +22,25 @@ static int s_fd = -1;
 static int s_held = 0;
 static MutexAcquiredCallback s_callback = NULL;
 
+static char s_path[4096];
+
+/* The file the environment names now; when it names another one, the old file is closed, which
+ * gives up a lock held on it. */
 static int open_file(void)
 {
+    const char *path = getenv("PERFTUNE_APPMUTEX_FILE");
+    if (!path)
+        path = "/tmp/PerfTuneAppMutex.lock";
+    if (s_fd >= 0 && strcmp(path, s_path) != 0)
+    {
+        close(s_fd);
+        s_fd = -1;
+        s_held = 0;
+    }
     if (s_fd < 0)
     {
-        const char *path = getenv("PERFTUNE_APPMUTEX_FILE");
-        s_fd = open(path ? path : "/tmp/PerfTuneAppMutex.lock", O_RDWR | O_CREAT, 0666);
+        snprintf(s_path, sizeof(s_path), "%s", path);
+        s_fd = open(path, O_RDWR | O_CREAT, 0666);
     }
     return s_fd >= 0;
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using System.Windows.Forms;
 
 using Intel.PerfTune.Client;
@@ -22,8 +21,6 @@ namespace PerfTune.Tests
 
         public GuiServerFixture()
         {
-            // A lock of its own, so a server running beside the tests does not hold it.
-            Environment.SetEnvironmentVariable("PERFTUNE_APPMUTEX_FILE", Path.Combine(Path.GetTempPath(), "PerfTune.GuiTests.lock"));
             Server.Start(this);
         }
 
@@ -40,8 +37,6 @@ namespace PerfTune.Tests
         public void Dispose()
         {
             Server.Stop();
-            // As the server console ends: the lock's worker thread would keep the process alive.
-            Intel.PerfTune.ServerUtilities.PerfTuneAppMutex.ShutdownMutexControlThread();
         }
     }
 
