@@ -589,9 +589,9 @@ namespace Intel.PerfTune.Implementation
                     // Rails the public enum names for other callers; this state has no input for them.
                     break;
                 default:
-                    // Rails this server has no input for (FSB, UNCORE, PCH, ...) stay empty, so
-                    // VoltageSummaries, which visits every value of the enum, leaves them out.
-                    break;
+                    // Any enum member added without a case here will throw from VoltageSummaries,
+                    // because that property visits every value of the enum.
+                    throw new ArgumentException("Unhandled configurable voltage: " + cv.ToString());
             }
 
             return summary;
