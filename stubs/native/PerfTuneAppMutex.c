@@ -93,18 +93,6 @@ unsigned char ReleasePerfTuneLock(void)
     return ok;
 }
 
-/* Calls the callback on a thread of its own that ends with the call: a native thread that has
- * called into the runtime counts as one of its threads, which the runtime waits for at exit. */
-static void *notify(void *this_process)
-{
-    pthread_mutex_lock(&s_lock);
-    MutexAcquiredCallback cb = s_callback;
-    pthread_mutex_unlock(&s_lock);
-    if (cb)
-        cb(this_process != NULL);
-    return NULL;
-}
-
 static void *watch(void *arg)
 {
     long pid, count, seen;
@@ -116,13 +104,13 @@ static void *watch(void *arg)
         usleep(200 * 1000);
         pthread_mutex_lock(&s_lock);
         read_owner(&pid, &count);
+        MutexAcquiredCallback cb = s_callback;
         pthread_mutex_unlock(&s_lock);
         if (count != seen)
         {
-            pthread_t thread;
             seen = count;
-            if (pthread_create(&thread, NULL, notify, pid == (long)getpid() ? (void *)1 : NULL) == 0)
-                pthread_detach(thread);
+            if (cb)
+                cb(pid == (long)getpid());
         }
     }
     return arg;

@@ -3,9 +3,7 @@ using System.Diagnostics;
 using System.Windows.Forms;
 
 using Intel.PerfTune.Client;
-using Intel.PerfTune.FullControl;
 using Intel.PerfTune.Public;
-using Intel.PerfTune.RemotingServer;
 using Microsoft.Win32;
 using PerfTuneGui;
 using Xunit;
@@ -13,31 +11,11 @@ using Xunit;
 namespace PerfTune.Tests
 {
     /// <summary>
-    /// The remoting server published in this process with a processor speed in its summary.
+    /// One server per process: the remoting service's URI can be registered once.
     /// </summary>
-    public sealed class GuiServerFixture : IPerfTuneInitializer, IDisposable
+    [CollectionDefinition("Server")]
+    public class ServerCollection : ICollectionFixture<ServerFixture>
     {
-        public readonly PerfTuneRemotingServer Server = new PerfTuneRemotingServer(typeof(PreferredClient));
-
-        public GuiServerFixture()
-        {
-            Server.Start(this);
-        }
-
-        public void InitRemotingBoundary(IManualTune manual_tune, IHardwareMonitor hardware_monitor, IAutoTune auto_tune)
-        {
-            manual_tune.EnableFeature(SummaryFeatures.CpuSpeed, true);
-            manual_tune.Summary.CpuSpeed.Value = 2666.67f;
-        }
-
-        public void RegisterProfileChange(IManualTune manualTune)
-        {
-        }
-
-        public void Dispose()
-        {
-            Server.Stop();
-        }
     }
 
     /// <summary>
@@ -45,11 +23,12 @@ namespace PerfTune.Tests
     /// page on a WinForms client connected as the GUI connects. WinForms needs an X display (the
     /// tests run under xvfb-run).
     /// </summary>
-    public class GuiTests : IClassFixture<GuiServerFixture>
+    [Collection("Server")]
+    public class GuiTests
     {
-        readonly GuiServerFixture m_Server;
+        readonly ServerFixture m_Server;
 
-        public GuiTests(GuiServerFixture server)
+        public GuiTests(ServerFixture server)
         {
             m_Server = server;
             // What the server console sets, so the client connects without the Windows service.
@@ -64,12 +43,13 @@ namespace PerfTune.Tests
             PerfTuneClientWinForm client = new PerfTuneClientWinForm(page);
             DisconnectFlags? told = null;
             client.OnDisconnect += (sender, flags) => told = flags;
-            Assert.True(client.Connect(true, new PreferredClient()));
+            Assert.True(client.Connect(true, new Client()));
+            IPerfTuneInput input = client.PerfTune;
             try
             {
                 page.Connect(client);
                 IPTGSummaryLine line = (IPTGSummaryLine)page.Controls.Find("m_LineCpuSpeed", true)[0];
-                Assert.StartsWith("2666.67", line.TextLabels[1]);
+                Assert.StartsWith(input.ManualTune.Summary.CpuSpeed.Value + " ", line.TextLabels[1]);
 
                 m_Server.Server.PerfTune.NotifyAllofShutdown(DisconnectFlags.ServerStopping);
                 Stopwatch waited = Stopwatch.StartNew();
@@ -80,7 +60,7 @@ namespace PerfTune.Tests
             }
             finally
             {
-                client.Disconnect();
+                m_Server.Factory.ReleasePerfTuneInput(input);
             }
         }
     }

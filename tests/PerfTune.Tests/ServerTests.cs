@@ -47,7 +47,8 @@ namespace PerfTune.Tests
     {
     }
 
-    public class ServerTests : IClassFixture<ServerFixture>
+    [Collection("Server")]
+    public class ServerTests
     {
         readonly ServerFixture m_Server;
 
