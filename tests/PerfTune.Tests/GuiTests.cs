@@ -13,7 +13,7 @@ namespace PerfTune.Tests
     /// <summary>
     /// One server per process: the remoting service's URI can be registered once.
     /// </summary>
-    [CollectionDefinition("Server")]
+    [CollectionDefinition("Remoting server")]
     public class ServerCollection : ICollectionFixture<ServerFixture>
     {
     }
@@ -23,7 +23,7 @@ namespace PerfTune.Tests
     /// page on a WinForms client connected as the GUI connects. WinForms needs an X display (the
     /// tests run under xvfb-run).
     /// </summary>
-    [Collection("Server")]
+    [Collection("Remoting server")]
     public class GuiTests
     {
         readonly ServerFixture m_Server;

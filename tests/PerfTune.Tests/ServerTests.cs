@@ -47,7 +47,7 @@ namespace PerfTune.Tests
     {
     }
 
-    [Collection("Server")]
+    [Collection("Remoting server")]
     public class ServerTests
     {
         readonly ServerFixture m_Server;
