@@ -18,7 +18,7 @@ namespace PerfTune.Tests
     /// </summary>
     public sealed class ServerFixture : IDisposable
     {
-        readonly ServerHost m_Host;
+        public readonly ServerHost Host;
         public readonly IPerfTunePublicFactory Factory;
 
         public ServerFixture()
@@ -27,15 +27,15 @@ namespace PerfTune.Tests
             AppDomain domain = AppDomain.CreateDomain("PerfTuneServer", null, new AppDomainSetup { ApplicationBase = bin });
             // The server logs the version of the entry assembly, which a program run in the domain sets.
             domain.ExecuteAssembly(Path.Combine(bin, "PlatformCheckExample.exe"));
-            m_Host = (ServerHost)domain.CreateInstanceAndUnwrap(typeof(ServerHost).Assembly.FullName, typeof(ServerHost).FullName);
-            Assert.True(m_Host.Start(typeof(PreferredClient)));
+            Host = (ServerHost)domain.CreateInstanceAndUnwrap(typeof(ServerHost).Assembly.FullName, typeof(ServerHost).FullName);
+            Assert.True(Host.Start(typeof(PreferredClient)));
             ChannelServices.RegisterChannel(new IpcClientChannel("ServerTests", new BinaryClientFormatterSinkProvider()), false);
             Factory = (IPerfTunePublicFactory)Activator.GetObject(typeof(IPerfTunePublicFactory), "ipc://PerfTuneDaemonPort_0/" + typeof(IPerfTunePublicFactory));
         }
 
         public void Dispose()
         {
-            m_Host.Stop();
+            Host.Stop();
         }
     }
 
@@ -55,6 +55,11 @@ namespace PerfTune.Tests
         public void Stop()
         {
             m_Server.Stop();
+        }
+
+        public void NotifyAllofShutdown(DisconnectFlags flags)
+        {
+            m_Server.PerfTune.NotifyAllofShutdown(flags);
         }
     }
 

@@ -1,0 +1,67 @@
+using System;
+using System.Diagnostics;
+using System.Windows.Forms;
+
+using Intel.PerfTune.Client;
+using Intel.PerfTune.Public;
+using Microsoft.Win32;
+using PerfTuneGui;
+using Xunit;
+
+namespace PerfTune.Tests
+{
+    /// <summary>
+    /// One server per process: the remoting service's URI can be registered once.
+    /// </summary>
+    [CollectionDefinition("Remoting server")]
+    public class ServerCollection : ICollectionFixture<ServerFixture>
+    {
+    }
+
+    /// <summary>
+    /// The GUI's side of a session with the server started in this process: the manual tuning
+    /// page on a WinForms client connected as the GUI connects. WinForms needs an X display (the
+    /// tests run under xvfb-run).
+    /// </summary>
+    [Collection("Remoting server")]
+    public class GuiTests
+    {
+        readonly ServerFixture m_Server;
+
+        public GuiTests(ServerFixture server)
+        {
+            m_Server = server;
+            // What the server console sets, so the client connects without the Windows service.
+            Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Intel\XTUservice").SetValue("IsConsole", "yes");
+        }
+
+        [Fact]
+        public void SummaryShowsTheServersProcessorSpeedAndTheStopNoticeReachesTheClient()
+        {
+            ManualTune page = new ManualTune(null);
+            IntPtr handle = page.Handle;
+            PerfTuneClientWinForm client = new PerfTuneClientWinForm(page);
+            DisconnectFlags? told = null;
+            client.OnDisconnect += (sender, flags) => told = flags;
+            Assert.True(client.Connect(true, new Client()));
+            IPerfTuneInput input = client.PerfTune;
+            try
+            {
+                page.Connect(client);
+                IPTGSummaryLine line = (IPTGSummaryLine)page.Controls.Find("m_LineCpuSpeed", true)[0];
+                Assert.StartsWith(input.ManualTune.Summary.CpuSpeed.Value + " ", line.TextLabels[1]);
+
+                m_Server.Host.NotifyAllofShutdown(DisconnectFlags.ServerStopping);
+                Stopwatch waited = Stopwatch.StartNew();
+                while (told == null && waited.ElapsedMilliseconds < 10000)
+                    Application.DoEvents();
+                Assert.Equal(DisconnectFlags.ServerStopping, told);
+                Assert.False(client.IsConnected);
+            }
+            finally
+            {
+                m_Server.Factory.ReleasePerfTuneInput(input);
+            }
+        }
+    }
+}
