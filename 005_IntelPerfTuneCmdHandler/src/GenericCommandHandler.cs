@@ -256,8 +256,9 @@ namespace Intel.PerfTune.CmdHandler
 			// marks its item.
 			m_VdCommandProcessor.OnItemNotSupported += new VirtualDeviceUnsupportedResponse(_UnsupportedItemResponse);
 
-			//Send initialization command to all of the virtual device layers
-			foreach (ItemId id in m_ItemInitList.Keys)
+			//Send initialization command to all of the virtual device layers (over a copy of the keys:
+			// the responses mark their items in m_ItemInitList on the processor's thread meanwhile)
+			foreach (ItemId id in new List<ItemId>(m_ItemInitList.Keys))
 			{
 				// Create a command and sign up for the response (event)
 				vdc = new VirtualDeviceInitCommand(id, new VirtualDeviceResponse(this._InitializationResponse));
