@@ -1,0 +1,162 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using ChipsetAccessLib;
+using Intel.GenericParameters.ReadOnly;
+using Intel.PerfTune.Profile;
+using Intel.PerfTune.Public;
+using Intel.PerfTune.Server;
+using Xunit;
+
+namespace PerfTune.Tests
+{
+    /// <summary>
+    /// The server in this process on the stand-ins, started after the stand-in's watchdog fired
+    /// (the machine "rebooted" by it); reached through the factory as the client reaches it.
+    /// </summary>
+    public sealed class ServerJobsFixture : IDisposable
+    {
+        public readonly JobsServer Server;
+        public readonly IPerfTunePublicFactory Factory;
+        public readonly string RebootFile = Path.Combine(Path.GetTempPath(), "PerfTune.ServerJobsTests.reboot.log");
+
+        public ServerJobsFixture()
+        {
+            File.Delete(RebootFile);
+            Environment.SetEnvironmentVariable("PERFTUNE_REBOOT_FILE", RebootFile);
+            ChipsetWDTControlClass wdt = new ChipsetWDTControlClass();
+            wdt.WdtStart(1000, 0);
+            Thread.Sleep(1200);
+            string config = Path.Combine(Path.GetTempPath(), "PerfTune.ServerJobsTests.config.xml");
+            File.WriteAllText(config, "<PerfTuneConfig><ManualTune><EnablePowerEventSwitching>false</EnablePowerEventSwitching></ManualTune></PerfTuneConfig>");
+            if (Assembly.GetEntryAssembly() == null)
+                AppDomain.CurrentDomain.ExecuteAssembly(Path.Combine(Path.GetDirectoryName(typeof(PerfTuneServer).Assembly.Location), "PlatformCheckExample.exe"));
+            Server = new JobsServer(config);
+            Assert.True(Server.Start(typeof(PreferredClient)));
+            Factory = (IPerfTunePublicFactory)Activator.GetObject(typeof(IPerfTunePublicFactory), "ipc://PerfTuneDaemonPort_0/" + typeof(IPerfTunePublicFactory));
+        }
+
+        public void Dispose()
+        {
+            Server.Stop();
+        }
+    }
+
+    /// <summary>The server, with its auto-tune end (which asks for the reboot) callable.</summary>
+    public class JobsServer : PerfTuneServer
+    {
+        public JobsServer(string config) : base(false, config)
+        {
+        }
+
+        public void AutoTuneStopped(bool reboot)
+        {
+            _OnAutoTuneStopped(reboot, false);
+        }
+    }
+
+    [Collection("IPC channels")]
+    public class ServerJobsTests : IClassFixture<ServerJobsFixture>
+    {
+        readonly ServerJobsFixture m_Server;
+
+        public ServerJobsTests(ServerJobsFixture server)
+        {
+            m_Server = server;
+        }
+
+        static void Apply(IPerfTuneInput input)
+        {
+            ManualResetEvent completed = new ManualResetEvent(false);
+            DelegatePropertyChanged<IPerfTuneInput, IApplyCommitTransaction> done = (sender, transaction) => completed.Set();
+            input.OnApplyCommitTransactionComplete += done;
+            input.ApplyManualTune();
+            Assert.True(completed.WaitOne(20000));
+            input.OnApplyCommitTransactionComplete -= done;
+        }
+
+        [Fact]
+        public void WatchdogRunsForTheWriterAndItsFiringIsReported()
+        {
+            IPerfTuneInput input = m_Server.Factory.GetPerfTuneInput(new Client());
+            try
+            {
+                Assert.Equal(true, input.ManualTune.Properties["WDTRecover"]);
+                int running;
+                uint timeout, pings;
+                new ChipsetWDTControlClass().WdtIsRunning(out running, out timeout, out pings);
+                Assert.Equal(1, running);
+                Assert.Equal(30000u, timeout);
+                input.ManualTune.ClearWDTRecoveryFlag();
+                Assert.Equal(false, input.ManualTune.Properties["WDTRecover"]);
+            }
+            finally
+            {
+                m_Server.Factory.ReleasePerfTuneInput(input);
+            }
+        }
+
+        [Fact]
+        public void ProfileSavedFromTheCurrentStateIsLoadedBackAndApplied()
+        {
+            IPerfTuneInput input = m_Server.Factory.GetPerfTuneInput(new Client());
+            string file = Path.Combine(Path.GetTempPath(), "PerfTune.ServerJobsTests.profile.xml");
+            try
+            {
+                var ratio = input.ManualTune.Processor.Multiplier;
+                float saved = ratio.Value;
+                new ManualTuneProfile(input.ManualTune, ProfileSource.ActiveState).SaveProfile(file);
+                ratio.Value = ratio.SupportedValues.First(v => v != saved);
+                Apply(input);
+                Assert.NotEqual(saved, ratio.Value);
+
+                ManualTuneProfile loaded = new ManualTuneProfile();
+                loaded.LoadProfile(file);
+                input.ManualTune.CopyInputFrom(loaded, false);
+                Apply(input);
+                Assert.Equal(saved, m_Server.Factory.GetPerfTuneReadOnly().ManualTune.Processor.Multiplier.Value);
+            }
+            finally
+            {
+                m_Server.Factory.ReleasePerfTuneInput(input);
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void DefaultsAndLastKnownGoodSettingsAreRestored()
+        {
+            IPerfTuneInput input = m_Server.Factory.GetPerfTuneInput(new Client());
+            try
+            {
+                var ratio = input.ManualTune.Processor.Multiplier;
+                float standard = (float)input.ManualTune.GetDefaultValue(ratio);
+                ratio.Value = ratio.SupportedValues.First(v => v != standard);
+                Apply(input);
+                input.ManualTune.ResetProposedValue(ResetOperations.ToDefaultValue);
+                Assert.Equal(standard, ratio.ProposedValue);
+                Apply(input);
+                Assert.Equal(standard, ratio.Value);
+
+                Assert.False(input.ManualTune.DoesRestoreLKGSRequireReboot());
+                input.ManualTune.RestoreLastKnownGoodSettings();
+                Assert.True(SpinWait.SpinUntil(() => ratio.Value == standard, 10000));
+            }
+            finally
+            {
+                m_Server.Factory.ReleasePerfTuneInput(input);
+            }
+        }
+
+        [Fact]
+        public void RebootRequestedAtTheEndOfAutoTuningIsRecordedNotCarriedOut()
+        {
+            IPerfTuneReader reader = m_Server.Factory.GetPerfTuneReadOnly();
+            m_Server.Server.AutoTuneStopped(true);
+            Assert.True(SpinWait.SpinUntil(() => File.Exists(m_Server.RebootFile), 15000));
+            Assert.Contains("ExitWindowsEx flags=0x12", File.ReadAllText(m_Server.RebootFile));
+        }
+    }
+}
