@@ -160,3 +160,52 @@ namespace PerfTune.Tests
         }
     }
 }
+
+namespace PerfTune.Tests
+{
+    using ChipsetAccessLib;
+    using Intel.PerfTune.CmdHandler;
+
+    /// <summary>
+    /// A stress-test stage of the auto-tune engine, with the manual tuning handler as the server
+    /// builds it for its tuning functions (its throttle monitor reading the stand-in's MSR).
+    /// </summary>
+    [Collection("Handlers")]
+    public class StressTestStageTests : IClassFixture<HandlerFixture>
+    {
+        private readonly HandlerFixture m_Handlers;
+
+        public StressTestStageTests(HandlerFixture handlers)
+        {
+            m_Handlers = handlers;
+        }
+
+        private bool Run(TestingModes mode)
+        {
+            TuningStageStressTest stage = new TuningStageStressTest(false, new NormativeTaskTimes(), m_Handlers.ManualTuning, TimeSpan.FromSeconds(3), mode, 0);
+            stage.AssignID(new uint[0], 1);
+            AbstractAutoTuneEngine.StateObject state = new AbstractAutoTuneEngine.StateObject(new AutoTuneProfile(), m_Handlers.ManualTuning, 1);
+            stage.Method(state);
+            Assert.True(stage.IsStageDone);
+            Assert.NotEmpty(state.AutoTuningLog);
+            return stage.IsSuccessful;
+        }
+
+        [Fact]
+        public void StressTestsPassUnlessTheProcessorThrottles()
+        {
+            Assert.True(Run(TestingModes.Cpu));
+            Assert.True(Run(TestingModes.CpuMemory));
+            MsrControlClass msr = new MsrControlClass();
+            msr.MsrReadModifyWrite(16, ~0UL, 1);
+            try
+            {
+                Assert.False(Run(TestingModes.Cpu));
+            }
+            finally
+            {
+                msr.MsrReadModifyWrite(16, ~1UL, 0);
+            }
+        }
+    }
+}
