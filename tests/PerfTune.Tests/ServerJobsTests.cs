@@ -151,6 +151,27 @@ namespace PerfTune.Tests
         }
 
         [Fact]
+        public void XmpProfileOfTheSimulatedSpdIsSelectedAndApplied()
+        {
+            IPerfTuneInput input = m_Server.Factory.GetPerfTuneInput(new Client());
+            try
+            {
+                IXmpInput xmp = input.ManualTune.XmpSupport;
+                Assert.Equal(XmpStatus.Success, xmp.XmpSupportStatus & XmpStatus.Success);
+                xmp.SelectedProfile.Value = XmpSelection.A;
+                float voltage = input.ManualTune.MemoryBasics.MemoryVoltage.ProposedValue;
+                Apply(input);
+                IManualTuneReader state = m_Server.Factory.GetPerfTuneReadOnly().ManualTune;
+                Assert.Equal(XmpSelection.A, state.XmpSupport.SelectedProfile.Value);
+                Assert.Equal(voltage, state.MemoryBasics.MemoryVoltage.Value);
+            }
+            finally
+            {
+                m_Server.Factory.ReleasePerfTuneInput(input);
+            }
+        }
+
+        [Fact]
         public void RebootRequestedAtTheEndOfAutoTuningIsRecordedNotCarriedOut()
         {
             IPerfTuneReader reader = m_Server.Factory.GetPerfTuneReadOnly();
