@@ -256,8 +256,8 @@ namespace Intel.PerfTune.CmdHandler
 			// marks its item.
 			m_VdCommandProcessor.OnItemNotSupported += new VirtualDeviceUnsupportedResponse(_UnsupportedItemResponse);
 
-			//Send initialization command to all of the virtual device layers (over a copy of the keys:
-			// the responses mark their items in m_ItemInitList on the processor's thread meanwhile)
+			//Send initialization command to all of the virtual device layers (over a copy of the
+			// ids: replies on other threads mark their items in the list while the loop still runs)
 			foreach (ItemId id in new List<ItemId>(m_ItemInitList.Keys))
 			{
 				// Create a command and sign up for the response (event)

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using ChipsetAccessLib;
 using Intel.GenericParameters.ReadOnly;
@@ -13,38 +12,68 @@ using Xunit;
 namespace PerfTune.Tests
 {
     /// <summary>
-    /// The server in this process on the stand-ins, started after the stand-in's watchdog fired
-    /// (the machine "rebooted" by it); reached through the factory as the client reaches it.
+    /// The server on the stand-ins in a domain of its own (as in ServerTests), started after the
+    /// stand-in's watchdog fired (the machine "rebooted" by it); reached through the factory as
+    /// the client reaches it.
     /// </summary>
     public sealed class ServerJobsFixture : IDisposable
     {
-        public readonly JobsServer Server;
+        public readonly JobsHost Host;
         public readonly IPerfTunePublicFactory Factory;
         public readonly string RebootFile = Path.Combine(Path.GetTempPath(), "PerfTune.ServerJobsTests.reboot.log");
 
         public ServerJobsFixture()
         {
             File.Delete(RebootFile);
-            Environment.SetEnvironmentVariable("PERFTUNE_REBOOT_FILE", RebootFile);
-            ChipsetWDTControlClass wdt = new ChipsetWDTControlClass();
-            wdt.WdtStart(1000, 0);
-            Thread.Sleep(1200);
-            string config = Path.Combine(Path.GetTempPath(), "PerfTune.ServerJobsTests.config.xml");
-            File.WriteAllText(config, "<PerfTuneConfig><ManualTune><EnablePowerEventSwitching>false</EnablePowerEventSwitching></ManualTune></PerfTuneConfig>");
-            if (Assembly.GetEntryAssembly() == null)
-                AppDomain.CurrentDomain.ExecuteAssembly(Path.Combine(Path.GetDirectoryName(typeof(PerfTuneServer).Assembly.Location), "PlatformCheckExample.exe"));
-            Server = new JobsServer(config);
-            Assert.True(Server.Start(typeof(PreferredClient)));
+            string bin = Path.GetDirectoryName(typeof(ServerJobsFixture).Assembly.Location);
+            AppDomain domain = AppDomain.CreateDomain("PerfTuneServerJobs", null, new AppDomainSetup { ApplicationBase = bin });
+            domain.ExecuteAssembly(Path.Combine(bin, "PlatformCheckExample.exe"));
+            Host = (JobsHost)domain.CreateInstanceAndUnwrap(typeof(JobsHost).Assembly.FullName, typeof(JobsHost).FullName);
+            Assert.True(Host.Start(RebootFile));
             Factory = (IPerfTunePublicFactory)Activator.GetObject(typeof(IPerfTunePublicFactory), "ipc://PerfTuneDaemonPort_0/" + typeof(IPerfTunePublicFactory));
         }
 
         public void Dispose()
         {
-            Server.Stop();
+            Host.Stop();
         }
     }
 
-    /// <summary>The server, with its auto-tune end (which asks for the reboot) callable.</summary>
+    /// <summary>The server's domain: the server, its auto-tune end (which asks for the reboot), the stand-in's watchdog.</summary>
+    public class JobsHost : MarshalByRefObject
+    {
+        JobsServer m_Server;
+
+        public bool Start(string reboot_file)
+        {
+            Environment.SetEnvironmentVariable("PERFTUNE_REBOOT_FILE", reboot_file);
+            new ChipsetWDTControlClass().WdtStart(1000, 0);
+            Thread.Sleep(1200);
+            string config = Path.Combine(Path.GetTempPath(), "PerfTune.ServerJobsTests.config.xml");
+            File.WriteAllText(config, "<PerfTuneConfig><ManualTune><EnablePowerEventSwitching>false</EnablePowerEventSwitching></ManualTune></PerfTuneConfig>");
+            m_Server = new JobsServer(config);
+            return m_Server.Start(typeof(PreferredClient));
+        }
+
+        public void Stop()
+        {
+            m_Server.Stop();
+        }
+
+        public uint WatchdogTimeout()
+        {
+            int running;
+            uint timeout, pings;
+            new ChipsetWDTControlClass().WdtIsRunning(out running, out timeout, out pings);
+            return running == 0 ? 0 : timeout;
+        }
+
+        public void AutoTuneStopped(bool reboot)
+        {
+            m_Server.AutoTuneStopped(reboot);
+        }
+    }
+
     public class JobsServer : PerfTuneServer
     {
         public JobsServer(string config) : base(false, config)
@@ -84,11 +113,7 @@ namespace PerfTune.Tests
             try
             {
                 Assert.Equal(true, input.ManualTune.Properties["WDTRecover"]);
-                int running;
-                uint timeout, pings;
-                new ChipsetWDTControlClass().WdtIsRunning(out running, out timeout, out pings);
-                Assert.Equal(1, running);
-                Assert.Equal(30000u, timeout);
+                Assert.Equal(30000u, m_Server.Host.WatchdogTimeout());
                 input.ManualTune.ClearWDTRecoveryFlag();
                 Assert.Equal(false, input.ManualTune.Properties["WDTRecover"]);
             }
@@ -175,7 +200,7 @@ namespace PerfTune.Tests
         public void RebootRequestedAtTheEndOfAutoTuningIsRecordedNotCarriedOut()
         {
             IPerfTuneReader reader = m_Server.Factory.GetPerfTuneReadOnly();
-            m_Server.Server.AutoTuneStopped(true);
+            m_Server.Host.AutoTuneStopped(true);
             Assert.True(SpinWait.SpinUntil(() => File.Exists(m_Server.RebootFile), 15000));
             Assert.Contains("ExitWindowsEx flags=0x12", File.ReadAllText(m_Server.RebootFile));
         }
