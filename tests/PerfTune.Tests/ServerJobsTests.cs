@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using ChipsetAccessLib;
-using Intel.GenericParameters.ReadOnly;
 using Intel.PerfTune.Profile;
 using Intel.PerfTune.Public;
 using Intel.PerfTune.Server;
@@ -98,12 +97,11 @@ namespace PerfTune.Tests
 
         static void Apply(IPerfTuneInput input)
         {
-            ManualResetEvent completed = new ManualResetEvent(false);
-            DelegatePropertyChanged<IPerfTuneInput, IApplyCommitTransaction> done = (sender, transaction) => completed.Set();
-            input.OnApplyCommitTransactionComplete += done;
+            Listener listener = new Listener();
+            input.OnApplyCommitTransactionComplete += listener.OnTransactionComplete;
             input.ApplyManualTune();
-            Assert.True(completed.WaitOne(20000));
-            input.OnApplyCommitTransactionComplete -= done;
+            Assert.True(listener.Told.WaitOne(20000));
+            input.OnApplyCommitTransactionComplete -= listener.OnTransactionComplete;
         }
 
         [Fact]
