@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using ChipsetAccessLib;
+using Intel.PerfTune.CmdHandler;
 using Intel.PerfTune.Profile;
 using Intel.PerfTune.Public;
 using Intel.PerfTune.Server;
@@ -70,6 +71,26 @@ namespace PerfTune.Tests
         public void AutoTuneStopped(bool reboot)
         {
             m_Server.AutoTuneStopped(reboot);
+        }
+
+        /// <summary>A stress-test stage of the auto-tune engine with the server's tuning functions; throttled: the MSR reports throttling meanwhile.</summary>
+        public bool StressTestPasses(TestingModes mode, bool throttled)
+        {
+            MsrControlClass msr = new MsrControlClass();
+            msr.MsrReadModifyWrite(16, ~1UL, throttled ? 1UL : 0UL);
+            try
+            {
+                ManualTuningHandler tuning = m_Server.ManualTuningHandler;
+                TuningStageStressTest stage = new TuningStageStressTest(false, new NormativeTaskTimes(), tuning, TimeSpan.FromSeconds(3), mode, 0);
+                stage.AssignID(new uint[0], 1);
+                AbstractAutoTuneEngine.StateObject state = new AbstractAutoTuneEngine.StateObject(new AutoTuneProfile(), tuning, 1);
+                stage.Method(state);
+                return stage.IsStageDone && state.AutoTuningLog.Count > 0 && stage.IsSuccessful;
+            }
+            finally
+            {
+                msr.MsrReadModifyWrite(16, ~1UL, 0);
+            }
         }
     }
 
@@ -195,6 +216,14 @@ namespace PerfTune.Tests
         }
 
         [Fact]
+        public void StressTestsOfTheEnginePassUnlessTheProcessorThrottles()
+        {
+            Assert.True(m_Server.Host.StressTestPasses(TestingModes.Cpu, false));
+            Assert.True(m_Server.Host.StressTestPasses(TestingModes.CpuMemory, false));
+            Assert.False(m_Server.Host.StressTestPasses(TestingModes.Cpu, true));
+        }
+
+        [Fact]
         public void RebootRequestedAtTheEndOfAutoTuningIsRecordedNotCarriedOut()
         {
             IPerfTuneReader reader = m_Server.Factory.GetPerfTuneReadOnly();
@@ -205,51 +234,3 @@ namespace PerfTune.Tests
     }
 }
 
-namespace PerfTune.Tests
-{
-    using ChipsetAccessLib;
-    using Intel.PerfTune.CmdHandler;
-
-    /// <summary>
-    /// A stress-test stage of the auto-tune engine, with the manual tuning handler as the server
-    /// builds it for its tuning functions (its throttle monitor reading the stand-in's MSR).
-    /// </summary>
-    [Collection("Handlers")]
-    public class StressTestStageTests : IClassFixture<HandlerFixture>
-    {
-        private readonly HandlerFixture m_Handlers;
-
-        public StressTestStageTests(HandlerFixture handlers)
-        {
-            m_Handlers = handlers;
-        }
-
-        private bool Run(TestingModes mode)
-        {
-            TuningStageStressTest stage = new TuningStageStressTest(false, new NormativeTaskTimes(), m_Handlers.ManualTuning, TimeSpan.FromSeconds(3), mode, 0);
-            stage.AssignID(new uint[0], 1);
-            AbstractAutoTuneEngine.StateObject state = new AbstractAutoTuneEngine.StateObject(new AutoTuneProfile(), m_Handlers.ManualTuning, 1);
-            stage.Method(state);
-            Assert.True(stage.IsStageDone);
-            Assert.NotEmpty(state.AutoTuningLog);
-            return stage.IsSuccessful;
-        }
-
-        [Fact]
-        public void StressTestsPassUnlessTheProcessorThrottles()
-        {
-            Assert.True(Run(TestingModes.Cpu));
-            Assert.True(Run(TestingModes.CpuMemory));
-            MsrControlClass msr = new MsrControlClass();
-            msr.MsrReadModifyWrite(16, ~0UL, 1);
-            try
-            {
-                Assert.False(Run(TestingModes.Cpu));
-            }
-            finally
-            {
-                msr.MsrReadModifyWrite(16, ~1UL, 0);
-            }
-        }
-    }
-}
