@@ -350,7 +350,7 @@ namespace Intel.PerfTune.CmdHandler
 		/// Handler for the processor's OnItemNotSupported event; may run on another thread while
 		/// initialization waits.
 		/// </summary>
-		protected void _UnsupportedItemResponse(ItemId IdOfItem)
+		protected virtual void _UnsupportedItemResponse(ItemId IdOfItem)
 		{
 			StringBuilder msg = new StringBuilder();
 			msg.AppendFormat("Unsupported Response: {0}. Virtual Device failed to initialize itself with underlying hardware.", IdOfItem);

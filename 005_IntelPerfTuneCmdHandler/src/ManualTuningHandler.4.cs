@@ -86,6 +86,23 @@ namespace Intel.PerfTune.CmdHandler {
         }
 
         /// <summary>
+        /// A notice that an item's hardware is missing marks the item unsupported; when it was the
+        /// last one pending, _FinalizeManualTuneInit finishes the initialization, as after a failed
+        /// reply. Notices for items already answered (the QST setup marks those it cannot build)
+        /// or for other handlers' items finish nothing, so OnInitialized is raised once.
+        /// </summary>
+        protected override void _UnsupportedItemResponse(ItemId IdOfItem) {
+            lock (m_InitObject) {
+                if (!m_ItemInitList.ContainsKey(IdOfItem)) return;
+                ExceptionHandling.Log(EventLogEntryType.Warning, String.Format("Unsupported Response: {0}. Virtual Device failed to initialize itself with underlying hardware.", IdOfItem),
+                    null, ExceptionHandling.DefaultAppName, ExceptionHandling.DefaultFileName);
+                bool pending = m_ItemInitList[IdOfItem] == InitStatus.NOT_INITIALIZED;
+                m_ItemInitList[IdOfItem] = InitStatus.NOT_SUPPORTED;
+                if (pending) _FinalizeManualTuneInit();
+            }
+        }
+
+        /// <summary>
         /// Initializes QST parameters
         /// </summary>
         protected void _InitializeQstParameters() {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Xml.Linq;
@@ -26,6 +27,7 @@ namespace PerfTune.Tests
         public readonly ManualTuningHandler ManualTuning;
         public readonly HwMonitorHandler HardwareMonitor;
         public bool Initialized;
+        public readonly List<bool> InitializedWithQst = new List<bool>();
 
         public HandlerFixture()
         {
@@ -34,6 +36,7 @@ namespace PerfTune.Tests
             Devices = new VirtualDeviceCommandProcessor(Config);
             ManualTuning = new ManualTuningHandler(PerfTune.ManualTune, PerfTune.HardwareMonitor, Devices, Config.ManualTune, null);
             ManualTuning.OnInitialized += sender => Initialized = true;
+            ManualTuning.OnInitialized += sender => InitializedWithQst.Add(PerfTune.ManualTune.IsEnabled(ManualTuneFeatures.THERMAL_QST_AUTO));
             Thread init = new Thread(ManualTuning.InitManualTuningHandler);
             init.Start();
             init.Join(TimeSpan.FromMinutes(3));
@@ -76,6 +79,14 @@ namespace PerfTune.Tests
             Assert.True(manualTune.IsEnabled(ManualTuneFeatures.OneCoreMaxTurboRatio));
             Assert.Equal((float)(OneCoreTurboRatioMsr() & 0xFF), manualTune.Processor.OneCoreMaxTurboRatio.Value);
             Assert.NotEmpty(manualTune.Thermals.QstAuto.FanControllers);
+        }
+
+        [Fact]
+        public void ManualTuningReportsInitialisedOnceItsDeferredItemsAreBuilt()
+        {
+            // The last item pending has no hardware on the stand-in machine; the hardware
+            // monitor's missing items come after.
+            Assert.Equal(new[] { true }, m_Handlers.InitializedWithQst);
         }
 
         [Fact]
