@@ -72,12 +72,12 @@ namespace Intel.PerfTune.CmdHandler
                     // The closing brace is written after the element whose position equals the
                     // list count. With an empty list, the "{" is left without a closing brace.
                     // Duplicate values are still listed, because position is compared, not value.
-                    foreach (IComparable value in discreteParams.SupportedValues)
+                    IList<IComparable> supportedValues = discreteParams.SupportedValues;
+                    foreach (IComparable value in supportedValues)
                     {
                         count++;
-                        // SupportedValues.Count is read on every pass, so the list must not change
-                        // while the message is being built.
-                        logMsg.AppendFormat("{0}{1}", value, ((count == discreteParams.SupportedValues.Count) ? "}" : ", "));
+                        // The list is read once: a setting may build it anew on every read.
+                        logMsg.AppendFormat("{0}{1}", value, ((count == supportedValues.Count) ? "}" : ", "));
                     }
                 }
             }
