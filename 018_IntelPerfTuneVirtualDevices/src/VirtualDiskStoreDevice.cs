@@ -10,8 +10,8 @@ using Intel.PerfTune.Public;
 namespace Intel.PerfTune.VirtualDevices
 {
     /// <summary>
-    /// Registers the same item ranges as the thermal device but reads and writes the values from
-    /// disk storage, as an output-only device.
+    /// Registers the same item ranges as the thermal device, and the tuning items read live, but
+    /// reads and writes the values from disk storage, as an output-only device.
     /// </summary>
     class VirtualDiskStoreDevice : DefaultVirtualDeviceImpl
     {
@@ -50,6 +50,14 @@ namespace Intel.PerfTune.VirtualDevices
             for (ItemId item = ItemId.Virtual_LatestBiosVersion; item <= ItemId.PlatformFirmwareType; item++)
             {
                 m_Overrides.Add(item, itemOverride);
+            }
+            // The tuning items the clock, voltage and processor devices (built before this one)
+            // read and apply live keep their committed values here too, as those devices store
+            // nothing; an item no device reads stays absent.
+            for (ItemId item = ItemId.RESERVED_ITEM_TUNE_START; item < ItemId.THERMAL_MODE; item++)
+            {
+                if (m_VdCommandProcessor.CheckDevicePresence(item))
+                    m_Overrides.Add(item, itemOverride);
             }
             //------------------------------------------------------
             _DefaultInit(Input: false, Output: true, Derived:false);

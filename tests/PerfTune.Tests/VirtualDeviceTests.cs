@@ -97,8 +97,9 @@ namespace PerfTune.Tests
             Assert.Equal(true, Value(r => new VirtualDeviceApplyCommand(ItemId.DRAM1Voltage, r, 1.7f)));
             Assert.Equal(1.7f, Value(r => new VirtualDeviceReadCommand(ItemId.DRAM1Voltage, r)));
 
-            // The regulator keeps nothing over a restart: only the devices that store values commit.
-            Assert.False(m_Fixture.Processor.SendMessage(new VirtualDeviceCommitCommand(ItemId.DRAM1Voltage, null, 1.7f)));
+            // The regulator keeps nothing over a restart: the disk store keeps what is committed.
+            Assert.Equal(true, Value(r => new VirtualDeviceCommitCommand(ItemId.DRAM1Voltage, r, 1.7f)));
+            Assert.Equal(1.7f, DiskStoreDevice.ReadCurrentValue(ItemId.DRAM1Voltage));
             IItemData fan = (IItemData)Value(r => new VirtualDeviceInitCommand(ItemId.FanControlBackup, r));
             Assert.True(fan.CommitSupported);
             Assert.Equal(true, Value(r => new VirtualDeviceApplyCommand(ItemId.FanControlBackup, r, 60f)));
