@@ -544,13 +544,15 @@ namespace Intel.PerfTune.CmdHandler
                         new Dictionary<ConfigurableVoltages, IAutoTuneStageTest>();
 
                 // These map each voltage to the test that exercises it. FSB and Graphics share the
-                // full-PC test, and IMCIO shares the memory test. A ConfigurableVoltages key
-                // outside this map would throw in the Long and VeryLong voltage loop below.
+                // full-PC test, and IMCIO and QPI (the processor's QPI/VTT rail, also feeding its
+                // memory controller) share the memory test. A ConfigurableVoltages key outside this
+                // map would throw in the Long and VeryLong voltage loop below.
                 voltage_stress_tests.Add(ConfigurableVoltages.CPU, cpu_test);
                 voltage_stress_tests.Add(ConfigurableVoltages.Memory, memory_test);
                 voltage_stress_tests.Add(ConfigurableVoltages.FSB, full_pc_test);
                 voltage_stress_tests.Add(ConfigurableVoltages.Gfx, full_pc_test);
                 voltage_stress_tests.Add(ConfigurableVoltages.IMCIO, memory_test);
+                voltage_stress_tests.Add(ConfigurableVoltages.QPI, memory_test);
 
                 foreach (ConfigurableVoltages cv in input.VoltageLimits.ConfigurableVoltageInfo.Keys)
                 {
