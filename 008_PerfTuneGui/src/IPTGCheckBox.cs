@@ -92,8 +92,10 @@ namespace PerfTuneGui
 
         private void m_button_Click(object sender, EventArgs e)
         {
-            // A click only flips Checked; the image follows on the next paint.
+            // A click flips Checked, then raises this control's Click, which the parameter binding
+            // listens to; the image follows on the next paint.
             this.Checked = !this.Checked;
+            OnClick(e);
         }
 
         private void m_button_MouseEnter(object sender, EventArgs e)
