@@ -2237,7 +2237,7 @@ namespace PerfTuneGui.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to -.
+        ///   Looks up a localized string similar to /.
         /// </summary>
         internal static string PathDelimiter {
             get {
