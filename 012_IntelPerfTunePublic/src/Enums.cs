@@ -411,8 +411,9 @@ namespace Intel.PerfTune.Public
         ToCurrentValue = 0,
         ToDefaultValue = 1,
         ToBootupValue = 2,
-        ResetAllAttempted = 3,
         ToDefaultValues = ToDefaultValue,
+        // The GUI's reset popup starts from it and takes only its two choices.
+        ResetAllAttempted = ToDefaultValue,
         UseManufacturerDefaults = ToDefaultValue,
         UseBootConfiguration = ToBootupValue,
     }
