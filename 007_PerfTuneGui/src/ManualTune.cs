@@ -38,6 +38,8 @@ namespace PerfTuneGui
         private List<long> m_PendingApplyCommitTransactions = new List<long>();
         private bool m_RestartPcRequired;
         private IPTGPopupManualTuneProfileEvents m_PowerEvtSwitchingDialog;
+        private string m_LoadedProfileName = "";
+        private string m_AppliedProfileName = "";
 
         private static object TheLock = new object();
 
@@ -307,6 +309,10 @@ namespace PerfTuneGui
                     mbx.ShowDialog();
                 }
 
+                // Only an apply started here and fully done is reported as applied.
+                bool applied_here = new_value.IsApply && 0 == new_value.FailedValues.Count
+                    && this.m_PendingApplyCommitTransactions.Contains(new_value.TransactionID);
+
                 // Removing an unknown ID does nothing, so a completion for a transaction started
                 // elsewhere is harmless.
                 this.m_PendingApplyCommitTransactions.Remove(new_value.TransactionID);
@@ -316,6 +322,21 @@ namespace PerfTuneGui
                         m_PendingApplyCommitTransactions.Count));
                 else
                     this.Cursor = Cursors.Default;
+
+                if (applied_here)
+                {
+                    // A loaded profile that was applied is reported as such, other edits as
+                    // settings applied; each popup can be turned off under its own name.
+                    IPTGPopup1 applied = ("" == this.m_AppliedProfileName)
+                        ? (IPTGPopup1)new IPTGPopupManualTuneSettingsApplied() : new IPTGPopupProfileApplied();
+                    applied.labelProfileName.Text = this.m_AppliedProfileName;
+                    if (applied.Notify(applied.Name))
+                    {
+                        applied.ShowDialog();
+                        if (applied.iptgCheckBoxDontShowThisMessageAgain.Checked)
+                            applied.Notified(applied.Name);
+                    }
+                }
             }
         }
         #endregion
@@ -487,6 +508,10 @@ namespace PerfTuneGui
                 long trans_id = m_PerfTune.ApplyManualTune();
                 if (0 <= trans_id)
                 {
+                    // A profile loaded into the proposed values and still selected is what this
+                    // apply puts in place.
+                    this.m_AppliedProfileName = (this.m_LoadedProfileName == ProfileName) ? this.m_LoadedProfileName : "";
+                    this.m_LoadedProfileName = "";
                     // The selection-changed handler is detached while the profile name is cleared.
                     // Clearing sets SelectedIndex to -1, and with the handler attached that would
                     // run the profile-load path. After an apply, the live settings no longer match
@@ -980,6 +1005,7 @@ namespace PerfTuneGui
 
             IPTGPopupProfileLoaded loaded = new IPTGPopupProfileLoaded();
             this.ProfileName = this.iptgComboBoxProfile.ComboBox.SelectedItem.ToString();
+            this.m_LoadedProfileName = this.ProfileName;
             if(loaded.Notify(PerfTuneGui.Properties.Resources.ProfileLoadedNotification))
             {
                 loaded.labelProfileName.Text = ProfileName;
@@ -1146,6 +1172,7 @@ namespace PerfTuneGui
         {
             IPTGPopupProfileLoaded loaded = new IPTGPopupProfileLoaded();
             this.ProfileName = this.iptgComboBoxProfile.ComboBox.SelectedItem.ToString();
+            this.m_LoadedProfileName = this.ProfileName;
             if(loaded.Notify(PerfTuneGui.Properties.Resources.ProfileLoadedNotification))
             {
                 loaded.labelProfileName.Text = ProfileName;
