@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Threading;
 using System.Collections.Generic;
+using System.Runtime.Remoting.Messaging;
 
 using Intel.GenericParameters;
 using Intel.GenericParameters.ReadOnly;
@@ -78,7 +79,14 @@ namespace Intel.PerfTune.RemotingServer
 
 			try
 			{
-				data.Delegate.EndInvoke(ar);
+				// A subscriber reached through a remoting proxy (a client's handler, a virtual
+				// method of a generic class) has its outcome in the proxy's reply message; Mono
+				// aborts in EndInvoke of such a delegate. A local subscriber has no reply message.
+				IMethodReturnMessage reply = ((AsyncResult)ar).GetReplyMessage() as IMethodReturnMessage;
+				if(reply == null)
+					data.Delegate.EndInvoke(ar);
+				else if(reply.Exception != null)
+					throw reply.Exception;
 			}
 			catch(Exception e)
 			{
