@@ -57,6 +57,15 @@ namespace Intel.PerfTune.Public.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to CPU Die Temperature.
+        /// </summary>
+        internal static string MeterTypes_Temperature2 {
+            get {
+                return ResourceManager.GetString("MeterTypes_Temperature2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to ICH Temperature.
         /// </summary>
         internal static string MeterTypes_Temperature3 {

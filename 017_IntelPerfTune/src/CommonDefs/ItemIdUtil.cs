@@ -502,11 +502,10 @@ namespace Intel.PerfTune.CommonDefs
             // Exception rather than an ArgumentException.
             if ((itemId >= ItemId.CPU_FAN_SPEED_MONITOR) && (itemId <= ItemId.AUX_FAN_SPEED_MONITOR))
             {
-                // The meter value is 51 plus the fan monitor's offset from CPU_FAN_SPEED_MONITOR,
-                // so the third fan monitor maps to 51 + 2 = 53. This only holds while the fan
-                // monitor ids stay contiguous and in the same order as the matching MeterTypes
-                // members.
-                returnVal = (MeterTypes)(51 + (byte)(itemId - ItemId.CPU_FAN_SPEED_MONITOR));
+                // The meter value is 51 plus the fan monitor's fan usage, its offset from
+                // UNKNOWN_OTHER_FAN_SPEED_MONITOR, as MeterTypeConversion numbers the fan meters
+                // and the server turns them back into usages; the CPU fan maps to 51 + 1 = 52.
+                returnVal = (MeterTypes)(51 + (byte)(itemId - ItemId.UNKNOWN_OTHER_FAN_SPEED_MONITOR));
                 // Offsets that land past ChassisIn have no meter, so the fan monitors after that
                 // point throw instead of returning an unrelated MeterTypes value.
                 if (returnVal > MeterTypes.ChassisIn)
