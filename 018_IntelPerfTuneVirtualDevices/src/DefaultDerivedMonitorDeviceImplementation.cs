@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using Intel.GenericParameters.Input;
 using Intel.PerfTune.CommonDefs;
+using Intel.PerfTune.DeviceData;
 using Intel.PerfTune.HardwareAbstraction;
 
 namespace Intel.PerfTune.VirtualDevices
@@ -59,7 +61,7 @@ namespace Intel.PerfTune.VirtualDevices
         {
             foreach (KeyValuePair<ItemId, OverrideHandlers> entry in m_OverridesDerived)
             {
-                _Register(entry.Key, VirtualDeviceCommandType.INITIALIZE_ITEM, null, false);
+                _Register(entry.Key, VirtualDeviceCommandType.INITIALIZE_ITEM, _DerivedMonitorProcessInitializeCommand, false);
                 _Register(entry.Key, VirtualDeviceCommandType.READ_ITEM, entry.Value.ProcessRead, false);
                 _Register(entry.Key, VirtualDeviceCommandType.READ_DERIVED_DEPENDENCY, entry.Value.ProcessReadDerivedDependency, false);
                 _Register(entry.Key, VirtualDeviceCommandType.READ_ITEM_DEFAULT, entry.Value.ProcessReadDefault, false);
@@ -83,6 +85,17 @@ namespace Intel.PerfTune.VirtualDevices
         {
             BaseVirtualDeviceCommandMessage cmd = (BaseVirtualDeviceCommandMessage)cmdMsg;
             _Respond(cmdMsg, ErrorTypes.SUCCESS, _CalculateDerivedValue(cmdMsg, cmd.IdOfItem, cmd.m_ParameterList), null);
+        }
+
+        /// <summary>
+        /// An init answers the item data holding the value calculated from the dependencies, as
+        /// another device's init answers its item data holding the value read; a derived item
+        /// the device detection does not know is not present.
+        /// </summary>
+        protected void _DerivedMonitorProcessInitializeCommand(IVirtualDeviceCommandProcessing cmdMsg)
+        {
+            _GetItemData(((IVirtualDeviceCommandMessage)cmdMsg).IdOfItem);
+            _DerivedMonitorProcessReadCommand(cmdMsg);
         }
 
         protected void _DerivedMonitorProcessReadCommand(IVirtualDeviceCommandProcessing cmdMsg)
@@ -184,6 +197,14 @@ namespace Intel.PerfTune.VirtualDevices
                     _DerivedMonitorFinalizeResult(key, out result);
                 m_DerivedMonitorReadCommandDictionary.Remove(key);
                 m_CommandMessageList.Remove(key.KeyEventId);
+            }
+            if (cmdMsg.MessageCommandType == VirtualDeviceCommandType.INITIALIZE_ITEM)
+            {
+                IItemData data = _GetItemData(key.KeyItemId);
+                if (result != null)
+                    ((IParameterInput)data).Value = result;
+                _CompleteCommand(cmdMsg, data, new List<object>());
+                return;
             }
             _Respond(cmdMsg, ErrorTypes.SUCCESS, result, null);
         }

@@ -332,7 +332,7 @@ namespace Intel.PerfTune.VirtualDevices
         /// <summary>
         /// All replies are in: decode the value (reads), keep the item data up to date and answer.
         /// </summary>
-        private void _CompleteCommand(IVirtualDeviceCommandProcessing cmdMsg, IItemData data, List<object> values)
+        protected void _CompleteCommand(IVirtualDeviceCommandProcessing cmdMsg, IItemData data, List<object> values)
         {
             ItemId item = ((IVirtualDeviceCommandMessage)cmdMsg).IdOfItem;
             ErrorTypes status = _StatusOf(cmdMsg);
