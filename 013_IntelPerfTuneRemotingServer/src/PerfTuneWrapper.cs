@@ -839,6 +839,15 @@ namespace Intel.PerfTune.RemotingServer
                 this._InitAutoTuning();
                 this._InitManualTuning();
                 this._InitHardwareMonitoring();
+
+                // The tuning statistics are read-only parameters, wrapped like the meters without
+                // input support; the statistics getters below look them up.
+                if (m_PerfTune.Statistics != null)
+                {
+                    this._Wrap<Intel.GenericParameters.ReadOnly.IParameterReader<bool>, bool>(m_PerfTune.Statistics.IsCpuTuned, false);
+                    this._Wrap<Intel.GenericParameters.ReadOnly.IParameterReader<bool>, bool>(m_PerfTune.Statistics.IsMemoryTuned, false);
+                    this._Wrap<Intel.GenericParameters.ReadOnly.IParameterReader<System.DateTime>, System.DateTime>(m_PerfTune.Statistics.LastImproperShutdown, false);
+                }
             }
         }
         #endregion
