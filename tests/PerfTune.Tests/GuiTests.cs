@@ -36,7 +36,42 @@ namespace PerfTune.Tests
         }
 
         [Fact]
-        public void SummaryShowsTheServersProcessorSpeedAndTheStopNoticeReachesTheClient()
+        public void MainWindowShowsTheServersProcessorSpeedAndMetersAsTheyUpdate()
+        {
+            MainForm form = new MainForm();
+            PerfTuneClientWinForm client = new PerfTuneClientWinForm(form);
+            Assert.True(client.Connect(true, new Client()));
+            IPerfTuneInput input = client.PerfTune;
+            try
+            {
+                form.Connect(client);
+                // Ratio times host clock (20 x 133.33 MHz here), active and proposed alike.
+                IManualTuneInputProcessor processor = input.ManualTune.Processor;
+                string speed = (processor.Multiplier.Value * processor.HostClockFrequency.Value) + " MHz";
+                IPTGSummaryLine line = (IPTGSummaryLine)form.Controls.Find("m_LineCpuSpeed", true)[0];
+                Assert.Equal(new[] { speed, speed }, new[] { line.TextLabels[1], line.TextLabels[2] });
+
+                // The first meter (the stand-in's CPU fan) under its name, refilled by the updates
+                // the server pushes each second.
+                IMeterReader meter = input.HardwareMonitor.All[0];
+                IPTGSelectableMeter shown = (IPTGSelectableMeter)form.Controls.Find("meter0", true)[0];
+                Assert.Equal("Processor Fan", shown.ComboBox.SelectedItem);
+                Label value = (Label)shown.Controls.Find("labelValue", true)[0];
+                value.Text = "";
+                Stopwatch waited = Stopwatch.StartNew();
+                while (value.Text == "" && waited.ElapsedMilliseconds < 10000)
+                    Application.DoEvents();
+                Assert.Equal(meter.Value.ToString(), value.Text);
+            }
+            finally
+            {
+                form.Dispose();
+                m_Server.Factory.ReleasePerfTuneInput(input);
+            }
+        }
+
+        [Fact]
+        public void StopNoticeReachesTheClient()
         {
             ManualTune page = new ManualTune(null);
             IntPtr handle = page.Handle;
@@ -47,10 +82,6 @@ namespace PerfTune.Tests
             IPerfTuneInput input = client.PerfTune;
             try
             {
-                page.Connect(client);
-                IPTGSummaryLine line = (IPTGSummaryLine)page.Controls.Find("m_LineCpuSpeed", true)[0];
-                Assert.StartsWith(input.ManualTune.Summary.CpuSpeed.Value + " ", line.TextLabels[1]);
-
                 m_Server.Host.NotifyAllofShutdown(DisconnectFlags.ServerStopping);
                 Stopwatch waited = Stopwatch.StartNew();
                 while (told == null && waited.ElapsedMilliseconds < 10000)
