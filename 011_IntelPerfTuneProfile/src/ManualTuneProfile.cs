@@ -803,9 +803,14 @@ namespace Intel.PerfTune.Profile
             get { return Mode; }
         }
 
+        /// <summary>
+        /// Null when the profile holds no QST section (its thermal section was skipped for a null
+        /// Mode), as a manual tuning state without QST reports it, so a copy from the profile
+        /// leaves the destination's QST settings alone.
+        /// </summary>
         IManualTuneThermalsReaderQst IManualTuneReaderThermals.QstAuto
         {
-            get { return (this as IManualTuneThermalsReaderQst); }
+            get { return QstFanControllers == null ? null : (this as IManualTuneThermalsReaderQst); }
         }
 
         IManualTuneThermalsReaderHeceta IManualTuneReaderThermals.HecetaAuto

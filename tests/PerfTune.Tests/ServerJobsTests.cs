@@ -143,6 +143,60 @@ namespace PerfTune.Tests
         }
 
         [Fact]
+        public void ProfileSavedFromTheCurrentStateIsLoadedBackAndApplied()
+        {
+            IPerfTuneInput input = m_Server.Factory.GetPerfTuneInput(new Client());
+            string file = Path.Combine(Path.GetTempPath(), "PerfTune.ServerJobsTests.profile.xml");
+            try
+            {
+                var ratio = input.ManualTune.Processor.Multiplier;
+                float saved = ratio.Value;
+                new ManualTuneProfile(input.ManualTune, ProfileSource.ActiveState).SaveProfile(file);
+                ratio.Value = ratio.SupportedValues.First(v => v != saved);
+                Apply(input);
+                Assert.NotEqual(saved, ratio.Value);
+
+                ManualTuneProfile loaded = new ManualTuneProfile();
+                loaded.LoadProfile(file);
+                input.ManualTune.CopyInputFrom(loaded, false);
+                Apply(input);
+                Assert.Equal(saved, m_Server.Factory.GetPerfTuneReadOnly().ManualTune.Processor.Multiplier.Value);
+            }
+            finally
+            {
+                m_Server.Factory.ReleasePerfTuneInput(input);
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void DefaultsAndLastKnownGoodSettingsAreRestored()
+        {
+            IPerfTuneInput input = m_Server.Factory.GetPerfTuneInput(new Client());
+            try
+            {
+                var ratio = input.ManualTune.Processor.Multiplier;
+                float standard = (float)input.ManualTune.GetDefaultValue(ratio);
+                ratio.Value = ratio.SupportedValues.First(v => v != standard);
+                Apply(input);
+                input.ManualTune.ResetProposedValue(ResetOperations.ToDefaultValue);
+                Assert.Equal(standard, ratio.ProposedValue);
+                Apply(input);
+                Assert.Equal(standard, ratio.Value);
+
+                ratio.Value = ratio.SupportedValues.First(v => v != standard);
+                Apply(input);
+                Assert.False(input.ManualTune.DoesRestoreLKGSRequireReboot());
+                input.ManualTune.RestoreLastKnownGoodSettings();
+                Assert.True(SpinWait.SpinUntil(() => ratio.Value == standard, 10000));
+            }
+            finally
+            {
+                m_Server.Factory.ReleasePerfTuneInput(input);
+            }
+        }
+
+        [Fact]
         public void XmpProfileOfTheSimulatedSpdIsSelectedAndApplied()
         {
             IPerfTuneInput input = m_Server.Factory.GetPerfTuneInput(new Client());
