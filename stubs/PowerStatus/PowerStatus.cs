@@ -1,6 +1,7 @@
 // Stand-in for SystemInformation.PowerStatus of the framework's Windows Forms (PowerStatus, BatteryChargeStatus,
 // PowerLineStatus), which Mono does not implement: the battery and the power line of the simulated machine,
-// read from the <Power> section of its description each time they are asked for.
+// read from the <Power> section of its description file each time they are asked for (an edit of the file
+// unplugs or plugs in the machine).
 using System;
 using System.Xml.Linq;
 using SimulatedMachine;
@@ -19,12 +20,12 @@ namespace System.Windows.Forms
     {
         public BatteryChargeStatus BatteryChargeStatus
         {
-            get { return (BatteryChargeStatus)Enum.Parse(typeof(BatteryChargeStatus), (string)Machine.Section("Power").Attribute("battery") ?? "NoSystemBattery"); }
+            get { return (BatteryChargeStatus)Enum.Parse(typeof(BatteryChargeStatus), (string)Machine.CurrentSection("Power").Attribute("battery") ?? "NoSystemBattery"); }
         }
 
         public PowerLineStatus PowerLineStatus
         {
-            get { return (PowerLineStatus)Enum.Parse(typeof(PowerLineStatus), (string)Machine.Section("Power").Attribute("line") ?? "Online"); }
+            get { return (PowerLineStatus)Enum.Parse(typeof(PowerLineStatus), (string)Machine.CurrentSection("Power").Attribute("line") ?? "Online"); }
         }
     }
 

@@ -50,5 +50,15 @@ namespace SimulatedMachine
         {
             return Root.Element(name) ?? new XElement(name);
         }
+
+        /// <summary>
+        /// The named section as the description file holds it at this moment (read again at each call,
+        /// not kept): for what changes while the machine runs, such as its power line (edit the file to
+        /// unplug the machine).
+        /// </summary>
+        public static XElement CurrentSection(string name)
+        {
+            return XElement.Load(DescriptionPath).Element(name) ?? new XElement(name);
+        }
     }
 }

@@ -1,12 +1,14 @@
 // Stand-in for WMI (the framework's System.Management): the queries the program makes (Win32_Processor,
 // Win32_PhysicalMemory, Win32_PnPEntity, MSSMBios_RawSMBiosTables) are answered with the instances of the
 // <Wmi> section of the simulated machine's description; power events come from the system's power-mode
-// notices. Only the members the program calls.
+// notices and from changes of the <Power> section of the description file (the simulated machine unplugged
+// or plugged in). Only the members the program calls.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Threading;
 using System.Xml.Linq;
 using Microsoft.Win32;
 
@@ -171,11 +173,15 @@ namespace System.Management
 
     /// <summary>
     /// Watches Win32_PowerManagementEvent: each power-mode notice of the system (AC/battery change,
-    /// suspend, resume) arrives as one event between Start and Stop.
+    /// suspend, resume) arrives as one event between Start and Stop, and so does each change of the
+    /// simulated machine's power supply (the <Power> section of its description file, looked at once a
+    /// second).
     /// </summary>
     public class ManagementEventWatcher
     {
         private readonly WqlEventQuery m_query;
+        private Timer m_powerTimer;
+        private string m_power;
 
         public event EventArrivedEventHandler EventArrived;
 
@@ -189,11 +195,29 @@ namespace System.Management
             if (m_query.EventClassName != "Win32_PowerManagementEvent")
                 throw new ManagementException("Unsupported event class: " + m_query.EventClassName);
             SystemEvents.PowerModeChanged += OnPowerModeChanged;
+            m_power = SimulatedMachine.Machine.CurrentSection("Power").ToString();
+            m_powerTimer = new Timer(OnPowerSupplyLooked, null, 1000, 1000);
         }
 
         public void Stop()
         {
             SystemEvents.PowerModeChanged -= OnPowerModeChanged;
+            m_powerTimer.Dispose();
+        }
+
+        private void OnPowerSupplyLooked(object state)
+        {
+            string power;
+            try
+            {
+                power = SimulatedMachine.Machine.CurrentSection("Power").ToString();
+            }
+            catch (Exception)
+            {
+                return; // the file is being written: looked at again in a second
+            }
+            if (power != Interlocked.Exchange(ref m_power, power))
+                OnPowerModeChanged(this, new PowerModeChangedEventArgs(PowerModes.StatusChange));
         }
 
         private void OnPowerModeChanged(object sender, PowerModeChangedEventArgs e)

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Xml.Linq;
 using ChipsetAccessLib;
 using Intel.PerfTune.CmdHandler;
 using Intel.PerfTune.Profile;
@@ -14,23 +15,38 @@ namespace PerfTune.Tests
     /// <summary>
     /// The server on the stand-ins in a domain of its own (as in ServerTests), started after the
     /// stand-in's watchdog fired (the machine "rebooted" by it); reached through the factory as
-    /// the client reaches it.
+    /// the client reaches it. The described machine runs as a laptop on mains: a battery, and no
+    /// BIOS start/stop notices (either would turn power-event switching off).
     /// </summary>
     public sealed class ServerJobsFixture : IDisposable
     {
         public readonly JobsHost Host;
         public readonly IPerfTunePublicFactory Factory;
         public readonly string RebootFile = Path.Combine(Path.GetTempPath(), "PerfTune.ServerJobsTests.reboot.log");
+        public readonly string Machine = Path.Combine(Path.GetTempPath(), "PerfTune.ServerJobsTests.machine.xml");
 
         public ServerJobsFixture()
         {
             File.Delete(RebootFile);
             string bin = Path.GetDirectoryName(typeof(ServerJobsFixture).Assembly.Location);
+            XElement machine = XElement.Load(Path.Combine(bin, "SimulatedMachine.xml"));
+            machine.Element("Power").SetAttributeValue("battery", "High");
+            machine.Element("Bios").SetAttributeValue("initNotice", "0");
+            machine.Save(Machine);
+            Environment.SetEnvironmentVariable("PERFTUNE_MACHINE", Machine);
             AppDomain domain = AppDomain.CreateDomain("PerfTuneServerJobs", null, new AppDomainSetup { ApplicationBase = bin });
             domain.ExecuteAssembly(Path.Combine(bin, "PlatformCheckExample.exe"));
             Host = (JobsHost)domain.CreateInstanceAndUnwrap(typeof(JobsHost).Assembly.FullName, typeof(JobsHost).FullName);
             Assert.True(Host.Start(RebootFile));
             Factory = (IPerfTunePublicFactory)Activator.GetObject(typeof(IPerfTunePublicFactory), "ipc://PerfTuneDaemonPort_0/" + typeof(IPerfTunePublicFactory));
+        }
+
+        /// <summary>Plugs the machine in (Online) or unplugs it (Offline), as its description says.</summary>
+        public void SetPowerLine(string line)
+        {
+            XElement machine = XElement.Load(Machine);
+            machine.Element("Power").SetAttributeValue("line", line);
+            machine.Save(Machine);
         }
 
         public void Dispose()
@@ -50,7 +66,7 @@ namespace PerfTune.Tests
             new ChipsetWDTControlClass().WdtStart(1000, 0);
             Thread.Sleep(1200);
             string config = Path.Combine(Path.GetTempPath(), "PerfTune.ServerJobsTests.config.xml");
-            File.WriteAllText(config, "<PerfTuneConfig><ManualTune><EnablePowerEventSwitching>false</EnablePowerEventSwitching></ManualTune></PerfTuneConfig>");
+            File.WriteAllText(config, "<PerfTuneConfig/>");
             m_Server = new JobsServer(config);
             return m_Server.Start(typeof(PreferredClient));
         }
@@ -192,6 +208,37 @@ namespace PerfTune.Tests
             }
             finally
             {
+                m_Server.Factory.ReleasePerfTuneInput(input);
+            }
+        }
+
+        [Fact]
+        public void PowerStateProfilesAreSwitchedWhenThePowerLineChanges()
+        {
+            IPerfTuneInput input = m_Server.Factory.GetPerfTuneInput(new Client());
+            IManualTuneInputPowerEvents events = input.ManualTune.PowerEventSwitching;
+            try
+            {
+                var ratio = input.ManualTune.Processor.Multiplier;
+                float mains = ratio.Value;
+                events.SaveAsPowerStateProfile(PowerState.AC);
+                float battery = ratio.Value = ratio.SupportedValues.First(v => v != mains);
+                Apply(input);
+                events.SaveAsPowerStateProfile(PowerState.Battery);
+                Assert.Equal(true, events.ValidProfileSetPresent.Value);
+
+                events.AlignToCurrentState();
+                Assert.True(SpinWait.SpinUntil(() => ratio.Value == mains, 10000));
+                m_Server.SetPowerLine("Offline");
+                Assert.True(SpinWait.SpinUntil(() => ratio.Value == battery, 10000));
+                Assert.Equal(PowerState.Battery, events.CurrentState.Value);
+                m_Server.SetPowerLine("Online");
+                Assert.True(SpinWait.SpinUntil(() => ratio.Value == mains, 10000));
+            }
+            finally
+            {
+                m_Server.SetPowerLine("Online");
+                events.ClearPowerStateProfiles();
                 m_Server.Factory.ReleasePerfTuneInput(input);
             }
         }
