@@ -11,36 +11,43 @@ namespace PerfTuneGui
 {
     /// <summary>
     /// The auto-tune time frame page: the tuning times the server offers, each shown with the
-    /// minutes it should take.
+    /// minutes it should take, and the tasks (tuning stages) the server plans for the chosen time.
     /// </summary>
-    public class IPTGAutoTasks : IPTGUserControl
+    public partial class IPTGAutoTasks : IPTGUserControl
     {
-        private IPTGListBox iptgListBoxTuningTime;
+        private IAutoTuneInputTime m_TuningTime;
+        private WinFormContextSwitcher<IAutoTuneInputTime, ReadOnlyCollection<TuningStageInfo>> m_OnTuningStagesChangedSwitcher;
 
         public IPTGAutoTasks()
             : base()
         {
-            iptgListBoxTuningTime = new IPTGListBox();
-            iptgListBoxTuningTime.Dock = DockStyle.Fill;
-            iptgListBoxTuningTime.Name = "iptgListBoxTuningTime";
-            new ToolTip().SetToolTip(iptgListBoxTuningTime, Properties.Resources.TooltipAutoTuneTasks);
-            Controls.Add(iptgListBoxTuningTime);
+            InitializeComponent();
         }
 
         /// <summary>
-        /// Binds the list to the client's auto-tune time frame; false when the client has none.
+        /// Binds the time list to the client's auto-tune time frame and lists the stages the server
+        /// plans; false when the client has no time frame.
         /// </summary>
         public bool Connect(PerfTuneClient client)
         {
-            if (client == null || client.PerfTune == null || client.PerfTune.AutoTune == null ||
-                client.PerfTune.AutoTune.TuningTime == null)
+            if (null == client || null == client.PerfTune || null == client.PerfTune.AutoTune ||
+                null == client.PerfTune.AutoTune.TuningTime)
             {
                 return false;
             }
             try
             {
-                return iptgListBoxTuningTime.Connect<TimeSpan, IParameterInputDiscrete<TimeSpan>>(client,
-                    client.PerfTune.AutoTune.TuningTime.TuningTime, TimeFrames);
+                m_TuningTime = client.PerfTune.AutoTune.TuningTime;
+                if (!iptgListBoxTuningTime.Connect<TimeSpan, IParameterInputDiscrete<TimeSpan>>(client, m_TuningTime.TuningTime, TimeFrames))
+                {
+                    return false;
+                }
+
+                // The server rebuilds the stages for each time chosen and tells its clients.
+                m_OnTuningStagesChangedSwitcher = new WinFormContextSwitcher<IAutoTuneInputTime, ReadOnlyCollection<TuningStageInfo>>(this, TuningTime_OnTuningStagesChanged);
+                m_TuningTime.OnTuningStagesChanged += new Intel.GenericParameters.ReadOnly.DelegatePropertyChanged<IAutoTuneInputTime, ReadOnlyCollection<TuningStageInfo>>(m_OnTuningStagesChangedSwitcher.OnEventFired);
+                TuningTime_OnTuningStagesChanged(m_TuningTime, m_TuningTime.TuningStages);
+                return true;
             }
             catch (Exception e)
             {
@@ -58,11 +65,39 @@ namespace PerfTuneGui
             return texts;
         }
 
+        private void TuningTime_OnTuningStagesChanged(IAutoTuneInputTime sender, ReadOnlyCollection<TuningStageInfo> new_value)
+        {
+            try
+            {
+                listBoxTasks.BeginUpdate();
+                listBoxTasks.Items.Clear();
+                if (null != new_value)
+                {
+                    foreach (TuningStageInfo stage in new_value)
+                    {
+                        listBoxTasks.Items.Add(stage.Description);
+                    }
+                }
+                listBoxTasks.EndUpdate();
+            }
+            catch (Exception e)
+            {
+                IPTGPopupMessageBox popup = new IPTGPopupMessageBox(string.Format(Properties.Resources.ErrorAutoTuneTimeframeTaskList, Name), e);
+                popup.ShowDialog();
+            }
+        }
+
         public override void Disconnect()
         {
             try
             {
                 base.Disconnect();
+                if (null != m_OnTuningStagesChangedSwitcher)
+                {
+                    m_TuningTime.OnTuningStagesChanged -= new Intel.GenericParameters.ReadOnly.DelegatePropertyChanged<IAutoTuneInputTime, ReadOnlyCollection<TuningStageInfo>>(m_OnTuningStagesChangedSwitcher.OnEventFired);
+                    m_OnTuningStagesChangedSwitcher.Dispose();
+                    m_OnTuningStagesChangedSwitcher = null;
+                }
                 iptgListBoxTuningTime.Disconnect();
             }
             catch (Exception e)
