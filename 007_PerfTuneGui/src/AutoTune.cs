@@ -407,11 +407,25 @@ namespace PerfTuneGui
                 m_ControlDescriptions.Clear();
 
 
+                m_AutoComponents = iptgAutoComponents.Connect(client);
+                if (m_AutoComponents)
+                {
+                    m_ActiveControls.Add(iptgAutoComponents);
+                    m_ControlDescriptions.Add(Resources.TooltipAutoTuneOverallGoal);
+                }
+
                 m_AutoVoltageLimits = iptgAutoVoltageLimits.Connect(client);
                 if (m_AutoVoltageLimits)
                 {
                     m_ActiveControls.Add(iptgAutoVoltageLimits);
                     m_ControlDescriptions.Add(Resources.DetailsAutoTuningLimits);
+                }
+
+                m_AutoCoolingFanOptions = iptgAutoCoolingFanOptions.Connect(client);
+                if (m_AutoCoolingFanOptions)
+                {
+                    m_ActiveControls.Add(iptgAutoCoolingFanOptions);
+                    m_ControlDescriptions.Add(Resources.DetailsAutoTuningCooling);
                 }
 
                 m_AutoTasks = iptgAutoTasks.Connect(client);
