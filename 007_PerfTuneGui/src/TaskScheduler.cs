@@ -36,9 +36,10 @@ namespace PerfTuneGui
                 args = new String[] { Properties.Resources.ParameterLaunchFromStartup };
             }
 
-            // Major version 6 or later uses a scheduled logon task; 5.1 and later 5.x versions use
-            // the Run key; any other system is left unchanged without an error.
-            if ((Environment.OSVersion.Platform == PlatformID.Win32NT) && (Environment.OSVersion.Version.Major >= 6))
+            // Major version 6 or later uses a scheduled logon task, as does Unix, where the Task
+            // Scheduler's stand-in keeps it; 5.1 and later 5.x versions use the Run key; any other
+            // system is left unchanged without an error.
+            if (((Environment.OSVersion.Platform == PlatformID.Win32NT) && (Environment.OSVersion.Version.Major >= 6)) || (Environment.OSVersion.Platform == PlatformID.Unix))
             {
                 //Create script to launch this application after a logon"
                 TaskSchedulerClass scheduler = new TaskSchedulerClass();
@@ -82,7 +83,7 @@ namespace PerfTuneGui
         {
             String name = Assembly.GetEntryAssembly().GetName().Name;
 
-            if ((Environment.OSVersion.Platform == PlatformID.Win32NT) && (Environment.OSVersion.Version.Major >= 6))
+            if (((Environment.OSVersion.Platform == PlatformID.Win32NT) && (Environment.OSVersion.Version.Major >= 6)) || (Environment.OSVersion.Platform == PlatformID.Unix))
             {
                 TaskSchedulerClass scheduler = new TaskSchedulerClass();
                 scheduler.Connect(null, null, null, null);

@@ -1,8 +1,13 @@
 // Stand-in for the Windows Task Scheduler (its COM interop namespace TaskScheduler): the root folder
-// keeps the tasks registered in this process, so registering, finding and deleting a logon task works.
-// Only the members the GUI calls.
+// keeps the registered tasks as files, one XML file per task with its registration, logon trigger and
+// program to start, in the folder the environment variable PERFTUNE_TASKS_DIR names (by default
+// PerfTuneTasks in the temp folder), so a task registered by one process is found and deleted by the
+// next, as the scheduler keeps it over a restart. Only the members the GUI calls.
+using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.Xml.Linq;
 
 namespace TaskScheduler
 {
@@ -45,15 +50,27 @@ namespace TaskScheduler
 
     public class TaskSchedulerClass
     {
-        private static readonly Folder Root = new Folder();
+        public const string FolderVariable = "PERFTUNE_TASKS_DIR";
+
+        private string m_Folder;
 
         public void Connect(object serverName, object user, object domain, object password)
         {
+            m_Folder = Environment.GetEnvironmentVariable(FolderVariable);
+            if (string.IsNullOrEmpty(m_Folder))
+            {
+                m_Folder = Path.Combine(Path.GetTempPath(), "PerfTuneTasks");
+            }
+            Directory.CreateDirectory(m_Folder);
         }
 
         public ITaskFolder GetFolder(string path)
         {
-            return Root;
+            if (m_Folder == null)
+            {
+                throw new InvalidOperationException("The Task Scheduler service is not connected.");
+            }
+            return new Folder(m_Folder);
         }
 
         public ITaskDefinition NewTask(uint flags)
@@ -63,6 +80,7 @@ namespace TaskScheduler
 
         private class Trigger : ILogonTrigger
         {
+            public _TASK_TRIGGER_TYPE2 Type;
             public string Id { get; set; }
             public string Delay { get; set; }
         }
@@ -76,6 +94,8 @@ namespace TaskScheduler
 
         private class Definition : ITaskDefinition, IRegistrationInfo, ITriggerCollection, IActionCollection
         {
+            public readonly List<Trigger> TriggerList = new List<Trigger>();
+            public readonly List<ExecAction> ActionList = new List<ExecAction>();
             public string Author { get; set; }
             public string Description { get; set; }
             public IRegistrationInfo RegistrationInfo { get { return this; } }
@@ -84,12 +104,16 @@ namespace TaskScheduler
 
             public ITrigger Create(_TASK_TRIGGER_TYPE2 type)
             {
-                return new Trigger();
+                Trigger trigger = new Trigger { Type = type };
+                TriggerList.Add(trigger);
+                return trigger;
             }
 
             public IAction Create(_TASK_ACTION_TYPE type)
             {
-                return new ExecAction();
+                ExecAction action = new ExecAction();
+                ActionList.Add(action);
+                return action;
             }
         }
 
@@ -100,11 +124,26 @@ namespace TaskScheduler
 
         private class Folder : ITaskFolder, IRegisteredTaskCollection
         {
-            private readonly List<IRegisteredTask> m_Tasks = new List<IRegisteredTask>();
+            private readonly string m_Path;
+
+            public Folder(string path)
+            {
+                m_Path = path;
+            }
+
+            private string TaskFile(string name)
+            {
+                return Path.Combine(m_Path, name + ".xml");
+            }
 
             public IEnumerator GetEnumerator()
             {
-                lock (m_Tasks) return m_Tasks.ToArray().GetEnumerator();
+                List<IRegisteredTask> tasks = new List<IRegisteredTask>();
+                foreach (string file in Directory.GetFiles(m_Path, "*.xml"))
+                {
+                    tasks.Add(new Task { Name = Path.GetFileNameWithoutExtension(file) });
+                }
+                return tasks.GetEnumerator();
             }
 
             public IRegisteredTaskCollection GetTasks(int flags)
@@ -114,23 +153,39 @@ namespace TaskScheduler
 
             public void DeleteTask(string name, int flags)
             {
-                lock (m_Tasks)
+                string file = TaskFile(name);
+                if (!File.Exists(file))
                 {
-                    if (m_Tasks.RemoveAll(t => t.Name == name) == 0)
-                        throw new System.IO.FileNotFoundException("The task does not exist.", name);
+                    throw new FileNotFoundException("The task does not exist.", name);
                 }
+                File.Delete(file);
             }
 
             public IRegisteredTask RegisterTaskDefinition(string path, ITaskDefinition definition, int flags,
                 object userId, object password, _TASK_LOGON_TYPE logonType, object sddl)
             {
-                Task task = new Task { Name = path };
-                lock (m_Tasks)
+                Definition d = (Definition)definition;
+                XElement task = new XElement("Task",
+                    new XElement("RegistrationInfo",
+                        new XElement("Author", d.Author),
+                        new XElement("Description", d.Description)),
+                    new XElement("Principal", new XElement("LogonType", logonType)));
+                XElement triggers = new XElement("Triggers");
+                foreach (Trigger t in d.TriggerList)
                 {
-                    m_Tasks.RemoveAll(t => t.Name == path);
-                    m_Tasks.Add(task);
+                    triggers.Add(new XElement(t.Type.ToString(), new XAttribute("id", t.Id ?? ""), new XElement("Delay", t.Delay)));
                 }
-                return task;
+                XElement actions = new XElement("Actions");
+                foreach (ExecAction a in d.ActionList)
+                {
+                    actions.Add(new XElement("Exec",
+                        new XElement("Command", a.Path),
+                        new XElement("Arguments", a.Arguments),
+                        new XElement("WorkingDirectory", a.WorkingDirectory)));
+                }
+                task.Add(triggers, actions);
+                task.Save(TaskFile(path));
+                return new Task { Name = path };
             }
         }
     }
