@@ -12,6 +12,7 @@ namespace PerfTuneGui
         private Button buttonManualTuning;
         private Button buttonAutoTuning;
         private Button buttonAbout;
+        private Button buttonStressTest;
         private Panel panelSide;
         private IPTGCPUType cpuType;
         private FlowLayoutPanel panelMonitor;
@@ -48,6 +49,7 @@ namespace PerfTuneGui
             this.buttonManualTuning = new System.Windows.Forms.Button();
             this.buttonAutoTuning = new System.Windows.Forms.Button();
             this.buttonAbout = new System.Windows.Forms.Button();
+            this.buttonStressTest = new System.Windows.Forms.Button();
             this.panelSide = new System.Windows.Forms.Panel();
             this.cpuType = new PerfTuneGui.IPTGCPUType();
             this.panelMonitor = new System.Windows.Forms.FlowLayoutPanel();
@@ -85,12 +87,21 @@ namespace PerfTuneGui
             this.buttonAbout.Text = global::PerfTuneGui.Properties.Resources.TabAbout;
             this.buttonAbout.Click += new System.EventHandler(this.buttonAbout_Click);
             // 
+            // buttonStressTest
+            // 
+            this.buttonStressTest.Location = new System.Drawing.Point(366, 6);
+            this.buttonStressTest.Name = "buttonStressTest";
+            this.buttonStressTest.Size = new System.Drawing.Size(100, 26);
+            this.buttonStressTest.Text = global::PerfTuneGui.Properties.Resources.TabStressTest;
+            this.buttonStressTest.Click += new System.EventHandler(this.buttonStressTest_Click);
+            // 
             // panelTabs
             // 
             this.panelTabs.BackColor = System.Drawing.Color.FromArgb(0, 60, 113);
             this.panelTabs.Controls.Add(this.buttonManualTuning);
             this.panelTabs.Controls.Add(this.buttonAutoTuning);
             this.panelTabs.Controls.Add(this.buttonAbout);
+            this.panelTabs.Controls.Add(this.buttonStressTest);
             this.panelTabs.Dock = System.Windows.Forms.DockStyle.Top;
             this.panelTabs.Name = "panelTabs";
             this.panelTabs.Size = new System.Drawing.Size(1024, 38);

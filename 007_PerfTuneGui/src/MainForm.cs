@@ -123,5 +123,42 @@ namespace PerfTuneGui
             IPTGPopupAbout about = new IPTGPopupAbout();
             about.ShowDialog(this);
         }
+
+        /// <summary>
+        /// The stress test: its warning, then its progress window until that closes by itself
+        /// (complete) or is stopped.
+        /// </summary>
+        private void buttonStressTest_Click(object sender, EventArgs e)
+        {
+            IPTGPopupStressTestWarning warning = new IPTGPopupStressTestWarning();
+            if (DialogResult.OK != warning.ShowDialog(this))
+            {
+                return;
+            }
+            IPTGPopupStressTestProgress progress = new IPTGPopupStressTestProgress();
+            progress.Connect(m_Client);
+            progress.Apply();
+            progress.FormClosing += new FormClosingEventHandler(StressTestProgress_FormClosing);
+            if (DialogResult.OK == progress.ShowDialog(this))
+            {
+                IPTGPopupStressTestComplete complete = new IPTGPopupStressTestComplete();
+                complete.labelTimeElapsed.Text = progress.labelTimeElapsed.Text;
+                complete.ShowDialog(this);
+            }
+        }
+
+        /// <summary>
+        /// The progress window's stop button closes it; the stop warning asks first, and No keeps
+        /// the test running.
+        /// </summary>
+        private void StressTestProgress_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            Form progress = (Form)sender;
+            if (DialogResult.Cancel == progress.DialogResult)
+            {
+                IPTGPopupStressTestStopWarning warning = new IPTGPopupStressTestStopWarning();
+                e.Cancel = (DialogResult.Yes != warning.ShowDialog(progress));
+            }
+        }
     }
 }

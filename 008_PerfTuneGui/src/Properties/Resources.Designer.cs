@@ -4671,6 +4671,15 @@ namespace PerfTuneGui.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Stress Test.
+        /// </summary>
+        internal static string TabStressTest {
+            get {
+                return ResourceManager.GetString("TabStressTest", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Turbo Mode.
         /// </summary>
         internal static string TurboModeTitle {
