@@ -1,0 +1,232 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+
+using Intel.PerfTune.Client;
+using Intel.PerfTune.Profile;
+using Intel.PerfTune.Public;
+using Microsoft.Win32;
+using PerfTuneGui;
+using PerfTuneServerFullTestApp;
+using TaskScheduler;
+using Xunit;
+
+namespace PerfTune.Tests
+{
+    /// <summary>
+    /// The simulator in a domain of its own (the server console offers no auto tuning on the
+    /// described machine; the simulator offers every auto-tune option), reached over IPC.
+    /// </summary>
+    public sealed class AutoTuneSimulatorFixture : IDisposable
+    {
+        public readonly AutoTuneSimulatorHost Host;
+        readonly AppDomain m_Domain;
+
+        public AutoTuneSimulatorFixture()
+        {
+            m_Domain = AppDomain.CreateDomain("simulator", null, AppDomain.CurrentDomain.SetupInformation);
+            Host = (AutoTuneSimulatorHost)m_Domain.CreateInstanceAndUnwrap(typeof(AutoTuneSimulatorHost).Assembly.FullName, typeof(AutoTuneSimulatorHost).FullName);
+            Host.Start();
+            // What the server console sets, so the client connects without the Windows service.
+            Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Intel\XTUservice").SetValue("IsConsole", "yes");
+        }
+
+        public void Dispose()
+        {
+            Host.Stop();
+            AppDomain.Unload(m_Domain);
+        }
+    }
+
+    /// <summary>The simulator's domain: its auto-tune input as the server holds it, and its progress notices.</summary>
+    public class AutoTuneSimulatorHost : MarshalByRefObject
+    {
+        Simulator m_Simulator;
+
+        public void Start()
+        {
+            // The server logs the entry assembly's version; see ServerFixture.
+            AppDomain.CurrentDomain.ExecuteAssembly(Path.Combine(Path.GetDirectoryName(typeof(Simulator).Assembly.Location), "PlatformCheckExample.exe"));
+            m_Simulator = new Simulator(Simulator.SimulatorMode.Smackover, 0, null);
+            Assert.True(m_Simulator.Start(null));
+        }
+
+        public void Stop()
+        {
+            m_Simulator.Stop();
+        }
+
+        public object[] AutoTuneInput()
+        {
+            var at = m_Simulator.PerfTune.AutoTune;
+            return new object[] { at.TuningTime.TuningTime.Value, at.VoltageLimits.SpecLimit.Value, at.TuningTarget.ApplicationTarget.Value, at.AllowReboots.Value };
+        }
+
+        /// <summary>A progress notice as the auto-tune engine hands it to the server, with one log entry.</summary>
+        public void SendProgress(string log_text, bool in_progress)
+        {
+            AutoTuningProgress progress = new AutoTuningProgress();
+            progress.TimeConstructed = progress.TimeScriptStarted = DateTime.Now;
+            progress.InProgress = in_progress;
+            progress.EstimatedScriptTimeRemaining = TimeSpan.FromMinutes(5);
+            progress.StateAtAutoTuneStart = new ManualTuneProfile(m_Simulator.PerfTune.ManualTune, ProfileSource.ActiveState);
+            progress.AutoTuningLog = new ReadOnlyCollection<AutoTuningLogEntry>(new[] { new AutoTuningLogEntry {
+                TimeStamp = DateTime.Now, AuthorID = new ReadOnlyCollection<uint>(new uint[] { 1 }), EntryType = AutoTuneLogEntryTypes.StageStarting, Text = log_text } });
+            m_Simulator.PerfTune.UpdateAutoTuningProgress(progress);
+        }
+    }
+
+    /// <summary>
+    /// The auto-tune page of the GUI in a window, connected as the GUI connects, driven through
+    /// its controls. WinForms needs an X display (the tests run under xvfb-run).
+    /// </summary>
+    public class AutoTuneWindow : MarshalByRefObject, IDisposable
+    {
+        readonly Form m_Window = new Form();
+        public readonly AutoTune Page = new AutoTune();
+        public readonly PerfTuneClientWinForm Client;
+
+        public AutoTuneWindow()
+        {
+            Page.Dock = DockStyle.Fill;
+            m_Window.Controls.Add(Page);
+            m_Window.Show();
+            Client = new PerfTuneClientWinForm(m_Window);
+            Assert.True(Client.Connect(true, new Client()));
+            bool show_progress;
+            Assert.True(Page.Connect(Client, out show_progress));
+        }
+
+        public void Dispose()
+        {
+            Page.Disconnect();
+            Client.Disconnect();
+            m_Window.Close();
+        }
+
+        public T Find<T>(string name) where T : Control
+        {
+            return (T)Page.Controls.Find(name, true).Single();
+        }
+
+        /// <summary>Next until the last page of the wizard (the time frame), which has the start button.</summary>
+        public void ToLastPage()
+        {
+            while (Find<IPTGButton>("iptgButtonNext").Visible)
+                Find<IPTGButton>("iptgButtonNext").PerformClick();
+        }
+
+        /// <summary>Start on the last page, answering the start warning as the user answers it.</summary>
+        public void Start()
+        {
+            ToLastPage();
+            Timer answer = new Timer { Interval = 200 };
+            answer.Tick += (sender, e) =>
+            {
+                Form warning = Application.OpenForms.OfType<IPTGPopupAutoTuneWarning>().FirstOrDefault();
+                if (warning != null)
+                    ((IPTGButton)warning.Controls.Find("iptgButtonYes", true)[0]).PerformClick();
+            };
+            answer.Start();
+            Find<IPTGButton>("iptgButtonStart").PerformClick();
+            answer.Stop();
+        }
+    }
+
+    public class GuiAutoTuneTests : IClassFixture<AutoTuneSimulatorFixture>
+    {
+        readonly AutoTuneSimulatorFixture m_Simulator;
+
+        public GuiAutoTuneTests(AutoTuneSimulatorFixture simulator)
+        {
+            m_Simulator = simulator;
+        }
+
+        static void WaitFor(Func<bool> done)
+        {
+            Stopwatch waited = Stopwatch.StartNew();
+            while (!done() && waited.ElapsedMilliseconds < 15000)
+                Application.DoEvents();
+        }
+
+        [Fact]
+        public void WizardChoicesReachTheServersAutoTuneInput()
+        {
+            using (AutoTuneWindow window = new AutoTuneWindow())
+            {
+                window.Find<IPTGRadioButton>("iptgRadioButtonGaming").Button.PerformClick();
+                window.Find<IPTGButton>("iptgButtonNext").PerformClick();
+                window.Find<IPTGRadioButton>("iptgRadioButtonBeyondManufacturersLimits").Button.PerformClick();
+                IPTGCheckBox reduce_reboots = window.Find<IPTGCheckBox>("iptgCheckBoxAllowReboots");
+                reduce_reboots.Button.PerformClick();
+                window.ToLastPage();
+                ListBox times = window.Find<IPTGListBox>("iptgListBoxTuningTime").ListBox;
+                times.SelectedIndex = 2;
+
+                object[] expected = { TimeSpan.FromMinutes(30), SpecLimits.BeyondSpec, ApplicationTargets.Gaming, !reduce_reboots.Checked };
+                WaitFor(() => expected.SequenceEqual(m_Simulator.Host.AutoTuneInput()));
+                Assert.Equal(expected, m_Simulator.Host.AutoTuneInput());
+                Assert.Equal("This time frame should take 30 minute(s) to complete.", times.SelectedItem);
+            }
+        }
+
+        [Fact]
+        public void ProgressPageShowsTheLogEntryTheServerSends()
+        {
+            Form window = new Form();
+            IPTGAutoTuningProgress progress = new IPTGAutoTuningProgress();
+            window.Controls.Add(progress);
+            window.Show();
+            PerfTuneClientWinForm client = new PerfTuneClientWinForm(window);
+            Assert.True(client.Connect(true, new Client()));
+            try
+            {
+                Assert.True(progress.Connect(client));
+                m_Simulator.Host.SendProgress("Stage 1: processor ratio", true);
+                WaitFor(() => progress.listBoxLog.Items.Count > 0);
+                Assert.EndsWith("Stage 1: processor ratio", (string)progress.listBoxLog.Items.Cast<object>().Last());
+            }
+            finally
+            {
+                // The end of the run; the page forgets the saved progress.
+                m_Simulator.Host.SendProgress("done", false);
+                WaitFor(() => AutoTune.ShowCompletedAutoTuningProgress() == false);
+                progress.Disconnect();
+                client.Disconnect();
+                window.Close();
+            }
+        }
+
+        [Fact]
+        public void LogonTaskRegisteredAtAutoTuneStartIsRemovedByTheStartupLaunch()
+        {
+            Environment.SetEnvironmentVariable(TaskSchedulerClass.FolderVariable, Path.Combine(Path.GetTempPath(), "GuiAutoTuneTests.tasks"));
+            TaskSchedulerClass scheduler = new TaskSchedulerClass();
+            scheduler.Connect(null, null, null, null);
+            Func<string[]> tasks = () => scheduler.GetFolder(@"\").GetTasks(0).Cast<IRegisteredTask>().Select(t => t.Name).ToArray();
+
+            // The GUI's own domain: launched from the task at logon with nothing to finish, it ends.
+            AppDomain gui = AppDomain.CreateDomain("gui", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                gui.ExecuteAssembly(typeof(AutoTune).Assembly.Location, new[] { "LaunchFromStartup" });
+                AutoTuneWindow window = (AutoTuneWindow)gui.CreateInstanceAndUnwrap(typeof(AutoTuneWindow).Assembly.FullName, typeof(AutoTuneWindow).FullName);
+                window.Start();
+                window.Dispose();
+                Assert.Equal(new[] { "XtuGui" }, tasks());
+
+                // The next launch from the task, with the auto tuning not in progress, removes it.
+                gui.ExecuteAssembly(typeof(AutoTune).Assembly.Location, new[] { "LaunchFromStartup" });
+                Assert.Empty(tasks());
+            }
+            finally
+            {
+                AppDomain.Unload(gui);
+            }
+        }
+    }
+}
