@@ -421,7 +421,9 @@ namespace PerfTuneGui
                     m_ControlDescriptions.Add(Resources.DetailsAutoTuningLimits);
                 }
 
-                m_AutoCoolingFanOptions = iptgAutoCoolingFanOptions.Connect(client);
+                // Unlike the other pages, the cooling page reads the auto-tune input without
+                // asking whether the server offers one.
+                m_AutoCoolingFanOptions = (null != m_AutoTuneInput) && iptgAutoCoolingFanOptions.Connect(client);
                 if (m_AutoCoolingFanOptions)
                 {
                     m_ActiveControls.Add(iptgAutoCoolingFanOptions);
