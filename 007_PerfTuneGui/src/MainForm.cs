@@ -15,6 +15,7 @@ namespace PerfTuneGui
     public partial class MainForm : Form
     {
         private PerfTuneClient m_Client;
+        private bool m_AutoTuning;
 
         /// <summary>
         /// Created before the client connects, so it can marshal the server's callbacks onto this
@@ -37,7 +38,8 @@ namespace PerfTuneGui
             bool show_auto_tuning_progress;
             m_Client = client;
             manualTune.Connect(client);
-            autoTune.Connect(client, out show_auto_tuning_progress);
+            // The server offers auto tuning only where it can tune the machine.
+            m_AutoTuning = autoTune.Connect(client, out show_auto_tuning_progress);
             cpuType.Connect(client);
 
             IHardwareMonitorReader monitor = client.PerfTuneReadOnly.HardwareMonitor;
@@ -105,7 +107,7 @@ namespace PerfTuneGui
             manualTune.Visible = (page == manualTune);
             autoTune.Visible = (page == autoTune);
             buttonManualTuning.Enabled = !manualTune.Visible;
-            buttonAutoTuning.Enabled = !autoTune.Visible;
+            buttonAutoTuning.Enabled = m_AutoTuning && !autoTune.Visible;
         }
 
         private void buttonManualTuning_Click(object sender, EventArgs e)
