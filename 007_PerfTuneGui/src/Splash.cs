@@ -258,6 +258,10 @@ namespace PerfTuneGui
 
         private void _OnTimerClose(object ignored)
         {
+            // Under Mono a modal dialog of the main thread (the warning, a recovery prompt)
+            // disables every other window, the splash on its own thread as well, and a disabled
+            // form ignores Close; the splash closes regardless.
+            this.Enabled = true;
             this.Close();
         }
 
