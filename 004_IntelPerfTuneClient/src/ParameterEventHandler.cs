@@ -85,6 +85,17 @@ namespace Intel.PerfTune.Client
             MeterReader.OnMeterStateChanged += new DelegatePropertyChanged<IMeterReader<T>, MeterState<T>>(Relay_MeterReader_OnValueChanged);
         }
 
+        // The remote events are bound to these non-virtual relays rather than to the virtual
+        // handlers: Mono aborts when the server ends its asynchronous call through a delegate
+        // bound to a virtual method of a generic class reached over remoting.
+        private void Relay_ParameterReader_OnValueChanged(IParameterReader<T> sender, T new_value) { ParameterReader_OnValueChanged(sender, new_value); }
+        private void Relay_ParameterReader_OnProposedValueChanged(IParameterReader<T> sender, T new_value) { ParameterReader_OnProposedValueChanged(sender, new_value); }
+        private void Relay_ParameterReaderContinuousNumeric_OnMinimumChanged(IParameterReaderContinuousNumeric<T> sender, T new_value) { ParameterReaderContinuousNumeric_OnMinimumChanged(sender, new_value); }
+        private void Relay_ParameterReaderContinuousNumeric_OnMaximumChanged(IParameterReaderContinuousNumeric<T> sender, T new_value) { ParameterReaderContinuousNumeric_OnMaximumChanged(sender, new_value); }
+        private void Relay_ParameterReaderDiscrete_OnSupportedValuesChanged(IParameterReaderDiscrete<T> sender, ReadOnlyCollection<T> new_value) { ParameterReaderDiscrete_OnSupportedValuesChanged(sender, new_value); }
+        private void Relay_ParameterInput_OnIsValueWritableChanged(IParameterInput sender, bool new_value) { ParameterInput_OnIsValueWritableChanged(sender, new_value); }
+        private void Relay_MeterReader_OnValueChanged(IMeterReader<T> sender, MeterState<T> new_value) { MeterReader_OnValueChanged(sender, new_value); }
+
         public virtual void ParameterReader_OnValueChanged(IParameterReader<T> sender, T new_value)
         {
             if (DelegateOnValueChanged != null)
@@ -139,44 +150,6 @@ namespace Intel.PerfTune.Client
             {
                 DelegateOnMeterChanged(sender, new_value);
             }
-        }
-
-        // The server is handed these non-virtual relays rather than the virtual handlers: Mono's
-        // remoting aborts the server process when it completes an asynchronous call to a virtual
-        // method of a generic class through its proxy.
-        public void Relay_ParameterReader_OnValueChanged(IParameterReader<T> sender, T new_value)
-        {
-            ParameterReader_OnValueChanged(sender, new_value);
-        }
-
-        public void Relay_ParameterReader_OnProposedValueChanged(IParameterReader<T> sender, T new_value)
-        {
-            ParameterReader_OnProposedValueChanged(sender, new_value);
-        }
-
-        public void Relay_ParameterReaderContinuousNumeric_OnMinimumChanged(IParameterReaderContinuousNumeric<T> sender, T new_value)
-        {
-            ParameterReaderContinuousNumeric_OnMinimumChanged(sender, new_value);
-        }
-
-        public void Relay_ParameterReaderContinuousNumeric_OnMaximumChanged(IParameterReaderContinuousNumeric<T> sender, T new_value)
-        {
-            ParameterReaderContinuousNumeric_OnMaximumChanged(sender, new_value);
-        }
-
-        public void Relay_ParameterReaderDiscrete_OnSupportedValuesChanged(IParameterReaderDiscrete<T> sender, ReadOnlyCollection<T> new_value)
-        {
-            ParameterReaderDiscrete_OnSupportedValuesChanged(sender, new_value);
-        }
-
-        public void Relay_ParameterInput_OnIsValueWritableChanged(IParameterInput sender, bool new_value)
-        {
-            ParameterInput_OnIsValueWritableChanged(sender, new_value);
-        }
-
-        public void Relay_MeterReader_OnValueChanged(IMeterReader<T> sender, MeterState<T> new_value)
-        {
-            MeterReader_OnValueChanged(sender, new_value);
         }
 
         /// <summary>

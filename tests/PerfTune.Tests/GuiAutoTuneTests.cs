@@ -31,8 +31,11 @@ namespace PerfTune.Tests
             m_Domain = AppDomain.CreateDomain("simulator", null, AppDomain.CurrentDomain.SetupInformation);
             Host = (AutoTuneSimulatorHost)m_Domain.CreateInstanceAndUnwrap(typeof(AutoTuneSimulatorHost).Assembly.FullName, typeof(AutoTuneSimulatorHost).FullName);
             Host.Start();
-            // What the server console sets, so the client connects without the Windows service.
-            Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Intel\XTUservice").SetValue("IsConsole", "yes");
+            // What the server console sets, so the client connects without the Windows service
+            // (written out at once: the GUI's own domain reads it too).
+            RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Intel\XTUservice");
+            key.SetValue("IsConsole", "yes");
+            key.Flush();
         }
 
         public void Dispose()
