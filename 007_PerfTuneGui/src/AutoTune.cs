@@ -374,7 +374,7 @@ namespace PerfTuneGui
         private void _iptgCheckBoxAllowReboots_OnCheckedChange(IPTGUserControl sender, bool new_value)
         {
             // write the pref
-            if (null != m_Client && null != m_Client.PerfTune && null != m_Client.PerfTune.AutoTune && null != m_Client.PerfTune.AutoTune.AllowReboots)
+            if (null != m_Client && null != m_Client.PerfTune && null != m_Client.PerfTune.AutoTune && null != m_Client.PerfTune.AutoTune.AllowReboots && m_Client.PerfTune.AutoTune.AllowReboots.IsValueWritable)
             {
                 m_Client.PerfTune.AutoTune.AllowReboots.Value = !iptgCheckBoxReduceReboots.Checked;
             }

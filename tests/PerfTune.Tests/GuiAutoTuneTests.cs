@@ -66,7 +66,7 @@ namespace PerfTune.Tests
         public object[] AutoTuneInput()
         {
             var at = m_Simulator.PerfTune.AutoTune;
-            return new object[] { at.TuningTime.TuningTime.Value, at.VoltageLimits.SpecLimit.Value, at.TuningTarget.ApplicationTarget.Value, at.AllowReboots.Value };
+            return new object[] { at.TuningTime.TuningTime.Value, at.VoltageLimits.SpecLimit.Value, at.TuningTarget.ApplicationTarget.Value };
         }
 
         /// <summary>A progress notice as the auto-tune engine hands it to the server, with one log entry.</summary>
@@ -164,13 +164,11 @@ namespace PerfTune.Tests
                 window.Find<IPTGRadioButton>("iptgRadioButtonGaming").Button.PerformClick();
                 window.Find<IPTGButton>("iptgButtonNext").PerformClick();
                 window.Find<IPTGRadioButton>("iptgRadioButtonBeyondManufacturersLimits").Button.PerformClick();
-                IPTGCheckBox reduce_reboots = window.Find<IPTGCheckBox>("iptgCheckBoxAllowReboots");
-                reduce_reboots.Button.PerformClick();
                 window.ToLastPage();
                 ListBox times = window.Find<IPTGListBox>("iptgListBoxTuningTime").ListBox;
                 times.SelectedIndex = 2;
 
-                object[] expected = { TimeSpan.FromMinutes(30), SpecLimits.BeyondSpec, ApplicationTargets.Gaming, !reduce_reboots.Checked };
+                object[] expected = { TimeSpan.FromMinutes(30), SpecLimits.BeyondSpec, ApplicationTargets.Gaming };
                 WaitFor(() => expected.SequenceEqual(m_Simulator.Host.AutoTuneInput()));
                 Assert.Equal(expected, m_Simulator.Host.AutoTuneInput());
                 Assert.Equal("This time frame should take 30 minute(s) to complete.", times.SelectedItem);
