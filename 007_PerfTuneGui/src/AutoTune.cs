@@ -374,7 +374,7 @@ namespace PerfTuneGui
         private void _iptgCheckBoxAllowReboots_OnCheckedChange(IPTGUserControl sender, bool new_value)
         {
             // write the pref
-            if (null != m_Client && null != m_Client.PerfTune && null != m_Client.PerfTune.AutoTune && null != m_Client.PerfTune.AutoTune.AllowReboots)
+            if (null != m_Client && null != m_Client.PerfTune && null != m_Client.PerfTune.AutoTune && null != m_Client.PerfTune.AutoTune.AllowReboots && m_Client.PerfTune.AutoTune.AllowReboots.IsValueWritable)
             {
                 m_Client.PerfTune.AutoTune.AllowReboots.Value = !iptgCheckBoxReduceReboots.Checked;
             }
@@ -407,11 +407,27 @@ namespace PerfTuneGui
                 m_ControlDescriptions.Clear();
 
 
+                m_AutoComponents = iptgAutoComponents.Connect(client);
+                if (m_AutoComponents)
+                {
+                    m_ActiveControls.Add(iptgAutoComponents);
+                    m_ControlDescriptions.Add(Resources.TooltipAutoTuneOverallGoal);
+                }
+
                 m_AutoVoltageLimits = iptgAutoVoltageLimits.Connect(client);
                 if (m_AutoVoltageLimits)
                 {
                     m_ActiveControls.Add(iptgAutoVoltageLimits);
                     m_ControlDescriptions.Add(Resources.DetailsAutoTuningLimits);
+                }
+
+                // Unlike the other pages, the cooling page reads the auto-tune input without
+                // asking whether the server offers one.
+                m_AutoCoolingFanOptions = (null != m_AutoTuneInput) && iptgAutoCoolingFanOptions.Connect(client);
+                if (m_AutoCoolingFanOptions)
+                {
+                    m_ActiveControls.Add(iptgAutoCoolingFanOptions);
+                    m_ControlDescriptions.Add(Resources.DetailsAutoTuningCooling);
                 }
 
                 m_AutoTasks = iptgAutoTasks.Connect(client);

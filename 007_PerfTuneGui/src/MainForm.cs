@@ -15,6 +15,7 @@ namespace PerfTuneGui
     public partial class MainForm : Form
     {
         private PerfTuneClient m_Client;
+        private bool m_AutoTuning;
 
         /// <summary>
         /// Created before the client connects, so it can marshal the server's callbacks onto this
@@ -37,7 +38,8 @@ namespace PerfTuneGui
             bool show_auto_tuning_progress;
             m_Client = client;
             manualTune.Connect(client);
-            autoTune.Connect(client, out show_auto_tuning_progress);
+            // The server offers auto tuning only where it can tune the machine.
+            m_AutoTuning = autoTune.Connect(client, out show_auto_tuning_progress);
             cpuType.Connect(client);
 
             IHardwareMonitorReader monitor = client.PerfTuneReadOnly.HardwareMonitor;
@@ -105,7 +107,7 @@ namespace PerfTuneGui
             manualTune.Visible = (page == manualTune);
             autoTune.Visible = (page == autoTune);
             buttonManualTuning.Enabled = !manualTune.Visible;
-            buttonAutoTuning.Enabled = !autoTune.Visible;
+            buttonAutoTuning.Enabled = m_AutoTuning && !autoTune.Visible;
         }
 
         private void buttonManualTuning_Click(object sender, EventArgs e)
@@ -122,6 +124,43 @@ namespace PerfTuneGui
         {
             IPTGPopupAbout about = new IPTGPopupAbout();
             about.ShowDialog(this);
+        }
+
+        /// <summary>
+        /// The stress test: its warning, then its progress window until that closes by itself
+        /// (complete) or is stopped.
+        /// </summary>
+        private void buttonStressTest_Click(object sender, EventArgs e)
+        {
+            IPTGPopupStressTestWarning warning = new IPTGPopupStressTestWarning();
+            if (DialogResult.OK != warning.ShowDialog(this))
+            {
+                return;
+            }
+            IPTGPopupStressTestProgress progress = new IPTGPopupStressTestProgress();
+            progress.Connect(m_Client);
+            progress.Apply();
+            progress.FormClosing += new FormClosingEventHandler(StressTestProgress_FormClosing);
+            if (DialogResult.OK == progress.ShowDialog(this))
+            {
+                IPTGPopupStressTestComplete complete = new IPTGPopupStressTestComplete();
+                complete.labelTimeElapsed.Text = progress.labelTimeElapsed.Text;
+                complete.ShowDialog(this);
+            }
+        }
+
+        /// <summary>
+        /// The progress window's stop button closes it; the stop warning asks first, and No keeps
+        /// the test running.
+        /// </summary>
+        private void StressTestProgress_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            Form progress = (Form)sender;
+            if (DialogResult.Cancel == progress.DialogResult)
+            {
+                IPTGPopupStressTestStopWarning warning = new IPTGPopupStressTestStopWarning();
+                e.Cancel = (DialogResult.Yes != warning.ShowDialog(progress));
+            }
         }
     }
 }
