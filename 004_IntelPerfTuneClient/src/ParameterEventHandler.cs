@@ -42,8 +42,8 @@ namespace Intel.PerfTune.Client
             ParameterReader = parameter;
             DelegateOnValueChanged = value_change_callback;
             DelegateOnProposedValueChanged = proposedvalue_change_callback;
-            ParameterReader.OnValueChanged += new DelegatePropertyChanged<IParameterReader<T>, T>(Relay_ParameterReader_OnValueChanged);
-            ParameterReader.OnProposedValueChanged += new DelegatePropertyChanged<IParameterReader<T>, T>(Relay_ParameterReader_OnProposedValueChanged);
+            ParameterReader.OnValueChanged += new DelegatePropertyChanged<IParameterReader<T>, T>(ParameterReader_OnValueChanged);
+            ParameterReader.OnProposedValueChanged += new DelegatePropertyChanged<IParameterReader<T>, T>(ParameterReader_OnProposedValueChanged);
         }
 
         public ParameterEventHandler(PerfTuneClient client, IParameterReader<T> parameter, DelegatePropertyChanged<IParameterReader<T>, T> value_change_callback)
@@ -56,7 +56,7 @@ namespace Intel.PerfTune.Client
         {
             ParameterInput = parameter;
             DelegateOnIsValueWritableChanged = iswritable_change_callback;
-            ParameterInput.OnIsValueWritableChanged += new DelegatePropertyChanged<IParameterInput, bool>(Relay_ParameterInput_OnIsValueWritableChanged);
+            ParameterInput.OnIsValueWritableChanged += new DelegatePropertyChanged<IParameterInput, bool>(ParameterInput_OnIsValueWritableChanged);
         }
 
         public ParameterEventHandler(PerfTuneClient client, IParameterInputContinuousNumeric<T> parameter, DelegatePropertyChanged<IParameterReader<T>, T> value_change_callback, DelegatePropertyChanged<IParameterReader<T>, T> proposedvalue_change_callback, DelegatePropertyChanged<IParameterInput, bool> iswritable_change_callback, DelegatePropertyChanged<IParameterReaderContinuousNumeric<T>, T> minimum_change_callback, DelegatePropertyChanged<IParameterReaderContinuousNumeric<T>, T> maximum_change_callback)
@@ -65,8 +65,8 @@ namespace Intel.PerfTune.Client
             ParameterReaderContinuousNumeric = parameter;
             DelegateOnMinimumChanged = minimum_change_callback;
             DelegateOnMaximumChanged = maximum_change_callback;
-            ParameterReaderContinuousNumeric.OnMinimumChanged += new DelegatePropertyChanged<IParameterReaderContinuousNumeric<T>, T>(Relay_ParameterReaderContinuousNumeric_OnMinimumChanged);
-            ParameterReaderContinuousNumeric.OnMaximumChanged += new DelegatePropertyChanged<IParameterReaderContinuousNumeric<T>, T>(Relay_ParameterReaderContinuousNumeric_OnMaximumChanged);
+            ParameterReaderContinuousNumeric.OnMinimumChanged += new DelegatePropertyChanged<IParameterReaderContinuousNumeric<T>, T>(ParameterReaderContinuousNumeric_OnMinimumChanged);
+            ParameterReaderContinuousNumeric.OnMaximumChanged += new DelegatePropertyChanged<IParameterReaderContinuousNumeric<T>, T>(ParameterReaderContinuousNumeric_OnMaximumChanged);
         }
 
         public ParameterEventHandler(PerfTuneClient client, IParameterInputDiscrete<T> parameter, DelegatePropertyChanged<IParameterReader<T>, T> value_change_callback, DelegatePropertyChanged<IParameterReader<T>, T> proposedvalue_change_callback, DelegatePropertyChanged<IParameterInput, bool> iswritable_change_callback, DelegatePropertyChanged<IParameterReaderDiscrete<T>, ReadOnlyCollection<T>> supported_values_change_callback)
@@ -74,7 +74,7 @@ namespace Intel.PerfTune.Client
         {
             ParameterReaderDiscrete = parameter;
             DelegateOnSupportedValuesChanged = supported_values_change_callback;
-            ParameterReaderDiscrete.OnSupportedValuesChanged += new DelegatePropertyChanged<IParameterReaderDiscrete<T>, ReadOnlyCollection<T>>(Relay_ParameterReaderDiscrete_OnSupportedValuesChanged);
+            ParameterReaderDiscrete.OnSupportedValuesChanged += new DelegatePropertyChanged<IParameterReaderDiscrete<T>, ReadOnlyCollection<T>>(ParameterReaderDiscrete_OnSupportedValuesChanged);
         }
 
         public ParameterEventHandler(PerfTuneClient client, IMeterReader<T> meter, DelegatePropertyChanged<IMeterReader<T>, MeterState<T>> meterchanged_callback)
@@ -82,19 +82,8 @@ namespace Intel.PerfTune.Client
             m_Client = client;
             MeterReader = meter;
             DelegateOnMeterChanged = meterchanged_callback;
-            MeterReader.OnMeterStateChanged += new DelegatePropertyChanged<IMeterReader<T>, MeterState<T>>(Relay_MeterReader_OnValueChanged);
+            MeterReader.OnMeterStateChanged += new DelegatePropertyChanged<IMeterReader<T>, MeterState<T>>(MeterReader_OnValueChanged);
         }
-
-        // The remote events are bound to these non-virtual relays rather than to the virtual
-        // handlers: Mono aborts when the server ends its asynchronous call through a delegate
-        // bound to a virtual method of a generic class reached over remoting.
-        private void Relay_ParameterReader_OnValueChanged(IParameterReader<T> sender, T new_value) { ParameterReader_OnValueChanged(sender, new_value); }
-        private void Relay_ParameterReader_OnProposedValueChanged(IParameterReader<T> sender, T new_value) { ParameterReader_OnProposedValueChanged(sender, new_value); }
-        private void Relay_ParameterReaderContinuousNumeric_OnMinimumChanged(IParameterReaderContinuousNumeric<T> sender, T new_value) { ParameterReaderContinuousNumeric_OnMinimumChanged(sender, new_value); }
-        private void Relay_ParameterReaderContinuousNumeric_OnMaximumChanged(IParameterReaderContinuousNumeric<T> sender, T new_value) { ParameterReaderContinuousNumeric_OnMaximumChanged(sender, new_value); }
-        private void Relay_ParameterReaderDiscrete_OnSupportedValuesChanged(IParameterReaderDiscrete<T> sender, ReadOnlyCollection<T> new_value) { ParameterReaderDiscrete_OnSupportedValuesChanged(sender, new_value); }
-        private void Relay_ParameterInput_OnIsValueWritableChanged(IParameterInput sender, bool new_value) { ParameterInput_OnIsValueWritableChanged(sender, new_value); }
-        private void Relay_MeterReader_OnValueChanged(IMeterReader<T> sender, MeterState<T> new_value) { MeterReader_OnValueChanged(sender, new_value); }
 
         public virtual void ParameterReader_OnValueChanged(IParameterReader<T> sender, T new_value)
         {
@@ -171,25 +160,25 @@ namespace Intel.PerfTune.Client
                     {
                         if (ParameterReader != null)
                         {
-                            ParameterReader.OnValueChanged -= new DelegatePropertyChanged<IParameterReader<T>, T>(Relay_ParameterReader_OnValueChanged);
-                            ParameterReader.OnProposedValueChanged -= new DelegatePropertyChanged<IParameterReader<T>, T>(Relay_ParameterReader_OnProposedValueChanged);
+                            ParameterReader.OnValueChanged -= new DelegatePropertyChanged<IParameterReader<T>, T>(ParameterReader_OnValueChanged);
+                            ParameterReader.OnProposedValueChanged -= new DelegatePropertyChanged<IParameterReader<T>, T>(ParameterReader_OnProposedValueChanged);
                         }
                         if (ParameterInput != null)
                         {
-                            ParameterInput.OnIsValueWritableChanged -= new DelegatePropertyChanged<IParameterInput, bool>(Relay_ParameterInput_OnIsValueWritableChanged);
+                            ParameterInput.OnIsValueWritableChanged -= new DelegatePropertyChanged<IParameterInput, bool>(ParameterInput_OnIsValueWritableChanged);
                         }
                         if (ParameterReaderContinuousNumeric != null)
                         {
-                            ParameterReaderContinuousNumeric.OnMinimumChanged -= new DelegatePropertyChanged<IParameterReaderContinuousNumeric<T>, T>(Relay_ParameterReaderContinuousNumeric_OnMinimumChanged);
-                            ParameterReaderContinuousNumeric.OnMaximumChanged -= new DelegatePropertyChanged<IParameterReaderContinuousNumeric<T>, T>(Relay_ParameterReaderContinuousNumeric_OnMaximumChanged);
+                            ParameterReaderContinuousNumeric.OnMinimumChanged -= new DelegatePropertyChanged<IParameterReaderContinuousNumeric<T>, T>(ParameterReaderContinuousNumeric_OnMinimumChanged);
+                            ParameterReaderContinuousNumeric.OnMaximumChanged -= new DelegatePropertyChanged<IParameterReaderContinuousNumeric<T>, T>(ParameterReaderContinuousNumeric_OnMaximumChanged);
                         }
                         if (ParameterReaderDiscrete != null)
                         {
-                            ParameterReaderDiscrete.OnSupportedValuesChanged -= new DelegatePropertyChanged<IParameterReaderDiscrete<T>, ReadOnlyCollection<T>>(Relay_ParameterReaderDiscrete_OnSupportedValuesChanged);
+                            ParameterReaderDiscrete.OnSupportedValuesChanged -= new DelegatePropertyChanged<IParameterReaderDiscrete<T>, ReadOnlyCollection<T>>(ParameterReaderDiscrete_OnSupportedValuesChanged);
                         }
                         if (MeterReader != null)
                         {
-                            MeterReader.OnMeterStateChanged -= new DelegatePropertyChanged<IMeterReader<T>, MeterState<T>>(Relay_MeterReader_OnValueChanged);
+                            MeterReader.OnMeterStateChanged -= new DelegatePropertyChanged<IMeterReader<T>, MeterState<T>>(MeterReader_OnValueChanged);
                         }
                     }
                     catch { }
