@@ -66,6 +66,11 @@ namespace Intel.PerfTune.VirtualDevices
             m_Overrides.Add(ItemId.EC_Major_Release, itemOverride);
             m_Overrides.Add(ItemId.Virtual_BiosVersion, itemOverride);
             m_Overrides.Add(ItemId.Virtual_EcVersion, itemOverride);
+            // Memory timings, BIOS settings read and written through the int getter.
+            for (ItemId item = ItemId.TCL; item <= ItemId.TRC; item++)
+            {
+                m_Overrides.Add(item, itemOverride);
+            }
 
             //------------------------------------------------------
 

@@ -227,6 +227,20 @@ namespace Intel.PerfTune.DeviceData
                 m_IntBiosItems.Add(ItemId.CFG_RW_SmbusGtGpuVidSlewUpDocked, BiosImplementationType.CFG_RW_SmbusGtGpuVidSlewUpDocked);
                 m_IntBiosItems.Add(ItemId.CFG_RW_SmbusGtGpuVidSlewDownDocked, BiosImplementationType.CFG_RW_SmbusGtGpuVidSlewDownDocked);
                 m_IntBiosItems.Add(ItemId.CFG_RW_MaximumNumberSliceInRatio, BiosImplementationType.CFG_RW_TEST_MaximumNumberSliceInRatio);
+                // Memory timings: BIOS settings for the next boot, under the handler's timing items.
+                m_IntBiosItems.Add(ItemId.TCL, BiosImplementationType.CAS_LATENCY);
+                m_IntBiosItems.Add(ItemId.TRCD, BiosImplementationType.TRCD_LATENCY);
+                m_IntBiosItems.Add(ItemId.TRP, BiosImplementationType.TRP_LATENCY);
+                m_IntBiosItems.Add(ItemId.TRAS, BiosImplementationType.TRAS_LATENCY);
+                m_IntBiosItems.Add(ItemId.MEM_COMMANDS_PER_CLOCK, BiosImplementationType.COMMAND_RATE);
+                m_IntBiosItems.Add(ItemId.TWR, BiosImplementationType.TWR_LATENCY);
+                m_IntBiosItems.Add(ItemId.STATIC_TRD, BiosImplementationType.TRD_LATENCY);
+                m_IntBiosItems.Add(ItemId.TRFC, BiosImplementationType.TRFC_LATENCY);
+                m_IntBiosItems.Add(ItemId.TRRD, BiosImplementationType.TRRD_LATENCY);
+                m_IntBiosItems.Add(ItemId.TWTR, BiosImplementationType.TWTR_LATENCY);
+                m_IntBiosItems.Add(ItemId.TRTP, BiosImplementationType.TRTP_LATENCY);
+                m_IntBiosItems.Add(ItemId.TFAW, BiosImplementationType.TFAW_LATENCY);
+                m_IntBiosItems.Add(ItemId.TRC, BiosImplementationType.TRC_LATENCY);
 
                 // ACPI thermal device 
                 m_AcpiThermalDevice = new ACPIThermalDeviceClass();
