@@ -73,6 +73,25 @@ namespace PerfTune.Tests
         }
 
         /// <summary>
+        /// A timing takes effect at the next start: Save to BIOS commits it and asks for a restart.
+        /// </summary>
+        [Fact]
+        public void TimingChosenOnTheMemoryTimingPageIsSavedToTheBios()
+        {
+            IParameterInputDiscrete<int> tCL = m_ManualTune.MemoryTiming.SystemMemoryTiming.tCL;
+            int chosen = tCL.SupportedValues.First(v => v > tCL.Value);
+
+            Find<IPTGComboBox>("iptgComboBoxtCL").ComboBox.SelectedItem = chosen;
+            Assert.Equal(chosen, tCL.ProposedValue);
+
+            IPTGButton save = Find<IPTGButton>("iptgButtonSaveToBios");
+            Until(() => save.Enabled);
+            Answer<IPTGPopupManualTuneSaveToBios>("iptgButtonNo");
+            save.PerformClick();
+            Until(() => Find<IPTGButton>("iptgButtonRestartPC").Enabled);
+        }
+
+        /// <summary>
         /// The manual fan page as the cooling page joins it (the described machine offers no
         /// thermal control mode, so the main form's page leaves cooling out).
         /// </summary>
