@@ -656,7 +656,7 @@ namespace Intel.PerfTune.CmdHandler
             {
                 Profile.AutoTuneProfile profile = new Profile.AutoTuneProfile();
                 profile.CopyInputFromEx(m_AutoTuneInterface, Profile.ProfileSource.PerfTuneRsvDll);
-                m_AutoTuneEngine.GetAvailableTuningTimes(m_AutoTuneInterface);
+                m_AutoTuneEngine.ConfigureAutoTuneInput(m_AutoTuneInterface, profile);
                 m_AutoTuneEngine.Script = m_AutoTuneEngine.Generate(m_AutoTuneInterface);
                 m_AutoTuneEngine.State = new AbstractAutoTuneEngine.StateObject(profile, m_TuningFunctionInterface, 1);
                 m_AutoTuneEngine.State.StateAtStart = (Profile.ManualTuneProfile)obj;
