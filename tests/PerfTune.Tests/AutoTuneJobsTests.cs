@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Intel.PerfTune.CmdHandler;
 using Intel.PerfTune.Profile;
@@ -150,6 +151,35 @@ namespace PerfTune.Tests
             }
             finally
             {
+                m_Server.Factory.ReleasePerfTuneInput(input);
+            }
+        }
+
+        [Fact]
+        public void AStartAfterTheOfferedTimeFramesChangedRunsInAnOfferedOne()
+        {
+            IPerfTuneInput input = m_Server.Factory.GetPerfTuneInput(new Client());
+            var hcf = input.ManualTune.Processor.HostClockFrequency;
+            float before = hcf.Value;
+            try
+            {
+                var time = input.AutoTune.TuningTime.TuningTime;
+                time.Value = time.SupportedValues[0];
+                TimeSpan chosen = time.Value;
+                // The host clock moved to the other end of its range (a finished run leaves it at its maximum): the times are rebuilt without the chosen one.
+                hcf.Value = before == hcf.SupportedValues.Last() ? hcf.SupportedValues[0] : hcf.SupportedValues.Last();
+                input.ApplyManualTune();
+                Assert.True(SpinWait.SpinUntil(() => !time.SupportedValues.Contains(chosen), 10000));
+                input.AutoTuneStartStop();
+                Assert.True(SpinWait.SpinUntil(() => input.AutoTuningInProgress, 10000));
+                Assert.Equal(time.SupportedValues[0], time.Value);
+                input.AutoTuneStartStop();
+                Assert.True(SpinWait.SpinUntil(() => !input.AutoTuningInProgress, 60000));
+            }
+            finally
+            {
+                hcf.Value = before;
+                input.ApplyManualTune();
                 m_Server.Factory.ReleasePerfTuneInput(input);
             }
         }
