@@ -70,7 +70,7 @@ namespace PerfTuneGui
                 label.Font = font;
                 label.ForeColor = color ?? m_parent.ForeColor;
                 label.Location = new Point(x, y);
-                label.Size = new Size(width + 2, font.Height);
+                label.Size = new Size(width + 2, font.Height + 1);
                 label.Text = text;
                 return label;
             }
