@@ -44,7 +44,7 @@ namespace PerfTuneGui
                 for (int c = 0; c < m_columns.Count; c++)
                 {
                     labels.Add(NewLabel(m_columns[c], colFont, null, x, y, widths[c]));
-                    x += widths[c] + (int)m_spaceHDesc;
+                    x += widths[c] + (int)Math.Max(m_spaceHDesc, m_spaceHLine);
                 }
                 y += colFont.Height + (int)m_spaceVDesc;
                 foreach (ldLine line in m_lines.Values)
@@ -55,7 +55,7 @@ namespace PerfTuneGui
                     for (int c = 0; c < m_columns.Count; c++)
                     {
                         labels.Add(NewLabel(line[m_columns[c]] ?? "", lineFont, line.LineColor, x, y, widths[c]));
-                        x += widths[c] + (int)m_spaceHLine;
+                        x += widths[c] + (int)Math.Max(m_spaceHDesc, m_spaceHLine);
                     }
                     y += Math.Max(lineFont.Height, (line.LineDescFont ?? descFont).Height) + (int)m_spaceVLine;
                 }
@@ -70,7 +70,7 @@ namespace PerfTuneGui
                 label.Font = font;
                 label.ForeColor = color ?? m_parent.ForeColor;
                 label.Location = new Point(x, y);
-                label.Size = new Size(width + 2, font.Height);
+                label.Size = new Size(width + 2, font.Height + 2);
                 label.Text = text;
                 return label;
             }
