@@ -70,8 +70,8 @@ namespace PerfTuneGui
                 label.Font = font;
                 label.ForeColor = color ?? m_parent.ForeColor;
                 label.Location = new Point(x, y);
-                label.Size = new Size(width + 2, font.Height + 2);
                 label.Text = text;
+                label.Size = new Size(width + 2, label.PreferredHeight);
                 return label;
             }
         }

@@ -176,6 +176,18 @@ namespace PerfTune.Tests
         }
 
         [Fact]
+        public void LimitsPageShowsTheServersMaximumVoltages()
+        {
+            using (AutoTuneWindow window = new AutoTuneWindow())
+            {
+                // Each value is a label; one only as tall as its font shows nothing under Mono.
+                Label[] values = window.Find<IPTGLineDisplay>("iptgLineDisplayVoltages").Controls.OfType<Label>().Where(l => l.Text.EndsWith(" V")).ToArray();
+                Assert.NotEmpty(values);
+                Assert.All(values, l => Assert.True(l.Height >= l.PreferredHeight, l.Text + " cut off"));
+            }
+        }
+
+        [Fact]
         public void ProgressPageShowsTheLogEntryTheServerSends()
         {
             Form window = new Form();
