@@ -136,8 +136,9 @@ namespace PerfTune.Tests
         {
             Listener listener = new Listener();
             input.OnApplyCommitTransactionComplete += listener.OnTransactionComplete;
-            input.ApplyManualTune();
-            Assert.True(listener.Told.WaitOne(20000));
+            long id = input.ApplyManualTune();
+            // Another transaction (a power-state profile still being applied) may complete first.
+            Assert.True(SpinWait.SpinUntil(() => listener.Told.WaitOne(100) && listener.Transaction.TransactionID == id, 20000));
             input.OnApplyCommitTransactionComplete -= listener.OnTransactionComplete;
         }
 
