@@ -71,6 +71,8 @@ namespace Intel.PerfTune.VirtualDevices
             {
                 m_Overrides.Add(item, itemOverride);
             }
+            // The memory multiplier, a BIOS setting read and written through the float getter.
+            m_Overrides.Add(ItemId.MEM_MULT, itemOverride);
 
             //------------------------------------------------------
 

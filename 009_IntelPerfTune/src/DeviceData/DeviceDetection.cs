@@ -241,6 +241,8 @@ namespace Intel.PerfTune.DeviceData
                 m_IntBiosItems.Add(ItemId.TRTP, BiosImplementationType.TRTP_LATENCY);
                 m_IntBiosItems.Add(ItemId.TFAW, BiosImplementationType.TFAW_LATENCY);
                 m_IntBiosItems.Add(ItemId.TRC, BiosImplementationType.TRC_LATENCY);
+                // Memory multiplier: a BIOS setting for the next boot, under the handler's item.
+                m_FloatBiosItems.Add(ItemId.MEM_MULT, BiosImplementationType.MEMORY_MULTIPLIER);
 
                 // ACPI thermal device 
                 m_AcpiThermalDevice = new ACPIThermalDeviceClass();
