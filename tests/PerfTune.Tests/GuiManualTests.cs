@@ -73,7 +73,8 @@ namespace PerfTune.Tests
         }
 
         /// <summary>
-        /// A timing takes effect at the next start: Save to BIOS commits it and asks for a restart.
+        /// A timing or memory multiplier takes effect at the next start: Save to BIOS commits it and
+        /// asks for a restart.
         /// </summary>
         [Fact]
         public void TimingChosenOnTheMemoryTimingPageIsSavedToTheBios()
@@ -83,6 +84,11 @@ namespace PerfTune.Tests
 
             Find<IPTGComboBox>("iptgComboBoxtCL").ComboBox.SelectedItem = chosen;
             Assert.Equal(chosen, tCL.ProposedValue);
+            // The memory multiplier (memory basics page) is a BIOS setting too.
+            IParameterInputDiscrete<float> multiplier = m_ManualTune.MemoryBasics.MemoryMultiplier;
+            float multiple = multiplier.SupportedValues.First(v => v > multiplier.Value);
+            Find<IPTGComboBox>("iptgComboBoxMemoryMultiplier").ComboBox.SelectedItem = multiple;
+            Assert.Equal(multiple, multiplier.ProposedValue);
 
             IPTGButton save = Find<IPTGButton>("iptgButtonSaveToBios");
             Until(() => save.Enabled);
