@@ -53,7 +53,8 @@ namespace Intel.PerfTune.Implementation
             {
                 // Summary information starts as unsupported for every summary feature until the
                 // hardware reports otherwise.
-                m_SupportedSummaryInfo.Add(feature, false);
+                if (!m_SupportedSummaryInfo.ContainsKey(feature))
+                    m_SupportedSummaryInfo.Add(feature, false);
             }
             // By default, all of the feature parameter inputs are disabled.
 
