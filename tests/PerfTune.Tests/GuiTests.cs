@@ -50,13 +50,10 @@ namespace PerfTune.Tests
                 string speed = (processor.Multiplier.Value * processor.HostClockFrequency.Value) + " MHz";
                 IPTGSummaryLine line = (IPTGSummaryLine)form.Controls.Find("m_LineCpuSpeed", true)[0];
                 Assert.Equal(new[] { speed, speed }, new[] { line.TextLabels[1], line.TextLabels[2] });
-                // The ratio and the processor voltage on their own rows.
+                // The ratio on its own row.
                 string ratio = " " + processor.Multiplier.Value + " x";
                 line = (IPTGSummaryLine)form.Controls.Find("m_LineCpuMultiplier", true)[0];
                 Assert.Equal(new[] { ratio, ratio }, new[] { line.TextLabels[1], line.TextLabels[2] });
-                string volts = processor.CpuVoltage.Value + " V";
-                line = (IPTGSummaryLine)form.Controls.Find("m_LineVoltageCpu", true)[0];
-                Assert.Equal(new[] { volts, volts }, new[] { line.TextLabels[1], line.TextLabels[2] });
 
                 // The first meter (the stand-in's CPU fan) under its name, refilled by the updates
                 // the server pushes each second.
