@@ -184,7 +184,8 @@ namespace Intel.PerfTune.FullControl
     }
 
     /// <summary>
-    /// Read-only summary values the hardware can report.
+    /// Read-only summary values the hardware can report. The handlers switch the multiplier row
+    /// on as MaxCpuSpeed, an alias of the Multiplier the summary checks.
     /// </summary>
     public enum SummaryFeatures
     {
@@ -192,7 +193,6 @@ namespace Intel.PerfTune.FullControl
         CacheRatio,
         CpuSpeed,
         HostClockFrequency,
-        MaxCpuSpeed,
         MaxTurboCpuSpeed,
         Multiplier,
         PcieFrequency,
@@ -205,5 +205,6 @@ namespace Intel.PerfTune.FullControl
         VrPTemp1,
         VrPTemp2,
         VrPTemp3,
+        MaxCpuSpeed = Multiplier,
     }
 }
