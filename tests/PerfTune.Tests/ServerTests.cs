@@ -124,8 +124,10 @@ namespace PerfTune.Tests
                 Assert.Equal(id, listener.Transaction.TransactionID);
                 Assert.Equal(target, ratio.Value);
                 Assert.Equal(target, reader.ManualTune.Processor.Multiplier.Value);
-                // The processor speed is read back from the stand-in: ratio times host clock.
+                // The processor speed is read back from the stand-in: ratio times host clock, once
+                // the monitor's next reading (1 Hz) has taken it.
                 float clock = reader.ManualTune.Processor.HostClockFrequency.Value;
+                SpinWait.SpinUntil(() => Math.Abs(target * clock - Convert.ToSingle(reader.GetSystemStateSnapshot()["CPU_SPEED_MONITOR"])) < 0.1, 5000);
                 Assert.Equal(target * clock, Convert.ToSingle(reader.GetSystemStateSnapshot()["CPU_SPEED_MONITOR"]), 1);
                 Assert.Throws<InvalidOperationException>(() => ((Intel.GenericParameters.Input.IParameterInput<float>)reader.ManualTune.Processor.Multiplier).Value = target);
             }
