@@ -3171,6 +3171,12 @@ namespace Intel.PerfTune.Profile
                 case ConfigurableVoltages.PCH:
                     rv.Input = this.PchVoltage;
                     break;
+                case ConfigurableVoltages.CpuAio:
+                case ConfigurableVoltages.Pcie:
+                case ConfigurableVoltages.Gfx:
+                case ConfigurableVoltages.VXR:
+                case ConfigurableVoltages.IMCIO:
+                    break;
                 default:
                     throw new ArgumentException("Unhandled configurable voltage: " + cv.ToString());
             }

@@ -7,7 +7,8 @@ namespace Intel.PerfTune.FullControl
     /// every feature starts disabled. The command handlers enable the groups under other names
     /// (CpuInfo, Memory, THERMALS, ...), aliases of the groups the manual tuning state checks;
     /// the simulator enables its parameters as group_feature (Processor_Multiplier, ...), aliases
-    /// of the features (its total memory stands for the memory basics group).
+    /// of the features (its total memory stands for the memory basics group). The summary's
+    /// voltage inputs (InputCpuVoltage, ...) are the voltage settings the handlers enable.
     /// </summary>
     public enum ManualTuneFeatures
     {
@@ -49,14 +50,8 @@ namespace Intel.PerfTune.FullControl
         HostClockFrequency,
         IchVoltage,
         InputCpuAioVoltage,
-        InputCpuVoltage,
         InputGfxVoltage,
-        InputIchVoltage,
-        InputIohVoltage,
-        InputMchVoltage,
-        InputMemoryVoltage,
         InputPcieVoltage,
-        InputQpiVoltage,
         IohVoltage,
         ManualThermalControl,
         MchVoltage,
@@ -142,6 +137,12 @@ namespace Intel.PerfTune.FullControl
         Thermals_HecetaZone = HecetaAuto,
         Thermals_ManualDutyCycle = ManualThermalControl,
         Thermals_Qst_FanController = QstAuto,
+        InputCpuVoltage = CpuVoltage,
+        InputIchVoltage = IchVoltage,
+        InputIohVoltage = IohVoltage,
+        InputMchVoltage = MchVoltage,
+        InputMemoryVoltage = MemoryVoltage,
+        InputQpiVoltage = QpiVoltage,
     }
 
     /// <summary>
