@@ -54,6 +54,10 @@ namespace PerfTune.Tests
                 string ratio = " " + processor.Multiplier.Value + " x";
                 line = (IPTGSummaryLine)form.Controls.Find("m_LineCpuMultiplier", true)[0];
                 Assert.Equal(new[] { ratio, ratio }, new[] { line.TextLabels[1], line.TextLabels[2] });
+                // The processor voltage the server holds on its voltage row.
+                string volts = processor.CpuVoltage.Value + " V";
+                line = (IPTGSummaryLine)form.Controls.Find("m_LineVoltageCpu", true)[0];
+                Assert.Equal(new[] { volts, volts }, new[] { line.TextLabels[1], line.TextLabels[2] });
 
                 // The first meter (the stand-in's CPU fan) under its name, refilled by the updates
                 // the server pushes each second.
