@@ -85,10 +85,10 @@ namespace PerfTuneGui
                     Control.IndexOfCurrentValue = Control.ComboBox.Items.IndexOf(resulting_value);
                   }
                 } else {
-                  // IndexOf returns -1 for a value not in the list, including a null boot or
-                  // default value.
-                  Control.IndexOfValueAtBoot = Control.ComboBox.Items.IndexOf(original_value_at_boot);
-                  Control.IndexOfDefaultValue = Control.ComboBox.Items.IndexOf(original_default_value);
+                  // -1 for a value not in the list, including a null boot or default value (Mono's
+                  // IndexOf throws on null, so null is answered here).
+                  Control.IndexOfValueAtBoot = null==original_value_at_boot ? -1 : Control.ComboBox.Items.IndexOf(original_value_at_boot);
+                  Control.IndexOfDefaultValue = null==original_default_value ? -1 : Control.ComboBox.Items.IndexOf(original_default_value);
                   Control.IndexOfCurrentValue = Control.ComboBox.Items.IndexOf(Parameter.Value);
                 }
                 // Tooltip is refreshed after all three indexes are set so it reflects the same
