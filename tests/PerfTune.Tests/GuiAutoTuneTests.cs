@@ -226,6 +226,10 @@ namespace PerfTune.Tests
             AppDomain gui = AppDomain.CreateDomain("gui", null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
+                // A start reason another test's manual apply left would have the launch open the
+                // GUI; the main form's load clears it the same way.
+                ManualTune.GetManualTuningStartReason(true);
+                _AssertNothingToFinish();
                 gui.ExecuteAssembly(typeof(AutoTune).Assembly.Location, new[] { "LaunchFromStartup" });
                 AutoTuneWindow window = (AutoTuneWindow)gui.CreateInstanceAndUnwrap(typeof(AutoTuneWindow).Assembly.FullName, typeof(AutoTuneWindow).FullName);
                 window.Start();
@@ -233,6 +237,7 @@ namespace PerfTune.Tests
                 Assert.Equal(new[] { "XtuGui" }, tasks());
 
                 // The next launch from the task, with the auto tuning not in progress, removes it.
+                _AssertNothingToFinish();
                 gui.ExecuteAssembly(typeof(AutoTune).Assembly.Location, new[] { "LaunchFromStartup" });
                 Assert.Empty(tasks());
             }
@@ -240,6 +245,16 @@ namespace PerfTune.Tests
             {
                 AppDomain.Unload(gui);
             }
+        }
+
+        /// <summary>
+        /// What a launch from the task reads: with no saved auto-tune progress and no manual-tuning
+        /// start reason it ends; otherwise it opens the GUI, which would wait for the user here.
+        /// </summary>
+        static void _AssertNothingToFinish()
+        {
+            Assert.False(AutoTune.ShowCompletedAutoTuningProgress(), "saved auto-tune progress");
+            Assert.Equal(ManualTune.ManualTuningStartReasons.Ignored, ManualTune.GetManualTuningStartReason(false));
         }
     }
 }
