@@ -77,6 +77,7 @@ namespace PerfTune.Tests
             IManualTune manualTune = m_Handlers.PerfTune.ManualTune;
             Assert.True(m_Handlers.Initialized);
             Assert.True(manualTune.IsEnabled(ManualTuneFeatures.OneCoreMaxTurboRatio));
+            Assert.True(manualTune.IsEnabled(ManualTuneFeatures.EISTEnable));   // a BIOS setting (type 41)
             Assert.Equal((float)(OneCoreTurboRatioMsr() & 0xFF), manualTune.Processor.OneCoreMaxTurboRatio.Value);
             Assert.NotEmpty(manualTune.Thermals.QstAuto.FanControllers);
         }

@@ -243,6 +243,8 @@ namespace Intel.PerfTune.DeviceData
                 m_IntBiosItems.Add(ItemId.TRC, BiosImplementationType.TRC_LATENCY);
                 // Memory multiplier: a BIOS setting for the next boot, under the handler's item.
                 m_FloatBiosItems.Add(ItemId.MEM_MULT, BiosImplementationType.MEMORY_MULTIPLIER);
+                // EIST: a BIOS setting for the next boot, under the handler's item (CPU_EXTRA_TURBO_MODE_ENABLED).
+                m_BoolBiosItems.Add(ItemId.EIST_ENABLE, BiosImplementationType.EIST_ENABLE);
 
                 // ACPI thermal device 
                 m_AcpiThermalDevice = new ACPIThermalDeviceClass();
