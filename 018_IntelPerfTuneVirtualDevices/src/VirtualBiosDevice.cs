@@ -73,6 +73,8 @@ namespace Intel.PerfTune.VirtualDevices
             }
             // The memory multiplier, a BIOS setting read and written through the float getter.
             m_Overrides.Add(ItemId.MEM_MULT, itemOverride);
+            // The memory reference frequency, a BIOS setting read and written through the float getter.
+            m_Overrides.Add(ItemId.MEM_REF_CLOCK, itemOverride);
 
             //------------------------------------------------------
 

@@ -58,6 +58,11 @@ namespace PerfTune.Tests
                 string volts = processor.CpuVoltage.Value + " V";
                 line = (IPTGSummaryLine)form.Controls.Find("m_LineVoltageCpu", true)[0];
                 Assert.Equal(new[] { volts, volts }, new[] { line.TextLabels[1], line.TextLabels[2] });
+                // The memory frequency: multiplier times host clock over the reference frequency (8 x 133.33 / 1 here).
+                IManualTuneInputMemoryBasics memory = input.ManualTune.MemoryBasics;
+                string memorySpeed = (memory.MemoryMultiplier.Value * (processor.HostClockFrequency.Value / memory.ReferenceFrequencyMhz.Value)) + " MHz";
+                line = (IPTGSummaryLine)form.Controls.Find("m_LineMemoryBus", true)[0];
+                Assert.Equal(new[] { memorySpeed, memorySpeed }, new[] { line.TextLabels[1], line.TextLabels[2] });
 
                 // The first meter (the stand-in's CPU fan) under its name, refilled by the updates
                 // the server pushes each second.

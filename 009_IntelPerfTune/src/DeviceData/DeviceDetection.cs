@@ -243,6 +243,8 @@ namespace Intel.PerfTune.DeviceData
                 m_IntBiosItems.Add(ItemId.TRC, BiosImplementationType.TRC_LATENCY);
                 // Memory multiplier: a BIOS setting for the next boot, under the handler's item.
                 m_FloatBiosItems.Add(ItemId.MEM_MULT, BiosImplementationType.MEMORY_MULTIPLIER);
+                // Memory reference frequency: a BIOS setting for the next boot, under the handler's item.
+                m_FloatBiosItems.Add(ItemId.MEM_REF_CLOCK, BiosImplementationType.REFERENCE_FREQUENCY);
 
                 // ACPI thermal device 
                 m_AcpiThermalDevice = new ACPIThermalDeviceClass();
