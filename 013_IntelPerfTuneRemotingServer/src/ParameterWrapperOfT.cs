@@ -153,8 +153,9 @@ namespace Intel.PerfTune.RemotingServer
             set { Input.Value = value; }
         }
 
-        IComparable IParameterReader.Value { get { return Value; } }
-        IComparable IParameterReader.ProposedValue { get { return ProposedValue; } }
+        // The boxed values are the parameter's own (a whole number stored as float boxes a float).
+        IComparable IParameterReader.Value { get { return ((IParameterReader)m_Reader).Value; } }
+        IComparable IParameterReader.ProposedValue { get { return ((IParameterReader)m_Reader).ProposedValue; } }
         IComparable IParameterReaderContinuousNumeric.Minimum { get { return Minimum; } }
         IComparable IParameterReaderContinuousNumeric.Maximum { get { return Maximum; } }
         ReadOnlyCollection<IComparable> IParameterReaderDiscrete.SupportedValues { get { return ((IParameterReaderDiscrete)Discrete).SupportedValues; } }

@@ -138,6 +138,27 @@ namespace PerfTune.Tests
         }
 
         [Fact]
+        public void ReadOnlySessionReadsTheMemoryTimingsTheWriterReads()
+        {
+            IPerfTunePublicFactory factory = m_Server.Factory;
+            IMemoryTimingReader timing = factory.GetPerfTuneReadOnly().ManualTune.MemoryTiming.SystemMemoryTiming;
+            IPerfTuneInput input = factory.GetPerfTuneInput(new Client());
+            try
+            {
+                IMemoryTimingReader written = input.ManualTune.MemoryTiming.SystemMemoryTiming;
+                Assert.Equal(7, timing.tCL.Value);
+                Assert.Equal(new[] { written.tRCD.Value, written.tRP.Value, written.tRASmin.Value, written.CPC.Value },
+                    new[] { timing.tRCD.Value, timing.tRP.Value, timing.tRASmin.Value, timing.CPC.Value });
+                Assert.Equal(7, ((Intel.GenericParameters.ReadOnly.IParameterReader<int>)timing.GetTimingParameter(MemoryTimingParameters.tCL)).Value);
+                Assert.Equal(7, factory.GetPerfTuneReadOnly().ManualTune.MemoryTiming.MemorySticks[0].TimingInfo.tCL.Value);
+            }
+            finally
+            {
+                factory.ReleasePerfTuneInput(input);
+            }
+        }
+
+        [Fact]
         public void OneWriterAtATimeUnlessThePreferredClientTakesOver()
         {
             IPerfTunePublicFactory factory = m_Server.Factory;

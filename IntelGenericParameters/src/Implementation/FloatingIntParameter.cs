@@ -11,7 +11,8 @@ namespace Intel.GenericParameters.Implementation
     /// <summary>
     /// A discrete parameter holding whole numbers, as made by ParameterFactory.CreateFloatingInt:
     /// it stores a float and is seen both as IParameterDiscrete&lt;float&gt; and as
-    /// IParameterDiscrete&lt;int&gt; (the int view rounds to the nearest whole number).
+    /// IParameterDiscrete&lt;int&gt; (the int view rounds to the nearest whole number). Its data type
+    /// is int, the type its owner adds it as (a reader wraps it by that type).
     /// </summary>
     internal class FloatingIntParameter : DiscreteParameter<float>, IParameterDiscrete<int>
     {
@@ -61,6 +62,7 @@ namespace Intel.GenericParameters.Implementation
         }
 
         #region The int view
+        Type IParameterReader.DataType { get { return typeof(int); } }
         int IParameterReader<int>.Value { get { return _ToInt(Value); } }
         int IParameterReader<int>.ProposedValue { get { return _ToInt(ProposedValue); } }
         event DelegatePropertyChanged<IParameterReader<int>, int> IParameterReader<int>.OnValueChanged
