@@ -281,6 +281,12 @@ namespace PerfTuneGui
                 IPTGPopupMessageBox errorBox = new IPTGPopupMessageBox(Resources.FailedToStartConnect, err.Message);
                 errorBox.ShowDialog();
             }
+            // A main form that never ran (no server, a failed connect) is disposed here, not by
+            // the finalizer, whose thread must not touch its controls.
+            if (TheMainForm != null && !TheMainForm.IsDisposed)
+            {
+                TheMainForm.Dispose();
+            }
             // Release only if owned: ReleaseMutex throws when the calling thread does not hold the
             // mutex, for example after the 10-second wait timed out.
             if (MutexOwned == true)

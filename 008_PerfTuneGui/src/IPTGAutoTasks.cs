@@ -94,7 +94,13 @@ namespace PerfTuneGui
                 base.Disconnect();
                 if (null != m_OnTuningStagesChangedSwitcher)
                 {
-                    m_TuningTime.OnTuningStagesChanged -= new Intel.GenericParameters.ReadOnly.DelegatePropertyChanged<IAutoTuneInputTime, ReadOnlyCollection<TuningStageInfo>>(m_OnTuningStagesChangedSwitcher.OnEventFired);
+                    // The server may have gone (the GUI ends after it stops); as in AutoTune.Disconnect,
+                    // a failed unsubscription is passed over.
+                    try
+                    {
+                        m_TuningTime.OnTuningStagesChanged -= new Intel.GenericParameters.ReadOnly.DelegatePropertyChanged<IAutoTuneInputTime, ReadOnlyCollection<TuningStageInfo>>(m_OnTuningStagesChangedSwitcher.OnEventFired);
+                    }
+                    catch { }
                     m_OnTuningStagesChangedSwitcher.Dispose();
                     m_OnTuningStagesChangedSwitcher = null;
                 }

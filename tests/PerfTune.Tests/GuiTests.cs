@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 
 using Intel.PerfTune.Client;
@@ -105,6 +109,113 @@ namespace PerfTune.Tests
             finally
             {
                 m_Server.Factory.ReleasePerfTuneInput(input);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Closes each error popup the GUI opens, from a timer that ticks in the popup's own message
+    /// loop, and keeps its message; made in the GUI's domain where the GUI runs in one.
+    /// </summary>
+    public class PopupWatch : MarshalByRefObject, IDisposable
+    {
+        readonly List<string> m_Messages = new List<string>();
+        readonly Timer m_Timer = new Timer { Interval = 100 };
+
+        public PopupWatch()
+        {
+            m_Timer.Tick += (sender, e) =>
+            {
+                IPTGPopupMessageBox popup = Application.OpenForms.OfType<IPTGPopupMessageBox>().FirstOrDefault(f => f.Visible);
+                if (popup == null)
+                    return;
+                m_Messages.Add(popup.labelProfileName.Text);
+                popup.Close();
+            };
+            m_Timer.Start();
+        }
+
+        public string[] Messages { get { return m_Messages.ToArray(); } }
+
+        /// <summary>Whether the main form the GUI's start built is disposed.</summary>
+        public bool MainFormDisposed()
+        {
+            FieldInfo form = typeof(MainForm).Assembly.GetType("PerfTuneGui.Program").GetField("TheMainForm", BindingFlags.NonPublic | BindingFlags.Static);
+            return ((Form)form.GetValue(null)).IsDisposed;
+        }
+
+        public void Dispose()
+        {
+            m_Timer.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// The two ends of the GUI without a server: the one it comes to when its server stops, and a
+    /// start with none running.
+    /// </summary>
+    public class GuiEndTests
+    {
+        /// <summary>
+        /// Application.Exit after the disconnect notice disposes the main form and its pages; a
+        /// popup opened there holds the exit, and the GUI never ends. The server console runs in a
+        /// process of its own (on a terminal, script's, where a key stops it), as the GUI finds it.
+        /// </summary>
+        [Fact]
+        public void AutoTunePageIsDisposedWithoutAPopupOnceTheServerHasStopped()
+        {
+            string config = Path.Combine(Path.GetTempPath(), "PerfTune.GuiEndTests.config.xml");
+            File.Delete(config);
+            Process server = Process.Start(new ProcessStartInfo("script", "-qfc \"mono PerfTuneServerConsole.exe config=" + config + " console\" /dev/null")
+            {
+                WorkingDirectory = Path.GetDirectoryName(typeof(MainForm).Assembly.Location),
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true
+            });
+            System.Threading.ManualResetEvent started = new System.Threading.ManualResetEvent(false);
+            server.OutputDataReceived += (sender, e) => { if (e.Data != null && e.Data.Contains("XTU Server started.")) started.Set(); };
+            server.BeginOutputReadLine();
+            try
+            {
+                Assert.True(started.WaitOne(60000));
+                AutoTuneWindow window = new AutoTuneWindow();
+                server.StandardInput.Write("x");
+                server.StandardInput.Flush();
+                Assert.True(server.WaitForExit(30000));
+                Stopwatch waited = Stopwatch.StartNew();
+                while (window.Client.IsConnected && waited.ElapsedMilliseconds < 10000)
+                    Application.DoEvents();
+                Assert.False(window.Client.IsConnected);
+                using (PopupWatch watch = new PopupWatch())
+                {
+                    window.Page.Dispose();
+                    Assert.Empty(watch.Messages);
+                }
+            }
+            finally
+            {
+                if (!server.HasExited)
+                    server.Kill();
+            }
+        }
+
+        [Fact]
+        public void StartWithNoServerShowsTheMessageAndDisposesItsMainForm()
+        {
+            AppDomain gui = AppDomain.CreateDomain("gui", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                PopupWatch watch = (PopupWatch)gui.CreateInstanceAndUnwrap(typeof(PopupWatch).Assembly.FullName, typeof(PopupWatch).FullName);
+                gui.ExecuteAssembly(typeof(MainForm).Assembly.Location);
+                Assert.Equal(new[] { "Failed to start or connect to the service" }, watch.Messages);
+                // Left to the finalizer, its pages would be disposed off the GUI's thread (a fatal
+                // exception under Mono).
+                Assert.True(watch.MainFormDisposed());
+            }
+            finally
+            {
+                AppDomain.Unload(gui);
             }
         }
     }
