@@ -25,8 +25,7 @@ namespace PerfTune.Tests
         readonly ManualTune m_Page = new ManualTune(null);
         readonly PerfTuneClientWinForm m_Client;
         readonly IManualTuneInput m_ManualTune;
-        readonly Timer m_ErrorWatch = new Timer { Interval = 100 };
-        string m_Error;
+        PopupWatch m_Errors;
 
         public GuiManualTests(ServerFixture server)
         {
@@ -40,20 +39,12 @@ namespace PerfTune.Tests
             m_ManualTune = m_Client.PerfTune.ManualTune;
             m_Page.Connect(m_Client);
             // An error popup is closed and fails the test rather than waiting for a user.
-            m_ErrorWatch.Tick += (sender, e) =>
-            {
-                IPTGPopupMessageBox popup = Application.OpenForms.OfType<IPTGPopupMessageBox>().FirstOrDefault(f => f.Visible);
-                if (popup == null)
-                    return;
-                m_Error = popup.labelProfileName.Text + ": " + popup.labelMessage.Text;
-                popup.Close();
-            };
-            m_ErrorWatch.Start();
+            m_Errors = new PopupWatch();
         }
 
         public void Dispose()
         {
-            m_ErrorWatch.Dispose();
+            m_Errors.Dispose();
             m_Page.Disconnect();
             m_Client.Disconnect();
             m_Window.Dispose();
@@ -192,9 +183,9 @@ namespace PerfTune.Tests
         void Until(Func<bool> condition)
         {
             Stopwatch waited = Stopwatch.StartNew();
-            while (!condition() && null == m_Error && waited.ElapsedMilliseconds < 30000)
+            while (!condition() && m_Errors.Messages.Length == 0 && waited.ElapsedMilliseconds < 30000)
                 Application.DoEvents();
-            Assert.Null(m_Error);
+            Assert.Empty(m_Errors.Messages);
             Assert.True(condition());
         }
     }

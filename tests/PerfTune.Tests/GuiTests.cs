@@ -115,7 +115,7 @@ namespace PerfTune.Tests
 
     /// <summary>
     /// Closes each error popup the GUI opens, from a timer that ticks in the popup's own message
-    /// loop, and keeps its message; made in the GUI's domain where the GUI runs in one.
+    /// loop, and keeps its title and message; made in the GUI's domain where the GUI runs in one.
     /// </summary>
     public class PopupWatch : MarshalByRefObject, IDisposable
     {
@@ -129,7 +129,7 @@ namespace PerfTune.Tests
                 IPTGPopupMessageBox popup = Application.OpenForms.OfType<IPTGPopupMessageBox>().FirstOrDefault(f => f.Visible);
                 if (popup == null)
                     return;
-                m_Messages.Add(popup.labelProfileName.Text);
+                m_Messages.Add(popup.labelProfileName.Text + ": " + popup.labelMessage.Text);
                 popup.Close();
             };
             m_Timer.Start();
@@ -208,7 +208,7 @@ namespace PerfTune.Tests
             {
                 PopupWatch watch = (PopupWatch)gui.CreateInstanceAndUnwrap(typeof(PopupWatch).Assembly.FullName, typeof(PopupWatch).FullName);
                 gui.ExecuteAssembly(typeof(MainForm).Assembly.Location);
-                Assert.Equal(new[] { "Failed to start or connect to the service" }, watch.Messages);
+                Assert.Equal(new[] { "Failed to start or connect to the service: The service could not be started." }, watch.Messages);
                 // Left to the finalizer, its pages would be disposed off the GUI's thread (a fatal
                 // exception under Mono).
                 Assert.True(watch.MainFormDisposed());
