@@ -374,7 +374,9 @@ namespace PerfTuneGui
         private void _iptgCheckBoxAllowReboots_OnCheckedChange(IPTGUserControl sender, bool new_value)
         {
             // write the pref
-            if (null != m_Client && null != m_Client.PerfTune && null != m_Client.PerfTune.AutoTune && null != m_Client.PerfTune.AutoTune.AllowReboots && m_Client.PerfTune.AutoTune.AllowReboots.IsValueWritable)
+            // A change the binding makes from the server's value is not written back
+            // (each write comes back as a value change, and the two flipped each other)
+            if (null != m_Client && null != m_Client.PerfTune && null != m_Client.PerfTune.AutoTune && null != m_Client.PerfTune.AutoTune.AllowReboots && m_Client.PerfTune.AutoTune.AllowReboots.IsValueWritable && new_value != m_Client.PerfTune.AutoTune.AllowReboots.Value)
             {
                 m_Client.PerfTune.AutoTune.AllowReboots.Value = !iptgCheckBoxReduceReboots.Checked;
             }

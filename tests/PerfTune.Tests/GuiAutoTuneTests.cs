@@ -69,6 +69,12 @@ namespace PerfTune.Tests
             return new object[] { at.TuningTime.TuningTime.Value, at.VoltageLimits.SpecLimit.Value, at.TuningTarget.ApplicationTarget.Value };
         }
 
+        public bool AllowReboots
+        {
+            get { return m_Simulator.PerfTune.AutoTune.AllowReboots.Value; }
+            set { m_Simulator.PerfTune.AutoTune.AllowReboots.Value = value; }
+        }
+
         /// <summary>A progress notice as the auto-tune engine hands it to the server, with one log entry.</summary>
         public void SendProgress(string log_text, bool in_progress)
         {
@@ -172,6 +178,31 @@ namespace PerfTune.Tests
                 WaitFor(() => expected.SequenceEqual(m_Simulator.Host.AutoTuneInput()));
                 Assert.Equal(expected, m_Simulator.Host.AutoTuneInput());
                 Assert.Equal("This time frame should take 30 minute(s) to complete.", times.SelectedItem);
+            }
+        }
+
+        /// <summary>
+        /// The restarts box shows the server's AllowReboots and does not write back a change the
+        /// server reports (each write comes back as one, and the two flipped each other for as
+        /// long as the page was open). A click still writes it.
+        /// </summary>
+        [Fact]
+        public void RestartsBoxWritesAllowRebootsOnAClickOnly()
+        {
+            using (AutoTuneWindow window = new AutoTuneWindow())
+            {
+                IPTGCheckBox box = window.Find<IPTGCheckBox>("iptgCheckBoxAllowReboots");
+                bool set = !m_Simulator.Host.AllowReboots;
+                m_Simulator.Host.AllowReboots = set;
+                WaitFor(() => box.Checked == set);
+                Stopwatch waited = Stopwatch.StartNew();
+                while (m_Simulator.Host.AllowReboots == set && waited.ElapsedMilliseconds < 2000)
+                    Application.DoEvents();
+                Assert.Equal(set, m_Simulator.Host.AllowReboots);
+
+                box.Button.PerformClick();
+                WaitFor(() => m_Simulator.Host.AllowReboots != set);
+                Assert.NotEqual(set, m_Simulator.Host.AllowReboots);
             }
         }
 
