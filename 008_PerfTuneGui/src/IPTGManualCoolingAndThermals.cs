@@ -167,7 +167,8 @@ namespace PerfTuneGui
         }
 
         /// <summary>
-        /// The automatic sub-panels are disconnected only if their mode exists. An exception skips
+        /// The automatic sub-panels are disconnected only if their mode exists; both, when the server
+        /// can't be asked (it has gone: the GUI ends after it stops). Another exception skips
         /// the remaining disconnects and is shown in a modal popup rather than thrown.
         /// </summary>
         public override void Disconnect()
@@ -177,15 +178,21 @@ namespace PerfTuneGui
                 base.Disconnect();
                 if (m_Thermals != null)
                 {
-                    if (m_Thermals.QstAuto != null)
+                    // As in AutoTune.Disconnect, a failed call to the server is passed over; an
+                    // unconnected panel's Disconnect does nothing.
+                    try
                     {
-                        iptgManualCoolingQST.Disconnect();
-                    }
+                        if (m_Thermals.QstAuto != null)
+                        {
+                            iptgManualCoolingQST.Disconnect();
+                        }
 
-                    if (m_Thermals.HecetaAuto != null)
-                    {
-                        iptgManualCoolingHeceta.Disconnect();
+                        if (m_Thermals.HecetaAuto != null)
+                        {
+                            iptgManualCoolingHeceta.Disconnect();
+                        }
                     }
+                    catch { iptgManualCoolingQST.Disconnect(); iptgManualCoolingHeceta.Disconnect(); }
 
                     iptgManualCoolingManual.Disconnect();
                 }

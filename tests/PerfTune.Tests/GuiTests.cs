@@ -158,15 +158,19 @@ namespace PerfTune.Tests
     {
         /// <summary>
         /// Application.Exit after the disconnect notice disposes the main form and its pages; a
-        /// popup opened there holds the exit, and the GUI never ends. The server console runs in a
-        /// process of its own (on a terminal, script's, where a key stops it), as the GUI finds it.
+        /// popup opened there holds the exit, and the GUI never ends. The server console or the
+        /// simulator (whose Heceta chip adds the cooling page; a key begins its simulation, the
+        /// next stops it, the last quits) runs in a process of its own (on a terminal, script's,
+        /// where keys reach it), as the GUI finds it.
         /// </summary>
-        [Fact]
-        public void AutoTunePageIsDisposedWithoutAPopupOnceTheServerHasStopped()
+        [Theory]
+        [InlineData("config={0} console", "x")]
+        [InlineData("simulator", "xxx")]
+        public void MainFormIsDisposedWithoutAPopupOnceTheServerHasStopped(string arguments, string keys)
         {
             string config = Path.Combine(Path.GetTempPath(), "PerfTune.GuiEndTests.config.xml");
             File.Delete(config);
-            Process server = Process.Start(new ProcessStartInfo("script", "-qfc \"mono PerfTuneServerConsole.exe config=" + config + " console\" /dev/null")
+            Process server = Process.Start(new ProcessStartInfo("script", "-qfc \"mono PerfTuneServerConsole.exe " + string.Format(arguments, config) + "\" /dev/null")
             {
                 WorkingDirectory = Path.GetDirectoryName(typeof(MainForm).Assembly.Location),
                 UseShellExecute = false,
@@ -174,22 +178,26 @@ namespace PerfTune.Tests
                 RedirectStandardOutput = true
             });
             System.Threading.ManualResetEvent started = new System.Threading.ManualResetEvent(false);
-            server.OutputDataReceived += (sender, e) => { if (e.Data != null && e.Data.Contains("XTU Server started.")) started.Set(); };
+            server.OutputDataReceived += (sender, e) => { if (e.Data != null && e.Data.Contains("Server started")) started.Set(); };
             server.BeginOutputReadLine();
+            MainForm form = new MainForm();
             try
             {
                 Assert.True(started.WaitOne(60000));
-                AutoTuneWindow window = new AutoTuneWindow();
-                server.StandardInput.Write("x");
-                server.StandardInput.Flush();
-                Assert.True(server.WaitForExit(30000));
-                Stopwatch waited = Stopwatch.StartNew();
-                while (window.Client.IsConnected && waited.ElapsedMilliseconds < 10000)
-                    Application.DoEvents();
-                Assert.False(window.Client.IsConnected);
+                form.Show();
+                PerfTuneClientWinForm client = new PerfTuneClientWinForm(form);
+                Assert.True(client.Connect(true, new Client()));
                 using (PopupWatch watch = new PopupWatch())
                 {
-                    window.Page.Dispose();
+                    form.Connect(client);
+                    server.StandardInput.Write(keys);
+                    server.StandardInput.Flush();
+                    Assert.True(server.WaitForExit(30000));
+                    Stopwatch waited = Stopwatch.StartNew();
+                    while (client.IsConnected && waited.ElapsedMilliseconds < 10000)
+                        Application.DoEvents();
+                    Assert.False(client.IsConnected);
+                    form.Dispose();
                     Assert.Empty(watch.Messages);
                 }
             }
