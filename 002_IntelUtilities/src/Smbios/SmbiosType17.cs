@@ -44,11 +44,11 @@ namespace Intel.Utilities.Smbios
             MEMORY_TYPE = 18,
             TYPE_DETAIL = 19,
             SPEED = 21,
-            MANUFACTURER =  22,
-            SERIALNUMBER =  23,
-            ASSET_TAG = 24,
-            PART_NUMBER = 25,
-            ATTRIBUTES = 26,
+            MANUFACTURER =  23,
+            SERIALNUMBER =  24,
+            ASSET_TAG = 25,
+            PART_NUMBER = 26,
+            ATTRIBUTES = 27,
         }
 
         public UInt16 PhysicalMemoryArrayHandle
@@ -138,7 +138,7 @@ namespace Intel.Utilities.Smbios
 
         /// <summary>
         /// Fields are read at fixed byte offsets, so the structure data must be long enough to
-        /// cover offset 26 (Attributes); a shorter record makes the indexing or BitConverter throw.
+        /// cover offset 27 (Attributes); a shorter record makes the indexing or BitConverter throw.
         /// </summary>
         public SmbiosType17(byte type, byte length, UInt16 handle, byte[] smbiosStructureData) : base(type, length, handle, smbiosStructureData)
         {
