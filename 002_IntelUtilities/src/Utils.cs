@@ -498,9 +498,11 @@ namespace Intel.Utilities
                 reader.ReadEndElement();
 
                 // then the same for the value
+                reader.MoveToContent();
+                bool valueTypeEmpty = reader.IsEmptyElement;
                 reader.ReadStartElement("Value.Type");
                 // Test that there's actually an object inside the value type element
-                if (!reader.IsEmptyElement)
+                if (!valueTypeEmpty)
                 {
                     string valueType = (string)StringSerializer.Deserialize(reader);
                     // Value.Type is ended inside this branch because only a non-empty Value.Type
