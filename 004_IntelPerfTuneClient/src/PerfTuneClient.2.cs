@@ -56,7 +56,7 @@ namespace Intel.PerfTune.Client
             {
                 if (!Registered)
                 {
-                    SecurityIdentifier sid = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
+                    SecurityIdentifier sid = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null);
                     ListDictionary props = new ListDictionary();
                     props[PerfTuneChannelConfig.authorizedGroupName] = sid.Translate(typeof(NTAccount)).ToString();
                     props[PerfTuneChannelConfig.suppressChannelData] = PerfTuneChannelConfig.SuppressChannelDataValue;
