@@ -166,10 +166,19 @@ namespace Intel.PerfTune.Client
                             }
                             try
                             {
-                                // The service may pass StartPending before this wait observes it.
-                                // A timeout is therefore ignored, and the Running check below
-                                // decides.
-                                services[index].WaitForStatus(ServiceControllerStatus.StartPending, TimeSpan.FromSeconds(90));
+                                // The service may pass StartPending before this wait observes it,
+                                // so the wait ends once the service leaves Stopped. A timeout is
+                                // ignored, and the Running check below decides.
+                                var start_wait = Stopwatch.StartNew();
+                                services[index].Refresh();
+                                while (services[index].Status == ServiceControllerStatus.Stopped && start_wait.Elapsed < TimeSpan.FromSeconds(90))
+                                {
+                                    try
+                                    {
+                                        services[index].WaitForStatus(ServiceControllerStatus.StartPending, TimeSpan.FromSeconds(1));
+                                    }
+                                    catch { }
+                                }
                             }
                             catch
                             {
