@@ -1115,7 +1115,19 @@ namespace Intel.PerfTune.CmdHandler
                     // The working values are pushed back onto the system. The result is true when
                     // some setting can only be committed and not applied, so it needs a reboot to
                     // take effect.
-                    bool reboot_needed_to_align = RestoreExpectedValues(AutoTuningHandler.TopLevelId, m_TuningFunctions, m_State.WorkingValues, m_State, _HandleOnProgressUpdated);
+                    bool reboot_needed_to_align = false;
+                    try
+                    {
+                        reboot_needed_to_align = RestoreExpectedValues(AutoTuningHandler.TopLevelId, m_TuningFunctions, m_State.WorkingValues, m_State, _HandleOnProgressUpdated);
+                    }
+                    catch (Exception ex)
+                    {
+                        m_State.AddLogEntry(AutoTuningHandler.TopLevelId, AutoTuneLogEntryTypes.Debug, String.Format(Intel.PerfTune.CmdHandler.Properties.Resources.AutoTuning_Exception, m_State.CurrentStage + 1) + String.Format(" ({0})", ex.ToString()));
+                        m_State.CriticalErrorStopped = true;
+                        // Don't want it to change later; the script is not run.
+                        answer = false;
+                        no_more_attempts = true;
+                    }
 
                     // After restoring the working values, expected values are recaptured from the
                     // system, so the next boot is compared against what was just applied or
