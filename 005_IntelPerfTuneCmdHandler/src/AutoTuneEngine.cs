@@ -672,7 +672,7 @@ namespace Intel.PerfTune.CmdHandler
                                                     cpumul_setting,
                                                     hcf_setting,
                                                     null,
-                                                    m_Config.HcfTestTimeVeryLong,
+                                                    m_Config.HcfTuneMarginVeryLong,
                                                     test_both, hcf_time, 8));
 
 
