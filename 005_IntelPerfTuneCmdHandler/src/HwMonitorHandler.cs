@@ -232,7 +232,7 @@ namespace Intel.PerfTune.CmdHandler
             {
                 if (TheHwMonitorHandler != null)
                 {
-                    foreach (ItemId item_id in TheHwMonitorHandler.m_ItemInitList.Keys)
+                    foreach (ItemId item_id in new List<ItemId>(TheHwMonitorHandler.m_ItemInitList.Keys))
                     {
                         ItemType type = ItemIdUtil.GetItemType(item_id);
                         IParameter cur_param = null;
@@ -295,7 +295,7 @@ namespace Intel.PerfTune.CmdHandler
                             {
                                 // Existing entries are kept as they are, so concurrent callers
                                 // waiting on the same item share one entry.
-                                if (!TheUpdateWaitList.ContainsKey(item_id))
+                                if (!TheUpdateWaitList.ContainsKey(item_id) && TheHwMonitorHandler.m_LastPolled.ContainsKey(item_id))
                                 {
                                     TheUpdateWaitList.Add(item_id, false);
                                 }
@@ -425,10 +425,15 @@ namespace Intel.PerfTune.CmdHandler
             StringBuilder sb = new StringBuilder();
             // Interlocked.Increment returns the new total, so {10}/{11} reads as responses
             // completed out of initialization messages sent.
-            sb.AppendFormat("Virtual Device Initialization Response {10}/{11} (HardwareMonitor) (ItemId={0}, status={1}, Value={2}, Min={3}, LWT={4}, NormalMin={5}, NormalMax={6}, HWT={7}, Max={8}, ErrorCount={9}",
-                IdOfItem.ToString(), status, ((IMonitor)ReturnValue).Value, ((IMonitor)ReturnValue).Minimum, ((IMonitor)ReturnValue).LowWarningThreshold,
-                ((IMonitor)ReturnValue).NormalMin, ((IMonitor)ReturnValue).NormalMax, ((IMonitor)ReturnValue).HighWarningThreshold, ((IMonitor)ReturnValue).Maximum, ErrorInfo.Count,
-                Interlocked.Increment(ref m_TotalInitMsgCompleted), Interlocked.Read(ref m_TotalInitMsgSent));
+            if (ReturnValue != null)
+                sb.AppendFormat("Virtual Device Initialization Response {10}/{11} (HardwareMonitor) (ItemId={0}, status={1}, Value={2}, Min={3}, LWT={4}, NormalMin={5}, NormalMax={6}, HWT={7}, Max={8}, ErrorCount={9}",
+                    IdOfItem.ToString(), status, ((IMonitor)ReturnValue).Value, ((IMonitor)ReturnValue).Minimum, ((IMonitor)ReturnValue).LowWarningThreshold,
+                    ((IMonitor)ReturnValue).NormalMin, ((IMonitor)ReturnValue).NormalMax, ((IMonitor)ReturnValue).HighWarningThreshold, ((IMonitor)ReturnValue).Maximum, ErrorInfo.Count,
+                    Interlocked.Increment(ref m_TotalInitMsgCompleted), Interlocked.Read(ref m_TotalInitMsgSent));
+            else
+                sb.AppendFormat("Virtual Device Initialization Response {3}/{4} (HardwareMonitor) (ItemId={0}, status={1}, ErrorCount={2}",
+                    IdOfItem.ToString(), status, ErrorInfo.Count,
+                    Interlocked.Increment(ref m_TotalInitMsgCompleted), Interlocked.Read(ref m_TotalInitMsgSent));
             ExceptionHandling.Log(ErrorInfo.Count > 0 ? EventLogEntryType.Warning : EventLogEntryType.Information, sb.ToString(), ErrorInfo, (ErrorInfo.Count > 0) ? ExceptionHandling.DefaultAppName : null);
 
             if (status == ErrorTypes.Success)
@@ -572,6 +577,10 @@ namespace Intel.PerfTune.CmdHandler
                 StringBuilder sb = new StringBuilder();
                 sb.AppendFormat(Resources.HardwareMonitoring_UpdateReadFailed, item_id);
                 ExceptionHandling.Log(EventLogEntryType.Warning, sb.ToString(), ex);
+                lock (PollingLock)
+                {
+                    m_LastPolled.Remove(item_id);
+                }
             }
         }
         private void _ReadRequestResponse(IVirtualDeviceCommandMessage sender, EventId IdOfEvent, ItemId IdOfItem, ErrorTypes status, Object ReturnValue, List<Exception> ErrorInfo)
@@ -669,7 +678,16 @@ namespace Intel.PerfTune.CmdHandler
             }
             else
             {
-                // Read Requests are not supposed to fail, so if this occurs re-throw the exception
+                // Read Requests are not supposed to fail, so if this occurs re-throw the exception.
+                // The item can be polled again, and callers waiting for it stop waiting.
+                lock (PollingLock)
+                {
+                    m_LastPolled.Remove(IdOfItem);
+                    lock (TheUpdateWaitList)
+                    {
+                        TheUpdateWaitList.Remove(IdOfItem);
+                    }
+                }
                 throw new VirtualDeviceException("Read request failed", ErrorInfo[0]);
             }
 
