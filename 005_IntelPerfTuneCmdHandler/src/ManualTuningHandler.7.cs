@@ -172,10 +172,9 @@ namespace Intel.PerfTune.CmdHandler
 				else if (mem_clk_mhz > (float) m_Constraints[ConstraintTypes.CpuSpeed])
 					min_requirement = true;
 
-				if (false == m_Constraints.ContainsKey (ConstraintTypes.SystemMemorySpeed))
-					min_requirement = true;
-				else if (sys_mem_clk_mhz > (int) m_Constraints[ConstraintTypes.SystemMemorySpeed])
-					min_requirement = true;
+				if (m_Constraints.ContainsKey (ConstraintTypes.SystemMemorySpeed) &&
+					(sys_mem_clk_mhz <= (int) m_Constraints[ConstraintTypes.SystemMemorySpeed]))
+					min_requirement = false;
 
 
 				return min_requirement;
