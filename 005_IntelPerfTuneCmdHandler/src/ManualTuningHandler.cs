@@ -555,6 +555,7 @@ namespace Intel.PerfTune.CmdHandler
             // Update transaction counter
             ApplyCommitMessageContext message_context = (ApplyCommitMessageContext)acm_context;
             ApplyCommitTransaction transaction = (ApplyCommitTransaction)message_context.Context;
+            bool isComplete;
             lock (transaction)
             {
                 transaction.PendingACCountDecrement(message_context.Item);
@@ -573,9 +574,10 @@ namespace Intel.PerfTune.CmdHandler
                     transaction.SuccessValues.Add(message_context.Item, message_context.RequestedValue);
                     transaction.SuccessValuesLocalizedItems.Add(message_context.Item.GetLocalizedItemIdString(), message_context.RequestedValue);
                 }
+                isComplete = !transaction.IsPending;
             }
             // If work left, do NOT pass go.
-            if (!transaction.IsPending)
+            if (isComplete)
             {
                 _IfTransactionCompleteTasks(transaction);
                 // Let the power-event switcher know that an apply just completed
