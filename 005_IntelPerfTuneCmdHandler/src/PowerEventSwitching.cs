@@ -453,7 +453,7 @@ namespace Intel.PerfTune.CmdHandler
                 {
                     // A repeated event for the state already in effect is skipped, so the same
                     // profile is not reapplied.
-                    if (m_ProfileSwitchingEnabled && (newPowerState != m_CurrentPowerState))
+                    if (newPowerState != m_CurrentPowerState)
                     {
                         IParameterDiscrete<PowerState> powerName = m_ManualTune.PowerEventSwitching.CurrentState;
                         // Updated before aligning because _AlignToCurrentPowerState picks the
@@ -461,12 +461,15 @@ namespace Intel.PerfTune.CmdHandler
                         m_CurrentPowerState = newPowerState;
                         powerName.ProposedValue = powerName.Value = newPowerState;
 
-                        _AlignToCurrentPowerState();
+                        if (m_ProfileSwitchingEnabled)
+                        {
+                            _AlignToCurrentPowerState();
 
-                        // Finalized without reboot; this relies on m_ProfileSetValid holding
-                        // whenever switching is on, which means moving between the two profiles
-                        // needs no reboot.
-                        m_ManualTune.FinalizeManualTuneRestore(false);
+                            // Finalized without reboot; this relies on m_ProfileSetValid holding
+                            // whenever switching is on, which means moving between the two profiles
+                            // needs no reboot.
+                            m_ManualTune.FinalizeManualTuneRestore(false);
+                        }
                     }
                 }
             }
