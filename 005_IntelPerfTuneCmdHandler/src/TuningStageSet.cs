@@ -1328,7 +1328,7 @@ namespace Intel.PerfTune.CmdHandler
 
                 case StageMethodStartScenarios.AfterSystemHang:
                 {
-                    if (OriginalValue.CompareTo(m_Setting.Value) == 0)
+                    if (OriginalValue.CompareTo(m_Setting.Value) != 0)
                     {
                         current_task.Status = TaskStatus.Failed;
                         throw new AutoTuneException(String.Format("System should have booted with {0} set to {1}.",
