@@ -943,7 +943,11 @@ namespace Intel.PerfTune.CmdHandler
 
                 // When the first pass finds nothing to test, the current set stage is null here.
                 // The loop condition lets the first pass in regardless of that.
-                if (m_CurrentSetStage.IsStageDone == true)
+                if (m_CurrentSetStage == null)
+                {
+                    // Nothing to run; the stage was already marked done above.
+                }
+                else if (m_CurrentSetStage.IsStageDone == true)
                 {
                     state.AddLogEntry(m_ID, AutoTuneLogEntryTypes.Debug, string.Format(Properties.Resources.TuningStage_STEP_STAGE_DONE, this.m_InitialPredictionRemainingTasks, m_CurrentSetStage.KnownTaskDescriptions.Count));
                     
