@@ -37,10 +37,10 @@ namespace Intel.PerfTune.CmdHandler
             m_TaskIndex = info.GetInt32("m_TaskIndex");
             m_Tasks     = (List<string>) info.GetValue("m_Tasks",typeof(List<string>));
             m_Mode      = (TestingModes) info.GetValue("m_Mode", typeof(TestingModes));
-            // m_ThrottleFailure is carried across serialization, and it is only ever set to true,
-            // never cleared, so one throttle fails every later run of this object.
+            // m_ThrottleFailure is carried across serialization, and it is cleared by Reset.
             m_ThrottleFailure = info.GetBoolean("m_ThrottleFailure");
             m_ThrottleCoolDownTime = info.GetInt32("m_ThrottleCoolDownTime");
+            StressTestInit();
             //event handler for throttling not serialized. Must be restored after deserialization
         }
 
@@ -55,8 +55,7 @@ namespace Intel.PerfTune.CmdHandler
             info.AddValue("m_ThrottleCoolDownTime", m_ThrottleCoolDownTime);
 
             // Rebuilds the stress test object because it is not written to the stream; this runs
-            // on the serializing side, so the deserialized copy has no test until StressTestInit
-            // runs again.
+            // on the serializing side, and the deserializing constructor builds the copy's own.
             StressTestInit();
              
         }
@@ -172,6 +171,7 @@ namespace Intel.PerfTune.CmdHandler
         {
             base.Reset(state);
             m_TaskIndex = 0;
+            m_ThrottleFailure = false;
         }
 
         public override bool RebootRequested
