@@ -318,7 +318,12 @@ namespace Intel.PerfTune.CmdHandler
 
             foreach (IAutoTuneStageTest child in m_Tests)
             {
-                childTestCollection.m_Tests.Add(child.Clone(TimeSpan.FromSeconds((double)(child.EstimatedTotalTime.Value.TotalSeconds * new_timing_factor))));
+                TimeSpan? child_total_time = child.EstimatedTotalTime;
+                if (child_total_time != null) {
+                    childTestCollection.m_Tests.Add(child.Clone(TimeSpan.FromSeconds((double)(child_total_time.Value.TotalSeconds * new_timing_factor))));
+                } else {
+                    childTestCollection.m_Tests.Add((IAutoTuneStageTest)child.Clone());
+                }
             }
 
             return childTestCollection;
