@@ -543,7 +543,11 @@ namespace PerfTuneGui
                     // Kill the monitor process
                     if (null != m_MonitorProcess)
                     {
-                        m_MonitorProcess.Kill();
+                        try
+                        {
+                            m_MonitorProcess.Kill();
+                        }
+                        catch (InvalidOperationException) { }
                         m_MonitorProcess = null;
                     }
 
@@ -609,7 +613,11 @@ namespace PerfTuneGui
                 // Kill the monitor process
                 if (null != m_MonitorProcess)
                 {
-                    m_MonitorProcess.Kill();
+                    try
+                    {
+                        m_MonitorProcess.Kill();
+                    }
+                    catch (InvalidOperationException) { }
                     m_MonitorProcess = null;
                 }
             }
