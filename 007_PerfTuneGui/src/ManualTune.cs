@@ -614,8 +614,8 @@ namespace PerfTuneGui
         }
 
         /// <summary>
-        /// The dirty flags are compared for exact equality, so the unsaved-changes prompt appears
-        /// only when RestartPC is the only flag set. Answering No cancels the restart.
+        /// The unsaved-changes prompt appears when proposed values have not been applied yet.
+        /// Answering No cancels the restart.
         /// </summary>
         private void iptgButtonRestartPC_Click(object sender, EventArgs e)
         {
@@ -623,7 +623,7 @@ namespace PerfTuneGui
                 ManualTuningStartReasons.Ignored);
             try
             {
-                if (DirtyFlags.RestartPC == this.m_ManualTune.DirtyFlags)
+                if (0 != (byte)(DirtyFlags.ProposedValues & this.m_ManualTune.DirtyFlags))
                 {
                     IPTGPopupManualTuneUnsavedChanges unsaved = new IPTGPopupManualTuneUnsavedChanges();
                     if (DialogResult.No == unsaved.ShowDialog())
@@ -936,20 +936,21 @@ namespace PerfTuneGui
 				foreach (string path in ProfileFiles)
 				{
 				    string path_without_ext = path.Replace(PerfTuneGui.Properties.Resources.ProfileExtension, "");
-				    ProfilesAvailable.Add(path_without_ext.Substring(
-				        path_without_ext.LastIndexOf(PerfTuneGui.Properties.Resources.PathDelimiter) + 1), path);
+				    // Keyed by file: the same name may stand in the folder and in a subfolder.
+				    ProfilesAvailable.Add(path, path_without_ext.Substring(
+				        path_without_ext.LastIndexOf(PerfTuneGui.Properties.Resources.PathDelimiter) + 1));
 				}
 
                 foreach (string path in ProfilesAvailable.Keys)
                 {
-                    if (!profile_names_to_keep.Contains(path))
+                    if (!profile_names_to_keep.Contains(ProfilesAvailable[path]))
                     {
                         try
                         {
                             // Profiles stored under an ac, battery, dock or undock subfolder also
                             // have a file named after that folder in the application directory.
                             // That file is deleted along with the profile.
-                            DirectoryInfo dir = Directory.GetParent(ProfilesAvailable[path]);
+                            DirectoryInfo dir = Directory.GetParent(path);
                             if (dir.Name == "ac")
                             {
                                 File.Delete(directory + "ac" + PerfTuneGui.Properties.Resources.ProfileExtension);
@@ -966,7 +967,7 @@ namespace PerfTuneGui
                             {
                                 File.Delete(directory + "undock" + PerfTuneGui.Properties.Resources.ProfileExtension);
                             }
-                            File.Delete(ProfilesAvailable[path]);
+                            File.Delete(path);
                         }
                         catch
                         { }
@@ -1040,6 +1041,7 @@ namespace PerfTuneGui
                 return;
             }
 
+            string previous_profile = m_CurrentProfile;
             m_CurrentProfile = this.iptgComboBoxProfile.ComboBox.SelectedItem.ToString();
 
             IPTGPopupProfileLoad load = new IPTGPopupProfileLoad();
@@ -1050,7 +1052,7 @@ namespace PerfTuneGui
                 if (DialogResult.Yes != load.ShowDialog())
                 {
                     this.iptgComboBoxProfile.SelectedIndexChanged -= this.iptgComboBoxProfile_SelectedIndexChanged;
-                    this.iptgComboBoxProfile.ComboBox.SelectedItem = this.m_CurrentProfile;
+                    this.ProfileName = previous_profile;
                     this.iptgComboBoxProfile.SelectedIndexChanged += this.iptgComboBoxProfile_SelectedIndexChanged;
                     return;
                 }
@@ -1127,12 +1129,15 @@ namespace PerfTuneGui
             this.BeginInvoke((_DelegateLoadProfile) _LoadProfileOnDeserialized, new object[] {load_profile_info});
         }
         /// <summary>
-        /// On the UI thread: reports the load error, or restores the saved enabled states and then
+        /// On the UI thread: restores the saved enabled states, then reports the load error or
         /// queues the copy into the service.
         /// </summary>
         private void _LoadProfileOnDeserialized(object loadprofileinfo)
         {
             _LoadProfileInfo load_profile_info = (_LoadProfileInfo)loadprofileinfo;
+
+            foreach (Control control in load_profile_info.Controls.Keys)
+                control.Enabled = load_profile_info.Controls[control];
 
             if (null != load_profile_info.Error)
             {
@@ -1141,9 +1146,6 @@ namespace PerfTuneGui
                 exc.ShowDialog();
                 return;
             }
-
-            foreach (Control control in load_profile_info.Controls.Keys)
-                control.Enabled = load_profile_info.Controls[control];
 
             this.BeginInvoke((_DelegateLoadProfile)_LoadProfileOnControlsRestored, new object[] { loadprofileinfo });
         }
