@@ -113,11 +113,17 @@ namespace PerfTuneGui
             {
                 ExceptionHandling.DefaultAppName = Resources.XtuGuiAppName;
                 // Creating an event source needs administrator rights, and that check only happens
-                // further down. So this call can throw for a non-admin user before any message is
-                // shown.
-                if (!EventLog.SourceExists(ExceptionHandling.DefaultAppName))
+                // further down. A non-admin user gets a security exception here, which is skipped
+                // so the admin-rights message can be shown.
+                try
                 {
-                    EventLog.CreateEventSource(ExceptionHandling.DefaultAppName, "Application");
+                    if (!EventLog.SourceExists(ExceptionHandling.DefaultAppName))
+                    {
+                        EventLog.CreateEventSource(ExceptionHandling.DefaultAppName, "Application");
+                    }
+                }
+                catch (System.Security.SecurityException)
+                {
                 }
                 StringBuilder log = new StringBuilder();
                 log.AppendFormat("Starting XTU GUI: ");
