@@ -77,7 +77,7 @@ namespace PerfTuneGui
                     this.labelVersion.Location = new System.Drawing.Point(this.labelVersionTitle.Location.X + this.labelVersionTitle.Width, this.labelVersionTitle.Location.Y);
 
                     // Position the progress and status labels
-                    this.labelProgressPercent.Location = new System.Drawing.Point(this.labelVersionTitle.Location.X, this.labelCopyright.Location.Y + (this.labelCopyright.Location.Y - this.labelVersionTitle.Location.Y));
+                    this.labelProgressPercent.Location = new System.Drawing.Point(this.labelVersionTitle.Location.X, this.labelVersionTitle.Location.Y + (this.labelCopyright.Location.Y - this.labelVersionTitle.Location.Y) / 2);
                     // Put the status in the version value's column, on the percent row.
                     this.labelStatus.Location = new System.Drawing.Point(this.labelVersion.Location.X, this.labelProgressPercent.Location.Y);
 
