@@ -54,9 +54,10 @@ namespace PerfTuneGui
              
                 string keyName = MsRunKey;
 
+                path = "\"" + path + "\"";
                 foreach (String arg in args)
                 {
-                    // The Run value is one command line, e.g. "C:\App\PerfTune.exe a b".
+                    // The Run value is one command line, e.g. "\"C:\App\PerfTune.exe\" a b".
                     path = path + " " + arg;
                 }
                 try
