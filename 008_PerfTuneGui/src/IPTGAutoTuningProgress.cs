@@ -743,10 +743,9 @@ namespace PerfTuneGui
 
         private void iptgButtonStop_Click(Object sender, EventArgs e)
         {
-            // The button stops the run only while remaining time is positive and no stop is
-            // pending. Once the countdown reaches zero, a click only hides the view and clears the
-            // saved progress, even if the run is still going.
-            if ((0 < m_ScriptTimeRemaining.Ticks) && (Properties.Resources.Button_Stopping != iptgButtonStop.LabelText))
+            // The button stops the run while it has not finished and no stop is pending. Once the
+            // run has finished, a click only hides the view and clears the saved progress.
+            if ((Properties.Resources.Button_OK != iptgButtonStop.LabelText) && (Properties.Resources.Button_Stopping != iptgButtonStop.LabelText))
             {
                 IPTGPopupAutoTuneStopVerification verifyPopup = new IPTGPopupAutoTuneStopVerification();
                 if (DialogResult.Yes == verifyPopup.ShowDialog())
