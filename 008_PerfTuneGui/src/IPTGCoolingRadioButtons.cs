@@ -50,6 +50,7 @@ namespace PerfTuneGui
             {
                 this.m_CoolingTypes = input;
             }
+            input = this.m_CoolingTypes;
             if (this.m_CoolingTypesChanged != null)
             {
                 input.OnSupportedValuesChanged -= this.m_CoolingTypesChanged;
