@@ -112,6 +112,7 @@ namespace PerfTuneGui
                 base.Disconnect();
                 iptgComboBoxPci.Disconnect();
                 iptgComboBoxPcie.Disconnect();
+                iptgComboBoxQPIMultiplier.Disconnect();
             }
             catch (Exception e)
             {
