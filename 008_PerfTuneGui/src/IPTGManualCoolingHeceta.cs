@@ -415,13 +415,14 @@ namespace PerfTuneGui
                 TempUsagesSensors tus = (TempUsagesSensors)iptgComboBoxZones.ComboBox.SelectedItem;
                 listBoxUsages.Items.Clear();
                 // Every controller is scanned, not just the first match. When several controllers
-                // share the zone, their usages all accumulate in the list, and the controls stay
-                // bound to the last matching controller.
+                // share the zone, the usages list and the controls both show the last matching
+                // controller.
                 foreach (IManualTuneThermalsInputHecetaFanController fc in m_Heceta.FanControllers)
                 {
                     if (fc.Zones.Keys.Contains(tus))
                     {
                         // Fill the "Usages" list box.
+                        listBoxUsages.Items.Clear();
                         foreach (FanUsages fu in fc.FanUsages)
                             listBoxUsages.Items.Add(fu);
                         
