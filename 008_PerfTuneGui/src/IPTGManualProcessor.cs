@@ -157,6 +157,7 @@ namespace PerfTuneGui {
             iptgComboBoxCpuMultiplier.ResetControl(operation);
             iptgComboBoxHostClockFrequency.ResetControl(operation);
             iptgComboBoxPllSwitch.ResetControl(operation);
+            iptgComboBoxEistEnable.ResetControl(operation);
         }
 
         public override void Disconnect() {
@@ -166,6 +167,9 @@ namespace PerfTuneGui {
 
                 iptgComboBoxCpuMultiplier.Disconnect();
                 iptgComboBoxHostClockFrequency.Disconnect();
+                iptgComboBoxTurboModeEnable.Disconnect();
+                iptgComboBoxPllSwitch.Disconnect();
+                iptgComboBoxEistEnable.Disconnect();
             } catch (Exception ex) {
                 // Errors are shown to the user, not rethrown, so callers continue after a failed
                 // disconnect.
