@@ -181,6 +181,7 @@ namespace PerfTuneGui
             this.iptgComboBoxIohVoltage.ResetControl(operation);
             this.iptgComboBoxUncoreVoltage.ResetControl(operation);
             this.iptgComboBoxQpiVoltage.ResetControl(operation);
+            this.iptgComboBoxPchVoltage.ResetControl(operation);
         }
 
         public override void Disconnect()
@@ -198,6 +199,7 @@ namespace PerfTuneGui
                 this.iptgComboBoxIohVoltage.Disconnect();
                 this.iptgComboBoxUncoreVoltage.Disconnect();
                 this.iptgComboBoxQpiVoltage.Disconnect();
+                this.iptgComboBoxPchVoltage.Disconnect();
             }
             catch (Exception exception)
             {
