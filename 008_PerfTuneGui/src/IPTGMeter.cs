@@ -40,7 +40,7 @@ namespace PerfTuneGui {
                 // Converts a percentage to the alpha byte used by the mask brush in Paint. Values
                 // outside 0-100 give an alpha outside 0-255, and Color.FromArgb rejects those when
                 // the control paints.
-                m_GradientMaskPercentage = value*256/100;
+                m_GradientMaskPercentage = (value == 100) ? 255 : value*256/100;
             }
         }
         public Image MagnifierImage
