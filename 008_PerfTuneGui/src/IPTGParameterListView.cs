@@ -193,6 +193,7 @@ namespace PerfTuneGui
                                                     , _Parameter_OnProposedValueChanged
                                               	  );
                 lvp.Parameter.OnProposedValueChanged += lvp._CsProposedValueChanged.OnEventFired;
+                this.Items.Add(lvp);
 	    }
 	    finally
 	    {
@@ -211,10 +212,16 @@ namespace PerfTuneGui
 	    try
 	    {
                 ListViewParameter lvp = (ListViewParameter)(this.Items[index]);
-                lvp.Parameter.OnValueChanged -= lvp._CsValueChanged.OnEventFired;
-                lvp._CsValueChanged.Dispose();
-                lvp.Parameter.OnProposedValueChanged -= lvp._CsProposedValueChanged.OnEventFired;
-                lvp._CsProposedValueChanged.Dispose();
+                if (null != lvp._CsValueChanged)
+                {
+                    lvp.Parameter.OnValueChanged -= lvp._CsValueChanged.OnEventFired;
+                    lvp._CsValueChanged.Dispose();
+                }
+                if (null != lvp._CsProposedValueChanged)
+                {
+                    lvp.Parameter.OnProposedValueChanged -= lvp._CsProposedValueChanged.OnEventFired;
+                    lvp._CsProposedValueChanged.Dispose();
+                }
                 this.Items.RemoveAt(index);
 	    }
 	    finally
@@ -232,6 +239,8 @@ namespace PerfTuneGui
 	    try
 	    {
 		this.BeginUpdate();
+		try
+		{
 		int? pos = null;
 		foreach (ListViewParameter item in this.Items)
 		{
@@ -242,16 +251,27 @@ namespace PerfTuneGui
 		        break;
 		    }
 		}
-		if (!pos.HasValue)
+		if (m_RegInfo.ContainsKey(parameter))
 		{
-		    pos = 0;
+		    ListViewParameter rebuilt = this._BuildListViewParameter(parameter);
+		    if (!pos.HasValue)
+		    {
+		        pos = 0;
+		    }
+		    else
+		    {
+		        ListViewParameter old = (ListViewParameter)(this.Items[pos.Value]);
+		        rebuilt._CsValueChanged = old._CsValueChanged;
+		        rebuilt._CsProposedValueChanged = old._CsProposedValueChanged;
+		        this.Items.RemoveAt(pos.Value);
+		    }
+		    this.Items.Insert(pos.Value, rebuilt);
 		}
-		else
+		}
+		finally
 		{
-		    this.RemoveAt(pos.Value);
+		    this.EndUpdate();
 		}
-		this.Items.Insert(pos.Value, this._BuildListViewParameter(parameter));
-		this.EndUpdate();
             }
 	    finally
 	    {
@@ -274,6 +294,13 @@ namespace PerfTuneGui
 	
 	protected override void Dispose(bool disposing)
 	{
+	    if (disposing)
+	    {
+	        while (this.Items.Count > 0)
+	        {
+	            this.RemoveAt(0);
+	        }
+	    }
 	    if (disposing && (components != null))
 		{
 	        components.Dispose();
