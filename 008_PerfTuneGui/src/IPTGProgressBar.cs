@@ -34,9 +34,10 @@ namespace PerfTuneGui
             set { this.toolTips.SetToolTip(this, value); }
         }
 
+        private ProgressBar m_ProgressBar;
         public ProgressBar ProgressBar
         {
-            get { return this.ProgressBar; }
+            get { return this.m_ProgressBar; }
         }
 
         private int m_Minimum = Int32.MinValue;
