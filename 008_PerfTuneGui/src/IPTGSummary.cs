@@ -309,9 +309,9 @@ namespace PerfTuneGui
       IParameterReader<int> param_int = param as IParameterReader<int>;
       IParameterReader<float> param_float = param as IParameterReader<float>;
       if (param_int != null)
-        success = mt_line.IPTGLabels[mt_line_col_index - 1].Connect<int, IParameterReader<int>>(m_Client, (IPTGLabelDisplaySelection)column_type, PerfTuneGui.Properties.Resources.MemoryTimingFormatInt, param_int);
+        success = mt_line.IPTGLabels[mt_line_col_index - 1].Connect<int, IParameterReader<int>>(m_Client, _ConvertColumnTypeToDisplaySelection(column_type), PerfTuneGui.Properties.Resources.MemoryTimingFormatInt, param_int);
       else if (param_float != null)
-        success = mt_line.IPTGLabels[mt_line_col_index - 1].Connect<float, IParameterReader<float>>(m_Client, (IPTGLabelDisplaySelection)column_type, PerfTuneGui.Properties.Resources.MemoryTimingFormatFloat, param_float);
+        success = mt_line.IPTGLabels[mt_line_col_index - 1].Connect<float, IParameterReader<float>>(m_Client, _ConvertColumnTypeToDisplaySelection(column_type), PerfTuneGui.Properties.Resources.MemoryTimingFormatFloat, param_float);
 
       return success;
     }
