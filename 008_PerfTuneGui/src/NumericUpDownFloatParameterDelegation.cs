@@ -59,9 +59,9 @@ namespace PerfTuneGui
       IPTGPopupMessageBox f;
       try {
         DebugTrace("{0} {1} NumericUpDownFloatParameterDelegation Service Value Changed {2}.",DateTime.Now.ToLongTimeString(),Control.Name,new_value.ToString());
-        // The comparison truncates the float, so 2.7 against a control showing 2 counts as
-        // unchanged and the control is left alone.
-        if (Control.NumericUpDown.Value!=(int)new_value) {
+        // The comparison uses the same decimal the control would be given, so any change,
+        // including one in the fractional part only, is applied to the control.
+        if (Control.NumericUpDown.Value!=(decimal)new_value) {
           if (null!=m_ControlEventHandler) {
             // Detached so the programmatic assignment does not raise ValueChanged and write the
             // value back to the parameter.
