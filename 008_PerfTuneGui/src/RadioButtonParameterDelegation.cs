@@ -86,8 +86,9 @@ namespace PerfTuneGui
       IPTGPopupMessageBox f;
       try {
         if (null!=m_ControlEventHandler) {
-          // Unhooks from Control.Button.Click, whereas value updates unhook from Control.Click.
+          // Unhooks from Control.Button.Click and from Control.Click, where value updates re-hook it.
           Control.Button.Click -= m_ControlEventHandler;
+          Control.Click -= m_ControlEventHandler;
           m_ControlEventHandler = null;
         }
         base.Disconnect();
