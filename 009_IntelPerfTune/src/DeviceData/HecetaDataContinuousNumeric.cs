@@ -67,9 +67,8 @@ namespace Intel.PerfTune.DeviceData
 			if ((IdOfItem >= ItemId.FanDuty_Fan1)
                 && (IdOfItem <= ItemId.FanDuty_Fan8))
             {
-                // This subtracts 1 on top of the offset from Fan1. With a 1-based enum,
-                // FanDuty_Fan1 gives 255 as a byte and fails the count check below.
-                fanIndex = (byte)(IdOfItem - ItemId.FanDuty_Fan1 - 1); //ItemIDs are 1-based
+                // The fan index is the offset from Fan1, so FanDuty_Fan1 gives 0.
+                fanIndex = (byte)(IdOfItem - ItemId.FanDuty_Fan1); //0-based offset from Fan1
                 //checked for fan controller fan
                 if (fanIndex >= (byte)Thermals.HecetaCommon.FanControllerFanCount)
                 {
@@ -82,7 +81,7 @@ namespace Intel.PerfTune.DeviceData
             else if ((IdOfItem >= ItemId.FanMaximumDuty_Fan1)
               && (IdOfItem <= ItemId.FanMaximumDuty_Fan8))
             {
-                fanIndex = (byte)(IdOfItem - ItemId.FanMaximumDuty_Fan1 - 1); //ItemIDs are 1-based
+                fanIndex = (byte)(IdOfItem - ItemId.FanMaximumDuty_Fan1); //0-based offset from Fan1
                 //checked for fan controller fan
                 if (fanIndex >= (byte)Thermals.HecetaCommon.FanControllerFanCount)
                 {
@@ -93,7 +92,7 @@ namespace Intel.PerfTune.DeviceData
             else if ((IdOfItem >= ItemId.FanMinimumDuty_Fan1)
               && (IdOfItem <= ItemId.FanMinimumDuty_Fan8))
             {
-                fanIndex = (byte)(IdOfItem - ItemId.FanMinimumDuty_Fan1 - 1); //ItemIDs are 1-based
+                fanIndex = (byte)(IdOfItem - ItemId.FanMinimumDuty_Fan1); //0-based offset from Fan1
                 //checked for fan controller fan
                 if (fanIndex >= (byte)Thermals.HecetaCommon.FanControllerFanCount)
                 {
