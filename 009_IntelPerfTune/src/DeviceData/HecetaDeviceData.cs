@@ -676,7 +676,7 @@ namespace Intel.PerfTune.DeviceData
         }
 
 
-        public List<IHardwareCommandMessage> GetApplyMessage(float appliedSetting, HardwareCommandResponse hwResponse, object exceptionContext)
+        public override List<IHardwareCommandMessage> GetApplyMessage(float appliedSetting, HardwareCommandResponse hwResponse, object exceptionContext)
         {
             byte settingRegister;
             byte writtenValue;
