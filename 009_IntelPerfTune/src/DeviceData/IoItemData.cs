@@ -208,25 +208,7 @@ namespace Intel.PerfTune.DeviceData
         public override List<IHardwareCommandMessage> GetReadMessage(HardwareCommandResponse hwResponse, object exceptionContext)
         {
             List<IHardwareCommandMessage> commandMessages = new List<IHardwareCommandMessage>();
-            List<uint> locations = new List<uint>();
-            // Locations are collected from every setting in the table, not only the current one.
-            // This lets one read cover the data that any setting might be matched against.
-            foreach (GenericValueDataPair val in m_Settings)
-            {
-                foreach (uint location in val.GenericSettingHardwareData.Locations)
-                {
-                    // Duplicates are skipped so that each register is read once, even when several
-                    // settings share it.
-                    if (!locations.Contains(location))
-                    {
-                        locations.Add(location);
-                    }
-                }
-            }
-            // Reads are issued in ascending location order with each location read once.
-            // GetValueFromData relies on the returned array following this same order. For
-            // example, settings with locations {4, 0} and {0, 8} give reads at 0, 4 and 8.
-            locations.Sort();
+            List<uint> locations = _GetReadLocations();
             uint dataSize;
             // The width rule here is the same as in GetApplyMessage. Reads and writes must use the
             // same access size for a given S.
@@ -300,6 +282,33 @@ namespace Intel.PerfTune.DeviceData
         }
 
         /// <summary>
+        /// The locations GetReadMessage reads, in the order of the values it reads.
+        /// </summary>
+        private List<uint> _GetReadLocations()
+        {
+            List<uint> locations = new List<uint>();
+            // Locations are collected from every setting in the table, not only the current one.
+            // This lets one read cover the data that any setting might be matched against.
+            foreach (GenericValueDataPair val in m_Settings)
+            {
+                foreach (uint location in val.GenericSettingHardwareData.Locations)
+                {
+                    // Duplicates are skipped so that each register is read once, even when several
+                    // settings share it.
+                    if (!locations.Contains(location))
+                    {
+                        locations.Add(location);
+                    }
+                }
+            }
+            // Reads are issued in ascending location order with each location read once.
+            // GetValueFromData relies on the returned array following this same order. For
+            // example, settings with locations {4, 0} and {0, 8} give reads at 0, 4 and 8.
+            locations.Sort();
+            return locations;
+        }
+
+        /// <summary>
         /// Implementation of interface function
         /// </summary>
         IComparable IItemData.GetValueFromData(object HardwareData)
@@ -340,16 +349,15 @@ namespace Intel.PerfTune.DeviceData
                 case SettingModes.Auto: // In the auto case, we search for the appropriate
                     // value by iterating through the auto mode hw definition
                     // list, then through the settings table.
+                    List<uint> readLocations = _GetReadLocations();
                     if (m_AutoModeSetting != null)
                     {
                         foundMatch = true;
                         foreach (IoDataEntry<S> entry in m_AutoModeSetting.GenericSettingHardwareData.hwValueEntries)
                         {
-                            // Auto-mode entries index the read data by their own location field,
-                            // so an auto entry can match any word in the read-back array. If
-                            // location is past the end of the array this throws
-                            // IndexOutOfRangeException.
-                            bool match = entry.CheckMatch(dataArray[entry.location]);
+                            // Auto-mode entries, like table settings below, look up their location
+                            // in the sorted, de-duplicated locations that GetReadMessage produced.
+                            bool match = entry.CheckMatch(dataArray[readLocations.IndexOf(entry.location)]);
                             if (!match)
                             {
                                 // No break is taken here, so every entry is still evaluated. The
@@ -363,20 +371,17 @@ namespace Intel.PerfTune.DeviceData
                     }
                     for (int i = 0; i < m_Settings.Count; i++)
                     {
-                        int j = 0;
                         foundMatch = true;
                         foreach (IoDataEntry<S> entry in m_Settings[i].GenericSettingHardwareData.hwValueEntries)
                         {
-                            // Table settings compare their entries by position instead, so entry j
-                            // is checked against the j-th value read. This lines up only when each
-                            // setting lists its entries in the same order as the sorted,
-                            // de-duplicated locations that GetReadMessage produced.
-                            bool match = entry.CheckMatch(dataArray[j]);
+                            // Table settings look up each entry's location in the sorted,
+                            // de-duplicated locations that GetReadMessage produced, and check the
+                            // value read at that position.
+                            bool match = entry.CheckMatch(dataArray[readLocations.IndexOf(entry.location)]);
                             if (!match)
                             {
                                 foundMatch = false;
                             }
-                            j++;
                         }
                         if (foundMatch) return m_Settings[i].Value;
                     }
