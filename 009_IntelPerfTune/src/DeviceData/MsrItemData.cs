@@ -58,6 +58,22 @@ namespace Intel.PerfTune.DeviceData
       {
          List<Intel.PerfTune.HardwareAbstraction.IHardwareCommandMessage> li = new List<Intel.PerfTune.HardwareAbstraction.IHardwareCommandMessage>();
 
+         List<uint> addressEnumMasterList = _GetReadAddresses();
+
+         // Creates one read command per distinct address, in ascending address order. The read
+         // data handed to GetValueFromData is expected in this same order.
+         for (int z = 0; z < addressEnumMasterList.Count; z++)
+         {
+            li.Add(new Intel.PerfTune.HardwareAbstraction.MsrReadCommandMessage(addressEnumMasterList[z], hwResponse, exceptionContext));
+         }
+         return li;
+      }
+
+      /// <summary>
+      /// The addresses GetReadMessage reads, in the order of the values it reads.
+      /// </summary>
+      private List<uint> _GetReadAddresses()
+      {
          List<uint> addressEnumMasterList = new List<uint>();
          // Collects each register address used by any setting only once, so a register shared by
          // several values is read a single time.
@@ -73,14 +89,7 @@ namespace Intel.PerfTune.DeviceData
          }
          //Sort the master list, to make sure that the reads do not go out of order as the list may not be built in an increasing order 
          addressEnumMasterList.Sort();
-
-         // Creates one read command per distinct address, in ascending address order. The read
-         // data handed to GetValueFromData is expected in this same order.
-         for (int z = 0; z < addressEnumMasterList.Count; z++)
-         {
-            li.Add(new Intel.PerfTune.HardwareAbstraction.MsrReadCommandMessage(addressEnumMasterList[z], hwResponse, exceptionContext));
-         }
-         return li;
+         return addressEnumMasterList;
       }
 
       public override List<Intel.PerfTune.HardwareAbstraction.IHardwareCommandMessage> GetCommitMessage(T commitSetting, Intel.PerfTune.HardwareAbstraction.HardwareCommandResponse hwResponse, object exceptionContext)
@@ -118,15 +127,14 @@ namespace Intel.PerfTune.DeviceData
          {
             case SettingModes.Enumerated:
                {
+                  // Each entry is matched against the value read at its address.
+                  List<uint> readAddresses = _GetReadAddresses();
                   if (m_AutoModeSetting != null)
                   {
                      allDevicesMatch = true;
                      foreach (MsrDataEntry kbcRoEntry in m_AutoModeSetting.GenericSettingHardwareData.hwValueEntries)
                      {
-                        // Here addressEnum is used as the index into the read data, not the
-                        // entry's position. It must stay below the number of values read, or the
-                        // lookup throws IndexOutOfRangeException.
-                        bool matchingKbcResult = kbcRoEntry.CheckMatch(localData[kbcRoEntry.addressEnum]);
+                        bool matchingKbcResult = kbcRoEntry.CheckMatch(localData[readAddresses.IndexOf(kbcRoEntry.addressEnum)]);
                         if (!matchingKbcResult)
                         {
                            allDevicesMatch = false;
@@ -145,18 +153,14 @@ namespace Intel.PerfTune.DeviceData
                   // overlap, earlier values take priority.
                   for (int j = 0; j < m_Settings.Count; j++)
                   {
-                     int k = 0;
                      allDevicesMatch = true;
                      foreach (MsrDataEntry kbcRoEntry in m_Settings[j].GenericSettingHardwareData.hwValueEntries)
                      {
-                        // Entries are matched by position, so the k-th entry is compared with the
-                        // k-th value read.
-                        bool matchingKbcResult = kbcRoEntry.CheckMatch(localData[k]);
+                        bool matchingKbcResult = kbcRoEntry.CheckMatch(localData[readAddresses.IndexOf(kbcRoEntry.addressEnum)]);
                         if (!matchingKbcResult)
                         {
                            allDevicesMatch = false;
                         }
-                        k++;
                      }
 
                      if (allDevicesMatch)
