@@ -79,7 +79,11 @@ namespace Intel.PerfTune.DeviceData
         /// <returns>Value if true if the two are equal.</returns>
         public static bool operator ==(SmbusSetting<T> a, SmbusSetting<T> b)
         {
-            // a is dereferenced, so a null left operand throws instead of comparing.
+            // A null left operand is equal only to another null.
+            if ((object)a == null)
+            {
+                return (object)b == null;
+            }
             return a.Equals(b);
         }
 
