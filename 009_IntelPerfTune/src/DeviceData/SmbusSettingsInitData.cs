@@ -110,13 +110,12 @@ namespace Intel.PerfTune.DeviceData
         }
 
         /// <summary>
-        /// The list's default hash is by reference, so two instances that Equals calls equal can
-        /// still hash differently. m_SmbusCommand is hashed but Equals does not compare it.
+        /// The hash uses the setting count and m_SmbusCommand, both of which Equals compares.
         /// </summary>
         public override int GetHashCode()
         {
             int result;
-            result = settings.GetHashCode();
+            result = settings.Count;
             result ^= m_SmbusCommand.GetHashCode();
             return result;
         }
@@ -129,6 +128,10 @@ namespace Intel.PerfTune.DeviceData
         {
             SmbusBlockSettingsInitData temp = obj as SmbusBlockSettingsInitData;
             if ((object)temp == null)
+            {
+                return false;
+            }
+            if (this.m_SmbusCommand != temp.m_SmbusCommand)
             {
                 return false;
             }
@@ -157,7 +160,7 @@ namespace Intel.PerfTune.DeviceData
         /// <returns>Value if true if the two are equal.</returns>
         public static bool operator ==(SmbusBlockSettingsInitData a, SmbusBlockSettingsInitData b)
         {
-            return a.Equals(b);
+            return object.Equals(a, b);
         }
 
         /// <summary>
@@ -168,7 +171,7 @@ namespace Intel.PerfTune.DeviceData
         /// <returns>Value if true if the two are not equal</returns>
         public static bool operator !=(SmbusBlockSettingsInitData a, SmbusBlockSettingsInitData b)
         {
-            return !(a.Equals(b));
+            return !object.Equals(a, b);
         }
     }
 
@@ -251,7 +254,7 @@ namespace Intel.PerfTune.DeviceData
         /// <returns>Value if true if the two are equal.</returns>
         public static bool operator ==(SmbusSettingsInitData<T> a, SmbusSettingsInitData<T> b)
         {
-            return a.Equals(b);
+            return object.Equals(a, b);
         }
 
         /// <summary>
@@ -262,7 +265,7 @@ namespace Intel.PerfTune.DeviceData
         /// <returns>Value if true if the two are not equal</returns>
         public static bool operator !=(SmbusSettingsInitData<T> a, SmbusSettingsInitData<T> b)
         {
-            return !(a.Equals(b));
+            return !object.Equals(a, b);
         }
 
 
