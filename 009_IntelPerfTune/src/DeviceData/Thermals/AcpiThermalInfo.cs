@@ -705,9 +705,9 @@ namespace Intel.PerfTune.DeviceData.Thermals
                 nmin = rangeData.NominalMin;
                 nmax = rangeData.NominalMax;
                 whigh = rangeData.HighWarningThreshold;
+                wlow = rangeData.RangeMin;
             }
-
-            if (target > 0)
+            else if (target > 0)
             {
                 if ((id == ItemId.VOLTAGE_MB_CPU_EDRAM_1_05V) ||
                     (id == ItemId.VOLTAGE_MB_CHIPSET_1_05V) ||
