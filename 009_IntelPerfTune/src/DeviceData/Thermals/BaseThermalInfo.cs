@@ -60,10 +60,10 @@ namespace Intel.PerfTune.DeviceData.Thermals
                     }
                     else {
                         IDictionary<HardwareConfiguration.Limits, Nullable<Single>> limits = m_Config.FanControllerLimits[i];
-                        // A key that is present but mapped to null passes this check, and .Value
-                        // below then throws InvalidOperationException.
-                        _min = limits.ContainsKey(HardwareConfiguration.Limits.Min) ? m_Config.FanControllerLimits[i][HardwareConfiguration.Limits.Min] : m_Config.DefaultFanControllerDutyCycleMin;
-                        _max = limits.ContainsKey(HardwareConfiguration.Limits.Max) ? m_Config.FanControllerLimits[i][HardwareConfiguration.Limits.Max] : m_Config.DefaultFanControllerDutyCycleMax;
+                        // A key that is present but mapped to null falls back to the configured
+                        // default, as a missing key does.
+                        _min = limits.ContainsKey(HardwareConfiguration.Limits.Min) ? (m_Config.FanControllerLimits[i][HardwareConfiguration.Limits.Min] ?? m_Config.DefaultFanControllerDutyCycleMin) : m_Config.DefaultFanControllerDutyCycleMin;
+                        _max = limits.ContainsKey(HardwareConfiguration.Limits.Max) ? (m_Config.FanControllerLimits[i][HardwareConfiguration.Limits.Max] ?? m_Config.DefaultFanControllerDutyCycleMax) : m_Config.DefaultFanControllerDutyCycleMax;
                     }
 
                     // Both bounds start at 0 and keep the largest value seen. For example, limits
