@@ -868,14 +868,14 @@ namespace Intel.PerfTune.DeviceData.Thermals
                 {
                     // Remove any fans which are not present from the controller mappings
                     List<byte> controllersToRemove = new List<byte>();
-                    foreach (byte controller in MappingFanControllerToFans.Keys)
+                    foreach (byte controller in MappingFanControllerToFans.Keys.ToList())
                     {
                        
                         byte[] fanIndices = MappingFanControllerToFans[controller];
                         List<byte> remainingFanIndices = new List<byte>();
                         foreach (byte fan in fanIndices)
                         {
-                            if (_IsFanPresent(MappingFanUsageToFanIndex[fan]))
+                            if (!MappingFanUsageToFanIndex.ContainsKey(fan) || _IsFanPresent(MappingFanUsageToFanIndex[fan]))
                             {
                                 remainingFanIndices.Add(fan);
                             }
@@ -1037,10 +1037,10 @@ namespace Intel.PerfTune.DeviceData.Thermals
 
                         if (zoneIndex < (byte)Constants.MaxHecetaZones)
                         {
-                            // The minimum and absolute-limit registers of zones 1 to 3 are also
-                            // spaced two apart. For zone 2: 0x67 + 2 = 0x69 and 0x6A + 2 = 0x6C.
-                            regmin = (byte)(regminOffset + ((zoneIndex - 1) * 2));
-                            regAbsTempLimit = (byte)(regAbsTempLimitOffset + ((zoneIndex - 1) * 2));
+                            // The minimum and absolute-limit registers of zones 1 to 3 are
+                            // consecutive. For zone 2: 0x67 + 1 = 0x68 and 0x6A + 1 = 0x6B.
+                            regmin = (byte)(regminOffset + (zoneIndex - 1));
+                            regAbsTempLimit = (byte)(regAbsTempLimitOffset + (zoneIndex - 1));
                         }
                         else
                         {
@@ -1410,8 +1410,9 @@ namespace Intel.PerfTune.DeviceData.Thermals
 
         /// <summary>
         /// Maps voltage monitor slots 0 to 5 to an ItemId. A null result means the monitor is not
-        /// published. This happens for the uncore slot on other vendors, and for the 2.5V slot when
-        /// neither BIOS setting device exists. Slots outside 0 to 5 throw.
+        /// published. This happens for the uncore slot on other vendors, for the processor slot when
+        /// its BIOS setting device is missing, and for the 2.5V slot when neither BIOS setting
+        /// device exists. Slots outside 0 to 5 throw.
         /// </summary>
         private ItemId? _GetVoltageMonitorUsage(byte i)
         {
@@ -1419,7 +1420,12 @@ namespace Intel.PerfTune.DeviceData.Thermals
             switch ((Constants)i)
             {
             case Constants.VoltageMonitorOffset_Vccp:
-                voltageMonitorUsage = ItemId.VoltageProcessor;
+                BiosSettingDevice cpuSetting;
+                TheBiosTables.GetBiosSettingDevice((byte)PerfTuneServerUtilities.DEVICE_ID.HarleyCPU, out cpuSetting);
+                if (cpuSetting != null)
+                {
+                    voltageMonitorUsage = ItemId.VoltageProcessor;
+                }
                 break;
             case Constants.VoltageMonitorOffset_Uncore:
                 if (TheHecetaVendor == HecetaVendor.ONSEMI)
