@@ -342,7 +342,7 @@ namespace Intel.PerfTune.HardwareAbstraction
         #region Helper Routines
 
         /// <summary>
-        /// Reads the table under the lock, releases the lock, then takes it again to write. A null
+        /// Reads the table and writes it back while holding the lock throughout. A null
         /// value skips the write entirely.
         /// </summary>
         private static void StoreValue(StorageData data, IComparable value)
@@ -371,16 +371,16 @@ namespace Intel.PerfTune.HardwareAbstraction
             finally
             {
                 if (stream != null) stream.Close();
-                m_Lock.ReleaseWriterLock(); // release lock
+                if (storeData == null || value == null)
+                    m_Lock.ReleaseWriterLock(); // release lock
             }
             
             if (value != null)
             {
                 // storeData is non-null here because any failed read already threw.
-                storeData.StoreValue(data, value);
-                m_Lock.AcquireWriterLock(Int32.MaxValue); // blocks until lock is acquired
                 try
                 {
+                    storeData.StoreValue(data, value);
                     stream = new FileStream(DiskStoreFileName,
                         FileMode.Open,
                         FileAccess.Write,
