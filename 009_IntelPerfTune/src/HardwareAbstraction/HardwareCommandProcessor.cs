@@ -207,6 +207,10 @@ namespace Intel.PerfTune.HardwareAbstraction
         /// about 24.8 days, a finite but practically unbounded wait.
         /// </summary>
         private static ReaderWriterLock _ResponseQueueLock = new ReaderWriterLock();
+        /// <summary>
+        /// True while a drain is scheduled or running. Read and written only under _ResponseQueueLock.
+        /// </summary>
+        private static bool _DrainScheduled = false;
 
         public static void RespondWithContextSwitch(HardwareCommandResponse callback, IHardwareCommandMessage sender, EventId Id, ErrorTypes status, object ReturnValue, Exception ErrorInfo)
         {
@@ -223,22 +227,19 @@ namespace Intel.PerfTune.HardwareAbstraction
                 _ResponseQueueLock.AcquireWriterLock(Int32.MaxValue);
                 try
                 {
-                    bool wasEmpty = _ResponseQueue.Count == 0;
-
                     _ResponseQueue.Enqueue(new _RespondWithContextSwitch(callback, sender, Id, status, ReturnValue, ErrorInfo));
 
-                    // A drain is scheduled only when the queue goes from empty to non-empty. A
+                    // A drain is scheduled only when none is scheduled or running. A
                     // running drain loops until the queue is empty, so it picks up later items.
-                    if (wasEmpty) ThreadPool.QueueUserWorkItem(_ContextSwitchAndRespond);
+                    if (!_DrainScheduled) { ThreadPool.QueueUserWorkItem(_ContextSwitchAndRespond); _DrainScheduled = true; }
                 }
                 finally { _ResponseQueueLock.ReleaseWriterLock(); }
             }
         }
 
         /// <summary>
-        /// Callbacks run on a thread-pool thread, not inline in RespondWithContextSwitch. If a
-        /// producer finds the queue empty while a drain is inside a callback, it schedules a second
-        /// drain. Two drains can then run callbacks at the same time, in no guaranteed order.
+        /// Callbacks run on a thread-pool thread, not inline in RespondWithContextSwitch. Only one
+        /// drain is scheduled or running at a time, so callbacks run one at a time, in queue order.
         /// </summary>
         private static void _ContextSwitchAndRespond(object ignored)
         {
@@ -287,7 +288,7 @@ namespace Intel.PerfTune.HardwareAbstraction
                         finally { _ResponseQueueLock.AcquireWriterLock(Int32.MaxValue); }
                     }
                 }
-                finally { _ResponseQueueLock.ReleaseWriterLock(); }
+                finally { _DrainScheduled = false; _ResponseQueueLock.ReleaseWriterLock(); }
             }
             catch (Exception e0) { Utilities.ExceptionHandling.Log(EventLogEntryType.Error, Properties.Resources.UnhandledException, e0, Utilities.ExceptionHandling.DefaultAppName, Utilities.ExceptionHandling.DefaultFileName); }
         }
