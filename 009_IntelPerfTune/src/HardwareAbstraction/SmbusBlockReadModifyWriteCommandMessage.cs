@@ -69,8 +69,11 @@ namespace Intel.PerfTune.HardwareAbstraction
 			set
 			{
 				m_SmbusBlockReadModifyWriteArray = value;
-				// Replacing the table does not re-split it. The three split arrays keep their
-				// earlier contents.
+				// Replacing the table re-splits it into the three arrays.
+				if (m_SmbusBlockReadModifyWriteArray != null)
+				{
+					VerifyArray(ref m_SmbusBlockReadModifyWriteArray);
+				}
 				_CheckAndSetMemberInitialization();
 			}
 		}
