@@ -710,10 +710,15 @@ namespace Intel.PerfTune.Implementation
             get
             {
                 IDictionary<CoolableComponents, IParameterInputDiscrete<CoolingTypes>> retval;
-                lock (m_SupportedComponents)
+                AcquireReaderLock(Int32.MaxValue);
+                try
                 {
                     retval = Utilities.TypeHelperFunctions.CopyDictionaryByRef<Dictionary<CoolableComponents, IParameterInputDiscrete<CoolingTypes>>,
                         CoolableComponents, IParameterInputDiscrete<CoolingTypes>, IParameterDiscrete<CoolingTypes>>(m_CoolingOptions);
+                }
+                finally
+                {
+                    ReleaseReaderLock();
                 }
                 return retval;
             }
@@ -726,7 +731,8 @@ namespace Intel.PerfTune.Implementation
         /// </summary>
         void IAutoTuneInputComponentCoolingOptions.SetCoolingType(CoolableComponents component, CoolingTypes type)
         {
-            lock (m_SupportedComponents)
+            AcquireWriterLock(Int32.MaxValue);
+            try
             {
                 if (!m_SupportedComponents.Contains(component))
                     throw new ArgumentException("The specified coolable component is not a supported", "component");
@@ -741,6 +747,10 @@ namespace Intel.PerfTune.Implementation
                     m_CoolingOptions[component].Value = type;
 
             }
+            finally
+            {
+                ReleaseWriterLock();
+            }
         }
 
         ReadOnlyCollection<CoolableComponents> IAutoTuneInputComponentCoolingOptions.SupportedComponents
@@ -753,7 +763,7 @@ namespace Intel.PerfTune.Implementation
 
         public void CopyInputFrom(IAutoTuneInputComponentCoolingOptions settings, Boolean require_writable)
         {
-            IAutoTuneComponentCoolingOptions perfTuneSettings = this as IAutoTuneComponentCoolingOptions;
+            IAutoTuneComponentCoolingOptions perfTuneSettings = settings as IAutoTuneComponentCoolingOptions;
             AcquireWriterLock(Int32.MaxValue);
             if (perfTuneSettings != null)
                 perfTuneSettings.AcquireReaderLock(Int32.MaxValue);
@@ -1120,9 +1130,9 @@ namespace Intel.PerfTune.Implementation
                 cloneObj.m_AppTarget = m_AppTarget.Clone() as IParameterDiscrete<ApplicationTargets>;
                 cloneObj.m_DisabledFeatures = Utilities.TypeHelperFunctions.CopyDictionary<Dictionary<AutoTuneFeatures, Boolean>, AutoTuneFeatures, Boolean>(m_DisabledFeatures);
                 cloneObj.m_NumCaseFans = m_NumCaseFans.Clone() as IParameterContinuousNumeric<int>;
-                // This parameter is not cloned, so the clone and the original hold the same
-                // object, and a change through either is seen by both.
-                cloneObj.m_NumSelectedTasks = m_NumSelectedTasks;
+                // This parameter is cloned, so the clone and the original hold separate
+                // objects, and a change through either is not seen by the other.
+                cloneObj.m_NumSelectedTasks = m_NumSelectedTasks.Clone() as IParameter<int>;
                 cloneObj.m_OptimizeCpu = m_OptimizeCpu.Clone() as IParameter<bool>;
                 cloneObj.m_OptimizeMemory = m_OptimizeMemory.Clone() as IParameter<bool>;
                 cloneObj.m_OptimizePcie = m_OptimizePcie.Clone() as IParameter<bool>;
