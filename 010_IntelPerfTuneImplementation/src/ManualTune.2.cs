@@ -93,11 +93,11 @@ namespace Intel.PerfTune.Implementation
         }
 
         /// <summary>
-        /// This returns the negation of the stored flag, while EnableFeature stores enable as
-        /// given, so enabling a summary feature makes IsEnabled report false.
+        /// This returns the stored flag as EnableFeature stored it, so enabling a summary feature
+        /// makes IsEnabled report true.
         /// </summary>
         bool IManualTune.IsEnabled(SummaryFeatures feature)
-        { return !m_SupportedSummaryInfo[feature]; }
+        { return m_SupportedSummaryInfo[feature]; }
 
         #region RequiresReboot
 
