@@ -353,10 +353,9 @@ namespace Intel.PerfTune.Implementation
         /// </summary>
         void IManualTuneMemoryTiming.SyncSystemMemoryTimingToMemorySticks()
         {
-            // Only a reader lock is held here, even though _AssignNormativeTimingParameters
-            // assigns to the system timing, so writers are excluded but other readers may run at
-            // the same time.
-            AcquireReaderLock(int.MaxValue);
+            // The writer lock is held here because _AssignNormativeTimingParameters assigns to
+            // the system timing, so no other reader or writer runs at the same time.
+            AcquireWriterLock(int.MaxValue);
             try
             {
                 IManualTuneMemoryTiming imtmt = this;
@@ -401,7 +400,7 @@ namespace Intel.PerfTune.Implementation
                                 _AssignNormativeTimingParameters<int>(param, imtmt);
                                 break;
                             default:
-                                // The exception is thrown while the reader lock is held; the
+                                // The exception is thrown while the writer lock is held; the
                                 // finally still releases it.
                                 throw (new ArgumentException("unhandled MemoryTimingParameters value", "parameter"));
                         }
@@ -410,7 +409,7 @@ namespace Intel.PerfTune.Implementation
             }
             finally
             {
-                ReleaseReaderLock();
+                ReleaseWriterLock();
             }
         }
 
