@@ -250,6 +250,12 @@ namespace Intel.PerfTune.Implementation
                 if (m_AllOnTemp != null)
                     clone.m_AllOnTemp = (IParameterContinuousNumeric<float>)m_AllOnTemp.Clone();
 
+                clone.m_Parameters.Clear();
+                clone.m_Parameters.Add(clone.m_Usage);
+                clone.m_Parameters.Add(clone.m_TargetTemp);
+                if (clone.m_AllOnTemp != null)
+                    clone.m_Parameters.Add(clone.m_AllOnTemp);
+
                 return clone;
             }
             /// <summary>
