@@ -95,10 +95,10 @@ namespace Intel.PerfTune.Implementation
                 IParameter pp = imt.GetTimingParameter(p);
                 if (pp != null)
                 {
-                    // The flag is set to exactly the value passed in, so a caller passing true
-                    // makes every supported timing parameter writable and false makes them all
-                    // read-only.
-                    pp.IsValueWritable = is_read_only;
+                    // The flag is set to the inverse of the value passed in, so a caller passing
+                    // true makes every supported timing parameter read-only and false makes them
+                    // all writable.
+                    pp.IsValueWritable = !is_read_only;
                 }
             }
         }
