@@ -209,7 +209,7 @@ namespace Intel.PerfTune.Implementation
                 m_OffMode = ParameterFactory.CreateSimple<bool>();
                 // The initial value is set after creation because CreateSimple takes no initial
                 // value.
-                m_OffMode.Value = true;
+                m_OffMode.Value = off_mode;
                 m_Parameters.Add(m_OffMode);
 
                 m_OnDutyCycle = ParameterFactory.CreateContinuousNumeric
@@ -274,12 +274,24 @@ namespace Intel.PerfTune.Implementation
                     m_MaxDutyCycle.Value,
                     m_MaxDutyCycle.Minimum,
                     m_MaxDutyCycle.Maximum);
+                new_qfc.m_OffMode = ParameterFactory.CreateSimple<bool>();
+                new_qfc.m_OffMode.Value = m_OffMode.Value;
+                new_qfc.m_OnDutyCycle = ParameterFactory.CreateContinuousNumeric<float>(
+                    m_OnDutyCycle.Value,
+                    m_OnDutyCycle.Minimum,
+                    m_OnDutyCycle.Maximum);
+                new_qfc.m_Parameters.Add(new_qfc.m_MinDutyCycle);
+                new_qfc.m_Parameters.Add(new_qfc.m_MaxDutyCycle);
+                new_qfc.m_Parameters.Add(new_qfc.m_OffMode);
+                new_qfc.m_Parameters.Add(new_qfc.m_OnDutyCycle);
                 // Both the response units and the weight parameters are cloned, so editing the
                 // copy does not affect this controller.
                 new_qfc.m_TruWeights = TypeHelperFunctions.CopyDictionaryCloneableKeysValues
                     <Dictionary<IManualTuneThermalsQstTempResponseUnit, IParameterContinuousNumeric<byte>>,
                     IManualTuneThermalsQstTempResponseUnit,
                     IParameterContinuousNumeric<byte>>(m_TruWeights);
+                foreach (IParameterContinuousNumeric<byte> cloned_weight in new_qfc.m_TruWeights.Values)
+                    new_qfc.m_Parameters.Add(cloned_weight);
                 return new_qfc;
             }
         }
