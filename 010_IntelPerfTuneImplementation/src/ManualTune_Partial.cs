@@ -297,10 +297,13 @@ namespace Intel.PerfTune.Implementation
                     }
                 }
                 // Meters and the m_CopyByRefStuff entries are shared with the source rather than
-                // duplicated, so both instances observe the same meter objects.
+                // duplicated, so both instances observe the same meter objects. The properties are
+                // copied with their values.
                 m_TempUsageMeters = TypeHelperFunctions.CopyDictionaryByRef<Dictionary<TempUsagesSensors, IMeter<float>>, TempUsagesSensors, IMeter<float>>(source.m_TempUsageMeters);
                 m_FanSpeedMeters = TypeHelperFunctions.CopyDictionaryByRef<Dictionary<FanUsages, IMeter<int>>, FanUsages, IMeter<int>>(source.m_FanSpeedMeters);
                 m_CopyByRefStuff = TypeHelperFunctions.CopyDictionaryByRef<Dictionary<Enum, object>, Enum, object>(source.m_CopyByRefStuff);
+                foreach (Property property in source.m_properties.Properties)
+                    m_properties.AddProperty(property.Name, property.ReadOnly, property.Type, property.Value);
             }
             finally
             {
