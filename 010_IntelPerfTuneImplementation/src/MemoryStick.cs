@@ -19,7 +19,13 @@ namespace Intel.PerfTune.Implementation
 		/// <summary>
 		/// Guards lazy creation of TimingInfo, profile additions and Clone against each other.
 		/// </summary>
-		public readonly Object SyncRoot = new Object();
+		public Object SyncRoot = new Object();
+
+		[OnDeserializing]
+		private void OnDeserializing(StreamingContext context)
+		{
+			this.SyncRoot = new Object();
+		}
 
 		[DataMember(Name = "Bank")]
 		public Int32 Bank;
