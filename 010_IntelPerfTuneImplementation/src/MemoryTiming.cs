@@ -390,10 +390,8 @@ namespace Intel.PerfTune.Implementation
 
         object ICloneable.Clone()
         {
-            // The explicit ICloneable.Clone returns this same instance, not a copy. Callers that
-            // go through ICloneable get the original object, while the public Clone gives a deep
-            // copy.
-            return (IMemoryTiming)this;
+            // The explicit ICloneable.Clone returns the same deep copy as the public Clone.
+            return (IMemoryTiming)Clone();
         }
 
         #endregion
