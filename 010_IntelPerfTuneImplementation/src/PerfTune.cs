@@ -38,10 +38,12 @@ namespace Intel.PerfTune.Implementation {
                 }
                 m_Disposed = true;
             }
-            // StateAtBoot is never assigned here, so it must have been set through the setter
-            // before Dispose runs.
+            // StateAtBoot is never assigned here, so it is disposed only when it was set through
+            // the setter.
             m_ProposedManualTuningState.Dispose();
-            ((IDisposable)m_StateAtBoot).Dispose();
+            if (m_StateAtBoot != null) {
+                ((IDisposable)m_StateAtBoot).Dispose();
+            }
 
         }
         #region IPerfTune
