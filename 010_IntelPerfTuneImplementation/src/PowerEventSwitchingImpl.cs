@@ -59,6 +59,7 @@ namespace Intel.PerfTune.Implementation
       {
         // The initialized flag is copied along with the parameter values, so a clone of an
         // initialized instance also reports initialized.
+        clone.m_PowerEventSwitching = this.m_PowerEventSwitching;
         clone.m_Initialized = this.m_Initialized;
         clone.m_AlignedToCurrentState = (IParameterDiscrete<bool>)(((ICloneable)m_AlignedToCurrentState).Clone());
         clone.m_CurrentState = (IParameterDiscrete<PowerState>)(((ICloneable)m_CurrentState).Clone());
