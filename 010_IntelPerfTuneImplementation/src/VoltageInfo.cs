@@ -71,6 +71,7 @@ namespace Intel.PerfTune.Implementation
       clone.MaxVoltage = (IParameter<float>)((ICloneable)MaxVoltage).Clone();
       clone.NormalVoltage = (IParameter<float>)((ICloneable)NormalVoltage).Clone();
       clone.MaximumIncreasePercentage = MaximumIncreasePercentage;
+      clone.AllowedVoltages = AllowedVoltages;
       return clone;
     }
 
