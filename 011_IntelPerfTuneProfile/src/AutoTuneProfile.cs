@@ -182,6 +182,10 @@ namespace Intel.PerfTune.Profile {
         public void CopyInputFromEx(IAutoTuneInputAcoustics settings, ProfileSource prf_src) {
             // The ref argument lets CopyValueFrom create, replace or clear the field, depending on
             // the source and prf_src.
+            if (settings == null) {
+                AcousticLimit = null; PreviewNoise = null; NumCaseFans = null; CoolingOptions = null;
+                return;
+            }
             ProfileParameter<AcousticLimits>.CopyValueFrom(ref AcousticLimit, settings.AcousticLimit, prf_src);
 
 			ProfileParameter<bool>.CopyValueFrom(ref PreviewNoise, settings.PreviewNoise, prf_src);
@@ -203,6 +207,7 @@ namespace Intel.PerfTune.Profile {
         #endregion
 
         public void CopyInputFromEx(IAutoTuneInputCaseFanOptions settings, ProfileSource prf_src) {
+            if (settings == null) { NumCaseFans = null; return; }
             ProfileParameter<int>.CopyValueFrom(ref NumCaseFans, settings.NumCaseFans, prf_src);
         }
 
@@ -251,6 +256,7 @@ namespace Intel.PerfTune.Profile {
         public void CopyInputFromEx(IAutoTuneInputComponentCoolingOptions settings, ProfileSource prf_src) {
             // The whole cooling dictionary is replaced or cleared through the ref argument,
             // following the same prf_src rule as the scalar fields.
+            if (settings == null) { CoolingOptions = null; return; }
             ProfileParameter<CoolingTypes>.CopyValueFrom(ref CoolingOptions, settings.CoolingOptions, prf_src);
         }
 
@@ -279,6 +285,10 @@ namespace Intel.PerfTune.Profile {
         #endregion
 
         public void CopyInputFromEx(IAutoTuneInputTarget settings, ProfileSource prf_src) {
+            if (settings == null) {
+                ApplicationTarget = null; OptimizeCPU = null; OptimizeMemory = null; OptimizePCIE = null;
+                return;
+            }
             ProfileParameter<ApplicationTargets>.CopyValueFrom(ref ApplicationTarget, settings.ApplicationTarget, prf_src);
             ProfileParameter<bool>.CopyValueFrom(ref OptimizeCPU, settings.OptimizeCPU, prf_src);
             ProfileParameter<bool>.CopyValueFrom(ref OptimizeMemory, settings.OptimizeMemory, prf_src);
@@ -327,6 +337,7 @@ namespace Intel.PerfTune.Profile {
         #endregion
 
         public void CopyInputFromEx(IAutoTuneInputTime settings, ProfileSource prf_src) {
+            if (settings == null) { TuningTime = null; return; }
             ProfileParameter<TimeSpan>.CopyValueFrom(ref TuningTime, settings.TuningTime, prf_src);
         }
 
@@ -395,6 +406,7 @@ namespace Intel.PerfTune.Profile {
         #endregion
 
         public void CopyInputFromEx(IAutoTuneInputVoltageLimits settings, ProfileSource prf_src) {
+            if (settings == null) { SpecLimit = null; return; }
             ProfileParameter<SpecLimits>.CopyValueFrom(ref SpecLimit, settings.SpecLimit, prf_src);
         }
 
