@@ -1665,9 +1665,9 @@ namespace Intel.PerfTune.Profile
 
         ReadOnlyCollection<IManualTuneThermalsInputManualDutyCycleFanController> IManualTuneThermalsInputManualDutyCycle.FanControllers
         {
-            // Each call returns clones, so changes made through these items do not reach
-            // ManualFanControllers.
-            get { return TypeHelperFunctions.CloneCollection<IManualTuneThermalsInputManualDutyCycleFanController, ManualFanController>(this.ManualFanControllers).AsReadOnly(); }
+            // Each call returns a read-only list over the same items, so changes made through
+            // these items reach ManualFanControllers.
+            get { return new List<IManualTuneThermalsInputManualDutyCycleFanController>(ManualFanControllers.ToArray()).AsReadOnly(); }
         }
 
         void IManualTuneThermalsInputManualDutyCycle.CopyInputFrom(IManualTuneThermalsReaderManualDutyCycle settings, bool require_writable)
@@ -1944,11 +1944,14 @@ namespace Intel.PerfTune.Profile
                         }
                         else if (m_platformValidated && profileReader.LocalName == typeof(SerializableDictionary<,>).Name.Split(GENERIC_SEPARATOR)[0])
                         {
-                            _ApplySerializeableDictionary(profileReader, owner, ownerType,  profileReader.GetAttribute("Name"), profileReader.LocalName);
+                            // An empty one is written without an end tag and holds nothing to read.
+                            if (!profileReader.IsEmptyElement)
+                                _ApplySerializeableDictionary(profileReader, owner, ownerType,  profileReader.GetAttribute("Name"), profileReader.LocalName);
                         }
                         else if (m_platformValidated && profileReader.LocalName == typeof(List<>).Name.Split(GENERIC_SEPARATOR)[0])
                         {
-                            _ApplyList(profileReader, owner, ownerType, profileReader.GetAttribute("Name"), profileReader.LocalName);
+                            if (!profileReader.IsEmptyElement)
+                                _ApplyList(profileReader, owner, ownerType, profileReader.GetAttribute("Name"), profileReader.LocalName);
                         }
                         //  There are some top-level elements that aren't CLR classes: we want to ignore those.
                         else if (m_platformValidated && profileReader.LocalName != this.GetType().Name)
@@ -2344,7 +2347,13 @@ namespace Intel.PerfTune.Profile
                 owner,
                 parameters);
 		    if (param != null)
+            {
                 type = param.GetType();
+                elementType = type.GetGenericArguments()[0];
+                paramValueString = profileReader.GetAttribute("GenericType");
+                // The loaded entries replace what the list held.
+                ((System.Collections.IList)param).Clear();
+            }
             else
             {
                 type = _GetType(typeString);
@@ -2443,14 +2452,17 @@ namespace Intel.PerfTune.Profile
                         break;
                 }
             }
-		    methodParams = new object[] { idx, childParam };
+            if (childParam != null)
+            {
+		        methodParams = new object[] { idx, childParam };
 
-		    bflags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.InvokeMethod;
-		    type.InvokeMember("Insert",
-			    bflags,
-			    null,
-                param,
-			    methodParams);
+		        bflags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.InvokeMethod;
+		        type.InvokeMember("Insert",
+			        bflags,
+			        null,
+                    param,
+			        methodParams);
+            }
 
             if (parameterName != null)
             {
@@ -3344,7 +3356,9 @@ namespace Intel.PerfTune.Profile
                 AddToCompareDictWithRef(compareDict, profileA.MemoryBasics.ReferenceFrequencyMhz, profileB.MemoryBasics.ReferenceFrequencyMhz, reference.MemoryBasics.ReferenceFrequencyMhz);
             }
 
-            if (profileA.MemoryTiming != null && profileB.MemoryTiming != null && reference.MemoryTiming != null)
+            if (profileA.MemoryTiming != null && profileB.MemoryTiming != null && reference.MemoryTiming != null &&
+                profileA.MemoryTiming.SystemMemoryTiming != null && profileB.MemoryTiming.SystemMemoryTiming != null &&
+                reference.MemoryTiming.SystemMemoryTiming != null)
             {
                 AddToCompareDictWithRef(compareDict, profileA.MemoryTiming.SystemMemoryTiming.CPC, profileB.MemoryTiming.SystemMemoryTiming.CPC, reference.MemoryTiming.SystemMemoryTiming.CPC);
                 AddToCompareDictWithRef(compareDict, profileA.MemoryTiming.SystemMemoryTiming.Static_tRD, profileB.MemoryTiming.SystemMemoryTiming.Static_tRD, reference.MemoryTiming.SystemMemoryTiming.Static_tRD);
@@ -3441,7 +3455,8 @@ namespace Intel.PerfTune.Profile
                 AddToCompareDict (compareDict, src.MemoryBasics.ReferenceFrequencyMhz, dest.MemoryBasics.ReferenceFrequencyMhz);
 			}
 
-			if (src.MemoryTiming != null && dest.MemoryTiming != null)
+			if (src.MemoryTiming != null && dest.MemoryTiming != null &&
+				src.MemoryTiming.SystemMemoryTiming != null && dest.MemoryTiming.SystemMemoryTiming != null)
 			{
 				AddToCompareDict (compareDict, src.MemoryTiming.SystemMemoryTiming.CPC, dest.MemoryTiming.SystemMemoryTiming.CPC);
 				AddToCompareDict (compareDict, src.MemoryTiming.SystemMemoryTiming.Static_tRD, dest.MemoryTiming.SystemMemoryTiming.Static_tRD);
