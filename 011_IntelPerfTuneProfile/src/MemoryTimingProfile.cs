@@ -102,14 +102,14 @@ namespace Intel.PerfTune.Profile
                         {
                             if (prf_src == ProfileSource.Actual)
                             {
-                                // The value is unboxed as float and then truncated to int, so it
-                                // must be boxed as a float; 7.9f becomes 7.
-                                _AssignNormative(mtp, new ProfileParameter<int>((int)(float)settings.GetTimingParameter(mtp).Value));
+                                // The value is converted to a floating type and then truncated to
+                                // int, so integer or float sources both work; 7.9f becomes 7.
+                                _AssignNormative(mtp, new ProfileParameter<int>((int)Convert.ToDouble(settings.GetTimingParameter(mtp).Value)));
                             }
 
                             else
                             {
-                                _AssignNormative(mtp, new ProfileParameter<int>((int)(float)settings.GetTimingParameter(mtp).ProposedValue));
+                                _AssignNormative(mtp, new ProfileParameter<int>((int)Convert.ToDouble(settings.GetTimingParameter(mtp).ProposedValue)));
                             }
                         }
 
