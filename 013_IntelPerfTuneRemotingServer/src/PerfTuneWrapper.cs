@@ -87,12 +87,11 @@ namespace Intel.PerfTune.RemotingServer
                     this._Wrap<Intel.GenericParameters.Input.IParameterInputContinuousNumeric<int>, int>(wrapping_auto_tuning.Acoustics.CaseFans.NumCaseFans,
                         m_InputSupported);
 
-                    // Cooling options are always wrapped as input-capable, whatever
-                    // m_InputSupported is.
+                    // Cooling options take m_InputSupported, like the other auto-tuning inputs.
                     this._Wrap<Intel.PerfTune.Public.CoolableComponents,
                         Intel.GenericParameters.Input.IParameterInputDiscrete<Intel.PerfTune.Public.CoolingTypes>, Intel.PerfTune.Public.CoolingTypes>(
                         wrapping_auto_tuning.Acoustics.ComponentCooling.CoolingOptions,
-                        true);
+                        m_InputSupported);
 
                     this._Wrap<Intel.GenericParameters.Input.IParameterInput<bool>, bool>(wrapping_auto_tuning.Acoustics.PreviewNoise,
                         m_InputSupported);
@@ -982,6 +981,12 @@ namespace Intel.PerfTune.RemotingServer
                     }
                 }
 
+                if (m_ManualTuneInput != null)
+                {
+                    m_ManualTuneInput.OnDirtyFlagsChanged
+                            -= this._ManualTuneInput_OnDirtyFlagsChanged;
+                }
+
                 // Clearing the references makes later calls that skip the precondition test fail
                 // with NullReferenceException instead of reaching the engine.
                 m_PerfTune = null;
@@ -992,14 +997,17 @@ namespace Intel.PerfTune.RemotingServer
         #endregion
 
         #region System.ICloneable
-        // The clone wraps the same engine and boot-state reader and the same client, so both
-        // objects act on one engine. The clone has no remoting timeout.
+        // The clone wraps the same engine and client, with a boot-state wrapper of its own over
+        // the same boot state, so both objects act on one engine. The clone has no remoting
+        // timeout.
         public object Clone()
         {
             PerfTuneWrapper copy = new PerfTuneWrapper(
                 m_InputSupported,
                 m_PerfTune,
-                m_ManualTuneReader,
+                m_PerfTune != null
+                    ? new PerfTuneWrapper((Intel.PerfTune.Public.IManualTuneInput)m_PerfTune.StateAtBoot, m_ClientObject)
+                    : m_ManualTuneReader,
                 m_ClientObject);
 
             return copy;
@@ -1647,10 +1655,10 @@ namespace Intel.PerfTune.RemotingServer
             get
             {
                 // The properties collection is resolved through its registered
-                // PropertiesCollectionWrapper, and the call asks for input rights even on the
+                // PropertiesCollectionWrapper, and the call does not ask for input rights on the
                 // reader path.
                 return m_ManualTuneReader == null || m_ManualTuneReader.Properties == null ? null :
-                    this._GetWrapper<Intel.PerfTune.Public.IPropertiesCollection>(true,
+                    this._GetWrapper<Intel.PerfTune.Public.IPropertiesCollection>(false,
                     m_ManualTuneReader.Properties);
             }
         }
@@ -3837,7 +3845,7 @@ namespace Intel.PerfTune.RemotingServer
             get
             {
                 return this._GetWrapper<Intel.GenericParameters.ReadOnly.IParameterReaderDiscrete<int>>(false,
-                    m_ManualTuneInput.MemoryTiming.SystemMemoryTiming.tFAW);
+                    m_ManualTuneReader.MemoryTiming.SystemMemoryTiming.tFAW);
             }
         }
 
@@ -3846,7 +3854,7 @@ namespace Intel.PerfTune.RemotingServer
             get
             {
                 return this._GetWrapper<Intel.GenericParameters.ReadOnly.IParameterReaderDiscrete<int>>(false,
-                    m_ManualTuneInput.MemoryTiming.SystemMemoryTiming.tRC);
+                    m_ManualTuneReader.MemoryTiming.SystemMemoryTiming.tRC);
             }
         }
 
