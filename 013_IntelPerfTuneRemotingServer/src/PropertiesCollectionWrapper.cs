@@ -56,11 +56,12 @@ namespace Intel.PerfTune.RemotingServer
 
         public IList<IProperty> Properties
         {
-            get { return m_propCollection.Properties; }
+            get { _GeneralPreconditionTests(false); return m_propCollection.Properties; }
         }
 
         public IProperty GetProperty(string propertyName)
         {
+            _GeneralPreconditionTests(false);
             return m_propCollection.GetProperty(propertyName);
         }
 
@@ -68,10 +69,12 @@ namespace Intel.PerfTune.RemotingServer
         {
             get
             {
+                _GeneralPreconditionTests(false);
                 return m_propCollection[propertyName];
             }
             set
             {
+                _GeneralPreconditionTests(true);
                 m_propCollection[propertyName] = value;
             }
         }
