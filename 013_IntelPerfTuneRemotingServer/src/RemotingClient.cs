@@ -44,9 +44,9 @@ namespace Intel.PerfTune.RemotingServer
         /// <param name="write_enabled">Whether the client has write access</param>
         public RemotingClient(MarshalByRefObject client_object, bool write_enabled)
         {
-            // Interlocked.Increment keeps numbers unique across threads; the extra assignment back
-            // to TheClientNumber writes the same value, so the first client gets 1, the next 2.
-            ClientNumber = TheClientNumber = System.Threading.Interlocked.Increment(ref TheClientNumber);
+            // Interlocked.Increment keeps numbers unique across threads; its result is used
+            // directly, so the first client gets 1, the next 2.
+            ClientNumber = System.Threading.Interlocked.Increment(ref TheClientNumber);
             ClientObject = client_object;
             m_Disconnected = false;
             WriteEnabled = write_enabled;
