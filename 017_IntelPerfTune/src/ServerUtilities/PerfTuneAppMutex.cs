@@ -86,9 +86,16 @@ namespace Intel.PerfTune.ServerUtilities
 			// Methods in the PerfTuneAppMutex DLL check for setup failure and fall back on not using the DLL, so be sure to call setup first.
 			// A reboot is recommended in case initialization failed to give the best chance of the DLL being properly loaded.
 			s_Callback = new DelegateMutexAcquiredCallback(MutexAcquiredCallback);
-			// Registered even when initialization failed or threw, so the callback is set up
-			// whether or not the worker thread runs.
-			RegisterMutexAcquiredCallback(s_Callback);
+			// Registration is attempted even when initialization failed or threw, whether or not
+			// the worker thread runs.
+			try
+			{
+				RegisterMutexAcquiredCallback(s_Callback);
+			}
+			catch
+			{
+				ExceptionHandling.Log(EventLogEntryType.Error, "Could not register the mutex acquired callback.");
+			}
 		}
 
 		/// <summary>
