@@ -143,7 +143,7 @@ namespace Intel.PerfTune.ServerUtilities
                     m_NormalCurrentCounter--;
                     // Quotas are refilled early only when nothing lower is waiting; otherwise the
                     // next call falls through to low once this counter reaches zero.
-                    if (m_QueueLow.Count == 0 && m_NormalCurrentCounter == 0)
+                    if (m_QueueLow.Count == 0 && m_NormalCurrentCounter <= 0)
                         _ResetCounts();
                 }
                 else
@@ -156,7 +156,7 @@ namespace Intel.PerfTune.ServerUtilities
                     m_HighCurrentCounter--;
                     // With only high items waiting, the counters are refilled when the high quota
                     // runs out, so high keeps being served with nothing below it.
-                    if (m_QueueLow.Count == 0 && m_QueueNormal.Count == 0 && m_HighCurrentCounter == 0)
+                    if (m_QueueLow.Count == 0 && m_QueueNormal.Count == 0 && m_HighCurrentCounter <= 0)
                         _ResetCounts();
                 }
 
