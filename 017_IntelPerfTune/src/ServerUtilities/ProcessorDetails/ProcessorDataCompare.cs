@@ -70,9 +70,9 @@ namespace Intel.PerfTune.ServerUtilities.ProcessorDetails
         {
             UInt64 OutputValue = 0;
 
-            // The value is shifted into place without being limited to the field width, so a value
-            // that is too large spills into the bits above the field.
-            OutputValue = index << offset;
+            // The value is shifted into place and limited to the field width, so a value
+            // that is too large does not reach the bits above the field.
+            OutputValue = (index << offset) & _GetAndMask(offset, width);
 
             return OutputValue;
         }
