@@ -55,9 +55,8 @@ namespace Intel.PerfTune.ServerUtilities.XMP
         public T GetProfileValue<T>(XmpProfileSettings setting) where T : IComparable
         {
             XmpProfileValues values;
-            // This is a boxed int, so for a missing setting or a null profile value the cast to T
-            // succeeds only when T is int; any other T, such as byte or float, throws
-            // InvalidCastException.
+            // The default is an int zero converted to T, so a missing setting or a null profile
+            // value returns zero for other numeric types such as byte or float.
             IComparable platformValue = (IComparable)0;
             if (m_settings.TryGetValue(setting, out values))
             {
@@ -65,6 +64,10 @@ namespace Intel.PerfTune.ServerUtilities.XMP
                 {
                     platformValue = values.Profile.Value;
                 }
+            }
+            if ((values == null || values.Profile == null) && !(platformValue is T))
+            {
+                platformValue = (IComparable)Convert.ChangeType(platformValue, typeof(T));
             }
             // A stored value must also be boxed as exactly T, because unboxing does not convert; a
             // value stored as byte and read as int throws.
@@ -359,10 +362,22 @@ namespace Intel.PerfTune.ServerUtilities.XMP
 
             foreach (KeyValuePair<XmpProfileSettings, XmpProfileValues> setting in m_settings)
             {
-                // Only the dictionary is new; the XmpProfileValues objects are shared with the
-                // source, so SetPlatformValue or SetProfileValue on one profile changes the
-                // other's values too.
-                temp.m_settings.Add(setting.Key, setting.Value);
+                // Each XmpProfileValues and its pairs are copied, so the clone's values are
+                // independent of the source.
+                XmpProfileValues values = new XmpProfileValues();
+                if (setting.Value.Platform != null)
+                {
+                    values.Platform = new ValueTypePair();
+                    values.Platform.Type = setting.Value.Platform.Type;
+                    values.Platform.Value = setting.Value.Platform.Value;
+                }
+                if (setting.Value.Profile != null)
+                {
+                    values.Profile = new ValueTypePair();
+                    values.Profile.Type = setting.Value.Profile.Type;
+                    values.Profile.Value = setting.Value.Profile.Value;
+                }
+                temp.m_settings.Add(setting.Key, values);
             }
 
             // Bindings are copied only when asked for and the source has them; otherwise a
@@ -409,7 +424,11 @@ namespace Intel.PerfTune.ServerUtilities.XMP
             {
                 equal = false;
             }
-            else if (!v1.Profile.Equals(v2.Profile))
+            else if ((v1.Profile == null) != (v2.Profile == null))
+            {
+                equal = false;
+            }
+            else if ((v1.Profile != null) && !v1.Profile.Equals(v2.Profile))
             {
                 equal = false;
             }
