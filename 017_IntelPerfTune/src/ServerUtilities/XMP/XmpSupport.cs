@@ -93,7 +93,7 @@ namespace Intel.PerfTune.ServerUtilities.XMP
             m_memoryCKMFMap.Add(1.3125f, 1523);
             m_memoryCKMFMap.Add(1.25f, 1600);
             m_memoryCKMFMap.Add(1.1111f, 1800);
-            m_memoryCKMFMap.Add(0.8571f, 1714);
+            m_memoryCKMFMap.Add(1.1666f, 1714);
             m_memoryCKMFMap.Add(0.9375f, 2133);
 
             m_memMultMFMap.Add(800, 6.0f);
