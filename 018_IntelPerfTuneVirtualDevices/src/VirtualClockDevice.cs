@@ -160,6 +160,10 @@ namespace Intel.PerfTune.VirtualDevices
                 {
                     _AddDerivedItemDependency(ItemId.DerivedMemoryFrequency, ItemId.MemoryReferenceFrequency);
                 }
+                if (m_ItemPresenceDictionary[ItemId.MemoryFrequencyStepping])
+                {
+                    _AddDerivedItemDependency(ItemId.DerivedMemoryFrequency, ItemId.MemoryFrequencyStepping);
+                }
             }
             else if (m_ItemPresenceDictionary[ItemId.MemoryFrequencyStepping] && m_ItemPresenceDictionary[ItemId.HostClockNominalFrequencyMHz])
             {
