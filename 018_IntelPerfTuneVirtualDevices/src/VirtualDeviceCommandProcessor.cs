@@ -542,6 +542,7 @@ namespace Intel.PerfTune.VirtualDevices
         /// </summary>
         private static Queue<_RespondWithContextSwitch> _ResponseQueue = new Queue<_RespondWithContextSwitch>();
         private static ReaderWriterLock _ResponseQueueLock = new ReaderWriterLock();
+        private static bool _ResponseWorkerActive = false;
 
         /// <summary>
         /// Respond with a context switch.
@@ -570,14 +571,15 @@ namespace Intel.PerfTune.VirtualDevices
 
                 try
                 {
-                    // A worker is queued only when the queue was empty; the running worker drains
+                    // A worker is queued only when none is active; the running worker drains
                     // anything added while it runs, so one worker at a time serves the queue.
-                    bool firstInQueue = _ResponseQueue.Count == 0;
+                    bool firstInQueue = !_ResponseWorkerActive;
 
                     _ResponseQueue.Enqueue(new _RespondWithContextSwitch(callback, sender, IdOfEvent, IdOfItem, status, ReturnValue, ErrorInfo));
 
                     if (firstInQueue)
                     {
+                        _ResponseWorkerActive = true;
                         ThreadPool.QueueUserWorkItem(_ContextSwitchAndRespond);
                     }
                 }
@@ -671,6 +673,7 @@ namespace Intel.PerfTune.VirtualDevices
                 }
                 finally
                 {
+                    _ResponseWorkerActive = false;
                     _ResponseQueueLock.ReleaseWriterLock();
                 }
             }
