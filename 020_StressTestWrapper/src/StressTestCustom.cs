@@ -214,9 +214,12 @@ namespace StressTestWrapper
 			finally
 			{
                 // Released in finally so Join never hangs on a failed start.
-                m_Synch.Set();
-				m_RunThread = null;
-				m_Process = null;
+				lock( m_Lock )
+				{
+					m_RunThread = null;
+					m_Process = null;
+					m_Synch.Set();
+				}
 			}
         }
 #endregion
