@@ -156,6 +156,7 @@ namespace PerfTuneGui {
             this.iptgLabelTotalMemory.ResetControl(operation);
             this.iptgComboBoxMemoryMultiplier.ResetControl(operation);
             this.iptgComboBoxUncoreMultiplier.ResetControl(operation);
+            this.iptgComboBoxXmpProfile.ResetControl(operation);
         }
 
 
@@ -170,6 +171,10 @@ namespace PerfTuneGui {
                 this.iptgComboBoxMemoryFrequency.Disconnect();
                 this.iptgComboBoxReferenceFrequency.Disconnect();
                 this.iptgLabelMemoryMode.Disconnect();
+                this.iptgLabelTotalMemory.Disconnect();
+                this.iptgComboBoxMemoryMultiplier.Disconnect();
+                this.iptgComboBoxUncoreMultiplier.Disconnect();
+                this.iptgComboBoxXmpProfile.Disconnect();
             } catch (Exception e) {
                 IPTGPopupMessageBox errorMessage = new IPTGPopupMessageBox(
                     Resources.ErrorManualMemoryDisconnection, e);
