@@ -160,9 +160,13 @@ namespace StressTestWrapper
             finally
             {
                 // Set in finally so Join is released even when the start check or the process
-                // throws.
-                m_synch.Set();
-                m_thread = null;
+                // throws. The thread is cleared first, under the start lock, so a Start right
+                // after Join runs.
+                lock( m_lock )
+                {
+                    m_thread = null;
+                    m_synch.Set();
+                }
             }
         }
 
