@@ -39,48 +39,56 @@ namespace Intel.PerfTune.CmdHandler
             // reply of twenty requests. The completed count rises for every reply, including ones
             // that later throw.
             StringBuilder logMsg = new StringBuilder();
-            logMsg.AppendFormat("Virtual Device Initialization Response {10}/{11} (ManualTune) (ItemId={0}, status={1}, DefaultValue={2}, ValueOnBoot={3}, CurrentValue={4}, ApplySupported={5}, CommitSupported={6}, DataType={7}, IsRebootRequired={8}, ErrorCount={9}",
-                IdOfItem.ToString(),
-                status,
-                ((IInitializedSetting)ReturnValue).SystemDefaultValue,
-                ((IInitializedSetting)ReturnValue).ValueOnBoot,
-                ((IInitializedSetting)ReturnValue).Value,
-                ((IInitializedSetting)ReturnValue).ApplySupported,
-                ((IInitializedSetting)ReturnValue).CommitSupported,
-                ((IInitializedSetting)ReturnValue).DataType.FullName,
-                ((IInitializedSetting)ReturnValue).IsRebootRequired,
-                ErrorInfo.Count,
-                Interlocked.Increment(ref m_TotalInitMsgCompleted),
-                Interlocked.Read(ref m_TotalInitMsgSent));
+            // A failed reply may carry no setting, so its details are logged only when it has one.
+            if (ReturnValue != null)
+            {
+                logMsg.AppendFormat("Virtual Device Initialization Response {10}/{11} (ManualTune) (ItemId={0}, status={1}, DefaultValue={2}, ValueOnBoot={3}, CurrentValue={4}, ApplySupported={5}, CommitSupported={6}, DataType={7}, IsRebootRequired={8}, ErrorCount={9}",
+                    IdOfItem.ToString(),
+                    status,
+                    ((IInitializedSetting)ReturnValue).SystemDefaultValue,
+                    ((IInitializedSetting)ReturnValue).ValueOnBoot,
+                    ((IInitializedSetting)ReturnValue).Value,
+                    ((IInitializedSetting)ReturnValue).ApplySupported,
+                    ((IInitializedSetting)ReturnValue).CommitSupported,
+                    ((IInitializedSetting)ReturnValue).DataType.FullName,
+                    ((IInitializedSetting)ReturnValue).IsRebootRequired,
+                    ErrorInfo.Count,
+                    Interlocked.Increment(ref m_TotalInitMsgCompleted),
+                    Interlocked.Read(ref m_TotalInitMsgSent));
 
-            // The limits are logged only when the reply also implements the matching continuous or
-            // discrete interface. Otherwise only the constraint type is written.
-            logMsg.AppendFormat(" ConstrainType={0}", ((IInitializedSetting)ReturnValue).ConstraintType);
-            if(((IInitializedSetting)ReturnValue).ConstraintType == ParameterConstraintTypes.Continuous)
-            {
-                IInitializedContinuousSetting minMax=ReturnValue as IInitializedContinuousSetting;
-                if(minMax!=null)
-                    logMsg.AppendFormat(" Min={0}, Max={1}", minMax.Minimum, minMax.Maximum);
-            }
-            else if (((IInitializedSetting)ReturnValue).ConstraintType == ParameterConstraintTypes.Discrete)
-            {
-                IInitializedDiscreteSetting discreteParams=ReturnValue as IInitializedDiscreteSetting;
-                if(discreteParams!=null)
+                // The limits are logged only when the reply also implements the matching continuous or
+                // discrete interface. Otherwise only the constraint type is written.
+                logMsg.AppendFormat(" ConstrainType={0}", ((IInitializedSetting)ReturnValue).ConstraintType);
+                if(((IInitializedSetting)ReturnValue).ConstraintType == ParameterConstraintTypes.Continuous)
                 {
-                    logMsg.Append(" SupportedValues={");
-                    int count = 0;
-                    // The closing brace is written after the element whose position equals the
-                    // list count. With an empty list, the "{" is left without a closing brace.
-                    // Duplicate values are still listed, because position is compared, not value.
-                    IList<IComparable> supportedValues = discreteParams.SupportedValues;
-                    foreach (IComparable value in supportedValues)
+                    IInitializedContinuousSetting minMax=ReturnValue as IInitializedContinuousSetting;
+                    if(minMax!=null)
+                        logMsg.AppendFormat(" Min={0}, Max={1}", minMax.Minimum, minMax.Maximum);
+                }
+                else if (((IInitializedSetting)ReturnValue).ConstraintType == ParameterConstraintTypes.Discrete)
+                {
+                    IInitializedDiscreteSetting discreteParams=ReturnValue as IInitializedDiscreteSetting;
+                    if(discreteParams!=null)
                     {
-                        count++;
-                        // The list is read once: a setting may build it anew on every read.
-                        logMsg.AppendFormat("{0}{1}", value, ((count == supportedValues.Count) ? "}" : ", "));
+                        logMsg.Append(" SupportedValues={");
+                        int count = 0;
+                        // The closing brace is written after the element whose position equals the
+                        // list count. With an empty list, the "{" is left without a closing brace.
+                        // Duplicate values are still listed, because position is compared, not value.
+                        IList<IComparable> supportedValues = discreteParams.SupportedValues;
+                        foreach (IComparable value in supportedValues)
+                        {
+                            count++;
+                            // The list is read once: a setting may build it anew on every read.
+                            logMsg.AppendFormat("{0}{1}", value, ((count == supportedValues.Count) ? "}" : ", "));
+                        }
                     }
                 }
             }
+            else
+                logMsg.AppendFormat("Virtual Device Initialization Response {3}/{4} (ManualTune) (ItemId={0}, status={1}, ErrorCount={2}",
+                    IdOfItem.ToString(), status, ErrorInfo.Count,
+                    Interlocked.Increment(ref m_TotalInitMsgCompleted), Interlocked.Read(ref m_TotalInitMsgSent));
 
             // A reply that carries any errors is logged as a warning under the default application
             // name. A reply with no errors is logged as information with no application name.
