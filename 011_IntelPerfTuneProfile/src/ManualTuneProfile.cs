@@ -1291,9 +1291,6 @@ namespace Intel.PerfTune.Profile
 
             #region ICloneable Members
 
-            /// <summary>
-            /// OffMode and OnDutyCycle are not set on the copy and stay null.
-            /// </summary>
             public object Clone()
             {
                 QstFanController rv = new QstFanController();
@@ -1301,6 +1298,8 @@ namespace Intel.PerfTune.Profile
                 rv.FanUsages = new List<FanUsages>(this.FanUsages);
                 rv.MinDutyCycle = this.MinDutyCycle;
                 rv.MaxDutyCycle = this.MaxDutyCycle;
+                rv.OffMode = this.OffMode;
+                rv.OnDutyCycle = this.OnDutyCycle;
                 rv.TemperatureResponseUnitWeights = TypeHelperFunctions.CopyDictionaryCloneableKeysValues<SerializableDictionary<QstTempResponseUnit, ProfileParameter<byte>>, QstTempResponseUnit, ProfileParameter<byte>>(this.TemperatureResponseUnitWeights); 
 
                 return rv;
