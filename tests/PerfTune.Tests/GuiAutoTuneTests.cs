@@ -76,12 +76,12 @@ namespace PerfTune.Tests
         }
 
         /// <summary>A progress notice as the auto-tune engine hands it to the server, with one log entry.</summary>
-        public void SendProgress(string log_text, bool in_progress)
+        public void SendProgress(string log_text, bool in_progress, int minutes_remaining = 5)
         {
             AutoTuningProgress progress = new AutoTuningProgress();
             progress.TimeConstructed = progress.TimeScriptStarted = DateTime.Now;
             progress.InProgress = in_progress;
-            progress.EstimatedScriptTimeRemaining = TimeSpan.FromMinutes(5);
+            progress.EstimatedScriptTimeRemaining = TimeSpan.FromMinutes(minutes_remaining);
             progress.StateAtAutoTuneStart = new ManualTuneProfile(m_Simulator.PerfTune.ManualTune, ProfileSource.ActiveState);
             progress.AutoTuningLog = new ReadOnlyCollection<AutoTuningLogEntry>(new[] { new AutoTuningLogEntry {
                 TimeStamp = DateTime.Now, AuthorID = new ReadOnlyCollection<uint>(new uint[] { 1 }), EntryType = AutoTuneLogEntryTypes.StageStarting, Text = log_text } });
@@ -229,10 +229,28 @@ namespace PerfTune.Tests
             Assert.True(client.Connect(true, new Client()));
             try
             {
+                // A run that takes longer than estimated (no time left, still in progress); the
+                // page is connected to it as the auto-tune page connects it to a run.
+                m_Simulator.Host.SendProgress("Stage 1: processor ratio", true, 0);
                 Assert.True(progress.Connect(client));
-                m_Simulator.Host.SendProgress("Stage 1: processor ratio", true);
                 WaitFor(() => progress.listBoxLog.Items.Count > 0);
                 Assert.EndsWith("Stage 1: processor ratio", (string)progress.listBoxLog.Items.Cast<object>().Last());
+
+                // Stop still asks whether to stop the run (answered No) and the page stays.
+                bool asked = false;
+                Timer answer = new Timer { Interval = 200 };
+                answer.Tick += (sender, e) =>
+                {
+                    Form verify = Application.OpenForms.OfType<IPTGPopupAutoTuneStopVerification>().FirstOrDefault();
+                    asked |= verify != null;
+                    if (verify != null)
+                        ((IPTGButton)verify.Controls.Find("iptgButtonNo", true)[0]).PerformClick();
+                };
+                answer.Start();
+                ((IPTGButton)progress.Controls.Find("iptgButtonStop", true)[0]).PerformClick();
+                answer.Stop();
+                Assert.True(asked);
+                Assert.True(progress.Visible);
             }
             finally
             {

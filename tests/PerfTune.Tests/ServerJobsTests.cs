@@ -235,6 +235,15 @@ namespace PerfTune.Tests
                 Assert.Equal(PowerState.Battery, events.CurrentState.Value);
                 m_Server.SetPowerLine("Online");
                 Assert.True(SpinWait.SpinUntil(() => ratio.Value == mains, 10000));
+
+                // With switching off the state still follows the line, so aligning again applies
+                // the profile of the state the machine is in.
+                events.DisablePowerEventProfileSwitching();
+                m_Server.SetPowerLine("Offline");
+                Assert.True(SpinWait.SpinUntil(() => events.CurrentState.Value == PowerState.Battery, 10000));
+                Assert.Equal(mains, ratio.Value);
+                events.AlignToCurrentState();
+                Assert.True(SpinWait.SpinUntil(() => ratio.Value == battery, 10000));
             }
             finally
             {

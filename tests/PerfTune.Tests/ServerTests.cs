@@ -158,6 +158,36 @@ namespace PerfTune.Tests
             }
         }
 
+        /// <summary>
+        /// A read-only session reads the named properties and the state at boot: its properties
+        /// and timings are those the server started with, and the writer's proposals stay out of it.
+        /// </summary>
+        [Fact]
+        public void ReadOnlySessionReadsThePropertiesAndTheStateAtBoot()
+        {
+            IPerfTunePublicFactory factory = m_Server.Factory;
+            IPerfTuneReader reader = factory.GetPerfTuneReadOnly();
+            Assert.Equal("Simulated Quad-Core Processor @ 2.67GHz", ((string)reader.ManualTune.Properties["CPUBrandString"]).TrimEnd('\0'));
+            Assert.Equal(reader.ManualTune.Properties["CPUBrandString"], reader.StateAtBoot.Properties["CPUBrandString"]);
+            IMemoryTimingReader boot = reader.StateAtBoot.MemoryTiming.SystemMemoryTiming;
+            IMemoryTimingReader live = reader.ManualTune.MemoryTiming.SystemMemoryTiming;
+            Assert.Equal(new[] { live.tFAW?.Value, live.tRC?.Value }, new[] { boot.tFAW?.Value, boot.tRC?.Value });
+
+            IPerfTuneInput input = factory.GetPerfTuneInput(new Client());
+            var tCL = input.ManualTune.MemoryTiming.SystemMemoryTiming.tCL;
+            try
+            {
+                tCL.Value = 8;
+                Assert.Equal(8, tCL.ProposedValue);
+                Assert.Equal(7, boot.tCL.ProposedValue);
+            }
+            finally
+            {
+                tCL.Value = 7;
+                factory.ReleasePerfTuneInput(input);
+            }
+        }
+
         [Fact]
         public void OneWriterAtATimeUnlessThePreferredClientTakesOver()
         {
