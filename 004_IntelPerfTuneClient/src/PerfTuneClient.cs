@@ -1,288 +1,372 @@
 using System;
+using System.Text;
+using System.Threading;
+using System.Timers;
+using System.Xml.Serialization;
+using System.Collections.Specialized;
 using System.Diagnostics;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Ipc;
+using System.Security.Principal;
 using System.ServiceProcess;
-using System.Windows.Threading;
-using Intel.GenericParameters.Input;
-using Intel.GenericParameters.ReadOnly;
+using System.Windows.Forms;
 using Intel.PerfTune.Public;
 using Intel.Utilities;
+using Microsoft.Win32;
 
 namespace Intel.PerfTune.Client
 {
-    /// <summary>
-    /// Raised when the service cannot be reached or started. Message is localized resource text
-    /// chosen by Types, with the service name filled in.
-    /// </summary>
-    public class AutoStartPerfTuneConnectException : Exception
+    public class PerfTuneClient:System.MarshalByRefObject
     {
-        public enum Types
-        {
-            ServiceNotInstalled,
-            ServiceFailedToStart,
-            ServiceUnexpectedState,
-            AnotherClientWithWritePermissionsConnected,
-            ClientAlreadyConnected,
-            PerfTuneApplicationLockUnavailable,
-        }
 
-        public readonly Types ExceptionType;
+        #region PerfTune property
+
+        private IPerfTuneInput m_PerfTune;
+
+        private IPerfTunePublicFactory m_Factory;
+
         /// <summary>
-        /// Only ServiceUnexpectedState uses status, and it prints "null" when none was given. The
-        /// app lock text takes no arguments. Unlisted kinds fall back to the default text.
+        /// Returns the IPerfTuneInput that can be directly manipulated.
+        /// This IPerfTuneInput allows direct writes to parameters and CAN alter the behavior of the running PerfTune system.
+        /// Users should *not* need this as a rule, but it is available for those willing to risk it.
         /// </summary>
-        private static string _GetString(Types type, ServiceControllerStatus? status)
+        public IPerfTuneInput PerfTune
         {
-            switch (type)
+            get
             {
-                case Types.ServiceFailedToStart: return string.Format(Properties.Resources.WAIT_FOR_SERVICE_FAIL_TO_LAUNCH, AutoStart.SERVICE_NAME);
-                case Types.ServiceNotInstalled: return string.Format(Properties.Resources.WAIT_FOR_SERVICE_FAIL_NOT_INSTALLED, AutoStart.SERVICE_NAME);
-                case Types.ServiceUnexpectedState: return string.Format(Properties.Resources.WAIT_FOR_SERVICE_FAIL_UNEXPECTED_STATE, AutoStart.SERVICE_NAME, status.HasValue ? status.Value.ToString() : "null");
-                case Types.AnotherClientWithWritePermissionsConnected: return string.Format(Properties.Resources.WAIT_FOR_SERVICE_FAIL_ANOTHER_ALREADY_CONNECTED_EXCLUSIVE, AutoStart.SERVICE_NAME);
-                case Types.ClientAlreadyConnected: return string.Format(Properties.Resources.WAIT_FOR_SERVICE_FAIL_ALREADY_CONNECTED, AutoStart.SERVICE_NAME);
-                case Types.PerfTuneApplicationLockUnavailable: return Properties.Resources.WAIT_FOR_SERVICE_FAIL_PERFTUNE_APP_LOCK_UNAVAILABLE;
-                default: return string.Format(Properties.Resources.WAIT_FOR_SERVICE_FAIL_DEFAULT, AutoStart.SERVICE_NAME);
+                return m_PerfTune;
             }
         }
 
+        #endregion
 
-        /// <summary>
-        /// Set only by the three-argument constructor and null otherwise.
-        /// </summary>
-        public readonly ServiceControllerStatus? Status = null;
-        public AutoStartPerfTuneConnectException(Types exception_type) : base(_GetString(exception_type, null)) { ExceptionType = exception_type; }
-
-        public AutoStartPerfTuneConnectException(Types exception_type, Exception inner_exception) : base(_GetString(exception_type, null), inner_exception) { ExceptionType = exception_type; }
-
-        public AutoStartPerfTuneConnectException(Types exception_type, Exception inner_exception, ServiceControllerStatus status)
-            : base(_GetString(exception_type, status), inner_exception)
+        ~PerfTuneClient()
         {
-            ExceptionType = exception_type;
-            Status = status;
+            Disconnect();
         }
-    }
 
-    public static class AutoStart
-    {
-        /// <summary>
-        /// A Start failure carrying this code is ignored, because an already running service is the
-        /// outcome wanted.
-        /// </summary>
-        private const int NativeErrorCodeServiceAlreadyRunning = 1056;
+        private static object TheLock = new object();
 
-        /// <summary>
-        /// The XTU Service registry path
-        /// </summary>
-        public const string REGISTRY_ENTRY_PATH = "SOFTWARE\\Intel\\XTUservice";
+        private static bool Registered = false;
 
-        /// <summary>
-        /// The XTU Service process name
-        /// </summary>
-        public const string SERVICE_NAME = "XTUSERVICE";
-
-
-        public const string IS_CONSOLE = "IsConsole";
-
-        public const string IS_CONSOLE_DATA = "yes";
-
-        /// <summary>
-        /// Returns true or throws, and it never returns false. With launch_service false, only a
-        /// running service passes; any other state throws ServiceFailedToStart. The name match
-        /// ignores case because it compares upper-cased names.
-        /// </summary>
-        public static bool WaitForService(bool launch_service)
+        private void _ConfigureRemoting()
         {
-            bool service_found = false;
-            bool launch = false;
-            bool service_is_stopping = false;
-            bool service_is_stopped = false;
-            bool service_is_starting = false;
-            int index = -1;
-            var services = ServiceController.GetServices();
-            for (int i = 0; i < services.Length; i++)
+            lock (TheLock)
             {
-                var service = services[i];
-                var name = service.ServiceName.ToUpper();
-                if (name == SERVICE_NAME)
+                if (!Registered)
                 {
-                    service_found = true;
-                    index = i;
-                    var status = service.Status;
-                    // The flags cascade so the later steps run in order. StopPending waits for
-                    // Stopped, then starts, then waits for Running. Stopped skips the first wait,
-                    // and StartPending only waits. Paused and other states throw
-                    // ServiceUnexpectedState with the status.
-                    switch (status)
-                    {
-                        case ServiceControllerStatus.Running: launch = true; break;
-                        case ServiceControllerStatus.StartPending: service_is_starting = true; break;
-                        case ServiceControllerStatus.Stopped: service_is_stopped = true; service_is_starting = true; break;
-                        case ServiceControllerStatus.StopPending: service_is_stopping = true; service_is_stopped = true; service_is_starting = true; break;
-                        default: throw new AutoStartPerfTuneConnectException(AutoStartPerfTuneConnectException.Types.ServiceUnexpectedState, null, status);//service not available and maybe not recognized
-                    }
-                    break;
+                    SecurityIdentifier sid = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null);
+                    ListDictionary props = new ListDictionary();
+                    props[PerfTuneChannelConfig.authorizedGroupName] = sid.Translate(typeof(NTAccount)).ToString();
+                    props[PerfTuneChannelConfig.suppressChannelData] = PerfTuneChannelConfig.SuppressChannelDataValue;
+                    props[PerfTuneChannelConfig.typeFilterLevel] = PerfTuneChannelConfig.typeFilterLevelValue;
+                    props[PerfTuneChannelConfig.connectionTimeout] = PerfTuneChannelConfig.ConnectionTimeoutValue;
+                    props[PerfTuneChannelConfig.tokenImpersonationLevel] = PerfTuneChannelConfig.tokenImpersonationLevelValue;
+                    props[PerfTuneChannelConfig.name] = "PerfTuneClient/" + System.DateTime.Now.Ticks;
+                    props[PerfTuneChannelConfig.portName] = PerfTuneChannelConfig.PortNameValue + System.DateTime.Now.Ticks;
+                    props[PerfTuneChannelConfig.secure] = PerfTuneChannelConfig.SecureValue;
+
+                    // The formatter sink providers get only the key they take; Mono's refuse the channel's keys.
+                    ListDictionary formatter_props = new ListDictionary();
+                    formatter_props[PerfTuneChannelConfig.typeFilterLevel] = PerfTuneChannelConfig.typeFilterLevelValue;
+                    IpcChannel channel = new IpcChannel(props, new BinaryClientFormatterSinkProvider(formatter_props, null), new BinaryServerFormatterSinkProvider(formatter_props, null));
+                    ChannelServices.RegisterChannel(channel, bool.Parse(PerfTuneChannelConfig.SecureValue));
+
+                    Registered = true;
                 }
             }
-            if (service_found)
-            {
-                if (launch_service)
-                {
-                    // Any failure in this block is rewrapped as ServiceFailedToStart with the
-                    // original as inner exception. This includes the ServiceFailedToStart thrown
-                    // inside it.
-                    try
-                    {
-                        if (service_is_stopping)
-                        {
-                            // There is no timeout, so this blocks until the stop completes.
-                            services[index].WaitForStatus(ServiceControllerStatus.Stopped);
-                        }
+        }
 
-                        if (service_is_stopped)
+        private IPerfTuneReader m_ReadOnly;
+        private System.Runtime.Remoting.Lifetime.ClientSponsor m_Sponsor;
+        private System.Timers.Timer m_Timer;
+        private void TheTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
+        {
+            bool b = false;
+            lock (TheLock)
+            {
+                try
+                {
+                    if (m_ReadOnly != null)
+                    {
+                        //Check for condition of the IPerfTuneReader
+                        if (m_ReadOnly.HardwareMonitor != null)
                         {
+                        }
+                    }
+                    if (m_PerfTune != null)
+                    {
+                        //Check for condition of the IPerfTuneInput
+                        if (m_PerfTune.HardwareMonitor != null)
+                        {
+                        }
+                    }
+                }
+                catch (System.Exception)
+                {
+                    b = true;
+                    m_Timer.Stop(); //Just incase.
+                    m_Timer.Elapsed -= new System.Timers.ElapsedEventHandler(TheTimer_Elapsed);
+                    m_ReadOnly = null;
+                    m_PerfTune = null;
+                    m_Factory = null;
+                }
+            }
+            if (b && OnDisconnect != null)
+            {
+                OnDisconnect(this, DisconnectFlags.ConnectionError);
+            }
+        }
+
+        public IPerfTuneReader PerfTuneReadOnly
+        {
+            get
+            {
+                return m_ReadOnly;
+            }
+        }
+
+        #region Connect
+
+        /// <summary>
+        /// Attempts to connect to the PerfTune system.
+        /// Returns false on failure.
+        /// Throws an exception on fatal failure.
+        /// Should be called once and only once.
+        /// </summary>
+        /// <param name="exclusive">Whether the connection is to be exclusive or not. i.e. this will be the only client with an IPerfTuneInput object</param>
+        /// <returns>returns true if connection succeeds otherwise false</returns>
+        public bool Connect(bool exclusive)
+        {
+            return Connect(exclusive, null);
+        }
+
+        /// <summary>
+        /// Attempts to connect to the PTS (Performance-Tuning Service).
+        /// Returns false on failure, throws an exception on fatal failure.
+        /// Should be called once and only once.
+        /// </summary>
+        /// <param name="exclusive">Whether the connection is to be exclusive or not. i.e. this will be the one and only client.</param>
+        /// <param name="signed_object">the object handed to the service when requesting the IPerfTuneInput; this client is used when null</param>
+        /// <returns></returns>
+        public bool Connect(bool exclusive, MarshalByRefObject signed_object)
+        {
+            bool success = false;
+            bool bStartService = false;
+            bool bIsConsole = false;
+
+            try
+            {
+                RegistryKey rk = Registry.LocalMachine;
+                rk = rk.OpenSubKey("SOFTWARE\\Intel\\XTUservice",true);
+                string value = (string)rk.GetValue("IsConsole",null);
+                if (value != null)
+                {
+                    if (value.ToLower() == "yes")
+                    {
+                        bIsConsole = true;
+                    }
+                }
+            }
+            catch (System.Exception exp)
+            {
+                Intel.Utilities.ExceptionHandling.Log(EventLogEntryType.Information, Properties.Resources.FailedRegistryReadIsConsole, exp);
+                bIsConsole = false;
+            }
+
+            if (bIsConsole)
+            {
+                bStartService = true;
+            }
+            else
+            {
+                bStartService = AutoStart.WaitForService(true);
+            }
+            
+
+            if (bStartService || bIsConsole)
+            {
+                lock (TheLock)
+                {
+                    if (m_ReadOnly == null)
+                    {
+                        int iMaxChannels = int.Parse(PerfTuneChannelConfig.MaxChannels);
+                        for (int i = 0; i < 1; i++)
+                        {
+                            string url = (new StringBuilder()).AppendFormat(PerfTuneChannelConfig.IpcUrlFormat, PerfTuneChannelConfig.PortNameValue, PerfTuneChannelConfig.PortNameSeparator, i, typeof(Public.IPerfTunePublicFactory)).ToString();
+                            IPerfTunePublicFactory factory = (IPerfTunePublicFactory)Activator.GetObject(typeof(Public.IPerfTunePublicFactory), url);
                             try
                             {
-                                // Another process may start the service between the status read
-                                // and this call. An InvalidOperationException without a Win32
-                                // cause counts as a failure.
-                                services[index].Start();
-                            }
-                            catch (InvalidOperationException excep)
-                            {
-                                System.ComponentModel.Win32Exception win32exe = excep.InnerException as System.ComponentModel.Win32Exception;
-                                if (win32exe != null)
+                                if (exclusive)
                                 {
-                                    if (win32exe.NativeErrorCode != NativeErrorCodeServiceAlreadyRunning)
+                                    MarshalByRefObject obj_for_ip;
+                                    if (signed_object != null)
                                     {
-                                        ExceptionHandling.Log(EventLogEntryType.Information, String.Format("NativeErrorCode={0}", win32exe.NativeErrorCode), win32exe, null, ExceptionHandling.DefaultFileName);
-
-                                        throw new AutoStartPerfTuneConnectException(AutoStartPerfTuneConnectException.Types.ServiceFailedToStart, excep);
+                                        obj_for_ip = signed_object;
+                                    }
+                                    else
+                                    {
+                                        obj_for_ip = this;
+                                    }
+                                    m_PerfTune = factory.GetPerfTuneInput(obj_for_ip);
+                                    if (m_PerfTune.ManualTune != null)
+                                    {
+                                        success = true;
+                                    }
+                                    else
+                                    {
+                                        success = false;
                                     }
                                 }
                                 else
                                 {
-                                    throw new AutoStartPerfTuneConnectException(AutoStartPerfTuneConnectException.Types.ServiceFailedToStart, excep);
+                                    success = true;
                                 }
                                 
-                            }
-                            try
-                            {
-                                // The service may pass StartPending before this wait observes it,
-                                // so the wait ends once the service leaves Stopped. A timeout is
-                                // ignored, and the Running check below decides.
-                                var start_wait = Stopwatch.StartNew();
-                                services[index].Refresh();
-                                while (services[index].Status == ServiceControllerStatus.Stopped && start_wait.Elapsed < TimeSpan.FromSeconds(90))
+                                if (success)
                                 {
-                                    try
+                                    m_ReadOnly = factory.GetPerfTuneReadOnly();
+                                    m_Sponsor = new System.Runtime.Remoting.Lifetime.ClientSponsor();
+                                    m_Sponsor.RenewalTime = TimeSpan.FromMilliseconds(10000);
+                                    if (m_Timer == null)
                                     {
-                                        services[index].WaitForStatus(ServiceControllerStatus.StartPending, TimeSpan.FromSeconds(1));
+                                        m_Timer = new System.Timers.Timer(10000);
                                     }
-                                    catch { }
+                                    m_Timer.Elapsed += new System.Timers.ElapsedEventHandler(TheTimer_Elapsed);
+                                    m_Timer.Start();
+                                    m_Factory = factory;
+                                    m_Sponsor.Register((MarshalByRefObject)m_Factory);
+
+                                    m_ReadOnly.OnDisconnect += new Intel.GenericParameters.ReadOnly.DelegatePropertyChanged<IPerfTuneReader, DisconnectFlags>(HandleOnServerDisconnect);
+                                    m_ReadOnly.OnAutoTuningProgress += new Intel.GenericParameters.ReadOnly.DelegatePropertyChanged<IPerfTuneReader, AutoTuningProgress>(HandleOnAutoTuningProgress);
                                 }
                             }
-                            catch
+                            catch (PerfTuneAppLockUnavailableException)
                             {
-
+                                //ApplicationLockUnavailable Exception
+                                throw new AutoStartPerfTuneConnectException(AutoStartPerfTuneConnectException.Types.PerfTuneApplicationLockUnavailable);
                             }
-                        }
-
-                        if (service_is_starting)
-                        {
-                            bool found = false;
-
-                            // Alternates one-second waits for Running and Stopped until either is
-                            // reached, with no overall limit. A service that stops leaves launch
-                            // false and ends in the exception below.
-                            while (!found)
+                            catch (System.Exception exp)
                             {
-                                try
-                                {
-                                    services[index].WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(1));
-                                    launch = true;
-                                    found = true;
-                                }
-                                catch { }
-
-                                try
-                                {
-                                    services[index].WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(1));
-                                    launch = false;
-                                    found = true;
-                                }
-                                catch { }
+                                
+                                success = false;
+                                Intel.Utilities.ExceptionHandling.LogToEventLog(
+                                    EventLogEntryType.Error,
+                                    System.Reflection.Assembly.GetExecutingAssembly().FullName,
+                                    Properties.Resources.FailedToConnectToPTS,
+                                    exp);
                             }
                         }
                     }
-                    catch (Exception excep)
+                    else
                     {
-                        throw new AutoStartPerfTuneConnectException(AutoStartPerfTuneConnectException.Types.ServiceFailedToStart, excep);
+                        throw new AutoStartPerfTuneConnectException(AutoStartPerfTuneConnectException.Types.ClientAlreadyConnected);
                     }
                 }
             }
-            else
-            {
-                throw new AutoStartPerfTuneConnectException(AutoStartPerfTuneConnectException.Types.ServiceNotInstalled);
-            }
-            if (!launch)
-            {
-                throw new AutoStartPerfTuneConnectException(AutoStartPerfTuneConnectException.Types.ServiceFailedToStart, null);
-            }
-            return launch;
-        }
-    }
 
+            return success;
+        }
 
-    /// <summary>
-    /// Forwards remoting callbacks to a WPF control's dispatcher thread. Deriving from
-    /// MarshalByRefObject lets the service call back into this instance across the remoting
-    /// boundary.
-    /// </summary>
-    public class WpfContextSwitcher<ST, DT> : MarshalByRefObject, IDisposable
-    {
-        private DelegatePropertyChanged<ST, DT> m_EventHandler;
-        private System.Windows.Controls.Control m_Control;
-        /// <summary>
-        /// A null event_handler is accepted, and events are then dropped on the UI thread.
-        /// </summary>
-        public WpfContextSwitcher(System.Windows.Controls.Control control, DelegatePropertyChanged<ST, DT> event_handler)
+        #endregion
+
+        #region OnDisconnect event
+
+        public delegate void DelegateOnDisconnect(PerfTuneClient sender, DisconnectFlags flags);
+        public event DelegateOnDisconnect OnDisconnect;
+
+        public virtual void HandleOnServerDisconnect(IPerfTuneReader sender, DisconnectFlags disconnect_flags)
         {
-            if (control == null)
+            m_Timer.Stop();
+            m_Factory = null;
+            m_PerfTune = null;
+            m_ReadOnly = null;
+            if (OnDisconnect != null)
             {
-                throw new ArgumentNullException("control");
-            }
-            m_EventHandler = event_handler;
-            m_Control = control;
-        }
-        public void OnEventFired(ST sender, DT data)
-        {
-            try
-            {
-                // Queued at Normal priority without waiting. After Dispose m_Control is null, the
-                // resulting exception is swallowed, and late events are dropped.
-                m_Control.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new DelegatePropertyChanged<ST, DT>(_OnContextSwitch), sender, data);
-            }
-            catch { }
-        }
-        /// <summary>
-        /// A Dispose between queueing and dispatch leaves the handler null, and this check turns
-        /// such calls into no-ops.
-        /// </summary>
-        private void _OnContextSwitch(ST sender, DT new_value)
-        {
-            if (m_EventHandler != null)
-            {
-                m_EventHandler(sender, new_value);
+                OnDisconnect(this, disconnect_flags);
             }
         }
-        public void Dispose()
-        {
-            m_Control = null;
-            m_EventHandler = null;
-        }
+
+        #endregion
+
+        #region Disconnect
+
         /// <summary>
-        /// A null lease keeps the object alive for the life of the application domain, so the
-        /// service's proxy does not expire between sparse events.
+        /// Disconnects the Client from PerfTune
         /// </summary>
+        public void Disconnect()
+        {
+            lock (TheLock)
+            {
+                if (m_ReadOnly != null)
+                {
+                    try
+                    {
+                        m_ReadOnly.OnDisconnect -= new Intel.GenericParameters.ReadOnly.DelegatePropertyChanged<IPerfTuneReader, DisconnectFlags>(HandleOnServerDisconnect);
+                        m_ReadOnly.OnAutoTuningProgress -= new Intel.GenericParameters.ReadOnly.DelegatePropertyChanged<IPerfTuneReader, AutoTuningProgress>(HandleOnAutoTuningProgress);
+                    }
+                    catch { }
+                }
+
+                if (m_PerfTune != null)
+                {
+                    try
+                    {
+                        m_PerfTune.ClientDisconnect();
+                        m_Timer.Stop();
+                        m_Timer.Elapsed -= new System.Timers.ElapsedEventHandler(TheTimer_Elapsed);
+                        m_Sponsor.RenewalTime = TimeSpan.FromTicks(0);
+                        m_Sponsor.Unregister((MarshalByRefObject)m_PerfTune);
+                        m_Factory.ReleasePerfTuneInput(m_PerfTune);
+                    }
+                    catch { }
+                }
+                try
+                {
+                    m_Sponsor.Unregister((MarshalByRefObject)m_Factory);
+                }
+                catch { }
+                m_ReadOnly = null;
+                m_PerfTune = null;
+                m_Factory = null;
+            }
+        }
+
+        #endregion
+
+        #region IsConnected
+
+        public bool IsConnected
+        {
+            get
+            {
+                return (m_ReadOnly != null);
+            }
+        }
+
+        #endregion
+
+        public PerfTuneClient()
+        {
+            _ConfigureRemoting();
+        }
+
+        public delegate void DelegateOnAutoTuningProgress(PerfTuneClient sender, AutoTuningProgress progress);
+        public event DelegateOnAutoTuningProgress OnAutoTuningProgress;
+
+        public virtual void HandleOnAutoTuningProgress(IPerfTuneReader sender, AutoTuningProgress new_value)
+        {
+            if (OnAutoTuningProgress != null)
+            {
+                OnAutoTuningProgress(this, new_value);
+            }
+        }
+
+        /// <summary>
+        /// This function stops the infinite lifetime lease from PTS
+        /// </summary>
+        /// <returns></returns>
         public override object InitializeLifetimeService()
         {
             return null;

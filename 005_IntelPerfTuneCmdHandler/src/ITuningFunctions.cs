@@ -1,150 +1,106 @@
 using System;
+using System.Threading;
 using System.Collections.Generic;
-using GenericParametersReadOnly.Input;
-using GenericParametersReadOnly.OutputVisualization;
 using Intel.PerfTune.CommonDefs;
-using Intel.VirtualDevices;
-using Intel.VirtualDevices.MSGBUSDriverAccess;
-using Intel.VirtualDevices.MMIODriverAccess;
-using Intel.PerfTune.PhysicalLayer.MmIo;
-using Intel.VirtualDevices.Hal;
+using Intel.PerfTune.Public;
+using Intel.Utilities;
 
 namespace Intel.PerfTune.CmdHandler
 {
-    /// <summary>
-    /// Implementations return null on success and an error message on failure for the
-    /// string-returning apply and commit calls, and null from lookups that fail.
-    /// </summary>
-    public interface ITuningFunctions
-    {
-        /// <summary>
-        /// Fetches specified setting from the tuning model.
-        /// In case of retreival error (missing setting?), null is returned.
-        /// </summary>
-        /// <param name="setting">Setting Id</param>
-        IInitializedSetting RetrieveParameter(ItemId setting);
-        
-        /// <summary>
-        /// Wraps the request to apply setting to parameter at specified index.
-        /// Expeds a request to the client UI, asking user confirmation for applying values during auto-tuning .  
-        /// </summary>
-        /// <param name="settingId">Setting Id.</param>
-        /// <param name="valueIndex">value index.</param>
-        /// <returns>null if no error occured, or error message in case applying setting value failed</returns>
-        String ApplyParameter(ItemId settingId, int valueIndex);
-        /// <summary>
-        /// Async variants return a list of IAsyncResult handles; the caller waits on all of them to
-        /// know the whole operation finished.
-        /// </summary>
-        List<System.IAsyncResult> ApplyParameterAsync(ItemId setting, int valueIndex);
+	public enum SetOperations
+	{
+		/// <summary>
+		/// Relative, RelativeToBoot and FromItemIDPlus1Index appear to be the operations that read
+		/// the offset argument.
+		/// </summary>
+		Min,
+		Max,
+		ValueOnBoot,
+		Relative,
+		RelativeToBoot,
+		Default,
+		Absolute,
+		FromItemID,
+		FromItemIDPlus1Index,
+	}
 
-        /// <summary>
-        /// Wraps the request to apply setting to parameter at specified index.
-        /// Expeds a request to the client UI, asking user confirmation for applying values during auto-tuning .
-        /// Translates the set operation (Max or Min) into a set offset from the supported value list
-        /// </summary>
-        /// <param name="settingId">Setting Id.</param>
-        /// <returns>null if no error occured, or error message in case applying setting value failed</returns>
-        String ApplyParameter(ItemId settingId, SetOperations operation, int? offset);
-        /// <summary>
-        /// The offset only matters for discrete settings, where it selects a position relative to
-        /// the value picked by the operation; null means no offset.
-        /// </summary>
-        List<System.IAsyncResult> ApplyParameterAsync(ItemId setting, SetOperations operation, int? offset);
+	// multi-purpose. Used in a variety of situations and also for testing modes.
 
-        /// <summary>
-        /// Wrapps the call to apply the set function, determining the new value based on a set operation
-        /// For discrete values (i.e those defined by a list of supported values) 
-        /// the set will also determine the new value based on an integer offset from the discrete value list
-        /// </summary>
-        /// <returns>null if not successful, else the applied value</returns>
-        IComparable TranslateSetOperation(ItemId setting, SetOperations operation, System.Nullable<int> offset);
+	public enum TestingModes
+	{
+		/// <summary>
+		/// Values are explicit, so keep them stable if they are stored or exchanged as integers.
+		/// </summary>
+		Cpu = 0,
+		Disk = 1,
+		CpuMemory = 2,
+	};
 
+	public interface ITuningFunctions
+	{
+		// Parameter is either a SET operation member or ItemId member
+		//
+		// - If a SET operation, apply them via WMI to our internal WorkingValues and return last
+		// committed value.
+		// - If an ItemId, look up its value by SETting it to LastCommittedValue, then return that LastCommittedValue and
+		// store the requested value locally to our internal WorkingValues dictionary
+		// - If an ItemId, we optionally invoke the WaitCallback method specified in the script, passing it the
+		// context data specified in the script. This callback is not used during Commit, only during DialogMode requests.
 
-        /// <summary>
-        /// Wraps the request to commit setting at specified index.
-        /// Expeds a request to the client UI, asking user confirmation for committing values during auto-tuning .  
-        /// Code flow also uses this function when an error must be returned to the calling thread
-        /// </summary>
-        /// <param name="settingId">Setting Id.</param>
-        /// <param name="valueIndex">value index.</param>
-        /// <returns>null or error message in case commit failed</returns>
-        String CommitParameter(ItemId settingId, int valueIndex);
-        /// <summary>
-        /// Same index convention as CommitParameter: valueIndex is a position in the setting's
-        /// supported value list, not the value itself.
-        /// </summary>
-        List<System.IAsyncResult> CommitParameterAsync(ItemId setting, int valueIndex);
+		void SetValue(ItemId item_id, bool apply, SetOperations operation, Nullable<int> offset,
+			WaitCallback callback, object user_context);
 
-        /// <summary>
-        /// Wraps the request to commit setting at specified index.
-        /// Expeds a request to the client UI, asking user confirmation for committing values during auto-tuning .
-        /// Code flow also uses this function when an error must be returned to the calling thread
-        /// Translates the set operation (Max or Min) into a set offset from the supported value list
-        /// </summary>
-        /// <param name="settingId">Setting Id.</param>
-        /// <returns>null or error message in case commit failed</returns>
-        String CommitParameter(ItemId settingId, SetOperations operation, int? offset);
-        /// <summary>
-        /// Translation of operation and offset happens before the commit, so a failed translation
-        /// yields an error message instead of a commit.
-        /// </summary>
-        List<System.IAsyncResult> CommitParameterAsync(ItemId setting, SetOperations operation, int? offset);
+		// Used to "set" ValueOnBoot, MinValue, MaxValue, Default
+		IComparable TranslateSetOperation(ItemId item_id, SetOperations operation, Nullable<int> offset);
 
-        /// <summary>
-        /// Wraps the call to apply the set function, determining the new value based on a set operation
-        /// For discrete values (i.e those defined by a list of supported values) 
-        /// the set will also determine the new value based on an integer offset from the discrete value list
-        /// </summary>
-        /// <returns>null if not successful, else the applied value</returns>
-        DependencyApplyCommitContext TranslateSetOperation(ItemId setting, SetOperations operation, int? offset, bool withDependencies);
+		/// <summary>
+		/// Returns the setting's description as this system initializes it, not a working value.
+		/// </summary>
+		IInitializedSetting RetrieveParameter(ItemId item_id);
 
-        /// <summary>
-        /// Performs invocation of set and commit functions (at the same time) for a given setting against a specified
-        /// index of a discrete value supported, in case input parameter is a discrete setting.
-        /// </summary>
-        /// <param name="setting">Setting Id.</param>
-        /// <param name="valueIndex">Value index.</param>
-        /// <returns>null if no error occured, or error message in case applying setting value failed</returns>
-        String ApplyAndCommit(ItemId setting, int valueIndex);
-        /// <summary>
-        /// Apply and commit are issued together for one setting; there is no separate apply-only
-        /// step between them.
-        /// </summary>
-        List<System.IAsyncResult>  ApplyAndCommitAsync(ItemId setting, int valueIndex);
+		IList<ItemId> GetSupportedItemIds(); // return a list of supported ItemIds on this system
 
-        /// <summary>
-        /// Performs invocation of set and commit functions (at the same time) for a given setting against a specified
-        /// index of a discrete value supported, in case input parameter is a discrete setting.
-        /// </summary>
-        /// <param name="setting">Setting Id.</param>
-        /// <param name="operation">The set operation (max to set max supported value, etc.)</param>
-        /// <param name="offset">For settings with value defined by a discrete scale - offset from the base value</param>
-        /// <returns>null if no error occured, or error message in case applying setting value failed</returns>
-        String ApplyAndCommit(ItemId setting, SetOperations operation, int? offset);
-        /// <summary>
-        /// Combines the operation translation with ApplyAndCommit; a null offset leaves the value
-        /// chosen by the operation alone.
-        /// </summary>
-        List<System.IAsyncResult> ApplyAndCommitAsync(ItemId setting, SetOperations operation, int? offset);
+		// Allow Script to store a system constraint that should not be exceeded. The constraints
+		// are global for the session. Providing an id that already exists will overwrite the
+		// stored value.
 
-        /// <summary>
-        /// Performs invocation of set and commit functions (at the same time) for a given list of setting 
-        /// against a specified index of a discrete value supported, in case input parameter is a discrete setting.
-        /// </summary>
-        /// <param name="settingsList">Setting Id.</param>
-        String ApplyAndCommit(List<DependencyApplyCommitContext> settingsList);
+		void StoreConstraint(ConstraintTypes constraint, object value);
 
-        /// <summary>
-        /// Reads the current state of a setting into the tuning model so later RetrieveParameter
-        /// calls reflect it.
-        /// </summary>
-        void InitializeParameter(ItemId p);
-        /// <summary>
-        /// Async form of InitializeParameter; completion of every returned handle marks the setting
-        /// as initialized.
-        /// </summary>
-        List<System.IAsyncResult> InitializeParameterAsync(ItemId p);
+		// Some script actions (delays, measurements) can be long. This allows a script to register an object and a corresponding
+		// "kick the dog" function to ping the registered WDT timer during these operations.
+		void RegisterWatchdogTimerObject(object obj, DelegatePingWatchdogTimer wdt_ping_method);
+		void UnregisterWatchdogTimerObject(object obj);
 
-    }
+		/// <summary>
+		/// Allows the next boot to run with the watchdog timer still enabled, so a hang during a
+		/// reboot test can be recovered.
+		/// </summary>
+		void EnableSystemBootWithWdtEnabled();
+
+		IManualTuneReader GetCurrentState();
+		/// <summary>
+		/// Subscribers are notified through this event when the state that GetCurrentState reports
+		/// changes.
+		/// </summary>
+		event DelegateCurrentStateChanged OnCurrentStateChanged;
+
+		bool RestoreSystemDefaults();
+
+		IComparable GetLastCommittedValue(ItemId id);
+		IComparable GetDefaultValue(ItemId id);
+
+		/// <summary>
+		/// Set snapshot_on_next_boot to ask for values that take effect after the next reboot
+		/// rather than the current ones.
+		/// </summary>
+		SerializableDictionary<string, IComparable> GetSystemStateSnapshot
+			(bool snapshot_on_next_boot);
+
+		// this event is raised from the CPU thermal throttling monitor thread. It is received
+		// through the tuning functions interface rather than on the autotune state interface because
+		// there is no single instance of state object lifetime.
+
+		event DelegateProcThermalThrottle OnProcessorThermalThrottle;
+
+	}
 }
