@@ -78,7 +78,7 @@ namespace PerfTuneGui
         /// </summary>
         public bool Connect(PerfTuneClient client)
         {
-            bool flag;
+            bool anyShown;
             try
             {
                 IManualTuneInputProcessor processor = client.PerfTune.ManualTune.Processor;
@@ -86,78 +86,78 @@ namespace PerfTuneGui
                 // All availability checks run before any combo box connects. A null processor
                 // hides every processor panel, while the memory panel depends only on the memory
                 // settings.
-                bool flag2 = (processor != null) && (null != processor.CpuVoltage);
-                bool flag3 = (processor != null) && (null != processor.FsbVoltage);
-                bool flag4 = (processor != null) && (null != processor.MchVoltage);
-                bool flag5 = (processor != null) && (null != processor.IchVoltage);
-                bool flag6 = (memoryBasics != null) && (null != memoryBasics.MemoryVoltage);
-                bool flag7 = (processor != null) && (null != processor.UncoreVoltage);
-                bool flag8 = (processor != null) && (null != processor.QpiVoltage);
-                bool flag9 = (processor != null) && (null != processor.IohVoltage);
-                bool flag10 = (processor != null) && (null != processor.PchVoltage);
+                bool cpuVoltage = (processor != null) && (null != processor.CpuVoltage);
+                bool fsbVoltage = (processor != null) && (null != processor.FsbVoltage);
+                bool mchVoltage = (processor != null) && (null != processor.MchVoltage);
+                bool ichVoltage = (processor != null) && (null != processor.IchVoltage);
+                bool memoryVoltage = (memoryBasics != null) && (null != memoryBasics.MemoryVoltage);
+                bool uncoreVoltage = (processor != null) && (null != processor.UncoreVoltage);
+                bool qpiVoltage = (processor != null) && (null != processor.QpiVoltage);
+                bool iohVoltage = (processor != null) && (null != processor.IohVoltage);
+                bool pchVoltage = (processor != null) && (null != processor.PchVoltage);
                 // The client is stored on the base control before the combo boxes connect, and
                 // stays stored even if a connect below throws.
                 base.Client = client;
-                if (flag2)
+                if (cpuVoltage)
                 {
                     // Each flag is overwritten with the connect result, so a panel shows only if
                     // the parameter exists and the combo box accepted it.
-                    flag2 = this.iptgComboBoxCpuVoltage.Connect<float, IParameterInputDiscrete<float>>(client, processor.CpuVoltage, null);
+                    cpuVoltage = this.iptgComboBoxCpuVoltage.Connect<float, IParameterInputDiscrete<float>>(client, processor.CpuVoltage, null);
                     // The reboot marker is only updated for a present parameter; otherwise it
                     // keeps its previous state inside a hidden panel.
                     this.pictureBoxRebootRequiredCpuVoltage.Visible = client.PerfTune.ManualTune.RequiresReboot(processor.CpuVoltage);
                 }
-                this.panelCpuVoltage.Visible = flag2;
-                if (flag3)
+                this.panelCpuVoltage.Visible = cpuVoltage;
+                if (fsbVoltage)
                 {
-                    flag3 = this.iptgComboBoxFsbVoltage.Connect<float, IParameterInputDiscrete<float>>(client, processor.FsbVoltage, null);
+                    fsbVoltage = this.iptgComboBoxFsbVoltage.Connect<float, IParameterInputDiscrete<float>>(client, processor.FsbVoltage, null);
                     this.pictureBoxRebootRequiredFsbVoltage.Visible = client.PerfTune.ManualTune.RequiresReboot(processor.FsbVoltage);
                 }
-                this.panelFsbVoltage.Visible = flag3;
-                if (flag4)
+                this.panelFsbVoltage.Visible = fsbVoltage;
+                if (mchVoltage)
                 {
-                    flag4 = this.iptgComboBoxMchVoltage.Connect<float, IParameterInputDiscrete<float>>(client, processor.MchVoltage, null);
+                    mchVoltage = this.iptgComboBoxMchVoltage.Connect<float, IParameterInputDiscrete<float>>(client, processor.MchVoltage, null);
                     this.pictureBoxRebootRequiredMchVoltage.Visible = client.PerfTune.ManualTune.RequiresReboot(processor.MchVoltage);
                 }
-                this.panelMchVoltage.Visible = flag4;
-                if (flag5)
+                this.panelMchVoltage.Visible = mchVoltage;
+                if (ichVoltage)
                 {
-                    flag5 = this.iptgComboBoxIchVoltage.Connect<float, IParameterInputDiscrete<float>>(client, processor.IchVoltage, null);
+                    ichVoltage = this.iptgComboBoxIchVoltage.Connect<float, IParameterInputDiscrete<float>>(client, processor.IchVoltage, null);
                     this.pictureBoxRebootRequiredIchVoltage.Visible = client.PerfTune.ManualTune.RequiresReboot(processor.IchVoltage);
                 }
-                this.panelIchVoltage.Visible = flag5;
-                if (flag6)
+                this.panelIchVoltage.Visible = ichVoltage;
+                if (memoryVoltage)
                 {
-                    flag6 = this.iptgComboBoxMemoryVoltage.Connect<float, IParameterInputDiscrete<float>>(client, memoryBasics.MemoryVoltage, null);
+                    memoryVoltage = this.iptgComboBoxMemoryVoltage.Connect<float, IParameterInputDiscrete<float>>(client, memoryBasics.MemoryVoltage, null);
                     this.pictureBoxRebootRequiredMemoryVoltage.Visible = client.PerfTune.ManualTune.RequiresReboot(memoryBasics.MemoryVoltage);
                 }
-                this.panelMemoryVoltage.Visible = flag6;
-                if (flag7)
+                this.panelMemoryVoltage.Visible = memoryVoltage;
+                if (uncoreVoltage)
                 {
-                    flag7 = this.iptgComboBoxUncoreVoltage.Connect<float, IParameterInputDiscrete<float>>(client, processor.UncoreVoltage, null);
+                    uncoreVoltage = this.iptgComboBoxUncoreVoltage.Connect<float, IParameterInputDiscrete<float>>(client, processor.UncoreVoltage, null);
                     this.pictureBoxRebootRequiredUncoreVoltage.Visible = client.PerfTune.ManualTune.RequiresReboot(processor.UncoreVoltage);
                 }
-                this.panelUncoreVoltage.Visible = flag7;
-                if (flag8)
+                this.panelUncoreVoltage.Visible = uncoreVoltage;
+                if (qpiVoltage)
                 {
-                    flag8 = this.iptgComboBoxQpiVoltage.Connect<float, IParameterInputDiscrete<float>>(client, processor.QpiVoltage, null);
+                    qpiVoltage = this.iptgComboBoxQpiVoltage.Connect<float, IParameterInputDiscrete<float>>(client, processor.QpiVoltage, null);
                     this.pictureBoxRebootRequiredQpiVoltage.Visible = client.PerfTune.ManualTune.RequiresReboot(processor.QpiVoltage);
                 }
-                this.panelQpiVoltage.Visible = flag8;
-                if (flag9)
+                this.panelQpiVoltage.Visible = qpiVoltage;
+                if (iohVoltage)
                 {
-                    flag9 = this.iptgComboBoxIohVoltage.Connect<float, IParameterInputDiscrete<float>>(client, processor.IohVoltage, null);
+                    iohVoltage = this.iptgComboBoxIohVoltage.Connect<float, IParameterInputDiscrete<float>>(client, processor.IohVoltage, null);
                     this.pictureBoxRebootIohVoltage.Visible = client.PerfTune.ManualTune.RequiresReboot(processor.IohVoltage);
                 }
-                this.panelIohVoltage.Visible = flag9;
-                if (flag10)
+                this.panelIohVoltage.Visible = iohVoltage;
+                if (pchVoltage)
                 {
-                    flag10 = this.iptgComboBoxPchVoltage.Connect<float, IParameterInputDiscrete<float>>(client, processor.PchVoltage, null);
+                    pchVoltage = this.iptgComboBoxPchVoltage.Connect<float, IParameterInputDiscrete<float>>(client, processor.PchVoltage, null);
                     this.pictureBoxRebootRequiredPchVoltage.Visible = client.PerfTune.ManualTune.RequiresReboot(processor.PchVoltage);
                 }
-                this.panelPchVoltage.Visible = flag10;
+                this.panelPchVoltage.Visible = pchVoltage;
                 // Any single shown panel is enough; the grouping does not change the result.
-                flag = (((((flag2 || flag3) || (flag4 || flag5)) || (flag6 || flag7)) || flag9) || flag8) || flag10;
+                anyShown = (((((cpuVoltage || fsbVoltage) || (mchVoltage || ichVoltage)) || (memoryVoltage || uncoreVoltage)) || iohVoltage) || qpiVoltage) || pchVoltage;
             }
             catch (Exception exception)
             {
@@ -165,7 +165,7 @@ namespace PerfTuneGui
                 // visibility. The original exception is kept as the inner exception.
                 throw new Exception(Properties.Resources.ErrorManualProcConnection, exception);
             }
-            return flag;
+            return anyShown;
         }
 
         /// <summary>
