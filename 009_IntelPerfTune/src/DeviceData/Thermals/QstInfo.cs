@@ -310,39 +310,39 @@ namespace Intel.PerfTune.DeviceData.Thermals
                 // Any nonzero limit-config value marks the sensor's thresholds as relative.
                 isRelative = (tempLimitConfigValue == 0) ? false : true;
 
-                float min, minTempTarget, maxTempTarget, max, minInput, maxInput, halfOpenLowerBound;
+                float rangeMin, rangeMax, nominalMin, nominalMax, highWarningThreshold, nominal, halfOpenLowerBound;
                 _GetTempLimits(tempUsage, null, isRelative, tempCritThresh, tempCapaThresh,
                             tempMaxThresh, tempMinThresh,
-                            out min, out minTempTarget, out maxTempTarget, out max, out minInput, out maxInput);
-                // The half-open lower bound is the same as min.
-                halfOpenLowerBound = min;
+                            out rangeMin, out rangeMax, out nominalMin, out nominalMax, out highWarningThreshold, out nominal);
+                // The half-open lower bound is the same as rangeMin.
+                halfOpenLowerBound = rangeMin;
 
                 // IsRelativeTemp is not cleared in _RefreshInfo, so a second refresh would Add a
                 // key that is already present and throw.
                 IsRelativeTemp.Add(CommonDefs.ItemId.TempAmbient + tempUsage, isRelative);
                 _AddRange(CommonDefs.ItemId.TempAmbient + tempUsage, // temp
-                          new MonitorRange<float>(min, minTempTarget, maxTempTarget, max, halfOpenLowerBound, minInput),
+                          new MonitorRange<float>(rangeMin, rangeMax, nominalMin, nominalMax, halfOpenLowerBound, highWarningThreshold),
                           CommonDefs.ItemId.TempAmbient, CommonDefs.ItemId.FanCurveAmbientMargin);
                 MonitorRange<float> adjustableRange;
                 // The configured policy chooses which pair of computed limits bounds the
-                // adjustable target temperature. Critical runs from maxTempTarget to max, and Min
-                // runs from min to minInput.
+                // adjustable target temperature. Critical runs from nominalMin to nominalMax, and Min
+                // runs from rangeMin to highWarningThreshold.
                 switch (m_Config.ThermalInputLimits)
                 {
                     case PerfTune.Config.ManualTuneConfig.QstTargetTemperatureLimitType.Critical:
-                        adjustableRange = new MonitorRange<float>(maxTempTarget, max);
+                        adjustableRange = new MonitorRange<float>(nominalMin, nominalMax);
                         break;
                     case PerfTune.Config.ManualTuneConfig.QstTargetTemperatureLimitType.Capacity:
-                        adjustableRange = new MonitorRange<float>(maxTempTarget, maxInput);
+                        adjustableRange = new MonitorRange<float>(nominalMin, nominal);
                         break;
                     case PerfTune.Config.ManualTuneConfig.QstTargetTemperatureLimitType.Max:
-                        adjustableRange = new MonitorRange<float>(maxInput, max);
+                        adjustableRange = new MonitorRange<float>(nominal, nominalMax);
                         break;
                     case PerfTune.Config.ManualTuneConfig.QstTargetTemperatureLimitType.Min:
-                        adjustableRange = new MonitorRange<float>(halfOpenLowerBound, minInput);
+                        adjustableRange = new MonitorRange<float>(halfOpenLowerBound, highWarningThreshold);
                         break;
                     case PerfTune.Config.ManualTuneConfig.QstTargetTemperatureLimitType.NoLimit:
-                        adjustableRange = new MonitorRange<float>(min, minTempTarget);
+                        adjustableRange = new MonitorRange<float>(rangeMin, rangeMax);
                         break;
                     // Every policy value must have a case here; any other value makes the refresh
                     // throw.
