@@ -28,7 +28,7 @@ namespace PerfTuneStressTest
         {
             // The end time is fixed once, so runTime 30 gives about 30 one-second sleeps; a zero
             // runTime still sleeps once because the check uses <=.
-            DateTime endTime = DateTime.Now + TimeSpan.FromSeconds((double)runTime);
+            DateTime endTime = DateTime.Now + TimeSpan.FromSeconds(runTime);
 
             while (DateTime.Now <= endTime)
             {
@@ -54,7 +54,7 @@ namespace PerfTuneStressTest
 
             try
             {
-                mst = new MemoryStressTest(buffSize, TimeSpan.FromSeconds((double)runTime), MstStopRequested, null);
+                mst = new MemoryStressTest(buffSize, TimeSpan.FromSeconds(runTime), MstStopRequested, null);
                 if (!mst.InitReset())
                 {
                     rv = E_ERROR_DURING_TEST;

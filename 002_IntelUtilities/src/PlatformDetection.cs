@@ -51,24 +51,24 @@ namespace Intel.Utilities
             Server
         }
 
-        private static UInt16[]  _Dev_BearLake = { (UInt16)0x29C0, (UInt16)0x29D0, (UInt16)0x29E0 };
-        private static UInt16[] _Dev_Montevina = { (UInt16)0x2A40 };
-        private static UInt16[] _Dev_EagleLake = { (UInt16)0x2E20 };
-        private static UInt16[] _Dev_Bloomfield = { 
-            (UInt16)0x3400, (UInt16)0x3401, (UInt16)0x3402, (UInt16)0x3403, 
-            (UInt16)0x3404, (UInt16)0x3405, (UInt16)0x3406, (UInt16)0x3407, 
-            (UInt16)0x3408, (UInt16)0x3409, (UInt16)0x340A, (UInt16)0x340B, 
-            (UInt16)0x340C, (UInt16)0x340D, (UInt16)0x340E, (UInt16)0x340F,
+        private static UInt16[]  _Dev_BearLake = { 0x29C0, 0x29D0, 0x29E0 };
+        private static UInt16[] _Dev_Montevina = { 0x2A40 };
+        private static UInt16[] _Dev_EagleLake = { 0x2E20 };
+        private static UInt16[] _Dev_Bloomfield = {
+            0x3400, 0x3401, 0x3402, 0x3403,
+            0x3404, 0x3405, 0x3406, 0x3407,
+            0x3408, 0x3409, 0x340A, 0x340B,
+            0x340C, 0x340D, 0x340E, 0x340F,
         };
         /// <summary>
         /// The range comment lists vendor 8086 and device IDs 0xD130 to 0xD13F; the matching below
         /// compares only the device ID, not the vendor.
         /// </summary>
-        private static UInt16[] _Dev_LynnfieldClarksfield = { 
-            (UInt16)0xD130, (UInt16)0xD131, (UInt16)0xD132, (UInt16)0xD133, 
-            (UInt16)0xD134, (UInt16)0xD135, (UInt16)0xD136, (UInt16)0xD137, 
-            (UInt16)0xD138, (UInt16)0xD139, (UInt16)0xD13A, (UInt16)0xD13B, 
-            (UInt16)0xD13C, (UInt16)0xD13D, (UInt16)0xD13E, (UInt16)0xD13F 
+        private static UInt16[] _Dev_LynnfieldClarksfield = {
+            0xD130, 0xD131, 0xD132, 0xD133,
+            0xD134, 0xD135, 0xD136, 0xD137,
+            0xD138, 0xD139, 0xD13A, 0xD13B,
+            0xD13C, 0xD13D, 0xD13E, 0xD13F
         }; // pci.vendor==8086&&pci.dev>=0xD130&&pci.dev<=0xD13F;
 
         private static Platform _Platform = Platform.Unknown;

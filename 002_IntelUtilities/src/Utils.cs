@@ -201,7 +201,7 @@ namespace Intel.Utilities
         {
             // No app name and no exception, so Information messages reach only the debug file and
             // nothing is logged at all while DefaultFileName is null.
-            Log(msg_type, reason, (Exception)null, null, DefaultFileName);
+            Log(msg_type, reason, null, null, DefaultFileName);
         }
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace Intel.PerfTune.Client
 
         public override void ManualTune_OnDirtyFlagsChanged(Intel.PerfTune.Public.IManualTuneInput sender, DirtyFlags new_value)
         {
-            object[] p = { (object)sender, (object)new_value };
+            object[] p = { sender, new_value };
 
             try
             {

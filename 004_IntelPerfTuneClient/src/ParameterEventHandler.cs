@@ -60,7 +60,7 @@ namespace Intel.PerfTune.Client
         }
 
         public ParameterEventHandler(PerfTuneClient client, IParameterInputContinuousNumeric<T> parameter, DelegatePropertyChanged<IParameterReader<T>, T> value_change_callback, DelegatePropertyChanged<IParameterReader<T>, T> proposedvalue_change_callback, DelegatePropertyChanged<IParameterInput, bool> iswritable_change_callback, DelegatePropertyChanged<IParameterReaderContinuousNumeric<T>, T> minimum_change_callback, DelegatePropertyChanged<IParameterReaderContinuousNumeric<T>, T> maximum_change_callback)
-            : this(client, (IParameterInput<T>)parameter, value_change_callback, proposedvalue_change_callback, iswritable_change_callback)
+            : this(client, parameter, value_change_callback, proposedvalue_change_callback, iswritable_change_callback)
         {
             ParameterReaderContinuousNumeric = parameter;
             DelegateOnMinimumChanged = minimum_change_callback;
@@ -70,7 +70,7 @@ namespace Intel.PerfTune.Client
         }
 
         public ParameterEventHandler(PerfTuneClient client, IParameterInputDiscrete<T> parameter, DelegatePropertyChanged<IParameterReader<T>, T> value_change_callback, DelegatePropertyChanged<IParameterReader<T>, T> proposedvalue_change_callback, DelegatePropertyChanged<IParameterInput, bool> iswritable_change_callback, DelegatePropertyChanged<IParameterReaderDiscrete<T>, ReadOnlyCollection<T>> supported_values_change_callback)
-            : this(client, (IParameterInput<T>)parameter, value_change_callback, proposedvalue_change_callback, iswritable_change_callback)
+            : this(client, parameter, value_change_callback, proposedvalue_change_callback, iswritable_change_callback)
         {
             ParameterReaderDiscrete = parameter;
             DelegateOnSupportedValuesChanged = supported_values_change_callback;

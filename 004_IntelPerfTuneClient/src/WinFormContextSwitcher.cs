@@ -30,7 +30,7 @@ namespace Intel.PerfTune.Client
 
         public void OnEventFired(ST sender, DT data)
         {
-            object[] p = { (object)sender, (object)data };
+            object[] p = { sender, data };
 
             try
             {

@@ -113,7 +113,7 @@ namespace Intel.PerfTune.CmdHandler
                             {
                                 if (configure_this.Acoustics.AcousticLimit.Value.CompareTo(input.AcousticLimit.Value) != 0)
                                 {
-                                    ((IParameter<AcousticLimits>)configure_this.Acoustics.AcousticLimit).ProposedValue = input.AcousticLimit._Value;
+                                    configure_this.Acoustics.AcousticLimit.ProposedValue = input.AcousticLimit._Value;
                                 }    
                             }
                         }
@@ -128,7 +128,7 @@ namespace Intel.PerfTune.CmdHandler
                             {
                                 if (configure_this.Acoustics.CaseFans.NumCaseFans.Value.CompareTo(input.NumCaseFans.Value) != 0)
                                 {
-                                    ((IParameter<int>)configure_this.Acoustics.CaseFans.NumCaseFans).ProposedValue = input.NumCaseFans._Value;
+                                    configure_this.Acoustics.CaseFans.NumCaseFans.ProposedValue = input.NumCaseFans._Value;
                                 }
                             }
                         }
@@ -158,7 +158,7 @@ namespace Intel.PerfTune.CmdHandler
                                 {
                                     if (configure_this.Acoustics.ComponentCooling.CoolingOptions[cc].Value.CompareTo(input.CoolingOptions[cc].Value) != 0)
                                     {
-                                        ((IParameter<CoolingTypes>)configure_this.Acoustics.ComponentCooling.CoolingOptions[cc]).ProposedValue = input.CoolingOptions[cc]._Value;
+                                        configure_this.Acoustics.ComponentCooling.CoolingOptions[cc].ProposedValue = input.CoolingOptions[cc]._Value;
                                     }
                                 }
         
@@ -202,7 +202,7 @@ namespace Intel.PerfTune.CmdHandler
                             {
                                 if (configure_this.TuningTarget.ApplicationTarget.Value.CompareTo(input.ApplicationTarget.Value) != 0)
                                 {
-                                    ((IParameter<ApplicationTargets>)configure_this.TuningTarget.ApplicationTarget).ProposedValue = input.ApplicationTarget._Value;
+                                    configure_this.TuningTarget.ApplicationTarget.ProposedValue = input.ApplicationTarget._Value;
                                 }
                             }
                         }
@@ -270,7 +270,7 @@ namespace Intel.PerfTune.CmdHandler
                     {
                         if (configure_this.VoltageLimits.SpecLimit.Value.CompareTo(input.SpecLimit.Value) != 0)
                         {
-                            ((IParameter<SpecLimits>)configure_this.VoltageLimits.SpecLimit).ProposedValue = input.SpecLimit._Value;
+                            configure_this.VoltageLimits.SpecLimit.ProposedValue = input.SpecLimit._Value;
                         }
                     }
 
@@ -301,7 +301,7 @@ namespace Intel.PerfTune.CmdHandler
                             if (configure_this.TuningTime.TuningTime.Value.CompareTo(input.TuningTime.Value) != 0 &&
                                         ic_available_times.Contains(input.TuningTime._Value))
                             {
-                                ((IParameter<TimeSpan>)configure_this.TuningTime.TuningTime).ProposedValue = input.TuningTime._Value;
+                                configure_this.TuningTime.TuningTime.ProposedValue = input.TuningTime._Value;
                             }
                         }
                     }
@@ -500,7 +500,7 @@ namespace Intel.PerfTune.CmdHandler
                         new TuningStageStressTest(false,
                             ntt,
                             m_TuningFunctions,
-                            TimeSpan.FromSeconds((double)m_Config.DefaultCpuTestTime),
+                            TimeSpan.FromSeconds(m_Config.DefaultCpuTestTime),
                             TestingModes.Cpu,
                             m_Config.ThrottleCoolDownTime);
 
@@ -508,7 +508,7 @@ namespace Intel.PerfTune.CmdHandler
                         new TuningStageStressTest(false,
                             ntt,
                             m_TuningFunctions,
-                            TimeSpan.FromSeconds((double)m_Config.DefaultMemoryTestTime),
+                            TimeSpan.FromSeconds(m_Config.DefaultMemoryTestTime),
                             TestingModes.CpuMemory,
                             m_Config.ThrottleCoolDownTime);
 
@@ -516,7 +516,7 @@ namespace Intel.PerfTune.CmdHandler
                         new TuningStageStressTest(false,
                             ntt,
                             m_TuningFunctions,
-                            TimeSpan.FromSeconds((double)m_Config.DefaultTestTime),
+                            TimeSpan.FromSeconds(m_Config.DefaultTestTime),
                             TestingModes.Disk,
                             m_Config.ThrottleCoolDownTime);
 
@@ -597,7 +597,7 @@ namespace Intel.PerfTune.CmdHandler
                     {
                         case _ScriptLength.Short:
                             {
-                                TimeSpan hcf_time = TimeSpan.FromMinutes((double)m_Config.HcfTuneTimeShort);
+                                TimeSpan hcf_time = TimeSpan.FromMinutes(m_Config.HcfTuneTimeShort);
 
                                 if (hcf_setting != null)
                                 {
@@ -617,7 +617,7 @@ namespace Intel.PerfTune.CmdHandler
                             break;
                         case _ScriptLength.Medium:
                             {
-                                TimeSpan hcf_time = TimeSpan.FromMinutes((double)m_Config.HcfTuneTimeMedium);
+                                TimeSpan hcf_time = TimeSpan.FromMinutes(m_Config.HcfTuneTimeMedium);
                                 ReadOnlyCollection<IComparable> cpusetting_svs = cpumul_setting != null ? cpumul_setting.SupportedValues : null;
 
                                 if (cpumul_setting != null)
@@ -646,7 +646,7 @@ namespace Intel.PerfTune.CmdHandler
                             break;
                         case _ScriptLength.Long:
                             {
-                                TimeSpan hcf_time = TimeSpan.FromMinutes((double)m_Config.HcfTuneTimeLong);
+                                TimeSpan hcf_time = TimeSpan.FromMinutes(m_Config.HcfTuneTimeLong);
 
                                 script.AddRange(_AddCpuStageMedium(
                                                     input.AllowReboots.Value,
@@ -664,7 +664,7 @@ namespace Intel.PerfTune.CmdHandler
                             {
                                 // VeryLong has no tuning-time cap, so int.MaxValue minutes stands
                                 // in for unlimited.
-                                TimeSpan hcf_time = TimeSpan.FromMinutes((double)int.MaxValue);
+                                TimeSpan hcf_time = TimeSpan.FromMinutes(int.MaxValue);
 
                                 script.AddRange(_AddCpuStageMedium(
                                                     input.AllowReboots.Value,
@@ -696,12 +696,12 @@ namespace Intel.PerfTune.CmdHandler
                     {
                         case _ScriptLength.Short:
                             {
-                                pcie_stress_test_time = TimeSpan.FromMinutes((double)5);
+                                pcie_stress_test_time = TimeSpan.FromMinutes(5);
                             }
                             break;
                         case _ScriptLength.Medium:
                             {
-                                pcie_stress_test_time = TimeSpan.FromMinutes((double)10);
+                                pcie_stress_test_time = TimeSpan.FromMinutes(10);
                             }
                             break;
                         case _ScriptLength.Long:
@@ -709,7 +709,7 @@ namespace Intel.PerfTune.CmdHandler
                             {
                                 // Long and VeryLong give PCIe stepping the largest TimeSpan, which
                                 // means no time cap.
-                                pcie_stress_test_time = new TimeSpan((long)long.MaxValue);
+                                pcie_stress_test_time = new TimeSpan(long.MaxValue);
                             }
                             break;
                         default: throw new Exception("Unhandled script length: " + script_length.ToString());
@@ -757,7 +757,7 @@ namespace Intel.PerfTune.CmdHandler
                                     item_id, m_TuningFunctions,
                                     -1, -1, 0,
                                     input.VoltageLimits.ConfigurableVoltageInfo[cv].MaxVoltage.Value,
-                                    ((IAutoTuneInputVoltageLimits)input.VoltageLimits).NormalVoltages[cv].Value,
+                                    input.VoltageLimits.NormalVoltages[cv].Value,
                                     null,
                                     null,
                                     (IAutoTuneStageTest)voltage_stress_tests[cv].Clone(),
@@ -1017,7 +1017,7 @@ namespace Intel.PerfTune.CmdHandler
                             {
                                 case _ScriptLength.Short:
                                     {
-                                        tmr_tuning_time = TimeSpan.FromSeconds((double)m_Config.TmrTuneTimeShort);
+                                        tmr_tuning_time = TimeSpan.FromSeconds(m_Config.TmrTuneTimeShort);
                                         script.AddRange(_AddBloomfieldTMStep(
                                             ntt,
                                             m_Config.TmrTuneMarginShort,
@@ -1028,7 +1028,7 @@ namespace Intel.PerfTune.CmdHandler
                                     break;
                                 case _ScriptLength.Medium:
                                     {
-                                        tmr_tuning_time = TimeSpan.FromSeconds((double)m_Config.TmrTuneTimeMedium);
+                                        tmr_tuning_time = TimeSpan.FromSeconds(m_Config.TmrTuneTimeMedium);
                                         script.AddRange(_AddBloomfieldTMStep(
                                             ntt,
                                             m_Config.TmrTuneMarginMedium,
@@ -1039,7 +1039,7 @@ namespace Intel.PerfTune.CmdHandler
                                     break;
                                 case _ScriptLength.Long:
                                     {
-                                        tmr_tuning_time = TimeSpan.FromSeconds((double)m_Config.TmrTuneTimeLong);
+                                        tmr_tuning_time = TimeSpan.FromSeconds(m_Config.TmrTuneTimeLong);
                                         script.AddRange(_AddBloomfieldTMStep(
                                             ntt,
                                             m_Config.TmrTuneMarginLong,
@@ -1050,7 +1050,7 @@ namespace Intel.PerfTune.CmdHandler
                                     break;
                                 case _ScriptLength.VeryLong:
                                     {
-                                        tmr_tuning_time = TimeSpan.FromMinutes((double)int.MaxValue);
+                                        tmr_tuning_time = TimeSpan.FromMinutes(int.MaxValue);
                                         script.AddRange(_AddBloomfieldTMStep(
                                             ntt,
                                             m_Config.TmrTuneMarginVeryLong,
@@ -1092,7 +1092,7 @@ namespace Intel.PerfTune.CmdHandler
                             {
                                 // Unlike the FSB builder, these times are read from the
                                 // configuration as seconds rather than minutes.
-                                hcf_tuning_time = TimeSpan.FromSeconds((double)m_Config.HcfTuneTimeShort);
+                                hcf_tuning_time = TimeSpan.FromSeconds(m_Config.HcfTuneTimeShort);
 
                                 script.AddRange(_AddBloomfieldHCStep(ntt,
                                     m_Config.HcfTuneMarginShort,
@@ -1106,7 +1106,7 @@ namespace Intel.PerfTune.CmdHandler
                             }
                         case _ScriptLength.Medium:
                             {
-                                hcf_tuning_time = TimeSpan.FromSeconds((double)m_Config.HcfTuneTimeMedium);
+                                hcf_tuning_time = TimeSpan.FromSeconds(m_Config.HcfTuneTimeMedium);
 
                                 script.AddRange(_AddBloomfieldHCStep(ntt,
                                     m_Config.HcfTuneMarginMedium,
@@ -1120,7 +1120,7 @@ namespace Intel.PerfTune.CmdHandler
                             }
                         case _ScriptLength.Long:
                             {
-                                hcf_tuning_time = TimeSpan.FromSeconds((double)m_Config.HcfTuneTimeLong);
+                                hcf_tuning_time = TimeSpan.FromSeconds(m_Config.HcfTuneTimeLong);
 
                                 script.AddRange(_AddBloomfieldHCStep(ntt,
                                     m_Config.HcfTuneMarginLong,
@@ -1134,7 +1134,7 @@ namespace Intel.PerfTune.CmdHandler
                             }
                         case _ScriptLength.VeryLong:
                             {
-                                hcf_tuning_time = TimeSpan.FromMinutes((double)int.MaxValue);
+                                hcf_tuning_time = TimeSpan.FromMinutes(int.MaxValue);
 
                                 script.AddRange(_AddBloomfieldHCStep(ntt,
                                     m_Config.HcfTuneMarginVeryLong,
@@ -1164,18 +1164,18 @@ namespace Intel.PerfTune.CmdHandler
                     {
                         case _ScriptLength.Short:
                             {
-                                pcie_stress_test_time = TimeSpan.FromMinutes((double)5);
+                                pcie_stress_test_time = TimeSpan.FromMinutes(5);
                             }
                             break;
                         case _ScriptLength.Medium:
                             {
-                                pcie_stress_test_time = TimeSpan.FromMinutes((double)10);
+                                pcie_stress_test_time = TimeSpan.FromMinutes(10);
                             }
                             break;
                         case _ScriptLength.Long:
                         case _ScriptLength.VeryLong:
                             {
-                                pcie_stress_test_time = new TimeSpan((long)long.MaxValue);
+                                pcie_stress_test_time = new TimeSpan(long.MaxValue);
                             }
                             break;
                         default: throw new Exception("Unhandled Script Length: " + script_length.ToString());

@@ -156,7 +156,7 @@ namespace Intel.PerfTune.CmdHandler
 
                 // This dereferences TheHwMonitorHandler, so it requires the singleton to exist.
                 // Only meters are redirected; settings are looked up directly below.
-                cur_param = meter = (IMeter)((IHardwareMonitorReader)TheHwMonitorHandler.m_HardwareMonitor).GetMeter(meter_type);
+                cur_param = meter = (IMeter)TheHwMonitorHandler.m_HardwareMonitor.GetMeter(meter_type);
             }
             else if (type == ItemType.SETTING)
             {
@@ -452,8 +452,8 @@ namespace Intel.PerfTune.CmdHandler
                         // agree.
                         meter = HwmRedirect.GetRedirect(meter);
 
-                        m_HardwareMonitor.CreateMeter<Int32>(meter, (Int32)o.Value, (Int32)o.Minimum, (Int32)o.Maximum, (Int32)o.NormalMin, (Int32)o.NormalMax, (Int32)o.LowWarningThreshold, (Int32)o.HighWarningThreshold);
-                        _EnableHardwareMonitorFeature<Int32>(IdOfItem, (IParameter<Int32>)((IHardwareMonitorReader)m_HardwareMonitor).GetMeter(meter), (IInitializedSetting)ReturnValue);
+                        m_HardwareMonitor.CreateMeter<Int32>(meter, o.Value, o.Minimum, o.Maximum, o.NormalMin, o.NormalMax, o.LowWarningThreshold, o.HighWarningThreshold);
+                        _EnableHardwareMonitorFeature<Int32>(IdOfItem, (IParameter<Int32>)m_HardwareMonitor.GetMeter(meter), (IInitializedSetting)ReturnValue);
                     }
                     else if (IdOfItem >= ItemId.hidden_mem_ctrl_first_shared_channel && IdOfItem <= ItemId.hidden_mem_ctrl_last_shared_channel)
                     {
@@ -464,7 +464,7 @@ namespace Intel.PerfTune.CmdHandler
                         meter = HwmRedirect.GetRedirect(meter);
 
                         m_HardwareMonitor.CreateMeter<float>(meter, o.Value, o.Minimum, o.Maximum, o.NormalMin, o.NormalMax, o.LowWarningThreshold, o.HighWarningThreshold);
-                        _EnableHardwareMonitorFeature<float>(IdOfItem, (IParameter<float>)((IHardwareMonitorReader)m_HardwareMonitor).GetMeter(meter), (IInitializedSetting)ReturnValue);
+                        _EnableHardwareMonitorFeature<float>(IdOfItem, (IParameter<float>)m_HardwareMonitor.GetMeter(meter), (IInitializedSetting)ReturnValue);
                     }
                     else if (IdOfItem >= ItemId.hidden_first_ddr4_channel && IdOfItem <= ItemId.hidden_last_ddr4_channel)
                     {
@@ -474,7 +474,7 @@ namespace Intel.PerfTune.CmdHandler
                         meter = HwmRedirect.GetRedirect(meter);
 
                         m_HardwareMonitor.CreateMeter<float>(meter, o.Value, o.Minimum, o.Maximum, o.NormalMin, o.NormalMax, o.LowWarningThreshold, o.HighWarningThreshold);
-                        _EnableHardwareMonitorFeature<float>(IdOfItem, (IParameter<float>)((IHardwareMonitorReader)m_HardwareMonitor).GetMeter(meter), (IInitializedSetting)ReturnValue);
+                        _EnableHardwareMonitorFeature<float>(IdOfItem, (IParameter<float>)m_HardwareMonitor.GetMeter(meter), (IInitializedSetting)ReturnValue);
                     }
                     else
                     {
@@ -600,7 +600,7 @@ namespace Intel.PerfTune.CmdHandler
                 }
                 else
                 {
-                    ((IParameterInput)m_InitializedSettings[IdOfItem]).Value = (IComparable)ReturnValue;
+                    m_InitializedSettings[IdOfItem].Value = (IComparable)ReturnValue;
 
                     iParameterItem = GetRemotedInterface(IdOfItem, out iMeterItem, out iParameterDerived);
 
@@ -827,13 +827,13 @@ namespace Intel.PerfTune.CmdHandler
                     }
             }
 
-            ((IParameter)parameter).Value = ((IParameterInput)init_setting).Value;
+            ((IParameter)parameter).Value = init_setting.Value;
 
             // Only SETTING items get a proposed value; meters receive just Value.
             if (ItemIdUtil.GetItemType(item_id) == ItemType.SETTING)
-                ((IParameter)parameter).ProposedValue = ((IParameterInput)init_setting).Value;
+                ((IParameter)parameter).ProposedValue = init_setting.Value;
 
-            parameter.IsValueWritable = ((IParameterInput)init_setting).IsValueWritable;
+            parameter.IsValueWritable = init_setting.IsValueWritable;
 
             // these ItemIds require special handling - to enable callbacks after these items are
             // changed and to notifiy the remoting system that these parameters were initialized
@@ -879,7 +879,7 @@ namespace Intel.PerfTune.CmdHandler
                 // that finds no NOT_INITIALIZED item, and again on any later call.
                 if (!m_ItemInitList.ContainsValue(InitStatus.NOT_INITIALIZED))
                 {
-                    ExceptionHandling.Log(EventLogEntryType.Information, "Initialization/Finalization: Virtual Devices are Initialized (in Hardware Monitoring)", (Exception)null);
+                    ExceptionHandling.Log(EventLogEntryType.Information, "Initialization/Finalization: Virtual Devices are Initialized (in Hardware Monitoring)", null);
                     m_Complete = InitStatus.INITIALIZED;
                     if (OnInitialized != null)
                         OnInitialized(this);

@@ -150,7 +150,7 @@ namespace Intel.PerfTune.CmdHandler
                             // step with it.
                             case RequestTypes.Apply:
                                 parameter.Value = request.Value;
-                                ((Intel.GenericParameters.Input.IParameterInput)m_InitializedSettings[request.ItemId]).Value = request.Value;
+                                m_InitializedSettings[request.ItemId].Value = request.Value;
                                 break;
                             // Commit records the committed value. The initialized setting follows
                             // it only for reboot-required parameters, whose value shown on boot is
@@ -159,7 +159,7 @@ namespace Intel.PerfTune.CmdHandler
                                 m_ManualTune.UpdateCommittedValue(parameter, request.Value);
                                 if (m_ManualTune.RequiresReboot(parameter))
                                 {
-                                    ((Intel.GenericParameters.Input.IParameterInput)m_InitializedSettings[request.ItemId]).Value = request.Value;
+                                    m_InitializedSettings[request.ItemId].Value = request.Value;
                                 }
                                 break;
                             // anything else is a coding/logic error
@@ -232,7 +232,7 @@ namespace Intel.PerfTune.CmdHandler
                     // The watchdog entry is released after WdtStabilityTimeout rather than at
                     // once, with the request as the timer state. This runs only when the request
                     // was found and removed.
-                    TimerSingleUse.CreateAndFire((TimerCallback)this.UnregisterWatchdogTimerObject, (Object)request, (int)WdtStabilityTimeout.TotalMilliseconds);
+                    TimerSingleUse.CreateAndFire(UnregisterWatchdogTimerObject, request, (int)WdtStabilityTimeout.TotalMilliseconds);
                 }
 
                 // Listeners get the current state only after a change was applied. Failed
@@ -302,7 +302,7 @@ namespace Intel.PerfTune.CmdHandler
             parameter.Value = init_setting.IsRebootRequired ? (T)init_setting.ValueOnBoot : init_setting.Value;
             parameter.ProposedValue = init_setting.Value;
 
-            ((IParameter)parameter).IsValueWritable = init_setting.IsValueWritable;
+            parameter.IsValueWritable = init_setting.IsValueWritable;
             // Which registration is used decides whether a change to this parameter needs a reboot
             // to take effect.
             if (init_setting.IsRebootRequired)
@@ -428,8 +428,8 @@ namespace Intel.PerfTune.CmdHandler
                             m_MemoryStickArray[numBanksPopulated] = m_ManualTune.MemoryTiming.CreateMemoryStick();
                             m_MemoryStickArray[numBanksPopulated].Bank = bankIndex;
                             m_MemoryStickArray[numBanksPopulated].Slot = slotsPerBank;
-                            m_MemoryStickArray[numBanksPopulated].Mhz = (float)memoryData[((bankIndex) * numStickPerBank) + slotsPerBank].Speed;
-                            m_MemoryStickArray[numBanksPopulated].Size = (int)memoryData[((bankIndex) * numStickPerBank) + slotsPerBank].Size;
+                            m_MemoryStickArray[numBanksPopulated].Mhz = memoryData[((bankIndex) * numStickPerBank) + slotsPerBank].Speed;
+                            m_MemoryStickArray[numBanksPopulated].Size = memoryData[((bankIndex) * numStickPerBank) + slotsPerBank].Size;
                             m_MemoryStickArray[numBanksPopulated].Type = _SetMemoryType(((bankIndex) * numStickPerBank) + slotsPerBank, memoryData);
 
                             //default memory stick sub timings added
@@ -475,7 +475,7 @@ namespace Intel.PerfTune.CmdHandler
             {
                 // The value shown is the value on boot for reboot-required settings, otherwise the
                 // current value.
-                T value = initSetting.IsRebootRequired ? (T)initSetting.ValueOnBoot : (T)((Intel.GenericParameters.Input.IParameterInput)initSetting).Value;
+                T value = initSetting.IsRebootRequired ? (T)initSetting.ValueOnBoot : (T)initSetting.Value;
                 switch (idOfItem)
                 {
                     case ItemId.MemSubtimingtCL:
@@ -554,7 +554,7 @@ namespace Intel.PerfTune.CmdHandler
                 sticksAndTimings.SupportedValues = spv.AsReadOnly();
             }
 
-            ((IParameter)parameterSystemTimings).IsValueWritable = initSetting.IsValueWritable;
+            parameterSystemTimings.IsValueWritable = initSetting.IsValueWritable;
             parameterSystemTimings.ProposedValue = initSetting.Value;
 
             if (initSetting.IsRebootRequired)

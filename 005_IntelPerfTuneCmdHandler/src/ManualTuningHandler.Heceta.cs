@@ -40,7 +40,7 @@ namespace Intel.PerfTune.CmdHandler
                 // A zone is created only when all three of its settings (min temp, temp range, all
                 // fans on full temp) are deferred. A partial set is skipped without logging, but
                 // its entries are still removed below.
-                if (m_Deferred.ContainsKey((ItemId)(ItemId.HecetaMinTemp0 + i)) && m_Deferred.ContainsKey((ItemId)(ItemId.HecetaTempRange0 + i)) && m_Deferred.ContainsKey((ItemId)(ItemId.HecetaAllFansOnFullTemp0 + i)))
+                if (m_Deferred.ContainsKey(ItemId.HecetaMinTemp0 + i) && m_Deferred.ContainsKey(ItemId.HecetaTempRange0 + i) && m_Deferred.ContainsKey(ItemId.HecetaAllFansOnFullTemp0 + i))
                 {
                     #region Try
                     try
@@ -73,16 +73,16 @@ namespace Intel.PerfTune.CmdHandler
                         // Zones are keyed by the loop index, and the fan controller loop looks
                         // them up by temperature usage byte. Zone index i and sensor usage i must
                         // therefore stay the same value.
-                        tempZones.Add((byte)i, tZone);//add to temp zone dictionary
+                        tempZones.Add(i, tZone);//add to temp zone dictionary
                         #endregion
 
                         #region Add Mappings and enable monitoring of changes
                         // Change monitoring is enabled only when the mapping was actually added.
-                        if (_AddMappings((ItemId)(ItemId.HecetaMinTemp0 + i), tZone.MinTemp, minTempInit))
+                        if (_AddMappings(ItemId.HecetaMinTemp0 + i, tZone.MinTemp, minTempInit))
                             this._EnableManualTuneFeature<float>(tZone.MinTemp, minTempInit, _OnParameterProposedValueChanged);
-                        if (_AddMappings((ItemId)(ItemId.HecetaTempRange0 + i), tZone.TempRange, tempRangeInit))
+                        if (_AddMappings(ItemId.HecetaTempRange0 + i, tZone.TempRange, tempRangeInit))
                             this._EnableManualTuneFeature<float>(tZone.TempRange, tempRangeInit, _OnParameterProposedValueChanged);
-                        if (_AddMappings((ItemId)(ItemId.HecetaAllFansOnFullTemp0 + i), tZone.AllFansOnFullTemp, fansFullTempInit))
+                        if (_AddMappings(ItemId.HecetaAllFansOnFullTemp0 + i, tZone.AllFansOnFullTemp, fansFullTempInit))
                             this._EnableManualTuneFeature<float>(tZone.AllFansOnFullTemp, fansFullTempInit, _OnParameterProposedValueChanged);
                         #endregion
                     }
@@ -100,12 +100,12 @@ namespace Intel.PerfTune.CmdHandler
                 }
 
                 //Add to items to remove list to delete later
-                if (m_Deferred.ContainsKey((ItemId)(ItemId.HecetaMinTemp0 + i)))
-                    itemsToRemove.Add((ItemId)(ItemId.HecetaMinTemp0 + i));
-                if (m_Deferred.ContainsKey((ItemId)(ItemId.HecetaTempRange0 + i)))
-                    itemsToRemove.Add((ItemId)(ItemId.HecetaTempRange0 + i));
-                if (m_Deferred.ContainsKey((ItemId)(ItemId.HecetaAllFansOnFullTemp0 + i)))
-                    itemsToRemove.Add((ItemId)(ItemId.HecetaAllFansOnFullTemp0 + i));
+                if (m_Deferred.ContainsKey(ItemId.HecetaMinTemp0 + i))
+                    itemsToRemove.Add(ItemId.HecetaMinTemp0 + i);
+                if (m_Deferred.ContainsKey(ItemId.HecetaTempRange0 + i))
+                    itemsToRemove.Add(ItemId.HecetaTempRange0 + i);
+                if (m_Deferred.ContainsKey(ItemId.HecetaAllFansOnFullTemp0 + i))
+                    itemsToRemove.Add(ItemId.HecetaAllFansOnFullTemp0 + i);
             }
             #endregion
 
@@ -114,10 +114,10 @@ namespace Intel.PerfTune.CmdHandler
             for (byte i = 0; i < 7; i++)
             {
                 //if this fan controller has defined settings
-                if (m_Deferred.ContainsKey((ItemId)(ItemId.ThermAutoCpu0TargetDutyCycle + i)) &&
-                    m_Deferred.ContainsKey((ItemId)(ItemId.HecetaAutoCpu0MinDutyCycleAtMinTemp + i)) &&
-                    m_Deferred.ContainsKey((ItemId)(ItemId.HecetaAutoCpu0MaxDutyCycle + i)) &&
-                    m_Deferred.ContainsKey((ItemId)(ItemId.HecetaAutoCpu0MinDutyCycleOff + i)))
+                if (m_Deferred.ContainsKey(ItemId.ThermAutoCpu0TargetDutyCycle + i) &&
+                    m_Deferred.ContainsKey(ItemId.HecetaAutoCpu0MinDutyCycleAtMinTemp + i) &&
+                    m_Deferred.ContainsKey(ItemId.HecetaAutoCpu0MaxDutyCycle + i) &&
+                    m_Deferred.ContainsKey(ItemId.HecetaAutoCpu0MinDutyCycleOff + i))
                 {
                     // These are declared outside the try so the catch block can use
                     // minDTcpuAtMinTemp to name the temperature usages in the log.
@@ -132,13 +132,13 @@ namespace Intel.PerfTune.CmdHandler
                         #region Get Deferred Initialization Data
                         try
                         {
-                            targetDuty = (IInitializedFanControllerConfigSetting)m_Deferred[(ItemId)(ItemId.ThermAutoCpu0TargetDutyCycle + i)];
+                            targetDuty = (IInitializedFanControllerConfigSetting)m_Deferred[ItemId.ThermAutoCpu0TargetDutyCycle + i];
 
-                            minDTcpuAtMinTemp = (IInitializedHecetaAutoFanControllerConfigSetting)m_Deferred[(ItemId)(ItemId.HecetaAutoCpu0MinDutyCycleAtMinTemp + i)];
+                            minDTcpuAtMinTemp = (IInitializedHecetaAutoFanControllerConfigSetting)m_Deferred[ItemId.HecetaAutoCpu0MinDutyCycleAtMinTemp + i];
 
-                            maxDutyCycle = (IInitializedHecetaAutoFanControllerConfigSetting)m_Deferred[(ItemId)(ItemId.HecetaAutoCpu0MaxDutyCycle + i)];
+                            maxDutyCycle = (IInitializedHecetaAutoFanControllerConfigSetting)m_Deferred[ItemId.HecetaAutoCpu0MaxDutyCycle + i];
 
-                            minDCOff = (IInitializedHecetaDutyCycleOffSetting)m_Deferred[(ItemId)(ItemId.HecetaAutoCpu0MinDutyCycleOff + i)];
+                            minDCOff = (IInitializedHecetaDutyCycleOffSetting)m_Deferred[ItemId.HecetaAutoCpu0MinDutyCycleOff + i];
                         }
                         catch
                         {
@@ -236,10 +236,10 @@ namespace Intel.PerfTune.CmdHandler
                         // Unlike the zone mappings, the result of _AddMappings is ignored here.
                         // Change monitoring is enabled for all four parameters even when a mapping
                         // is not added.
-                        _AddMappings((ItemId)(ItemId.ThermAutoCpu0TargetDutyCycle + i), FanController.DutyCycle, targetDuty);
-                        _AddMappings((ItemId)(ItemId.HecetaAutoCpu0MinDutyCycleAtMinTemp + i), FanCtlr.MinDutyCycleAtMinTemp, minDTcpuAtMinTemp);
-                        _AddMappings((ItemId)(ItemId.HecetaAutoCpu0MaxDutyCycle + i), FanCtlr.MaxDutyCycle, maxDutyCycle);
-                        _AddMappings((ItemId)(ItemId.HecetaAutoCpu0MinDutyCycleOff + i), FanCtlr.MinDutyCycleOff, minDCOff);
+                        _AddMappings(ItemId.ThermAutoCpu0TargetDutyCycle + i, FanController.DutyCycle, targetDuty);
+                        _AddMappings(ItemId.HecetaAutoCpu0MinDutyCycleAtMinTemp + i, FanCtlr.MinDutyCycleAtMinTemp, minDTcpuAtMinTemp);
+                        _AddMappings(ItemId.HecetaAutoCpu0MaxDutyCycle + i, FanCtlr.MaxDutyCycle, maxDutyCycle);
+                        _AddMappings(ItemId.HecetaAutoCpu0MinDutyCycleOff + i, FanCtlr.MinDutyCycleOff, minDCOff);
 
                         this._EnableManualTuneFeature<float>(FanController.DutyCycle, targetDuty, _OnParameterProposedValueChanged);
                         this._EnableManualTuneFeature<float>(FanCtlr.MinDutyCycleAtMinTemp, minDTcpuAtMinTemp, _OnParameterProposedValueChanged);
@@ -279,14 +279,14 @@ namespace Intel.PerfTune.CmdHandler
                 }
 
                 #region Add to items to remove list to delete later
-                if (m_Deferred.ContainsKey((ItemId)(ItemId.ThermAutoCpu0TargetDutyCycle + i)))
-                    itemsToRemove.Add((ItemId)(ItemId.ThermAutoCpu0TargetDutyCycle + i));
-                if (m_Deferred.ContainsKey((ItemId)(ItemId.HecetaAutoCpu0MinDutyCycleAtMinTemp + i)))
-                    itemsToRemove.Add((ItemId)(ItemId.HecetaAutoCpu0MinDutyCycleAtMinTemp + i));
-                if (m_Deferred.ContainsKey((ItemId)(ItemId.HecetaAutoCpu0MaxDutyCycle + i)))
-                    itemsToRemove.Add((ItemId)(ItemId.HecetaAutoCpu0MaxDutyCycle + i));
-                if (m_Deferred.ContainsKey((ItemId)(ItemId.HecetaAutoCpu0MinDutyCycleOff + i)))
-                    itemsToRemove.Add((ItemId)(ItemId.HecetaAutoCpu0MinDutyCycleOff + i));
+                if (m_Deferred.ContainsKey(ItemId.ThermAutoCpu0TargetDutyCycle + i))
+                    itemsToRemove.Add(ItemId.ThermAutoCpu0TargetDutyCycle + i);
+                if (m_Deferred.ContainsKey(ItemId.HecetaAutoCpu0MinDutyCycleAtMinTemp + i))
+                    itemsToRemove.Add(ItemId.HecetaAutoCpu0MinDutyCycleAtMinTemp + i);
+                if (m_Deferred.ContainsKey(ItemId.HecetaAutoCpu0MaxDutyCycle + i))
+                    itemsToRemove.Add(ItemId.HecetaAutoCpu0MaxDutyCycle + i);
+                if (m_Deferred.ContainsKey(ItemId.HecetaAutoCpu0MinDutyCycleOff + i))
+                    itemsToRemove.Add(ItemId.HecetaAutoCpu0MinDutyCycleOff + i);
                 #endregion
             }
             #endregion

@@ -174,7 +174,7 @@ namespace Intel.PerfTune.CmdHandler
                         m_WdtPing = m_WdtTimeout / 2;
                         // A zero interval is not allowed for the timer, so a timeout of 0 or 1 ms
                         // still pings every 1 ms.
-                        m_WdtPing = m_WdtPing == 0 ? (uint)1 : m_WdtPing;
+                        m_WdtPing = m_WdtPing == 0 ? 1 : m_WdtPing;
                         // Dump its capabilities to the log file.
                         ExceptionHandling.Log(EventLogEntryType.Information, string.Format("WDT_INFO: Timeout Min (ms) = {0}", m_WdtTimeoutMin));
                         ExceptionHandling.Log(EventLogEntryType.Information, string.Format("WDT_INFO: Timeout Max (ms) = {0}", m_WdtTimeoutMax));
@@ -203,7 +203,7 @@ namespace Intel.PerfTune.CmdHandler
                             // DefaultWdtBootTimeout is in seconds and is stored here in
                             // milliseconds; the requested value is kept so the warning can report
                             // it after m_WdtRebootTimeout is cleared.
-                            requestedRebootTimeout = m_WdtRebootTimeout = m_Config.DefaultWdtBootTimeout * (uint)1000;
+                            requestedRebootTimeout = m_WdtRebootTimeout = m_Config.DefaultWdtBootTimeout * 1000;
                             // An out-of-range request becomes 0 rather than being clamped, and 0
                             // is treated as "no reboot-scenario timeout" further down.
                             if (m_WdtRebootTimeout < m_WdtTimeoutMin)
@@ -310,7 +310,7 @@ namespace Intel.PerfTune.CmdHandler
             // and does not stop initialization.
             try
             {
-                ((IChipsetWDTControl)m_Wdt).WdtTimeoutOccurred(out recoveryOccurred, 1);
+                m_Wdt.WdtTimeoutOccurred(out recoveryOccurred, 1);
                 if (recoveryOccurred != 0)
                 {
                     ExceptionHandling.Log(EventLogEntryType.Information, "System reports that the Watchdog timer has fired, causing a reboot", null, null, ExceptionHandling.DefaultFileName);

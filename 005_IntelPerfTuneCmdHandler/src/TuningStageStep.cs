@@ -603,7 +603,7 @@ namespace Intel.PerfTune.CmdHandler
             //the first half should be equal to the
             //second half.  I'm not willing to discriminate
             //because there are actually so few values
-            int num_stages_count = ((int)Math.Log(abs_mss_a, (double)2) + (int)Math.Log((double)(supported_values.Count / 2), 2)) / 2 + base_num_stages;
+            int num_stages_count = ((int)Math.Log(abs_mss_a, 2) + (int)Math.Log(supported_values.Count / 2, 2)) / 2 + base_num_stages;
 
             // A stage is counted only if time is still left after subtracting it, so a stage that
             // would use up the last of the time exactly is not counted.

@@ -185,13 +185,13 @@ namespace Intel.PerfTune.CmdHandler
         {
             // Clone builds a new object through the constructor, so the throttle flag, task index
             // and start time are not copied and a fresh test is loaded.
-            return new TuningStageStressTest((Boolean)this.m_IsCritical, this.m_NormativeTaskTimes,
+            return new TuningStageStressTest(m_IsCritical, this.m_NormativeTaskTimes,
                 m_TuningFunctions,(TimeSpan) this.EstimatedTotalTime, this.m_Mode, this.m_ThrottleCoolDownTime);
         }
 
         public IAutoTuneStageTest Clone(TimeSpan testTime)
         {
-            return new TuningStageStressTest((Boolean)this.m_IsCritical, this.m_NormativeTaskTimes, 
+            return new TuningStageStressTest(m_IsCritical, this.m_NormativeTaskTimes, 
                 m_TuningFunctions, testTime, this.m_Mode, this.m_ThrottleCoolDownTime);
         }
 

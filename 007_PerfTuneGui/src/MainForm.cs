@@ -53,7 +53,7 @@ namespace PerfTuneGui
                 }
             }
             panelMonitor.Visible = 0 < count;
-            ShowPage(show_auto_tuning_progress ? (Control)autoTune : manualTune);
+            ShowPage(show_auto_tuning_progress ? autoTune : manualTune);
         }
 
         /// <summary>

@@ -151,16 +151,16 @@ namespace PerfTuneGui
         /// </summary>
         public void OnDirty(IManualTuneInput input, DirtyFlags Dirty)
         {
-            this.iptgButtonApply.Enabled = 0 != (byte)(DirtyFlags.ProposedValues & Dirty);
+            this.iptgButtonApply.Enabled = 0 != (DirtyFlags.ProposedValues & Dirty);
             this.contextMenuStripApply.Items["toolStripMenuItemApply"].Enabled = this.iptgButtonApply.Enabled;
 
-            this.iptgButtonSaveToBios.Enabled = 0 != (byte) (DirtyFlags.StartingValues & Dirty);
+            this.iptgButtonSaveToBios.Enabled = 0 != (DirtyFlags.StartingValues & Dirty);
             this.contextMenuStripApply.Items["saveToBIOSToolStripMenuItem"].Enabled = this.iptgButtonSaveToBios.Enabled;
 
             // Cached so that EnableRestartPcReason can decide, at dispose time, whether a restart
             // is still owed.
             this.m_RestartPcRequired =
-                this.iptgButtonRestartPC.Enabled = 0 != (byte)(DirtyFlags.RestartPC & Dirty);
+                this.iptgButtonRestartPC.Enabled = 0 != (DirtyFlags.RestartPC & Dirty);
             this.contextMenuStripApply.Items["restartPCToolStripMenuItem"].Enabled = this.iptgButtonRestartPC.Enabled;
         }
         #endregion
@@ -328,7 +328,7 @@ namespace PerfTuneGui
                     // A loaded profile that was applied is reported as such, other edits as
                     // settings applied; each popup can be turned off under its own name.
                     IPTGPopup1 applied = ("" == this.m_AppliedProfileName)
-                        ? (IPTGPopup1)new IPTGPopupManualTuneSettingsApplied() : new IPTGPopupProfileApplied();
+                        ? new IPTGPopupManualTuneSettingsApplied() : new IPTGPopupProfileApplied();
                     applied.labelProfileName.Text = this.m_AppliedProfileName;
                     if (applied.Notify(applied.Name))
                     {
@@ -623,7 +623,7 @@ namespace PerfTuneGui
                 ManualTuningStartReasons.Ignored);
             try
             {
-                if (0 != (byte)(DirtyFlags.ProposedValues & this.m_ManualTune.DirtyFlags))
+                if (0 != (DirtyFlags.ProposedValues & this.m_ManualTune.DirtyFlags))
                 {
                     IPTGPopupManualTuneUnsavedChanges unsaved = new IPTGPopupManualTuneUnsavedChanges();
                     if (DialogResult.No == unsaved.ShowDialog())
@@ -1580,7 +1580,7 @@ namespace PerfTuneGui
             this.buttonCooling.BackColor = System.Drawing.Color.Transparent;
             resources.ApplyResources(this.buttonCooling, "buttonCooling");
             this.buttonCooling.FlatAppearance.BorderSize = 0;
-            this.buttonCooling.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(54)))), ((int)(((byte)(104)))), ((int)(((byte)(161)))));
+            this.buttonCooling.ForeColor = System.Drawing.Color.FromArgb(((byte)(54)), ((byte)(104)), ((byte)(161)));
             this.buttonCooling.Name = "buttonCooling";
             this.helpProvider.SetShowHelp(this.buttonCooling, ((bool)(resources.GetObject("buttonCooling.ShowHelp"))));
             this.buttonCooling.Text = global::PerfTuneGui.Properties.Resources.TabCooling;
@@ -1593,7 +1593,7 @@ namespace PerfTuneGui
             this.buttonBus.BackColor = System.Drawing.Color.Transparent;
             resources.ApplyResources(this.buttonBus, "buttonBus");
             this.buttonBus.FlatAppearance.BorderSize = 0;
-            this.buttonBus.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(54)))), ((int)(((byte)(104)))), ((int)(((byte)(161)))));
+            this.buttonBus.ForeColor = System.Drawing.Color.FromArgb(((byte)(54)), ((byte)(104)), ((byte)(161)));
             this.buttonBus.Name = "buttonBus";
             this.helpProvider.SetShowHelp(this.buttonBus, ((bool)(resources.GetObject("buttonBus.ShowHelp"))));
             this.buttonBus.Text = global::PerfTuneGui.Properties.Resources.TabBus;
@@ -1606,7 +1606,7 @@ namespace PerfTuneGui
             this.buttonMemoryTiming.BackColor = System.Drawing.Color.Transparent;
             resources.ApplyResources(this.buttonMemoryTiming, "buttonMemoryTiming");
             this.buttonMemoryTiming.FlatAppearance.BorderSize = 0;
-            this.buttonMemoryTiming.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(54)))), ((int)(((byte)(104)))), ((int)(((byte)(161)))));
+            this.buttonMemoryTiming.ForeColor = System.Drawing.Color.FromArgb(((byte)(54)), ((byte)(104)), ((byte)(161)));
             this.buttonMemoryTiming.Name = "buttonMemoryTiming";
             this.helpProvider.SetShowHelp(this.buttonMemoryTiming, ((bool)(resources.GetObject("buttonMemoryTiming.ShowHelp"))));
             this.buttonMemoryTiming.Text = global::PerfTuneGui.Properties.Resources.TabMemoryTiming;
@@ -1619,7 +1619,7 @@ namespace PerfTuneGui
             this.buttonVoltage.BackColor = System.Drawing.Color.Transparent;
             resources.ApplyResources(this.buttonVoltage, "buttonVoltage");
             this.buttonVoltage.FlatAppearance.BorderSize = 0;
-            this.buttonVoltage.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(54)))), ((int)(((byte)(104)))), ((int)(((byte)(161)))));
+            this.buttonVoltage.ForeColor = System.Drawing.Color.FromArgb(((byte)(54)), ((byte)(104)), ((byte)(161)));
             this.buttonVoltage.Name = "buttonVoltage";
             this.helpProvider.SetShowHelp(this.buttonVoltage, ((bool)(resources.GetObject("buttonVoltage.ShowHelp"))));
             this.buttonVoltage.Text = global::PerfTuneGui.Properties.Resources.TabVoltage;
@@ -1632,7 +1632,7 @@ namespace PerfTuneGui
             this.buttonMemoryBasics.BackColor = System.Drawing.Color.Transparent;
             resources.ApplyResources(this.buttonMemoryBasics, "buttonMemoryBasics");
             this.buttonMemoryBasics.FlatAppearance.BorderSize = 0;
-            this.buttonMemoryBasics.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(54)))), ((int)(((byte)(104)))), ((int)(((byte)(161)))));
+            this.buttonMemoryBasics.ForeColor = System.Drawing.Color.FromArgb(((byte)(54)), ((byte)(104)), ((byte)(161)));
             this.buttonMemoryBasics.Name = "buttonMemoryBasics";
             this.helpProvider.SetShowHelp(this.buttonMemoryBasics, ((bool)(resources.GetObject("buttonMemoryBasics.ShowHelp"))));
             this.buttonMemoryBasics.Text = global::PerfTuneGui.Properties.Resources.TabMemory;
@@ -1645,7 +1645,7 @@ namespace PerfTuneGui
             this.buttonProcessor.BackColor = System.Drawing.Color.Transparent;
             resources.ApplyResources(this.buttonProcessor, "buttonProcessor");
             this.buttonProcessor.FlatAppearance.BorderSize = 0;
-            this.buttonProcessor.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(54)))), ((int)(((byte)(104)))), ((int)(((byte)(161)))));
+            this.buttonProcessor.ForeColor = System.Drawing.Color.FromArgb(((byte)(54)), ((byte)(104)), ((byte)(161)));
             this.buttonProcessor.Name = "buttonProcessor";
             this.helpProvider.SetShowHelp(this.buttonProcessor, ((bool)(resources.GetObject("buttonProcessor.ShowHelp"))));
             this.buttonProcessor.Text = global::PerfTuneGui.Properties.Resources.TabProcessor;

@@ -63,8 +63,8 @@ namespace PerfTuneGui
           if (null!=m_Client) {
             if (null!=m_Client.PerfTune) {
               if (null!=m_Client.PerfTune.ManualTune) {
-                IComparable original_value_at_boot = (IComparable)m_Client.PerfTune.ManualTune.GetValueAtBoot(Parameter);
-                IComparable original_default_value = (IComparable)m_Client.PerfTune.ManualTune.GetDefaultValue(Parameter);
+                IComparable original_value_at_boot = m_Client.PerfTune.ManualTune.GetValueAtBoot(Parameter);
+                IComparable original_default_value = m_Client.PerfTune.ManualTune.GetDefaultValue(Parameter);
                 // With alternate representations the combo box holds alternate objects, so
                 // original values must be mapped before looking up indexes.
                 if (null!=m_GetAlternateRepresentations) {

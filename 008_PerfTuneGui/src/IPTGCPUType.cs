@@ -67,13 +67,13 @@ namespace PerfTuneGui
             // labelCaption
             // 
             resources.ApplyResources(this.labelCaption, "labelCaption");
-            this.labelCaption.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(84)))), ((int)(((byte)(84)))), ((int)(((byte)(84)))));
+            this.labelCaption.ForeColor = System.Drawing.Color.FromArgb(((byte)(84)), ((byte)(84)), ((byte)(84)));
             this.labelCaption.Name = "labelCaption";
             // 
             // labelCpuName
             // 
             resources.ApplyResources(this.labelCpuName, "labelCpuName");
-            this.labelCpuName.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(84)))), ((int)(((byte)(84)))), ((int)(((byte)(84)))));
+            this.labelCpuName.ForeColor = System.Drawing.Color.FromArgb(((byte)(84)), ((byte)(84)), ((byte)(84)));
             this.labelCpuName.Name = "labelCpuName";
             // 
             // labelSpeed
@@ -96,7 +96,7 @@ namespace PerfTuneGui
             // labelTitle
             // 
             resources.ApplyResources(this.labelTitle, "labelTitle");
-            this.labelTitle.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(31)))), ((int)(((byte)(31)))), ((int)(((byte)(31)))));
+            this.labelTitle.ForeColor = System.Drawing.Color.FromArgb(((byte)(31)), ((byte)(31)), ((byte)(31)));
             this.labelTitle.Name = "labelTitle";
             // 
             // IPTGCPUType
@@ -169,7 +169,7 @@ namespace PerfTuneGui
                 // The unboxing cast needs the value to be exactly UInt32; a missing speed throws
                 // here, inside the Load handler.
                 UInt32 resultFormat = (UInt32)tempName["CurrentClockSpeed"];
-                float resultFormatF = (float)resultFormat;
+                float resultFormatF = resultFormat;
                 StringBuilder speed = new StringBuilder();
 
                 // Speeds of 1000 MHz and up show in GHz, e.g. 2400 gives 2.4; 800 stays as 800

@@ -225,7 +225,7 @@ namespace PerfTuneGui
             // 
             this.BackColor = System.Drawing.Color.White;
             this.Controls.Add(this.m_Button);
-            this.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((byte)(0)));
+            this.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, 0);
             this.Name = "IPTGCoolingRadioButton";
             this.Size = new System.Drawing.Size(23, 23);
             this.ResumeLayout(false);

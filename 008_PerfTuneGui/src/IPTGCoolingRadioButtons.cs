@@ -119,7 +119,7 @@ namespace PerfTuneGui
             // 
             this.iptgCoolingRadioButtonLiquidCooling.BackColor = System.Drawing.Color.White;
             this.iptgCoolingRadioButtonLiquidCooling.Client = null;
-            this.iptgCoolingRadioButtonLiquidCooling.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((byte)(0)));
+            this.iptgCoolingRadioButtonLiquidCooling.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, 0);
             this.iptgCoolingRadioButtonLiquidCooling.LabelText = "";
             this.iptgCoolingRadioButtonLiquidCooling.Location = new System.Drawing.Point(176, 0);
             this.iptgCoolingRadioButtonLiquidCooling.Name = "iptgCoolingRadioButtonLiquidCooling";
@@ -132,7 +132,7 @@ namespace PerfTuneGui
             // 
             this.iptgCoolingRadioButtonActive.BackColor = System.Drawing.Color.White;
             this.iptgCoolingRadioButtonActive.Client = null;
-            this.iptgCoolingRadioButtonActive.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((byte)(0)));
+            this.iptgCoolingRadioButtonActive.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, 0);
             this.iptgCoolingRadioButtonActive.LabelText = "";
             this.iptgCoolingRadioButtonActive.Location = new System.Drawing.Point(88, 0);
             this.iptgCoolingRadioButtonActive.Name = "iptgCoolingRadioButtonActive";
@@ -145,7 +145,7 @@ namespace PerfTuneGui
             // 
             this.iptgCoolingRadioButtonPassive.BackColor = System.Drawing.Color.White;
             this.iptgCoolingRadioButtonPassive.Client = null;
-            this.iptgCoolingRadioButtonPassive.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((byte)(0)));
+            this.iptgCoolingRadioButtonPassive.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, 0);
             this.iptgCoolingRadioButtonPassive.LabelText = "";
             this.iptgCoolingRadioButtonPassive.Location = new System.Drawing.Point(0, 0);
             this.iptgCoolingRadioButtonPassive.Name = "iptgCoolingRadioButtonPassive";
@@ -161,7 +161,7 @@ namespace PerfTuneGui
             this.Controls.Add(this.iptgCoolingRadioButtonLiquidCooling);
             this.Controls.Add(this.iptgCoolingRadioButtonActive);
             this.Controls.Add(this.iptgCoolingRadioButtonPassive);
-            this.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((byte)(0)));
+            this.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, 0);
             this.Name = "IPTGCoolingRadioButtons";
             this.Size = new System.Drawing.Size(211, 24);
             this.ResumeLayout(false);

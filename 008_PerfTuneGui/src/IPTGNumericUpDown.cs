@@ -257,7 +257,7 @@ namespace PerfTuneGui
                 int num = ((int) this.m_NumericUpDown.Value) + this.m_Direction;
                 // Clamped by hand because NumericUpDown.Value throws ArgumentOutOfRangeException
                 // outside Minimum..Maximum.
-                this.m_NumericUpDown.Value = (this.Minimum > num) ? this.Minimum : ((num > this.Maximum) ? this.Maximum : ((decimal) num));
+                this.m_NumericUpDown.Value = (this.Minimum > num) ? this.Minimum : ((num > this.Maximum) ? this.Maximum : num);
                 this.m_TickLastUpdate = this.m_Ticks;
                 this.m_Iteration++;
                 if (this.m_Iteration == this.m_MaximumIterations)

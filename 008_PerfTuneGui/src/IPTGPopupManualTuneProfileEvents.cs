@@ -227,7 +227,7 @@ namespace PerfTuneGui
             this.iptgButtonOK.Client = null;
             this.iptgButtonOK.Depressed = false;
             this.iptgButtonOK.DialogResult = System.Windows.Forms.DialogResult.None;
-            this.iptgButtonOK.Font = new System.Drawing.Font("Verdana", 11F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((byte)(0)));
+            this.iptgButtonOK.Font = new System.Drawing.Font("Verdana", 11F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, 0);
             this.iptgButtonOK.Hover = false;
             this.iptgButtonOK.imageListButtons = this.imageListSmallButtons;
             this.iptgButtonOK.LabelText = "OK";
@@ -247,7 +247,7 @@ namespace PerfTuneGui
             this.iptgButtonCancel.Client = null;
             this.iptgButtonCancel.Depressed = false;
             this.iptgButtonCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.iptgButtonCancel.Font = new System.Drawing.Font("Verdana", 11F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((byte)(0)));
+            this.iptgButtonCancel.Font = new System.Drawing.Font("Verdana", 11F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, 0);
             this.iptgButtonCancel.Hover = false;
             this.iptgButtonCancel.imageListButtons = this.imageListSmallButtons;
             this.iptgButtonCancel.LabelText = "Cancel";
@@ -262,7 +262,7 @@ namespace PerfTuneGui
             // 
             // lblDescription
             // 
-            this.lblDescription.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+            this.lblDescription.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
             this.lblDescription.Location = new System.Drawing.Point(12, 37);
             this.lblDescription.Name = "lblDescription";
             this.lblDescription.Size = new System.Drawing.Size(379, 99);
@@ -276,7 +276,7 @@ namespace PerfTuneGui
             this.iptgCheckBoxSwitchingEnable.Checked = false;
             this.iptgCheckBoxSwitchingEnable.Client = null;
             this.iptgCheckBoxSwitchingEnable.Depressed = false;
-            this.iptgCheckBoxSwitchingEnable.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((byte)(0)));
+            this.iptgCheckBoxSwitchingEnable.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, 0);
             this.iptgCheckBoxSwitchingEnable.Hover = false;
             this.iptgCheckBoxSwitchingEnable.LabelText = "Enable automatic configuration switching";
             this.iptgCheckBoxSwitchingEnable.Location = new System.Drawing.Point(14, 136);
@@ -302,7 +302,7 @@ namespace PerfTuneGui
             this.iptgButtonAssignBattery.Client = null;
             this.iptgButtonAssignBattery.Depressed = false;
             this.iptgButtonAssignBattery.DialogResult = System.Windows.Forms.DialogResult.None;
-            this.iptgButtonAssignBattery.Font = new System.Drawing.Font("Verdana", 11F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((byte)(0)));
+            this.iptgButtonAssignBattery.Font = new System.Drawing.Font("Verdana", 11F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, 0);
             this.iptgButtonAssignBattery.Hover = false;
             this.iptgButtonAssignBattery.imageListButtons = this.imageListSmallButtons;
             this.iptgButtonAssignBattery.LabelText = "Assign";
@@ -331,7 +331,7 @@ namespace PerfTuneGui
             this.iptgButtonAssignAC.Client = null;
             this.iptgButtonAssignAC.Depressed = false;
             this.iptgButtonAssignAC.DialogResult = System.Windows.Forms.DialogResult.None;
-            this.iptgButtonAssignAC.Font = new System.Drawing.Font("Verdana", 11F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((byte)(0)));
+            this.iptgButtonAssignAC.Font = new System.Drawing.Font("Verdana", 11F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, 0);
             this.iptgButtonAssignAC.Hover = false;
             this.iptgButtonAssignAC.imageListButtons = this.imageListSmallButtons;
             this.iptgButtonAssignAC.LabelText = "Assign";

@@ -96,7 +96,7 @@ namespace PerfTuneGui
                 if (this.m_Maximum == value)
                     progressBarWidth = this.Width;
                 else
-                    progressBarWidth = (int)(((long)(value - this.m_Minimum) * (long)(this.Width)) / differenceBetMaxAndMin);
+                    progressBarWidth = (int)(((value - this.m_Minimum) * (long)(this.Width)) / differenceBetMaxAndMin);
 
                 this.panelGraph.Width = progressBarWidth;
 

@@ -332,7 +332,7 @@ namespace PerfTuneGui
         m_Client = client;
 
         string line;
-        IManualTuneReaderSummary summary = ((IManualTuneReader)m_Client.PerfTune.ManualTune).Summary;
+        IManualTuneReaderSummary summary = m_Client.PerfTune.ManualTune.Summary;
         IManualTuneReaderSummary state_at_auto_tune_start_summary = (state_at_auto_tune_start != null) ? state_at_auto_tune_start.Summary : null;
 
         _ConnectLine<float>(m_LineCpuSpeed, PerfTuneGui.Properties.Resources.ParameterCpuSpeed, PerfTuneGui.Properties.Resources.MHzFormat,
@@ -462,9 +462,9 @@ namespace PerfTuneGui
           || m_LineResults[m_LineVoltageIch] || m_LineResults[m_LineVoltageMemory] || m_LineResults[m_LineVoltageUncore] || m_LineResults[m_LineVoltageQpi]
           || m_LineResults[m_LineVoltageIOH];
 
-        if (((IManualTuneInputProperties)m_Client.PerfTune.ManualTune).MemoryTiming != null && ((IManualTuneInputProperties)m_Client.PerfTune.ManualTune).MemoryTiming.SystemMemoryTiming != null)
+        if (m_Client.PerfTune.ManualTune.MemoryTiming != null && m_Client.PerfTune.ManualTune.MemoryTiming.SystemMemoryTiming != null)
         {
-          IMemoryTimingReader timings = ((IManualTuneInputProperties)m_Client.PerfTune.ManualTune).MemoryTiming.SystemMemoryTiming;
+          IMemoryTimingReader timings = m_Client.PerfTune.ManualTune.MemoryTiming.SystemMemoryTiming;
           IMemoryTimingReader presets = null;
           // When the snapshot has no system memory timing, presets stays null and every column
           // falls back to the live timings. The snapshot's MemoryTiming itself must not be null.

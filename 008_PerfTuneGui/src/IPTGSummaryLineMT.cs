@@ -159,7 +159,7 @@ namespace PerfTuneGui
             // m_Value0
             // 
             this.m_Value0.AutoSize = true;
-            this.m_Value0.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((byte)(0)));
+            this.m_Value0.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, 0);
             this.m_Value0.Location = new System.Drawing.Point(4, 0);
             this.m_Value0.Name = "m_Value0";
             this.m_Value0.Size = new System.Drawing.Size(60, 12);
@@ -226,7 +226,7 @@ namespace PerfTuneGui
 			this.m_Value1.Checked = false;
 			this.m_Value1.Client = null;
 			this.m_Value1.Depressed = false;
-			this.m_Value1.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((byte)(0)));
+			this.m_Value1.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, 0);
 			this.m_Value1.Hover = false;
 			this.m_Value1.LabelText = "Val1";
 			this.m_Value1.Location = new System.Drawing.Point(105, 0);
@@ -242,7 +242,7 @@ namespace PerfTuneGui
 			this.m_Value2.Checked = false;
 			this.m_Value2.Client = null;
 			this.m_Value2.Depressed = false;
-			this.m_Value2.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((byte)(0)));
+			this.m_Value2.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, 0);
 			this.m_Value2.Hover = false;
 			this.m_Value2.LabelText = "Val2";
 			this.m_Value2.Location = new System.Drawing.Point(156, 0);
@@ -258,7 +258,7 @@ namespace PerfTuneGui
 			this.m_Value3.Checked = false;
 			this.m_Value3.Client = null;
 			this.m_Value3.Depressed = false;
-			this.m_Value3.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((byte)(0)));
+			this.m_Value3.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, 0);
 			this.m_Value3.Hover = false;
 			this.m_Value3.LabelText = "Val3";
 			this.m_Value3.Location = new System.Drawing.Point(207, 0);
@@ -274,7 +274,7 @@ namespace PerfTuneGui
 			this.m_Value4.Checked = false;
 			this.m_Value4.Client = null;
 			this.m_Value4.Depressed = false;
-			this.m_Value4.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((byte)(0)));
+			this.m_Value4.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, 0);
 			this.m_Value4.Hover = false;
 			this.m_Value4.LabelText = "Val4";
 			this.m_Value4.Location = new System.Drawing.Point(258, 0);
@@ -290,7 +290,7 @@ namespace PerfTuneGui
 			this.m_Value5.Checked = false;
 			this.m_Value5.Client = null;
 			this.m_Value5.Depressed = false;
-			this.m_Value5.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((byte)(0)));
+			this.m_Value5.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, 0);
 			this.m_Value5.Hover = false;
 			this.m_Value5.LabelText = "Val5";
 			this.m_Value5.Location = new System.Drawing.Point(309, 0);
@@ -306,7 +306,7 @@ namespace PerfTuneGui
 			this.m_Value6.Checked = false;
 			this.m_Value6.Client = null;
 			this.m_Value6.Depressed = false;
-			this.m_Value6.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((byte)(0)));
+			this.m_Value6.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, 0);
 			this.m_Value6.Hover = false;
 			this.m_Value6.LabelText = "Val6";
 			this.m_Value6.Location = new System.Drawing.Point(360, 0);
@@ -322,7 +322,7 @@ namespace PerfTuneGui
 			this.m_Value7.Checked = false;
 			this.m_Value7.Client = null;
 			this.m_Value7.Depressed = false;
-			this.m_Value7.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((byte)(0)));
+			this.m_Value7.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, 0);
 			this.m_Value7.Hover = false;
 			this.m_Value7.LabelText = "Val7";
 			this.m_Value7.Location = new System.Drawing.Point(411, 1);

@@ -116,7 +116,7 @@ namespace PerfTuneGui
             // _UserControl
             //
             this.BackColor = Color.Transparent;
-            this.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((byte)(0)));
+            this.Font = new System.Drawing.Font("Verdana", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, 0);
             this.Name = "_UserControl";
             this.ResumeLayout(false);
         }

@@ -23,8 +23,8 @@ namespace PerfTuneGui
       base(client,input,control,get_alternate_reps_method)
     {
       try {
-        Control.NumericUpDown.Minimum = (decimal)input.Minimum;
-        Control.NumericUpDown.Maximum = (decimal)input.Maximum;
+        Control.NumericUpDown.Minimum = input.Minimum;
+        Control.NumericUpDown.Maximum = input.Maximum;
         Parameter_OnValueChanged(input,input.ProposedValue);
         m_ControlEventHandler = new EventHandler(NumericUpDown_ValueChanged);
         Control.NumericUpDown.ValueChanged+= m_ControlEventHandler;

@@ -416,7 +416,7 @@ namespace Intel.PerfTune.Implementation
                 perfTuneSettings.AcquireReaderLock(Int32.MaxValue);
             try
             {
-                PerfTuneCopy.CopyInputFrom(this as IAutoTuneInput, settings, require_writable);
+                PerfTuneCopy.CopyInputFrom(this, settings, require_writable);
             }
             finally
             {
@@ -497,7 +497,7 @@ namespace Intel.PerfTune.Implementation
                 perfTuneSettings.AcquireReaderLock(Int32.MaxValue);
             try
             {
-                PerfTuneCopy.CopyInputFrom(this as IAutoTuneInputAcoustics, settings, require_writable);
+                PerfTuneCopy.CopyInputFrom(this, settings, require_writable);
             }
             finally
             {
@@ -542,7 +542,7 @@ namespace Intel.PerfTune.Implementation
                 perfTuneSettings.AcquireReaderLock(Int32.MaxValue);
             try
             {
-                PerfTuneCopy.CopyInputFrom(this as IAutoTuneInputCaseFanOptions, settings, require_writable);
+                PerfTuneCopy.CopyInputFrom(this, settings, require_writable);
             }
             finally
             {
@@ -769,7 +769,7 @@ namespace Intel.PerfTune.Implementation
                 perfTuneSettings.AcquireReaderLock(Int32.MaxValue);
             try
             {
-                PerfTuneCopy.CopyInputFrom(this as IAutoTuneInputComponentCoolingOptions, settings, require_writable);
+                PerfTuneCopy.CopyInputFrom(this, settings, require_writable);
             }
             finally
             {
@@ -923,7 +923,7 @@ namespace Intel.PerfTune.Implementation
                 perfTuneSettings.AcquireReaderLock(Int32.MaxValue);
             try
             {
-                PerfTuneCopy.CopyInputFrom(this as IAutoTuneInputVoltageLimits, settings, require_writable);
+                PerfTuneCopy.CopyInputFrom(this, settings, require_writable);
             }
             finally
             {
@@ -947,7 +947,7 @@ namespace Intel.PerfTune.Implementation
         /// </summary>
         IList<TuningStageInfo> IAutoTuneTime.TuningStages
         {
-            get { return m_Tasks as IList<TuningStageInfo>; }
+            get { return m_Tasks; }
         }
 
         #endregion
@@ -961,7 +961,7 @@ namespace Intel.PerfTune.Implementation
                 perfTuneSettings.AcquireReaderLock(Int32.MaxValue);
             try
             {
-                PerfTuneCopy.CopyInputFrom(this as IAutoTuneInputTime, settings, require_writable);
+                PerfTuneCopy.CopyInputFrom(this, settings, require_writable);
             }
             finally
             {
@@ -1098,7 +1098,7 @@ namespace Intel.PerfTune.Implementation
                 perfTuneSettings.AcquireReaderLock(Int32.MaxValue);
             try
             {
-                PerfTuneCopy.CopyInputFrom(this as IAutoTuneInputTarget, settings, require_writable);
+                PerfTuneCopy.CopyInputFrom(this, settings, require_writable);
             }
             finally
             {

@@ -133,9 +133,8 @@ namespace Intel.PerfTune.Implementation
             public object Clone()
 			{
 				_ParameterInfo _p = new _ParameterInfo();
-				// Throws if the parameter does not implement ICloneable, since the cast result is
-				// dereferenced directly.
-				_p.Parameter = (IParameter)(Parameter as ICloneable).Clone();
+				// The copy gets a clone of the parameter, not the same one.
+				_p.Parameter = (IParameter)Parameter.Clone();
 				if (_ExternalEventHandlerModeration != null)
 				{
 					_p._ExternalEventHandlerModeration = ((ParameterValueChangedModerator)(object)_ExternalEventHandlerModeration).Clone(_p.Parameter);
@@ -181,7 +180,7 @@ namespace Intel.PerfTune.Implementation
 				m_Parameters.Add(m_MinDutyCycleOff);
 				foreach (var i in zones)
 				{
-					m_Zones.Add(((IManualTuneThermalsReaderHecetaZone)i).TempUsage, i);
+					m_Zones.Add(i.TempUsage, i);
 				}
 			}
 			Dictionary<TempUsagesSensors, IManualTuneThermalsHecetaZone> m_Zones = new Dictionary<TempUsagesSensors, IManualTuneThermalsHecetaZone>();

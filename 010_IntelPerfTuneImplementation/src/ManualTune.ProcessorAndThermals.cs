@@ -431,7 +431,7 @@ namespace Intel.PerfTune.Implementation
             {
                 // With require_writable set, the copy is restricted by PerfTuneCopy to parameters
                 // that can be written; this method passes the flag through unchanged.
-                PerfTuneCopy.CopyInputFrom(this as IManualTuneInputProcessor, settings, require_writable);
+                PerfTuneCopy.CopyInputFrom(this, settings, require_writable);
             }
             finally
             {
@@ -594,7 +594,7 @@ namespace Intel.PerfTune.Implementation
         /// </summary>
         void IManualTuneInputThermals.ResetProposedValue(ResetOperations reset_op)
         {
-            IManualTuneInputThermals my_input_thermals = this as IManualTuneInputThermals;
+            IManualTuneInputThermals my_input_thermals = this;
             this.AcquireWriterLock(int.MaxValue);
             try
             {
@@ -622,7 +622,7 @@ namespace Intel.PerfTune.Implementation
         /// </summary>
         void IManualTuneThermals.ResetProposedValue(ResetOperations reset_op)
         {
-            IManualTuneThermals my_thermals = this as IManualTuneThermals;
+            IManualTuneThermals my_thermals = this;
             this.AcquireWriterLock(int.MaxValue);
             try
             {
@@ -693,7 +693,7 @@ namespace Intel.PerfTune.Implementation
                 fctr.AcquireReaderLock(int.MaxValue);
             try
             {
-                PerfTuneCopy.CopyInputFrom(this as IManualTuneInputThermals, settings, require_writable);
+                PerfTuneCopy.CopyInputFrom(this, settings, require_writable);
             }
             finally
             {

@@ -122,7 +122,7 @@ namespace Intel.PerfTune.Implementation
             try
             {
                 foreach (IManualTuneThermalsQstFanController con in settings.FanControllers)
-                    if (con != null) ((IManualTuneThermalsInputQstFanController)con).ResetProposedValue(reset_op);
+                    if (con != null) con.ResetProposedValue(reset_op);
 
                 foreach (IManualTuneThermalsQstTempResponseUnit respunit in settings.TempResponseUnits)
                     if (respunit != null) respunit.ResetProposedValue(reset_op);
@@ -250,7 +250,7 @@ namespace Intel.PerfTune.Implementation
             // range values go last.
             IManualTuneThermalsHecetaZone z = new HecetaZone(mt_range_min,mt_range_max,mt_range_init,allowed_temp_ranges,temp_range_init, 
                     temp_usage, af_range_min,  af_range_max,  af_range_init);
-            _Zones.Add(((IManualTuneThermalsReaderHecetaZone)z).TempUsage, z);
+            _Zones.Add(z.TempUsage, z);
             return z;
         }
 
@@ -297,10 +297,10 @@ namespace Intel.PerfTune.Implementation
             try
             {
                 foreach (IManualTuneThermalsHecetaFanController con in settings.FanControllers)
-                    if (con != null) ((IManualTuneThermalsInputHecetaFanController)con).ResetProposedValue(reset_op);
+                    if (con != null) con.ResetProposedValue(reset_op);
 
                 foreach (IManualTuneThermalsHecetaZone z in settings.Zones.Values)
-                    if (z != null) ((IManualTuneThermalsInputHecetaZone)z).ResetProposedValue(reset_op);
+                    if (z != null) z.ResetProposedValue(reset_op);
             }
             finally { ReleaseWriterLock(); }
         }
@@ -404,7 +404,7 @@ namespace Intel.PerfTune.Implementation
             try
             {
                 foreach (IManualTuneThermalsManualDutyCycleFanController con in settings.FanControllers)
-                    if (con != null) ((IManualTuneThermalsInputManualDutyCycleFanController)con).ResetProposedValue(reset_op);
+                    if (con != null) con.ResetProposedValue(reset_op);
             }
             finally { ReleaseWriterLock(); }
         }

@@ -244,7 +244,7 @@ namespace Intel.PerfTune.Implementation
                 // the same shape. Its parameters are then replaced by clones of this unit's own
                 // parameters. AllOnTemp is passed as null when this unit has none, so the clone
                 // also has none.
-                QstTempResponseUnit clone = new QstTempResponseUnit(m_Usage.Value, m_TargetTemp.Value, m_TargetTemp.Minimum, m_TargetTemp.Maximum, (m_AllOnTemp != null)?(m_AllOnTemp.Value):((float?)null));
+                QstTempResponseUnit clone = new QstTempResponseUnit(m_Usage.Value, m_TargetTemp.Value, m_TargetTemp.Minimum, m_TargetTemp.Maximum, (m_AllOnTemp != null)?(m_AllOnTemp.Value): null);
                 clone.m_Usage = (IParameter<TempUsagesSensors>)m_Usage.Clone();
                 clone.m_TargetTemp = (IParameterContinuousNumeric<float>)m_TargetTemp.Clone();
                 if (m_AllOnTemp != null)

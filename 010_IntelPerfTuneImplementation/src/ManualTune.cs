@@ -90,7 +90,7 @@ namespace Intel.PerfTune.Implementation
             // Both the writable flag and the timing reads cover only the normative parameters the
             // timing object reports as supported; a supported parameter whose lookup returns null
             // is skipped rather than treated as an error.
-            foreach (MemoryTimingParameters p in ((IMemoryTimingReader)imt).SupportedNormativeParameters)
+            foreach (MemoryTimingParameters p in imt.SupportedNormativeParameters)
             {
                 IParameter pp = imt.GetTimingParameter(p);
                 if (pp != null)
@@ -297,7 +297,7 @@ namespace Intel.PerfTune.Implementation
             {
                 throw new ArgumentNullException("timing");
             }
-            foreach (MemoryTimingParameters mtp in ((IMemoryTimingReader)timing).SupportedNormativeParameters)
+            foreach (MemoryTimingParameters mtp in timing.SupportedNormativeParameters)
             {
                 IParameter p = timing.GetTimingParameter(mtp);
                 if (p == null)

@@ -190,7 +190,7 @@ namespace Intel.PerfTune.Implementation
                     // Anything implementing ICloneable is cloned as a whole; the typed lists and
                     // the dictionary below are not ICloneable, so each is rebuilt element by
                     // element to avoid sharing entries with the source.
-                    ICloneable dup_obj = (ICloneable)(source.m_CloneableInterfaces[enu] as ICloneable);
+                    ICloneable dup_obj = source.m_CloneableInterfaces[enu] as ICloneable;
                     if (dup_obj != null)
                     {
                         // let's not forget to clone the appropriate values.

@@ -80,7 +80,7 @@ namespace Intel.PerfTune.Implementation
 		Single FullControl.IMemoryStick.Mhz { get { return this.Mhz; } set { this.Mhz = value; } }
 		Intel.PerfTune.Public.RamTypes FullControl.IMemoryStick.Type { get { return this.Type; } set { this.Type = value; } }
 		GenericParameters.FullControl.IParameter<String> FullControl.IMemoryStick.CustomRamType { get { return (((FullControl.IMemoryStick)this).Type == Intel.PerfTune.Public.RamTypes.CUSTOM ? m_CustomRamTypes : null); } }
-		FullControl.IMemoryTiming FullControl.IMemoryStick.TimingInfo { get { return (FullControl.IMemoryTiming)this.TimingInfo; } }
+		FullControl.IMemoryTiming FullControl.IMemoryStick.TimingInfo { get { return TimingInfo; } }
 		/// <summary>
 		/// Hands out the live list, so edits change this stick directly and do not take SyncRoot.
 		/// </summary>
@@ -97,7 +97,7 @@ namespace Intel.PerfTune.Implementation
 				// Created only on first call; later calls return the same instance, so edits made
 				// through it persist.
 				if (this.TimingInfo == null) this.TimingInfo = new MemoryTiming();
-				return (FullControl.IMemoryTiming)this.TimingInfo;
+				return TimingInfo;
 			}
 		}
 

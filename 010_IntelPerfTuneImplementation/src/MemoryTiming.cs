@@ -211,7 +211,7 @@ namespace Intel.PerfTune.Implementation
 
         IParameterInput IMemoryTimingInput.GetTimingParameter(MemoryTimingParameters parameter)
         {
-            return (IParameterInput)m_Normative[parameter];
+            return m_Normative[parameter];
         }
 
         #endregion
@@ -229,10 +229,9 @@ namespace Intel.PerfTune.Implementation
                 foreach (MemoryTimingParameters p in this.m_Normative.Keys)
                 {
                     // Each filled parameter is cloned rather than shared, so changes to the copy's
-                    // values do not reach this instance. Every stored parameter must implement
-                    // ICloneable, or the cast throws.
+                    // values do not reach this instance.
                     if (m_Normative[p] != null)
-                    ret.m_Normative[p] = (IParameter)((ICloneable)(m_Normative[p])).Clone();
+                    ret.m_Normative[p] = (IParameter)m_Normative[p].Clone();
                 }
             }
 
@@ -356,7 +355,7 @@ namespace Intel.PerfTune.Implementation
                         // refused before anything is stored.
                         if (typeof(T) != typeof(Int32)) throw new ArgumentException("T must be of type int", "T");
                         if (m_Normative[parameter] == null)
-                            m_Normative[parameter] = (IParameter)ParameterFactory.CreateFloatingInt(float.Parse(value.ToString()), null);
+                            m_Normative[parameter] = ParameterFactory.CreateFloatingInt(float.Parse(value.ToString()), null);
                         break;
                     default:
                         // This is reached only for an enum value not listed above, including
@@ -380,7 +379,7 @@ namespace Intel.PerfTune.Implementation
             {
                 // The lock is held for the whole copy, so this instance's own lock-taking members
                 // such as Clone see no half-copied state. The source's lock is not taken.
-                PerfTuneCopy.CopyInputFrom((IMemoryTimingInput)this, settings, require_writable);
+                PerfTuneCopy.CopyInputFrom(this, settings, require_writable);
             }
         }
 

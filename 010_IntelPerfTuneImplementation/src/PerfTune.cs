@@ -128,7 +128,7 @@ namespace Intel.PerfTune.Implementation {
 
         public void NotifyAllofShutdown(DisconnectFlags flags) {
             if (OnDisconnect != null) {
-                OnDisconnect((IPerfTuneReader)this, flags);
+                OnDisconnect(this, flags);
             }
         }
         #endregion
@@ -136,7 +136,7 @@ namespace Intel.PerfTune.Implementation {
         #region Client transactions
         public void NotifyApplyCommitTransactionComplete(IApplyCommitTransaction transaction) {
             if (OnApplyCommitTransactionComplete != null) {
-                OnApplyCommitTransactionComplete((IPerfTuneInput)this, transaction);
+                OnApplyCommitTransactionComplete(this, transaction);
             }
         }
         AutoTune m_ProposedAutoTune = new AutoTune();
@@ -163,10 +163,10 @@ namespace Intel.PerfTune.Implementation {
                 // Handlers run while the lock is held, so a handler that blocks stalls start/stop
                 // requests and other progress updates.
                 if (OnAutoTuningProgress != null) {
-                    OnAutoTuningProgress((IPerfTuneReader)this, progress);
+                    OnAutoTuningProgress(this, progress);
                 }
                 if (notify_transition && OnAutoTuningInProgress != null) {
-                    OnAutoTuningInProgress((IPerfTuneReader)this, progress.InProgress);
+                    OnAutoTuningInProgress(this, progress.InProgress);
                 }
             }
         }
@@ -214,7 +214,7 @@ namespace Intel.PerfTune.Implementation {
         IDictionary<String, IComparable> IPerfTuneReader.GetSystemStateSnapshot() {
             SerializableDictionary<string, IComparable> dictionary = new SerializableDictionary<string, IComparable>();
             if (OnGetSystemStateSnapshot != null) {
-                OnGetSystemStateSnapshot((IPerfTune)this, dictionary);
+                OnGetSystemStateSnapshot(this, dictionary);
             }
             return dictionary;
         }
@@ -247,9 +247,9 @@ namespace Intel.PerfTune.Implementation {
             lock (m_Lock) {
                 if (OnAutoTuneStartStop != null) {
                     if (m_AutoTuneProgress.InProgress) {
-                        OnAutoTuneStartStop((IPerfTune)this, null);
+                        OnAutoTuneStartStop(this, null);
                     } else {
-                        OnAutoTuneStartStop((IPerfTune)this, m_ProposedAutoTune);
+                        OnAutoTuneStartStop(this, m_ProposedAutoTune);
                     }
                 }
             }
@@ -260,7 +260,7 @@ namespace Intel.PerfTune.Implementation {
             // handler.
             long ticket = -1;
             if (OnCommitManualTune != null) {
-                ticket = OnCommitManualTune((IPerfTune)this, m_ProposedManualTuningState);
+                ticket = OnCommitManualTune(this, m_ProposedManualTuningState);
             }
             return ticket;
         }
@@ -269,7 +269,7 @@ namespace Intel.PerfTune.Implementation {
             // As with commit, -1 means no handler received the request.
             long ticket = -1;
             if (OnApplyManualTune != null) {
-                ticket = OnApplyManualTune((IPerfTune)this, m_ProposedManualTuningState);
+                ticket = OnApplyManualTune(this, m_ProposedManualTuningState);
             }
             return ticket;
         }
@@ -278,13 +278,13 @@ namespace Intel.PerfTune.Implementation {
             if (OnClientDisconnect != null) {
                 // The sender is passed as the payload too, so handlers can tell which instance
                 // disconnected.
-                OnClientDisconnect((IPerfTune)this, (IPerfTune)this);
+                OnClientDisconnect(this, this);
             }
         }
 
         void IPerfTuneInput.ResetAutoTuneResumeDelay() {
             if (OnResetAutoTuneResumeDelay != null) {
-                OnResetAutoTuneResumeDelay((IPerfTune)this, (IPerfTune)this);
+                OnResetAutoTuneResumeDelay(this, this);
             }
         }
 

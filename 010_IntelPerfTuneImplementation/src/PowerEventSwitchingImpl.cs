@@ -61,10 +61,10 @@ namespace Intel.PerfTune.Implementation
         // initialized instance also reports initialized.
         clone.m_PowerEventSwitching = this.m_PowerEventSwitching;
         clone.m_Initialized = this.m_Initialized;
-        clone.m_AlignedToCurrentState = (IParameterDiscrete<bool>)(((ICloneable)m_AlignedToCurrentState).Clone());
-        clone.m_CurrentState = (IParameterDiscrete<PowerState>)(((ICloneable)m_CurrentState).Clone());
-        clone.m_EventSwitchingEnabled = (IParameterDiscrete<bool>)(((ICloneable)m_EventSwitchingEnabled).Clone());
-        clone.m_ValidProfileSetPresent = (IParameterDiscrete<bool>)(((ICloneable)m_ValidProfileSetPresent).Clone());
+        clone.m_AlignedToCurrentState = (IParameterDiscrete<bool>)(m_AlignedToCurrentState.Clone());
+        clone.m_CurrentState = (IParameterDiscrete<PowerState>)(m_CurrentState.Clone());
+        clone.m_EventSwitchingEnabled = (IParameterDiscrete<bool>)(m_EventSwitchingEnabled.Clone());
+        clone.m_ValidProfileSetPresent = (IParameterDiscrete<bool>)(m_ValidProfileSetPresent.Clone());
       }
 
       return clone;

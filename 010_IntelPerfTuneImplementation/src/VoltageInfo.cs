@@ -68,8 +68,8 @@ namespace Intel.PerfTune.Implementation
       // The constructor attaches its handlers to the parameters it creates. Those parameters are
       // then replaced by clones of this instance's parameters.
       VoltageInfo clone = new VoltageInfo();
-      clone.MaxVoltage = (IParameter<float>)((ICloneable)MaxVoltage).Clone();
-      clone.NormalVoltage = (IParameter<float>)((ICloneable)NormalVoltage).Clone();
+      clone.MaxVoltage = (IParameter<float>)MaxVoltage.Clone();
+      clone.NormalVoltage = (IParameter<float>)NormalVoltage.Clone();
       clone.MaximumIncreasePercentage = MaximumIncreasePercentage;
       clone.AllowedVoltages = AllowedVoltages;
       return clone;

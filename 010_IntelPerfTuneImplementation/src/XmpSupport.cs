@@ -26,8 +26,8 @@ namespace Intel.PerfTune.Implementation
                 p.m_initialized = m_initialized;
                 // The two parameters are cloned so the copy can change its selection without
                 // changing the original.
-                p.m_currProfile = (IParameterDiscrete<XmpSelection>)((ICloneable)m_currProfile).Clone();
-                p.m_allowUnsupported = (IParameterDiscrete<bool>)((ICloneable)m_allowUnsupported).Clone();
+                p.m_currProfile = (IParameterDiscrete<XmpSelection>)m_currProfile.Clone();
+                p.m_allowUnsupported = (IParameterDiscrete<bool>)m_allowUnsupported.Clone();
                 p.m_status = m_status;
 
                 // Only the two known slots are copied, so entries under any other key are dropped;

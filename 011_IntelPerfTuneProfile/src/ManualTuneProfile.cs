@@ -144,8 +144,8 @@ namespace Intel.PerfTune.Profile
 			ProfileParameter<float>.CopyValueFrom(ref m_SystemMemoryMhz, source.Summary.SystemMemoryMhz, m_ValueSource);
             ProfileParameter<float>.CopyValueFrom(ref m_UncoreSpeed, source.Summary.UncoreSpeed, m_ValueSource);
             ProfileParameter<float>.CopyValueFrom(ref m_QpiSpeed, source.Summary.QPISpeed, m_ValueSource);
-			ProfileParameter<int>.CopyValueFrom(ref m_TotalMemory, (Intel.GenericParameters.ReadOnly.IParameterReader<int>)source.MemoryBasics.TotalMemory, m_ValueSource);
-			ProfileParameter<MemoryModes>.CopyValueFrom(ref m_MemoryMode, (Intel.GenericParameters.ReadOnly.IParameterReader<MemoryModes>)source.MemoryBasics.MemoryMode, m_ValueSource);
+			ProfileParameter<int>.CopyValueFrom(ref m_TotalMemory, source.MemoryBasics.TotalMemory, m_ValueSource);
+			ProfileParameter<MemoryModes>.CopyValueFrom(ref m_MemoryMode, source.MemoryBasics.MemoryMode, m_ValueSource);
 		}
 
 
@@ -153,27 +153,27 @@ namespace Intel.PerfTune.Profile
 
         IManualTuneInputProcessor IManualTuneInputProperties.Processor
         {
-            get { return (this as IManualTuneInputProcessor); }
+            get { return this; }
         }
 
         IManualTuneInputMemoryBasics IManualTuneInputProperties.MemoryBasics
         {
-            get { return (this as IManualTuneInputMemoryBasics); }
+            get { return this; }
         }
 
         IManualTuneInputMemoryTiming IManualTuneInputProperties.MemoryTiming
         {
-            get { return (this as IManualTuneInputMemoryTiming); }
+            get { return this; }
         }
 
         IManualTuneInputBus IManualTuneInputProperties.Bus
         {
-            get { return (this as IManualTuneInputBus); }
+            get { return this; }
         }
 
         IManualTuneInputThermals IManualTuneInputProperties.Thermals
         {
-            get { return (this as IManualTuneInputThermals); }
+            get { return this; }
         }
 
         /// <summary>
@@ -192,7 +192,7 @@ namespace Intel.PerfTune.Profile
 
         void IManualTuneInputProperties.CopyInputFrom(IManualTuneReader settings, bool require_writable)
         {
-            PerfTuneCopy.CopyInputFrom((IManualTuneInputProperties) this, settings, require_writable);
+            PerfTuneCopy.CopyInputFrom(this, settings, require_writable);
         }
 
         public void CopyInputFromEx(IManualTuneReader settings)
@@ -227,32 +227,32 @@ namespace Intel.PerfTune.Profile
 
         IManualTuneReaderSummary IManualTuneReader.Summary
         {
-            get { return this as IManualTuneReaderSummary; }
+            get { return this; }
         }
 
         IManualTuneReaderProcessor IManualTuneReader.Processor
         {
-            get { return this as IManualTuneReaderProcessor; }
+            get { return this; }
         }
 
         IManualTuneReaderMemoryBasics IManualTuneReader.MemoryBasics
         {
-            get { return this as IManualTuneReaderMemoryBasics; }
+            get { return this; }
         }
 
         IManualTuneReaderMemoryTiming IManualTuneReader.MemoryTiming
         {
-            get { return this as IManualTuneReaderMemoryTiming; }
+            get { return this; }
         }
 
         IManualTuneReaderBus IManualTuneReader.Bus
         {
-            get { return this as IManualTuneReaderBus; }
+            get { return this; }
         }
 
         IManualTuneReaderThermals IManualTuneReader.Thermals
         {
-            get { return this as IManualTuneReaderThermals; }
+            get { return this; }
         }
 
         IXmpReader IManualTuneReader.XmpSupport
@@ -313,7 +313,7 @@ namespace Intel.PerfTune.Profile
 
         void IManualTuneInputBus.CopyInputFrom(IManualTuneReaderBus settings, bool require_writable)
         {
-            PerfTuneCopy.CopyInputFrom((IManualTuneInputBus) this, settings, require_writable);
+            PerfTuneCopy.CopyInputFrom(this, settings, require_writable);
         }
 
         public void CopyInputFromEx(IManualTuneReaderBus settings, ProfileSource prf_src)
@@ -321,8 +321,8 @@ namespace Intel.PerfTune.Profile
             if (settings == null)
                 return;
 
-            ProfileParameter<float>.CopyValueFrom(ref PcieFrequency, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.PcieFrequency, prf_src);
-            ProfileParameter<float>.CopyValueFrom(ref PciFrequency, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.PciFrequency, prf_src);
+            ProfileParameter<float>.CopyValueFrom(ref PcieFrequency, settings.PcieFrequency, prf_src);
+            ProfileParameter<float>.CopyValueFrom(ref PciFrequency, settings.PciFrequency, prf_src);
         }
 
         #endregion
@@ -370,7 +370,7 @@ namespace Intel.PerfTune.Profile
 
         void IManualTuneInputMemoryBasics.CopyInputFrom(IManualTuneReaderMemoryBasics settings, bool require_writable)
         {
-            PerfTuneCopy.CopyInputFrom((IManualTuneInputMemoryBasics)this, settings, require_writable);
+            PerfTuneCopy.CopyInputFrom(this, settings, require_writable);
         }
 
         public void CopyInputFromEx(IManualTuneReaderMemoryBasics settings, ProfileSource prf_src)
@@ -378,10 +378,10 @@ namespace Intel.PerfTune.Profile
             if (settings == null)
                 return;
 
-            ProfileParameter<float>.CopyValueFrom(ref MemoryFrequencyMhz, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.MemoryFrequencyMhz, prf_src);
-            ProfileParameter<float>.CopyValueFrom(ref ReferenceFrequencyMhz, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.ReferenceFrequencyMhz, prf_src);
-            ProfileParameter<float>.CopyValueFrom(ref MemoryVoltage, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.MemoryVoltage, prf_src);
-            ProfileParameter<float>.CopyValueFrom(ref MemoryMultiplier, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.MemoryMultiplier, prf_src);
+            ProfileParameter<float>.CopyValueFrom(ref MemoryFrequencyMhz, settings.MemoryFrequencyMhz, prf_src);
+            ProfileParameter<float>.CopyValueFrom(ref ReferenceFrequencyMhz, settings.ReferenceFrequencyMhz, prf_src);
+            ProfileParameter<float>.CopyValueFrom(ref MemoryVoltage, settings.MemoryVoltage, prf_src);
+            ProfileParameter<float>.CopyValueFrom(ref MemoryMultiplier, settings.MemoryMultiplier, prf_src);
         }
 
         #endregion
@@ -445,7 +445,7 @@ namespace Intel.PerfTune.Profile
 
         void IManualTuneInputMemoryTiming.CopyInputFrom(IManualTuneReaderMemoryTiming settings, bool require_writable)
         {
-            PerfTuneCopy.CopyInputFrom((IManualTuneInputMemoryTiming)this, settings, require_writable);
+            PerfTuneCopy.CopyInputFrom(this, settings, require_writable);
         }
 
         /// <summary>
@@ -475,7 +475,7 @@ namespace Intel.PerfTune.Profile
 
         IMemoryTimingReader IManualTuneReaderMemoryTiming.SystemMemoryTiming
         {
-            get { return (MemoryTimingProfile)SystemMemoryTiming; }
+            get { return SystemMemoryTiming; }
         }
 
         ReadOnlyCollection<IMemoryStickReader> IManualTuneReaderMemoryTiming.MemorySticks
@@ -614,7 +614,7 @@ namespace Intel.PerfTune.Profile
 
         void IManualTuneInputProcessor.CopyInputFrom(IManualTuneReaderProcessor settings, bool require_writable)
         {
-            PerfTuneCopy.CopyInputFrom((IManualTuneInputProcessor)this, settings, require_writable);
+            PerfTuneCopy.CopyInputFrom(this, settings, require_writable);
         }
 
         public void CopyInputFromEx(IManualTuneReaderProcessor settings, ProfileSource prf_src)
@@ -622,28 +622,28 @@ namespace Intel.PerfTune.Profile
             if (settings == null)
                 return;
 
-            ProfileParameter<float>.CopyValueFrom(ref CpuVoltage, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.CpuVoltage, prf_src);
-            ProfileParameter<float>.CopyValueFrom(ref FsbVoltage, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.FsbVoltage, prf_src);
-            ProfileParameter<float>.CopyValueFrom(ref HostClockFrequency, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.HostClockFrequency, prf_src);
-            ProfileParameter<float>.CopyValueFrom(ref MchVoltage, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.MchVoltage, prf_src);
-            ProfileParameter<float>.CopyValueFrom(ref IchVoltage, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.IchVoltage, prf_src);
-            ProfileParameter<float>.CopyValueFrom(ref Multiplier, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.Multiplier, prf_src);
-            ProfileParameter<bool>.CopyValueFrom(ref TurboModeEnable, (Intel.GenericParameters.ReadOnly.IParameterReader<bool>)settings.TurboModeEnable, prf_src);
-            ProfileParameter<float>.CopyValueFrom(ref TurboCurrentMax, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.TurboCurrentMax, prf_src);
-            ProfileParameter<float>.CopyValueFrom(ref TurboPowerMax, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.TurboPowerMax, prf_src);
-            ProfileParameter<bool>.CopyValueFrom(ref TurboCurrentLimiter, (Intel.GenericParameters.ReadOnly.IParameterReader<bool>)settings.TurboCurrentLimiter, prf_src);
-            ProfileParameter<float>.CopyValueFrom(ref OneCoreMaxTurboRatio, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.OneCoreMaxTurboRatio, prf_src);
-            ProfileParameter<float>.CopyValueFrom(ref TwoCoreMaxTurboRatio, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.TwoCoreMaxTurboRatio, prf_src);
-            ProfileParameter<float>.CopyValueFrom(ref ThreeCoreMaxTurboRatio, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.ThreeCoreMaxTurboRatio, prf_src);
-            ProfileParameter<float>.CopyValueFrom(ref FourCoreMaxTurboRatio, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.FourCoreMaxTurboRatio, prf_src);
-            ProfileParameter<float>.CopyValueFrom(ref UncoreVoltage, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.UncoreVoltage, prf_src);
-            ProfileParameter<float>.CopyValueFrom(ref QpiVoltage, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.QpiVoltage, prf_src);
-            ProfileParameter<float>.CopyValueFrom(ref IohVoltage, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.IohVoltage, prf_src);
-            ProfileParameter<bool>.CopyValueFrom(ref PllSwitch, (Intel.GenericParameters.ReadOnly.IParameterReader<bool>)settings.PllSwitch, prf_src);
-            ProfileParameter<float>.CopyValueFrom(ref QpiMultiplier, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.QpiMultiplier, prf_src);
-            ProfileParameter<float>.CopyValueFrom(ref UncoreMultiplier, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.UncoreMultiplier, prf_src);
-            ProfileParameter<float>.CopyValueFrom(ref PchVoltage, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.PchVoltage, prf_src);
-            ProfileParameter<bool>.CopyValueFrom(ref EISTEnable, (Intel.GenericParameters.ReadOnly.IParameterReader<bool>)settings.EISTEnable, prf_src);
+            ProfileParameter<float>.CopyValueFrom(ref CpuVoltage, settings.CpuVoltage, prf_src);
+            ProfileParameter<float>.CopyValueFrom(ref FsbVoltage, settings.FsbVoltage, prf_src);
+            ProfileParameter<float>.CopyValueFrom(ref HostClockFrequency, settings.HostClockFrequency, prf_src);
+            ProfileParameter<float>.CopyValueFrom(ref MchVoltage, settings.MchVoltage, prf_src);
+            ProfileParameter<float>.CopyValueFrom(ref IchVoltage, settings.IchVoltage, prf_src);
+            ProfileParameter<float>.CopyValueFrom(ref Multiplier, settings.Multiplier, prf_src);
+            ProfileParameter<bool>.CopyValueFrom(ref TurboModeEnable, settings.TurboModeEnable, prf_src);
+            ProfileParameter<float>.CopyValueFrom(ref TurboCurrentMax, settings.TurboCurrentMax, prf_src);
+            ProfileParameter<float>.CopyValueFrom(ref TurboPowerMax, settings.TurboPowerMax, prf_src);
+            ProfileParameter<bool>.CopyValueFrom(ref TurboCurrentLimiter, settings.TurboCurrentLimiter, prf_src);
+            ProfileParameter<float>.CopyValueFrom(ref OneCoreMaxTurboRatio, settings.OneCoreMaxTurboRatio, prf_src);
+            ProfileParameter<float>.CopyValueFrom(ref TwoCoreMaxTurboRatio, settings.TwoCoreMaxTurboRatio, prf_src);
+            ProfileParameter<float>.CopyValueFrom(ref ThreeCoreMaxTurboRatio, settings.ThreeCoreMaxTurboRatio, prf_src);
+            ProfileParameter<float>.CopyValueFrom(ref FourCoreMaxTurboRatio, settings.FourCoreMaxTurboRatio, prf_src);
+            ProfileParameter<float>.CopyValueFrom(ref UncoreVoltage, settings.UncoreVoltage, prf_src);
+            ProfileParameter<float>.CopyValueFrom(ref QpiVoltage, settings.QpiVoltage, prf_src);
+            ProfileParameter<float>.CopyValueFrom(ref IohVoltage, settings.IohVoltage, prf_src);
+            ProfileParameter<bool>.CopyValueFrom(ref PllSwitch, settings.PllSwitch, prf_src);
+            ProfileParameter<float>.CopyValueFrom(ref QpiMultiplier, settings.QpiMultiplier, prf_src);
+            ProfileParameter<float>.CopyValueFrom(ref UncoreMultiplier, settings.UncoreMultiplier, prf_src);
+            ProfileParameter<float>.CopyValueFrom(ref PchVoltage, settings.PchVoltage, prf_src);
+            ProfileParameter<bool>.CopyValueFrom(ref EISTEnable, settings.EISTEnable, prf_src);
         }
 
         #endregion
@@ -776,22 +776,22 @@ namespace Intel.PerfTune.Profile
 
         IManualTuneThermalsInputQst IManualTuneInputThermals.QstAuto
         {
-            get { return (this as IManualTuneThermalsInputQst); }
+            get { return this; }
         }
 
         IManualTuneThermalsInputHeceta IManualTuneInputThermals.HecetaAuto
         {
-            get { return (this as IManualTuneThermalsInputHeceta); }
+            get { return this; }
         }
 
         IManualTuneThermalsInputManualDutyCycle IManualTuneInputThermals.ManualThermalControl
         {
-            get { return (this as IManualTuneThermalsInputManualDutyCycle); }
+            get { return this; }
         }
 
         void IManualTuneInputThermals.CopyInputFrom(IManualTuneReaderThermals settings, bool require_writable)
         {
-            PerfTuneCopy.CopyInputFrom((IManualTuneInputThermals)this, settings, require_writable);
+            PerfTuneCopy.CopyInputFrom(this, settings, require_writable);
         }
 
         #endregion
@@ -815,12 +815,12 @@ namespace Intel.PerfTune.Profile
 
         IManualTuneThermalsReaderHeceta IManualTuneReaderThermals.HecetaAuto
         {
-            get { return (this as IManualTuneThermalsReaderHeceta); }
+            get { return this; }
         }
 
         IManualTuneThermalsReaderManualDutyCycle IManualTuneReaderThermals.ManualThermalControl
         {
-            get { return (this as IManualTuneThermalsReaderManualDutyCycle); }
+            get { return this; }
         }
 
         IDictionary<TempUsagesSensors, IMeterReader<float>> IManualTuneReaderThermals.Sensors
@@ -881,7 +881,7 @@ namespace Intel.PerfTune.Profile
 
         void IManualTuneThermalsInputQst.CopyInputFrom(IManualTuneThermalsReaderQst settings, bool require_writable)
         {
-            PerfTuneCopy.CopyInputFrom((IManualTuneThermalsInputQst)this, settings, require_writable);
+            PerfTuneCopy.CopyInputFrom(this, settings, require_writable);
         }
 
         /// <summary>
@@ -1051,7 +1051,7 @@ namespace Intel.PerfTune.Profile
 
             void IManualTuneThermalsInputQstTempResponseUnit.CopyInputFrom(IManualTuneThermalsReaderQstTempResponseUnit settings, bool require_writable)
             {
-                PerfTuneCopy.CopyInputFrom((IManualTuneThermalsInputQstTempResponseUnit)this, settings, require_writable);
+                PerfTuneCopy.CopyInputFrom(this, settings, require_writable);
             }
 
             public void CopyInputFromEx(IManualTuneThermalsReaderQstTempResponseUnit settings, ProfileSource prf_src)
@@ -1060,8 +1060,8 @@ namespace Intel.PerfTune.Profile
                     return;
 
                 ProfileParameter<TempUsagesSensors>.CopyValueFrom(ref Usage, settings.Usage, prf_src);
-                ProfileParameter<float>.CopyValueFrom(ref TargetTemp, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.TargetTemp, prf_src);
-                ProfileParameter<float>.CopyValueFrom(ref AllOnTemp, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.AllOnTemp, prf_src);
+                ProfileParameter<float>.CopyValueFrom(ref TargetTemp, settings.TargetTemp, prf_src);
+                ProfileParameter<float>.CopyValueFrom(ref AllOnTemp, settings.AllOnTemp, prf_src);
             }
 
             #endregion
@@ -1188,7 +1188,7 @@ namespace Intel.PerfTune.Profile
 
             void IManualTuneThermalsInputQstFanController.CopyInputFrom(IManualTuneThermalsReaderQstFanController settings, bool require_writable)
             {
-                PerfTuneCopy.CopyInputFrom((IManualTuneThermalsInputQstFanController)this, settings, require_writable);
+                PerfTuneCopy.CopyInputFrom(this, settings, require_writable);
             }
 
             /// <summary>
@@ -1205,10 +1205,10 @@ namespace Intel.PerfTune.Profile
                     throw new ArgumentException("If settings is non-null, then settings.FanUsages must be non-null.", "settings");
 
                 this.FanUsages = new List<FanUsages>(settings.FanUsages);
-                ProfileParameter<float>.CopyValueFrom(ref MaxDutyCycle, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.MaxDutyCycle, prf_src);
-                ProfileParameter<float>.CopyValueFrom(ref MinDutyCycle, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.MinDutyCycle, prf_src);
+                ProfileParameter<float>.CopyValueFrom(ref MaxDutyCycle, settings.MaxDutyCycle, prf_src);
+                ProfileParameter<float>.CopyValueFrom(ref MinDutyCycle, settings.MinDutyCycle, prf_src);
                 ProfileParameter<bool>.CopyValueFrom(ref OffMode, settings.OffMode, prf_src);
-                ProfileParameter<float>.CopyValueFrom(ref OnDutyCycle, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.OnDutyCycle, prf_src);
+                ProfileParameter<float>.CopyValueFrom(ref OnDutyCycle, settings.OnDutyCycle, prf_src);
 
                 // The source weights are read directly, so a null TempResponseUnitWeights throws
                 // here even though FanUsages was checked.
@@ -1230,7 +1230,7 @@ namespace Intel.PerfTune.Profile
                         throw new ArgumentException("dest_tru does not have a temperature response unit where the Usage == " + key_item.Usage.Value.ToString(), "dest_tru");
 
                     ProfileParameter<byte> value_dest_item = null;
-                    ProfileParameter<byte>.CopyValueFrom(ref value_dest_item, (Intel.GenericParameters.ReadOnly.IParameterReader<byte>)settings.TempResponseUnitWeights[key_item], prf_src);
+                    ProfileParameter<byte>.CopyValueFrom(ref value_dest_item, settings.TempResponseUnitWeights[key_item], prf_src);
                     // A weight that cannot be copied aborts the whole controller copy instead of
                     // leaving a hole in the dictionary.
                     if (value_dest_item == null)
@@ -1367,7 +1367,7 @@ namespace Intel.PerfTune.Profile
 
 			void IManualTuneThermalsInputHecetaFanController.CopyInputFrom(IManualTuneThermalsReaderHecetaFanController settings, bool require_writable)
             {
-                PerfTuneCopy.CopyInputFrom((IManualTuneThermalsInputHecetaFanController)this, settings, require_writable);
+                PerfTuneCopy.CopyInputFrom(this, settings, require_writable);
             }
 
 			void IManualTuneThermalsInputHecetaFanController.ResetProposedValue(ResetOperations reset_op)
@@ -1385,7 +1385,7 @@ namespace Intel.PerfTune.Profile
 			/// </summary>
 			public void CopyInputFromEx(IManualTuneThermalsReaderHecetaFanController settings, ProfileSource prf_src)
 			{
-			    ProfileParameter<float>.CopyValueFrom(ref MinDutyCycleAtMinTemp, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.MinDutyCycleAtMinTemp, prf_src);
+			    ProfileParameter<float>.CopyValueFrom(ref MinDutyCycleAtMinTemp, settings.MinDutyCycleAtMinTemp, prf_src);
 			}
 			#endregion
 
@@ -1479,7 +1479,7 @@ namespace Intel.PerfTune.Profile
 
             void IManualTuneThermalsInputHecetaZone.CopyInputFrom(IManualTuneThermalsReaderHecetaZone settings, bool require_writable)
             {
-                PerfTuneCopy.CopyInputFrom((IManualTuneThermalsInputHecetaZone)this, settings, require_writable);
+                PerfTuneCopy.CopyInputFrom(this, settings, require_writable);
             }
 
             void IManualTuneThermalsInputHecetaZone.ResetProposedValue(ResetOperations reset_op)
@@ -1496,8 +1496,8 @@ namespace Intel.PerfTune.Profile
                 if (settings == null)
                     return;
 
-                ProfileParameter<float>.CopyValueFrom(ref MinTemp, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.MinTemp, prf_src);
-                ProfileParameter<float>.CopyValueFrom(ref TempRange, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.TempRange, prf_src);
+                ProfileParameter<float>.CopyValueFrom(ref MinTemp, settings.MinTemp, prf_src);
+                ProfileParameter<float>.CopyValueFrom(ref TempRange, settings.TempRange, prf_src);
             }
             #endregion
 
@@ -1587,7 +1587,7 @@ namespace Intel.PerfTune.Profile
 
             void IManualTuneThermalsInputManualDutyCycleFanController.CopyInputFrom(IManualTuneThermalsReaderManualDutyCycleFanController settings, bool require_writable)
             {
-                PerfTuneCopy.CopyInputFrom((IManualTuneThermalsInputManualDutyCycleFanController)this, settings, require_writable);
+                PerfTuneCopy.CopyInputFrom(this, settings, require_writable);
             }
             #endregion
 
@@ -1650,7 +1650,7 @@ namespace Intel.PerfTune.Profile
                     throw new ArgumentException("If settings is non-null, then settings.FanUsages must be non-null.", "settings");
 
                 this.FanUsages = new List<FanUsages>(settings.FanUsages);
-                ProfileParameter<float>.CopyValueFrom(ref DutyCycle, (Intel.GenericParameters.ReadOnly.IParameterReader<float>)settings.DutyCycle, prf_src);
+                ProfileParameter<float>.CopyValueFrom(ref DutyCycle, settings.DutyCycle, prf_src);
             }
         }
         #endregion
@@ -1671,7 +1671,7 @@ namespace Intel.PerfTune.Profile
 
         void IManualTuneThermalsInputManualDutyCycle.CopyInputFrom(IManualTuneThermalsReaderManualDutyCycle settings, bool require_writable)
         {
-            PerfTuneCopy.CopyInputFrom((IManualTuneThermalsInputManualDutyCycle)this, settings, require_writable);
+            PerfTuneCopy.CopyInputFrom(this, settings, require_writable);
         }
 
         /// <summary>
@@ -1808,7 +1808,7 @@ namespace Intel.PerfTune.Profile
 
         void IManualTuneThermalsInputHeceta.CopyInputFrom(IManualTuneThermalsReaderHeceta settings, bool require_writable)
         {
-            PerfTuneCopy.CopyInputFrom((IManualTuneThermalsInputHeceta)this, settings, require_writable);
+            PerfTuneCopy.CopyInputFrom(this, settings, require_writable);
         }
 
         /// <summary>

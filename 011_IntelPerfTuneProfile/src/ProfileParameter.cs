@@ -99,7 +99,7 @@ namespace Intel.PerfTune.Profile
         /// </summary>
         public T _Value;
         [XmlIgnore()]
-         public override IComparable Value { get { return (IComparable)_Value; } set { _Value = (T)(object)TypeHelperFunctions.ConvertNumericIComparable(typeof(T), value); } }
+         public override IComparable Value { get { return _Value; } set { _Value = (T)(object)TypeHelperFunctions.ConvertNumericIComparable(typeof(T), value); } }
         public override Type DataType { get { return typeof(T); } }
          public ProfileParameter(T value)
         {
@@ -200,7 +200,7 @@ namespace Intel.PerfTune.Profile
         bool IParameterInput.IsValueWritable { get { return true; } }
         IComparable IParameterInput.Value
         {
-            get { return (IComparable)_Value; }
+            get { return _Value; }
             set
             { _Value = (T)(object)TypeHelperFunctions.ConvertNumericIComparable(typeof(T), value); }
         }
@@ -214,7 +214,7 @@ namespace Intel.PerfTune.Profile
         #region IParameterReader<T>
         IComparable IParameterReader.Value
         {
-            get { return (IComparable)_Value; }
+            get { return _Value; }
         }
         /// <summary>
         /// A stored entry has no pending change, so the proposed value is the stored value itself.

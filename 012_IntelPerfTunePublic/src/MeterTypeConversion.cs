@@ -59,7 +59,7 @@ namespace Intel.PerfTune.Public
         {
             // Indexes outside 0 to 50 are rejected so fan or voltage meters are never read as
             // temperatures.
-            if ((int)meter_type < (int)FirstTemp || (int)meter_type > (int)LastTemp)
+            if ((int)meter_type < FirstTemp || (int)meter_type > LastTemp)
             {
                 throw new ArgumentException("meter_type must begin with Temp_");
             }
@@ -73,12 +73,12 @@ namespace Intel.PerfTune.Public
         /// <returns>The corresponding fan usage</returns>
         public static FanUsages ToFanUsage(MeterTypes meter_type)
         {
-            if ((int)meter_type < (int)FirstFan || (int)meter_type > (int)LastFan)
+            if ((int)meter_type < FirstFan || (int)meter_type > LastFan)
             {
                 throw new ArgumentException("meter_type must begin with Fan_");
             }
             // Meter index 53 gives fan number 2, the inverse of FromFanUsage.
-            return (FanUsages)((int)meter_type - (int)FirstFan);
+            return (FanUsages)((int)meter_type - FirstFan);
         }
 
         /// <summary>
@@ -88,12 +88,12 @@ namespace Intel.PerfTune.Public
         /// <returns>The corresponding voltage usage</returns>
         public static VoltageUsages ToVoltageUsage(MeterTypes meter_type)
         {
-            if ((int)meter_type < (int)FirstVoltage || (int)meter_type > (int)LastVoltage)
+            if ((int)meter_type < FirstVoltage || (int)meter_type > LastVoltage)
             {
                 throw new ArgumentException("meter_type must begin with Voltage_");
             }
             // Meter index 80 gives voltage number 3, the inverse of FromVoltageUsage.
-            return (VoltageUsages)((int)meter_type - (int)FirstVoltage);
+            return (VoltageUsages)((int)meter_type - FirstVoltage);
         }
     }
 }

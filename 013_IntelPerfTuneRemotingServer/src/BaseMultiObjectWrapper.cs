@@ -123,7 +123,7 @@ namespace Intel.PerfTune.RemotingServer
 					else
 						_Wrap(
 							(IParameterReader<DT>)parameter,
-							new ParameterWrapper<DT>((IParameterReader<DT>)parameter));
+							new ParameterWrapper<DT>(parameter));
 				}
 			}
 

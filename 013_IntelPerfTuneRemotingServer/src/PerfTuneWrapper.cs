@@ -699,11 +699,9 @@ namespace Intel.PerfTune.RemotingServer
             // this object is initialised. m_ClientObject is already set by the base constructor,
             // so the child shares the same client.
             Intel.PerfTune.Public.IManualTuneInput perftune_readonly_state_at_boot
-                = new PerfTuneWrapper((Intel.PerfTune.Public.IManualTuneInput)perftune.StateAtBoot, m_ClientObject);
+                = new PerfTuneWrapper(perftune.StateAtBoot, m_ClientObject);
 
-            // The cast assumes the full-control engine also implements the public input interface.
-            // If it does not, the cast throws InvalidCastException before any handler is attached.
-            this._Init((Intel.PerfTune.Public.IPerfTuneInput)perftune, perftune_readonly_state_at_boot);
+            this._Init(perftune, perftune_readonly_state_at_boot);
 
             // The timeout is read as milliseconds by InitializeLifetimeService. It is set last,
             // after _Init has finished.
@@ -724,9 +722,9 @@ namespace Intel.PerfTune.RemotingServer
             // This is the same boot-state wrapping as the timed constructor, but m_RemotingTimeout
             // stays unset, so the remote object gets no lease and lives until it is disconnected.
             Intel.PerfTune.Public.IManualTuneInput perftune_readonly_state_at_boot
-                = new PerfTuneWrapper((Intel.PerfTune.Public.IManualTuneInput)perftune.StateAtBoot, m_ClientObject);
+                = new PerfTuneWrapper(perftune.StateAtBoot, m_ClientObject);
 
-            this._Init((Intel.PerfTune.Public.IPerfTuneInput)perftune, perftune_readonly_state_at_boot);
+            this._Init(perftune, perftune_readonly_state_at_boot);
         }
 
         //ctor c
@@ -3882,12 +3880,12 @@ namespace Intel.PerfTune.RemotingServer
         {
             get
             {
-                // XmpSupport is cast to the input interface so the writable SelectedProfile is
-                // reached rather than the reader's.
-                if (((Intel.PerfTune.Public.IXmpInput)m_ManualTuneInput.XmpSupport).SelectedProfile != null)
+                // The input interface's XmpSupport gives the writable SelectedProfile rather than
+                // the reader's.
+                if (m_ManualTuneInput.XmpSupport.SelectedProfile != null)
                 {
                     return this._GetWrapper<Intel.GenericParameters.Input.IParameterInputDiscrete<Intel.PerfTune.Public.XmpSelection>>(true,
-                    ((Intel.PerfTune.Public.IXmpInput)m_ManualTuneInput.XmpSupport).SelectedProfile);
+                    m_ManualTuneInput.XmpSupport.SelectedProfile);
                 }
 
                 return null;
@@ -3898,10 +3896,10 @@ namespace Intel.PerfTune.RemotingServer
         {
             get
             {
-                if (((Intel.PerfTune.Public.IXmpInput)m_ManualTuneInput.XmpSupport).AllowUnsupportedProfiles != null)
+                if (m_ManualTuneInput.XmpSupport.AllowUnsupportedProfiles != null)
                 {
                     return this._GetWrapper<Intel.GenericParameters.Input.IParameterInputDiscrete<bool>>(true,
-                        ((Intel.PerfTune.Public.IXmpInput)m_ManualTuneInput.XmpSupport).AllowUnsupportedProfiles);
+                        m_ManualTuneInput.XmpSupport.AllowUnsupportedProfiles);
                 }
 
                 return null;

@@ -80,10 +80,9 @@ namespace Intel.PerfTune.RemotingServer
             foreach (IManualTuneThermalsReaderQstTempResponseUnit unit in m_QstFanController.TemperatureResponseUnits.Values)
                 _Wrap<IManualTuneThermalsReaderQstTempResponseUnit>(unit, new ThermalWrapper(unit, m_InputSupported, client_object));
             // Weights use ParameterWrapper<byte> directly, with neither input_supported nor the
-            // client object. The cast back to IParameterReaderContinuousNumeric<byte> throws
-            // InvalidCastException if ParameterWrapper<byte> stops implementing it.
+            // client object.
             foreach (IParameterReaderContinuousNumeric<byte> weight in m_QstFanController.TempResponseUnitWeights.Values)
-                _Wrap<IParameterReaderContinuousNumeric<byte>>(weight, (IParameterReaderContinuousNumeric<byte>)new ParameterWrapper<byte>(weight));
+                _Wrap<IParameterReaderContinuousNumeric<byte>>(weight, new ParameterWrapper<byte>(weight));
         }
         #region Input Interfaces
         #region IManualTuneThermalsInputManualDutyCycleFanController Members

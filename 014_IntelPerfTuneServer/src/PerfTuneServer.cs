@@ -503,12 +503,12 @@ namespace Intel.PerfTune.Server
                     {
                         foreach (var i in hardware_monitor.FanSpeeds)
                         {
-                            m = (IMeter)i;
+                            m = i;
                             uum = MeterTypeConversion.ToFanUsage(m.MeterType);
                             if (!manual_tune.Thermals.FanSpeeds.ContainsKey(uum))
                                 // if there wasn't an instance in the auto tune domain, add one
-                                manual_tune.Thermals.FanSpeeds.Add(uum, (IMeter<int>)i);
-                            else if ((IMeter<int>)manual_tune.Thermals.FanSpeeds[uum] != (IMeter<int>)i)
+                                manual_tune.Thermals.FanSpeeds.Add(uum, i);
+                            else if (manual_tune.Thermals.FanSpeeds[uum] != i)
                             {
                                 // if the auto tune domain has a different instance than the one in the platform, throw
                                 StringBuilder sb = new StringBuilder();
@@ -522,12 +522,12 @@ namespace Intel.PerfTune.Server
 
                         foreach (var i in hardware_monitor.Temperatures)
                         {
-                            m = (IMeter)i;
+                            m = i;
                             TempUsagesSensors tus = MeterTypeConversion.ToTempUsage(m.MeterType);
                             if (!manual_tune.Thermals.Sensors.ContainsKey(tus))
                                 // if there wasn't an instance in the auto tune domain, add one
-                                manual_tune.Thermals.Sensors.Add(tus, (IMeter<float>)i);
-                            else if ((IMeter<float>)manual_tune.Thermals.Sensors[tus] != (IMeter<float>)i)
+                                manual_tune.Thermals.Sensors.Add(tus, i);
+                            else if (manual_tune.Thermals.Sensors[tus] != i)
                             {
                                 // if the auto tune domain has a different instance than the one in the platform, throw
                                 StringBuilder sb = new StringBuilder();
@@ -549,12 +549,12 @@ namespace Intel.PerfTune.Server
 
         protected virtual void _ConnectManualTuneAndHardwareMonitor(IManualTune manual_tune, IHardwareMonitor hardware_monitor)
         {
-            var sum = manual_tune as IManualTune;
+            var sum = manual_tune;
             if (hardware_monitor != null && hardware_monitor.Voltages != null)
             {
                 // The summary is linked only when the hardware monitor reports a voltage
                 // collection.
-                sum.Summary.HardwareMonitor = hardware_monitor as IHardwareMonitorReader;
+                sum.Summary.HardwareMonitor = hardware_monitor;
             }
         }
 
@@ -592,11 +592,11 @@ namespace Intel.PerfTune.Server
         {
             if (allowedvalues != null && p.ConstraintType == ParameterConstraintTypes.Discrete)
             {
-                (p as IParameterDiscrete<T>).SupportedValues = _GetAllowedValues(allowedvalues as IDictionary<T, bool>);
+                (p as IParameterDiscrete<T>).SupportedValues = _GetAllowedValues(allowedvalues);
             }
             if (defaults.ContainsKey(ipa) && defaults[ipa] != null)
             {
-                p.AssignValue((string)defaults[ipa]);
+                p.AssignValue(defaults[ipa]);
             }
             p.IsValueWritable = !readonlyconfig[ipa];
         }

@@ -114,36 +114,36 @@ namespace PerfTuneServerFullTestApp
         {
             // All four fans start at BaseFanSpeed[0] and share range 0 to 10000. Only the last
             // argument differs per fan. The timer later spreads them apart using BaseFanSpeed[i].
-            hardware_monitor.CreateMeter<int>(Intel.PerfTune.Public.MeterTypes.CHASSIS_FAN1, (int)BaseFanSpeed[0], (int)0, (int)10000, (int)500, (int)5000, (int)300, (int)8000);
-            hardware_monitor.CreateMeter<int>(Intel.PerfTune.Public.MeterTypes.CHASSIS_FAN2, (int)BaseFanSpeed[0], (int)0, (int)10000, (int)500, (int)5000, (int)300, (int)8000);
-            hardware_monitor.CreateMeter<int>(Intel.PerfTune.Public.MeterTypes.CHASSIS_FAN3, (int)BaseFanSpeed[0], (int)0, (int)10000, (int)500, (int)5000, (int)300, (int)6000);
-            hardware_monitor.CreateMeter<int>(Intel.PerfTune.Public.MeterTypes.PROCESSOR_FAN, (int)BaseFanSpeed[0], (int)0, (int)10000, (int)500, (int)5000, (int)300, (int)10000);
+            hardware_monitor.CreateMeter<int>(Intel.PerfTune.Public.MeterTypes.CHASSIS_FAN1, BaseFanSpeed[0], 0, 10000, 500, 5000, 300, 8000);
+            hardware_monitor.CreateMeter<int>(Intel.PerfTune.Public.MeterTypes.CHASSIS_FAN2, BaseFanSpeed[0], 0, 10000, 500, 5000, 300, 8000);
+            hardware_monitor.CreateMeter<int>(Intel.PerfTune.Public.MeterTypes.CHASSIS_FAN3, BaseFanSpeed[0], 0, 10000, 500, 5000, 300, 6000);
+            hardware_monitor.CreateMeter<int>(Intel.PerfTune.Public.MeterTypes.PROCESSOR_FAN, BaseFanSpeed[0], 0, 10000, 500, 5000, 300, 10000);
 
             // All temperature meters start at BaseTemp[0], with range -20 to 100 and the inner
             // bounds -10 to 50 and outer bounds -10 to 60.
-            hardware_monitor.CreateMeter<float>(Intel.PerfTune.Public.MeterTypes.TEMP_AMBIENT, (float)BaseTemp[0], (float)-20.0f, (float)100.0f, (float)-10.0f, (float)50.0f, (float)-10.0f, (float)60.0f);
-            hardware_monitor.CreateMeter<float>(Intel.PerfTune.Public.MeterTypes.TEMP_MCH, (float)BaseTemp[0], (float)-20.0f, (float)100.0f, (float)-10.0f, (float)50.0f, (float)-10.0f, (float)60.0f);
-            hardware_monitor.CreateMeter<float>(Intel.PerfTune.Public.MeterTypes.TEMP_ICH, (float)BaseTemp[0], (float)-20.0f, (float)100.0f, (float)-10.0f, (float)50.0f, (float)-10.0f, (float)60.0f);
-            hardware_monitor.CreateMeter<float>(Intel.PerfTune.Public.MeterTypes.TEMP_CPU, (float)BaseTemp[0], (float)-20.0f, (float)100.0f, (float)-10.0f, (float)50.0f, (float)-10.0f, (float)60.0f);
+            hardware_monitor.CreateMeter<float>(Intel.PerfTune.Public.MeterTypes.TEMP_AMBIENT, BaseTemp[0], (float)-20.0f, (float)100.0f, (float)-10.0f, (float)50.0f, (float)-10.0f, (float)60.0f);
+            hardware_monitor.CreateMeter<float>(Intel.PerfTune.Public.MeterTypes.TEMP_MCH, BaseTemp[0], (float)-20.0f, (float)100.0f, (float)-10.0f, (float)50.0f, (float)-10.0f, (float)60.0f);
+            hardware_monitor.CreateMeter<float>(Intel.PerfTune.Public.MeterTypes.TEMP_ICH, BaseTemp[0], (float)-20.0f, (float)100.0f, (float)-10.0f, (float)50.0f, (float)-10.0f, (float)60.0f);
+            hardware_monitor.CreateMeter<float>(Intel.PerfTune.Public.MeterTypes.TEMP_CPU, BaseTemp[0], (float)-20.0f, (float)100.0f, (float)-10.0f, (float)50.0f, (float)-10.0f, (float)60.0f);
 
             // The last four arguments appear to be the inner and outer band around the nominal
             // value. For example, this 12 V meter uses 11.5 to 12.5 and 11.0 to 13.0.
-            hardware_monitor.CreateMeter<float>(Intel.PerfTune.Public.MeterTypes.VCCP, (float)BaseVoltage[0], (float)8.0f, (float)16.0f, (float)11.5f, (float)12.5f, (float)11.0f, (float)13.0f);
-            hardware_monitor.CreateMeter<float>(Intel.PerfTune.Public.MeterTypes.VCC5, (float)BaseVoltage[1], (float)2.0f, (float)8.0f, (float)4.5f, (float)5.5f, (float)4.0f, (float)6.0f);
-            hardware_monitor.CreateMeter<float>(Intel.PerfTune.Public.MeterTypes.VCC33, (float)BaseVoltage[2], (float)1.0f, (float)5.0f, (float)3.1f, (float)3.5f, (float)3.0f, (float)3.6f);
+            hardware_monitor.CreateMeter<float>(Intel.PerfTune.Public.MeterTypes.VCCP, BaseVoltage[0], (float)8.0f, (float)16.0f, (float)11.5f, (float)12.5f, (float)11.0f, (float)13.0f);
+            hardware_monitor.CreateMeter<float>(Intel.PerfTune.Public.MeterTypes.VCC5, BaseVoltage[1], (float)2.0f, (float)8.0f, (float)4.5f, (float)5.5f, (float)4.0f, (float)6.0f);
+            hardware_monitor.CreateMeter<float>(Intel.PerfTune.Public.MeterTypes.VCC33, BaseVoltage[2], (float)1.0f, (float)5.0f, (float)3.1f, (float)3.5f, (float)3.0f, (float)3.6f);
             // This meter is seeded from BaseVoltage[3], the 1.5 V entry, inside a 1.0 to 3.0
             // range.
-            hardware_monitor.CreateMeter<float>(Intel.PerfTune.Public.MeterTypes.VCC5SB, (float)BaseVoltage[3], (float)1.0f, (float)3.0f, (float)1.4f, (float)1.6f, (float)1.2f, (float)1.8f);
+            hardware_monitor.CreateMeter<float>(Intel.PerfTune.Public.MeterTypes.VCC5SB, BaseVoltage[3], (float)1.0f, (float)3.0f, (float)1.4f, (float)1.6f, (float)1.2f, (float)1.8f);
             // Bands are derived from the 1.5 V base. Plus or minus 20% gives 1.2 to 1.8, and plus
             // or minus 30% gives 1.05 to 1.95. The values are computed in double and cast back to
             // float.
-            m_VCPU = hardware_monitor.CreateMeter<float>(Intel.PerfTune.Public.MeterTypes.VCCCPU, (float)BaseVoltage[3], (float)0.5f, (float)2.5f, (float)(BaseVoltage[3] - (BaseVoltage[3] * 0.20)), (float)(BaseVoltage[3] + (BaseVoltage[3] * 0.20)), (float)(BaseVoltage[3] - (BaseVoltage[3] * 0.30)), (float)(BaseVoltage[3] + (BaseVoltage[3] * 0.30)));
+            m_VCPU = hardware_monitor.CreateMeter<float>(Intel.PerfTune.Public.MeterTypes.VCCCPU, BaseVoltage[3], (float)0.5f, (float)2.5f, (float)(BaseVoltage[3] - (BaseVoltage[3] * 0.20)), (float)(BaseVoltage[3] + (BaseVoltage[3] * 0.20)), (float)(BaseVoltage[3] - (BaseVoltage[3] * 0.30)), (float)(BaseVoltage[3] + (BaseVoltage[3] * 0.30)));
             // Bands are derived from the 1.525 V base. Plus or minus 20% gives 1.22 to 1.83, and
             // plus or minus 30% gives about 1.0675 to 1.9825.
-            m_VMCH = hardware_monitor.CreateMeter<float>(Intel.PerfTune.Public.MeterTypes.VCCMCH, (float)BaseVoltage[5], (float)0.5f, (float)2.5f, (float)(BaseVoltage[5] - (BaseVoltage[5] * 0.20)), (float)(BaseVoltage[5] + (BaseVoltage[5] * 0.20)), (float)(BaseVoltage[5] - (BaseVoltage[5] * 0.30)), (float)(BaseVoltage[5] + (BaseVoltage[5] * 0.30)));
+            m_VMCH = hardware_monitor.CreateMeter<float>(Intel.PerfTune.Public.MeterTypes.VCCMCH, BaseVoltage[5], (float)0.5f, (float)2.5f, (float)(BaseVoltage[5] - (BaseVoltage[5] * 0.20)), (float)(BaseVoltage[5] + (BaseVoltage[5] * 0.20)), (float)(BaseVoltage[5] - (BaseVoltage[5] * 0.30)), (float)(BaseVoltage[5] + (BaseVoltage[5] * 0.30)));
             // The memory rail uses tighter bands around 1.75 V. Plus or minus 10% gives 1.575 to
             // 1.925, and plus or minus 20% gives 1.4 to 2.1.
-            m_VMEM = hardware_monitor.CreateMeter<float>(Intel.PerfTune.Public.MeterTypes.VCCDDR, (float)BaseVoltage[6], (float)0.5f, (float)3.0f, (float)(BaseVoltage[6] - (BaseVoltage[6] * 0.10)), (float)(BaseVoltage[6] + (BaseVoltage[6] * 0.10)), (float)(BaseVoltage[6] - (BaseVoltage[6] * 0.20)), (float)(BaseVoltage[6] + (BaseVoltage[6] * 0.20)));
+            m_VMEM = hardware_monitor.CreateMeter<float>(Intel.PerfTune.Public.MeterTypes.VCCDDR, BaseVoltage[6], (float)0.5f, (float)3.0f, (float)(BaseVoltage[6] - (BaseVoltage[6] * 0.10)), (float)(BaseVoltage[6] + (BaseVoltage[6] * 0.10)), (float)(BaseVoltage[6] - (BaseVoltage[6] * 0.20)), (float)(BaseVoltage[6] + (BaseVoltage[6] * 0.20)));
 
 
             // Must stay the last statement so waiters only resume after all meters exist.
@@ -789,8 +789,8 @@ namespace PerfTuneServerFullTestApp
             // A single 1 GB DDR3 stick at 1333 MHz. The system timing is later synced from the
             // sticks, so this stick decides the system timing values.
             IMemoryStick mem = manual_tune.MemoryTiming.CreateMemoryStick();
-            mem.Mhz = (float)(1333);
-            mem.Size = (int)1024;
+            mem.Mhz = 1333;
+            mem.Size = 1024;
             mem.Type = RamTypes.DDR3;
 
             // Must run before AddTimingParameter, which fills TimingInfo.
@@ -892,16 +892,16 @@ namespace PerfTuneServerFullTestApp
             }
 
             // Timings require a reboot and have no callback, so they never pass through changeLog.
-            manual_tune.AddParameterAsRequiresReboot<int>(manual_tune.MemoryTiming.SystemMemoryTiming.tCL, 0, (DelegatePropertyChanged<IParameterReader<int>, int>)null);
-            manual_tune.AddParameterAsRequiresReboot<int>(manual_tune.MemoryTiming.SystemMemoryTiming.tRCD, 0, (DelegatePropertyChanged<IParameterReader<int>, int>)null);
-            manual_tune.AddParameterAsRequiresReboot<int>(manual_tune.MemoryTiming.SystemMemoryTiming.tRP, 0, (DelegatePropertyChanged<IParameterReader<int>, int>)null);
-            manual_tune.AddParameterAsRequiresReboot<int>(manual_tune.MemoryTiming.SystemMemoryTiming.tRASmin, 0, (DelegatePropertyChanged<IParameterReader<int>, int>)null);
-            manual_tune.AddParameterAsRequiresReboot<int>(manual_tune.MemoryTiming.SystemMemoryTiming.tRFC, 0, (DelegatePropertyChanged<IParameterReader<int>, int>)null);
-            manual_tune.AddParameterAsRequiresReboot<int>(manual_tune.MemoryTiming.SystemMemoryTiming.tWR, 0, (DelegatePropertyChanged<IParameterReader<int>, int>)null);
-            manual_tune.AddParameterAsRequiresReboot<int>(manual_tune.MemoryTiming.SystemMemoryTiming.tRRD, 0, (DelegatePropertyChanged<IParameterReader<int>, int>)null);
-            manual_tune.AddParameterAsRequiresReboot<int>(manual_tune.MemoryTiming.SystemMemoryTiming.tWTR, 0, (DelegatePropertyChanged<IParameterReader<int>, int>)null);
-            manual_tune.AddParameterAsRequiresReboot<int>(manual_tune.MemoryTiming.SystemMemoryTiming.tRTP, 0, (DelegatePropertyChanged<IParameterReader<int>, int>)null);
-			manual_tune.AddParameterAsRequiresReboot<int>(manual_tune.MemoryTiming.SystemMemoryTiming.CPC, 0, (DelegatePropertyChanged<IParameterReader<int>, int>)null);
+            manual_tune.AddParameterAsRequiresReboot<int>(manual_tune.MemoryTiming.SystemMemoryTiming.tCL, 0, null);
+            manual_tune.AddParameterAsRequiresReboot<int>(manual_tune.MemoryTiming.SystemMemoryTiming.tRCD, 0, null);
+            manual_tune.AddParameterAsRequiresReboot<int>(manual_tune.MemoryTiming.SystemMemoryTiming.tRP, 0, null);
+            manual_tune.AddParameterAsRequiresReboot<int>(manual_tune.MemoryTiming.SystemMemoryTiming.tRASmin, 0, null);
+            manual_tune.AddParameterAsRequiresReboot<int>(manual_tune.MemoryTiming.SystemMemoryTiming.tRFC, 0, null);
+            manual_tune.AddParameterAsRequiresReboot<int>(manual_tune.MemoryTiming.SystemMemoryTiming.tWR, 0, null);
+            manual_tune.AddParameterAsRequiresReboot<int>(manual_tune.MemoryTiming.SystemMemoryTiming.tRRD, 0, null);
+            manual_tune.AddParameterAsRequiresReboot<int>(manual_tune.MemoryTiming.SystemMemoryTiming.tWTR, 0, null);
+            manual_tune.AddParameterAsRequiresReboot<int>(manual_tune.MemoryTiming.SystemMemoryTiming.tRTP, 0, null);
+			manual_tune.AddParameterAsRequiresReboot<int>(manual_tune.MemoryTiming.SystemMemoryTiming.CPC, 0, null);
 
             // Defaults are taken from the synced system values, not the per-stick ones.
             manual_tune.SetParameterDefault(manual_tune.MemoryTiming.SystemMemoryTiming.tCL, manual_tune.MemoryTiming.SystemMemoryTiming.tCL.Value);
@@ -923,7 +923,7 @@ namespace PerfTuneServerFullTestApp
             manual_tune.Bus.PcieFrequency.SupportedValues = GenerateValuesList(50.0f, 200.0f, 1.0f);
             manual_tune.Bus.PcieFrequency.IsValueWritable = true;
             manual_tune.Bus.PcieFrequency.Value = 100.0f;
-            manual_tune.AddParameterAsRequiresReboot<float>(manual_tune.Bus.PcieFrequency, 0, (DelegatePropertyChanged<IParameterReader<float>, float>)null);
+            manual_tune.AddParameterAsRequiresReboot<float>(manual_tune.Bus.PcieFrequency, 0, null);
             manual_tune.SetParameterDefault(manual_tune.Bus.PcieFrequency, manual_tune.Bus.PcieFrequency.Value);
 
             List<float> PCIfreq = new List<float>();
@@ -932,7 +932,7 @@ namespace PerfTuneServerFullTestApp
             manual_tune.EnableFeature(ManualTuneFeatures.Bus_PciFrequency, true);
             manual_tune.Bus.PciFrequency.SupportedValues = PCIfreq.AsReadOnly();
             manual_tune.Bus.PciFrequency.IsValueWritable = false;
-            manual_tune.AddParameterAsNoRebootRequired<float>(manual_tune.Bus.PciFrequency, 0, (DelegatePropertyChanged<IParameterReader<float>, float>)null);
+            manual_tune.AddParameterAsNoRebootRequired<float>(manual_tune.Bus.PciFrequency, 0, null);
             manual_tune.SetParameterDefault(manual_tune.Bus.PciFrequency, manual_tune.Bus.PciFrequency.Value);
 
 
@@ -956,10 +956,10 @@ namespace PerfTuneServerFullTestApp
             chassis_temp_resp_unit.TargetTemp.IsValueWritable = true;
             ich_temp_resp_unit.TargetTemp.IsValueWritable = true;
 			// Thermal callbacks use 1000 where the processor parameters use 250.
-			manual_tune.AddParameterAsNoRebootRequired<float>(aux_temp_resp_unit.TargetTemp, (long)1000, TruChanged_CPU_CORE);
-            manual_tune.AddParameterAsNoRebootRequired<float>(mch_temp_resp_unit.TargetTemp, (long)1000, TruChanged_MCH);
-            manual_tune.AddParameterAsNoRebootRequired<float>(chassis_temp_resp_unit.TargetTemp, (long)1000, TruChanged_MOBO_AMBIENT);
-            manual_tune.AddParameterAsNoRebootRequired<float>(ich_temp_resp_unit.TargetTemp, (long)1000, TruChanged_ICH);
+			manual_tune.AddParameterAsNoRebootRequired<float>(aux_temp_resp_unit.TargetTemp, 1000, TruChanged_CPU_CORE);
+            manual_tune.AddParameterAsNoRebootRequired<float>(mch_temp_resp_unit.TargetTemp, 1000, TruChanged_MCH);
+            manual_tune.AddParameterAsNoRebootRequired<float>(chassis_temp_resp_unit.TargetTemp, 1000, TruChanged_MOBO_AMBIENT);
+            manual_tune.AddParameterAsNoRebootRequired<float>(ich_temp_resp_unit.TargetTemp, 1000, TruChanged_ICH);
 
             fanUsages.Clear();
             tempResponseUnitWeights.Clear();
@@ -969,8 +969,8 @@ namespace PerfTuneServerFullTestApp
             IManualTuneThermalsQstFanController cpuFanCont = manual_tune.Thermals.QstAuto.AddFanController(0.0f, 100.0f, 10.0f, 100.0f, fanUsages, tempResponseUnitWeights, false, true, 20f);
             cpuFanCont.MaxDutyCycle.IsValueWritable = true;
             cpuFanCont.MinDutyCycle.IsValueWritable = true;
-			manual_tune.AddParameterAsNoRebootRequired<float>(cpuFanCont.MaxDutyCycle, (long)1000, QstFanControllerCpu_MaxDutyCycle);
-            manual_tune.AddParameterAsNoRebootRequired<float>(cpuFanCont.MinDutyCycle, (long)1000, QstFanControllerCpu_MinDutyCycle);
+			manual_tune.AddParameterAsNoRebootRequired<float>(cpuFanCont.MaxDutyCycle, 1000, QstFanControllerCpu_MaxDutyCycle);
+            manual_tune.AddParameterAsNoRebootRequired<float>(cpuFanCont.MinDutyCycle, 1000, QstFanControllerCpu_MinDutyCycle);
 
             fanUsages.Clear();
             tempResponseUnitWeights.Clear();
@@ -982,8 +982,8 @@ namespace PerfTuneServerFullTestApp
             IManualTuneThermalsQstFanController mchFanCont = manual_tune.Thermals.QstAuto.AddFanController(0.0f, 100.0f, 10.0f, 100.0f, fanUsages, tempResponseUnitWeights, false, true, 20f);
             mchFanCont.MaxDutyCycle.IsValueWritable = true;
             mchFanCont.MinDutyCycle.IsValueWritable = true;
-			manual_tune.AddParameterAsNoRebootRequired<float>(mchFanCont.MaxDutyCycle, (long)1000, QstFanControllerMch_MaxDutyCycle);
-            manual_tune.AddParameterAsNoRebootRequired<float>(mchFanCont.MinDutyCycle, (long)1000, QstFanControllerMch_MinDutyCycle);
+			manual_tune.AddParameterAsNoRebootRequired<float>(mchFanCont.MaxDutyCycle, 1000, QstFanControllerMch_MaxDutyCycle);
+            manual_tune.AddParameterAsNoRebootRequired<float>(mchFanCont.MinDutyCycle, 1000, QstFanControllerMch_MinDutyCycle);
 
             fanUsages.Clear();
             tempResponseUnitWeights.Clear();
@@ -996,8 +996,8 @@ namespace PerfTuneServerFullTestApp
 			IManualTuneThermalsQstFanController chassisMchFanCont = manual_tune.Thermals.QstAuto.AddFanController(0.0f, 100.0f, 10.0f, 100.0f, fanUsages, tempResponseUnitWeights, false, true, 20f);
             chassisMchFanCont.MaxDutyCycle.IsValueWritable = true;
             chassisMchFanCont.MinDutyCycle.IsValueWritable = true;
-			manual_tune.AddParameterAsNoRebootRequired<float>(chassisMchFanCont.MaxDutyCycle, (long)1000, QstFanControllerChassis_MaxDutyCycle);
-            manual_tune.AddParameterAsNoRebootRequired<float>(chassisMchFanCont.MinDutyCycle, (long)1000, QstFanControllerChassis_MinDutyCycle);
+			manual_tune.AddParameterAsNoRebootRequired<float>(chassisMchFanCont.MaxDutyCycle, 1000, QstFanControllerChassis_MaxDutyCycle);
+            manual_tune.AddParameterAsNoRebootRequired<float>(chassisMchFanCont.MinDutyCycle, 1000, QstFanControllerChassis_MinDutyCycle);
 
 			
             fanUsages.Clear();
@@ -1010,8 +1010,8 @@ namespace PerfTuneServerFullTestApp
             IManualTuneThermalsQstFanController ichChassisMchFanCont = manual_tune.Thermals.QstAuto.AddFanController(0.0f, 100.0f, 10.0f, 100.0f, fanUsages, tempResponseUnitWeights, false, true, 20f);
             ichChassisMchFanCont.MaxDutyCycle.IsValueWritable = true;
             ichChassisMchFanCont.MinDutyCycle.IsValueWritable = true;
-			manual_tune.AddParameterAsNoRebootRequired<float>(ichChassisMchFanCont.MaxDutyCycle, (long)1000, QstFanControllerChassis_MaxDutyCycle);
-            manual_tune.AddParameterAsNoRebootRequired<float>(ichChassisMchFanCont.MinDutyCycle, (long)1000, QstFanControllerChassis_MinDutyCycle);
+			manual_tune.AddParameterAsNoRebootRequired<float>(ichChassisMchFanCont.MaxDutyCycle, 1000, QstFanControllerChassis_MaxDutyCycle);
+            manual_tune.AddParameterAsNoRebootRequired<float>(ichChassisMchFanCont.MinDutyCycle, 1000, QstFanControllerChassis_MinDutyCycle);
 
 
             // The zone step list is rebuilt before each AddZone. Only the CPU zone also offers 1
@@ -1035,8 +1035,8 @@ namespace PerfTuneServerFullTestApp
             IManualTuneThermalsHecetaZone cpuHecetaZone_1 = manual_tune.Thermals.HecetaAuto.AddZone(-20.0f, 120f, 10.0f, 0.0f, 120f, 100f, zoneList.AsReadOnly(), 10, TempUsagesSensors.AUX);
             cpuHecetaZone_1.MinTemp.IsValueWritable = true;
             cpuHecetaZone_1.TempRange.IsValueWritable = true;
-            manual_tune.AddParameterAsNoRebootRequired<float>(cpuHecetaZone_1.MinTemp, (long)1000, HecetaZoneCpu_MinTemp);
-            manual_tune.AddParameterAsNoRebootRequired<float>(cpuHecetaZone_1.TempRange, (long)1000, HecetaZoneCpu_TempRange);
+            manual_tune.AddParameterAsNoRebootRequired<float>(cpuHecetaZone_1.MinTemp, 1000, HecetaZoneCpu_MinTemp);
+            manual_tune.AddParameterAsNoRebootRequired<float>(cpuHecetaZone_1.TempRange, 1000, HecetaZoneCpu_TempRange);
 
 			fanUsages.Clear();
             fanUsages.Add(FanUsages.CPU_FAN);
@@ -1051,8 +1051,8 @@ namespace PerfTuneServerFullTestApp
             IManualTuneThermalsHecetaZone mchHecetaZone_1 = manual_tune.Thermals.HecetaAuto.AddZone(-20.0f, 120f, 10.0f, 0.0f, 120f, 100f, zoneList.AsReadOnly(), 10, TempUsagesSensors.MCH);
             mchHecetaZone_1.MinTemp.IsValueWritable = true;
             mchHecetaZone_1.TempRange.IsValueWritable = true;
-            manual_tune.AddParameterAsNoRebootRequired<float>(mchHecetaZone_1.MinTemp, (long)1000, HecetaZoneMch_MinTemp);
-            manual_tune.AddParameterAsNoRebootRequired<float>(mchHecetaZone_1.TempRange, (long)1000, HecetaZoneMch_TempRange);
+            manual_tune.AddParameterAsNoRebootRequired<float>(mchHecetaZone_1.MinTemp, 1000, HecetaZoneMch_MinTemp);
+            manual_tune.AddParameterAsNoRebootRequired<float>(mchHecetaZone_1.TempRange, 1000, HecetaZoneMch_TempRange);
 
 			fanUsages.Clear();
 			fanUsages.Add(FanUsages.CHASSIS_FAN1);
@@ -1066,8 +1066,8 @@ namespace PerfTuneServerFullTestApp
             IManualTuneThermalsHecetaZone ichHecetaZone_1 = manual_tune.Thermals.HecetaAuto.AddZone(-20.0f, 120f, 10.0f, 0.0f, 120f, 100f, zoneList.AsReadOnly(), 10, TempUsagesSensors.ICH);
             ichHecetaZone_1.MinTemp.IsValueWritable = true;
             ichHecetaZone_1.TempRange.IsValueWritable = true;
-            manual_tune.AddParameterAsNoRebootRequired<float>(ichHecetaZone_1.MinTemp, (long)1000, HecetaZoneIch_MinTemp);
-            manual_tune.AddParameterAsNoRebootRequired<float>(ichHecetaZone_1.TempRange, (long)1000, HecetaZoneIch_TempRange);
+            manual_tune.AddParameterAsNoRebootRequired<float>(ichHecetaZone_1.MinTemp, 1000, HecetaZoneIch_MinTemp);
+            manual_tune.AddParameterAsNoRebootRequired<float>(ichHecetaZone_1.TempRange, 1000, HecetaZoneIch_TempRange);
 
 			fanUsages.Clear();
 			fanUsages.Add(FanUsages.CHASSIS_FAN1);
@@ -1081,8 +1081,8 @@ namespace PerfTuneServerFullTestApp
 			IManualTuneThermalsHecetaZone maxHecetaZone_1 = manual_tune.Thermals.HecetaAuto.AddZone(-20.0f, 120f, 10.0f, 0.0f, 120f, 100f, zoneList.AsReadOnly(), 10, TempUsagesSensors.CHASSIS);
             maxHecetaZone_1.MinTemp.IsValueWritable = true;
             maxHecetaZone_1.TempRange.IsValueWritable = true;
-            manual_tune.AddParameterAsNoRebootRequired<float>(maxHecetaZone_1.MinTemp, (long)1000, HecetaZoneMobo_MinTemp);
-            manual_tune.AddParameterAsNoRebootRequired<float>(maxHecetaZone_1.TempRange, (long)1000, HecetaZoneMobo_TempRange);
+            manual_tune.AddParameterAsNoRebootRequired<float>(maxHecetaZone_1.MinTemp, 1000, HecetaZoneMobo_MinTemp);
+            manual_tune.AddParameterAsNoRebootRequired<float>(maxHecetaZone_1.TempRange, 1000, HecetaZoneMobo_TempRange);
 
             // Each Heceta fan controller gets one zone. fanUsages still holds the two chassis fans
             // from the last zone here, so all four controllers get that list.
@@ -1091,22 +1091,22 @@ namespace PerfTuneServerFullTestApp
             IManualTuneThermalsHecetaFanController cpuHecetaFanCont = manual_tune.Thermals.HecetaAuto.AddFanController(fanUsages, 10.0f, 100.0f, 40.0f, 10.0f, 100.0f, 60.0f, hecetaZoneList);
             // Only MinDutyCycleAtMinTemp is registered on these controllers, and it is not
             // explicitly made writable.
-            manual_tune.AddParameterAsNoRebootRequired<float>(cpuHecetaFanCont.MinDutyCycleAtMinTemp, (long)1000, HecetaZoneCpu_MinDuty);
+            manual_tune.AddParameterAsNoRebootRequired<float>(cpuHecetaFanCont.MinDutyCycleAtMinTemp, 1000, HecetaZoneCpu_MinDuty);
 
             hecetaZoneList.Clear();
             hecetaZoneList.Add(mchHecetaZone_1);
             IManualTuneThermalsHecetaFanController mchHecetaFanCont = manual_tune.Thermals.HecetaAuto.AddFanController(fanUsages, 10.0f, 100.0f, 40.0f, 10.0f, 100.0f, 60.0f, hecetaZoneList);
-            manual_tune.AddParameterAsNoRebootRequired<float>(mchHecetaFanCont.MinDutyCycleAtMinTemp, (long)1000, HecetaZoneMch_MinDuty);
+            manual_tune.AddParameterAsNoRebootRequired<float>(mchHecetaFanCont.MinDutyCycleAtMinTemp, 1000, HecetaZoneMch_MinDuty);
 
             hecetaZoneList.Clear();
             hecetaZoneList.Add(ichHecetaZone_1);
             IManualTuneThermalsHecetaFanController ichHecetaFanCont = manual_tune.Thermals.HecetaAuto.AddFanController(fanUsages, 10.0f, 100.0f, 40.0f, 10.0f, 100.0f, 60.0f, hecetaZoneList);
-            manual_tune.AddParameterAsNoRebootRequired<float>(ichHecetaFanCont.MinDutyCycleAtMinTemp, (long)1000, HecetaZoneIch_MinDuty);
+            manual_tune.AddParameterAsNoRebootRequired<float>(ichHecetaFanCont.MinDutyCycleAtMinTemp, 1000, HecetaZoneIch_MinDuty);
 
             hecetaZoneList.Clear();
             hecetaZoneList.Add(maxHecetaZone_1);
             IManualTuneThermalsHecetaFanController maxHecetaFanCont = manual_tune.Thermals.HecetaAuto.AddFanController(fanUsages, 10.0f, 100.0f, 40.0f, 10.0f, 100.0f, 60.0f, hecetaZoneList);
-            manual_tune.AddParameterAsNoRebootRequired<float>(maxHecetaFanCont.MinDutyCycleAtMinTemp, (long)1000, HecetaZoneMobo_MinDuty);
+            manual_tune.AddParameterAsNoRebootRequired<float>(maxHecetaFanCont.MinDutyCycleAtMinTemp, 1000, HecetaZoneMobo_MinDuty);
 
 
             // Fixed-duty controllers. The first argument is the starting duty and the next two
@@ -1117,26 +1117,26 @@ namespace PerfTuneServerFullTestApp
 			fanUsages.Add(FanUsages.CPU_FAN);
 			IManualTuneThermalsManualDutyCycleFanController manDutyCpuCont = manual_tune.Thermals.ManualThermalControl.AddFanController(70.0f, 15.0f, 100.0f, fanUsages.AsReadOnly());
             manDutyCpuCont.DutyCycle.IsValueWritable = true;
-            manual_tune.AddParameterAsNoRebootRequired<float>(manDutyCpuCont.DutyCycle, (long)1000, ManualDutyFanController_CPU);
+            manual_tune.AddParameterAsNoRebootRequired<float>(manDutyCpuCont.DutyCycle, 1000, ManualDutyFanController_CPU);
 
             fanUsages.Clear();
             fanUsages.Add(FanUsages.MCH_FAN);
             IManualTuneThermalsManualDutyCycleFanController manDutyMchCont = manual_tune.Thermals.ManualThermalControl.AddFanController(60.0f, 0.0f, 100.0f, fanUsages.AsReadOnly());
             manDutyMchCont.DutyCycle.IsValueWritable = true;
-            manual_tune.AddParameterAsNoRebootRequired<float>(manDutyMchCont.DutyCycle, (long)1000, ManualDutyFanController_MCH);
+            manual_tune.AddParameterAsNoRebootRequired<float>(manDutyMchCont.DutyCycle, 1000, ManualDutyFanController_MCH);
 
             fanUsages.Clear();
             fanUsages.Add(FanUsages.CHASSIS_FAN1);
             fanUsages.Add(FanUsages.CHASSIS_FAN2);
             IManualTuneThermalsManualDutyCycleFanController manDutyChassisMchCont = manual_tune.Thermals.ManualThermalControl.AddFanController(50.0f, 0.0f, 100.0f, fanUsages.AsReadOnly());
             manDutyChassisMchCont.DutyCycle.IsValueWritable = true;
-            manual_tune.AddParameterAsNoRebootRequired<float>(manDutyChassisMchCont.DutyCycle, (long)1000, ManualDutyFanController_Chassis);
+            manual_tune.AddParameterAsNoRebootRequired<float>(manDutyChassisMchCont.DutyCycle, 1000, ManualDutyFanController_Chassis);
 
             fanUsages.Clear();
             fanUsages.Add(FanUsages.AUX_FAN);
             IManualTuneThermalsManualDutyCycleFanController manDutyAuxCont = manual_tune.Thermals.ManualThermalControl.AddFanController(50.0f, 0.0f, 100.0f, fanUsages.AsReadOnly());
             manDutyAuxCont.DutyCycle.IsValueWritable = true;
-            manual_tune.AddParameterAsNoRebootRequired<float>(manDutyAuxCont.DutyCycle, (long)1000, ManualDutyFanController_AUX);
+            manual_tune.AddParameterAsNoRebootRequired<float>(manDutyAuxCont.DutyCycle, 1000, ManualDutyFanController_AUX);
 
 
             // Every ThermalControlMode member is offered. The callback queues the change like the

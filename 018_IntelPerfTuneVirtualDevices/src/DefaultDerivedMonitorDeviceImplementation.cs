@@ -202,7 +202,7 @@ namespace Intel.PerfTune.VirtualDevices
             {
                 IItemData data = _GetItemData(key.KeyItemId);
                 if (result != null)
-                    ((IParameterInput)data).Value = result;
+                    data.Value = result;
                 _CompleteCommand(cmdMsg, data, new List<object>());
                 return;
             }

@@ -264,7 +264,7 @@ namespace Intel.PerfTune.VirtualDevices
                     case ItemId.DerivedSystemBusSpeed:
                         clockSpeed = (float)inputList[ItemId.HostClockNominalFrequencyMHz]; // Host clock
                         // Bus speed is the host clock times 4; for example, 100 MHz gives 400.
-                        derivedValue = (float)clockSpeed * (float)m_SystemBusSpeedMultiplicand;
+                        derivedValue = (float)clockSpeed * m_SystemBusSpeedMultiplicand;
                         logMessage.AppendFormat("{0} = HOST_CLOCK_FREQUENCY({1}) * SBS_MUL({2})", derivedValue, clockSpeed, m_SystemBusSpeedMultiplicand);
                         break;
                     case ItemId.DerivedMemoryFrequency:
@@ -324,7 +324,7 @@ namespace Intel.PerfTune.VirtualDevices
                         tmpValue = clockSpeed * multiplier;
                         // Dividing by 1000 converts MHz to GHz; for example, a 133 MHz clock times
                         // 24 gives 3192 MHz, reported as 3.192.
-                        derivedValue = tmpValue / (float)Mhz2GhzRatio;
+                        derivedValue = tmpValue / Mhz2GhzRatio;
                         logMessage.AppendFormat("{0}<-{1} = HOST_CLOCK_FREQUENCY({2}) * QPI_MULTIPLIER({3})", derivedValue, tmpValue, clockSpeed, multiplier);
                         break;
                     case ItemId.DerivedUncoreFrequency:

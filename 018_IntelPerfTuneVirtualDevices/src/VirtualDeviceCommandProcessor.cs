@@ -203,7 +203,7 @@ namespace Intel.PerfTune.VirtualDevices
         /// </summary>
         public void Shutdown()
         {
-            const int retryDelayInMs = (int)(250);
+            const int retryDelayInMs = 250;
             bool joinSuccessful = false;
 
             // First tell the thread to stop processing...

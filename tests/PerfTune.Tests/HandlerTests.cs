@@ -78,7 +78,7 @@ namespace PerfTune.Tests
             Assert.True(m_Handlers.Initialized);
             Assert.True(manualTune.IsEnabled(ManualTuneFeatures.OneCoreMaxTurboRatio));
             Assert.True(manualTune.IsEnabled(ManualTuneFeatures.EISTEnable));   // a BIOS setting (type 41)
-            Assert.Equal((float)(OneCoreTurboRatioMsr() & 0xFF), manualTune.Processor.OneCoreMaxTurboRatio.Value);
+            Assert.Equal(OneCoreTurboRatioMsr() & 0xFF, manualTune.Processor.OneCoreMaxTurboRatio.Value);
             Assert.NotEmpty(manualTune.Thermals.QstAuto.FanControllers);
         }
 
@@ -182,8 +182,8 @@ namespace PerfTune.Tests
         {
             AutoTuneEngine engine = new AutoTuneEngine(tuning, perfTune, config.AutoTune);
             engine.ConfigureAutoTuneInput(perfTune.AutoTune, null);
-            IParameter<TimeSpan> time = (IParameter<TimeSpan>)perfTune.AutoTune.TuningTime.TuningTime;
-            time.Value = (TimeSpan)((IParameterDiscrete<TimeSpan>)time).SupportedValues[0];
+            IParameter<TimeSpan> time = perfTune.AutoTune.TuningTime.TuningTime;
+            time.Value = ((IParameterDiscrete<TimeSpan>)time).SupportedValues[0];
             return engine.Generate(perfTune.AutoTune).Select(stage => stage.GetType()).ToArray();
         }
     }

@@ -104,7 +104,7 @@ namespace PerfTune.Tests
         {
             IHardwareMonitor monitor = m_PerfTune.HardwareMonitor;
             IMeter<float> meter = monitor.CreateMeter<float>(MeterTypes.TEMP_CPU, 40f, 0f, 100f, 20f, 70f, 10f, 90f);
-            Assert.Same(meter, ((IHardwareMonitorReader)monitor).GetMeter(MeterTypes.TEMP_CPU));
+            Assert.Same(meter, monitor.GetMeter(MeterTypes.TEMP_CPU));
             List<MeterState<float>> raised = new List<MeterState<float>>();
             meter.OnMeterStateChanged += (sender, state) => raised.Add(state);
             Assert.True(meter.KeepUpdated);

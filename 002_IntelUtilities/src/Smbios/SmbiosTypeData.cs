@@ -48,7 +48,7 @@ namespace Intel.Utilities.Smbios
         {
             int j = 0;
             // The formatted area holds m_Length bytes, so the first string starts at index m_Length.
-            start = (int)m_Length;
+            start = m_Length;
             end = 0;
             int value = m_smbiosStructureInfo[index];
 

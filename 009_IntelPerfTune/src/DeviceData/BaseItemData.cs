@@ -90,7 +90,7 @@ namespace Intel.PerfTune.DeviceData
             {
                 if (m_SystemDefaultValue.HasValue)
                     return m_SystemDefaultValue.Value;
-                return m_ValueWritable ? null : (IComparable)Value;
+                return m_ValueWritable ? null : Value;
             }
             set { m_SystemDefaultValue = (T)TypeHelperFunctions.ConvertNumericIComparable(typeof(T), value); }
         }
@@ -101,7 +101,7 @@ namespace Intel.PerfTune.DeviceData
             {
                 if (m_ValueOnBoot.HasValue)
                     return m_ValueOnBoot.Value;
-                return m_ValueWritable ? null : (IComparable)Value;
+                return m_ValueWritable ? null : Value;
             }
             set { m_ValueOnBoot = (T)TypeHelperFunctions.ConvertNumericIComparable(typeof(T), value); }
         }

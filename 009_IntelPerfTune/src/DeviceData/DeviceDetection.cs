@@ -558,7 +558,7 @@ namespace Intel.PerfTune.DeviceData
                 }
                 else if (m_AcpiThermalDevice != null)
                 {
-                    if (AcpiThermalInfo._IsDevicePresent((uint)AcpiThermalItem, AcpiThermalInfo.AcpiThermalDeviceEnumeration.ENUM_ACPI_THERMAL_VOLTAGE_DEVICES, 0))
+                    if (AcpiThermalInfo._IsDevicePresent(AcpiThermalItem, AcpiThermalInfo.AcpiThermalDeviceEnumeration.ENUM_ACPI_THERMAL_VOLTAGE_DEVICES, 0))
                     {
                         // This repeats the range test of the enclosing branch, so the throw below
                         // is not reachable from this method.
@@ -567,7 +567,7 @@ namespace Intel.PerfTune.DeviceData
                             System.Array voltageDeviceInst = null;
                             try
                             {
-                                m_AcpiThermalDevice.GetVoltageDeviceData((uint)AcpiThermalItem, ref voltageDeviceInst);
+                                m_AcpiThermalDevice.GetVoltageDeviceData(AcpiThermalItem, ref voltageDeviceInst);
                                 if ((voltageDeviceInst == null) || (voltageDeviceInst.Length == 0))
                                 {
                                     throw new Exception("No ACPI Thermal voltage devices found with ItemId: " + item);
@@ -635,7 +635,7 @@ namespace Intel.PerfTune.DeviceData
                     // Byte Data
                     byteItem = new IoItemData<byte, float>(itemId, isWritable, false, SettingModes.READ_WRITE);
                     itemData = byteItem;
-                    ioItem = (IIoItemData)byteItem;
+                    ioItem = byteItem;
                     settingEntryCount = m_GpioVoltageDevices[voltageType].SettingEntryCount;
                     for (ushort i = 0; i < settingEntryCount; i++)
                     {
@@ -656,7 +656,7 @@ namespace Intel.PerfTune.DeviceData
                     // Word Data
                     ushortItem = new IoItemData<ushort, float>(itemId, isWritable, false, SettingModes.READ_WRITE);
                     itemData = ushortItem;
-                    ioItem = (IIoItemData)ushortItem;
+                    ioItem = ushortItem;
                     settingEntryCount = m_GpioVoltageDevices[voltageType].SettingEntryCount;
                     for (ushort i = 0; i < settingEntryCount; i++)
                     {
@@ -675,7 +675,7 @@ namespace Intel.PerfTune.DeviceData
                     // Dword Data
                     uintItem = new IoItemData<uint, float>(itemId, isWritable, false, SettingModes.READ_WRITE);
                     itemData = uintItem;
-                    ioItem = (IIoItemData)uintItem;
+                    ioItem = uintItem;
                     settingEntryCount = m_GpioVoltageDevices[voltageType].SettingEntryCount;
                     for (ushort i = 0; i < settingEntryCount; i++)
                     {
@@ -1389,7 +1389,7 @@ namespace Intel.PerfTune.DeviceData
                     throw new Exception("Unhandled ItemId: " + item);
                 }
             }
-            else if (m_AcpiThermalDevice != null && AcpiThermalInfo._IsDevicePresent((uint)AcpiThermalItem, AcpiThermalInfo.AcpiThermalDeviceEnumeration.ENUM_ACPI_THERMAL_TEMPERATURE_DEVICES, AcpiIndex))
+            else if (m_AcpiThermalDevice != null && AcpiThermalInfo._IsDevicePresent(AcpiThermalItem, AcpiThermalInfo.AcpiThermalDeviceEnumeration.ENUM_ACPI_THERMAL_TEMPERATURE_DEVICES, AcpiIndex))
             {
                 // Presence was already checked with the device number and instance index derived
                 // above. This range test only rejects items that share a device number but are not
@@ -1399,7 +1399,7 @@ namespace Intel.PerfTune.DeviceData
                     System.Array temperatureDeviceInstances = null;
                     try
                     {
-                        m_AcpiThermalDevice.GetTemperatureDeviceData((uint)AcpiThermalItem, ref temperatureDeviceInstances);
+                        m_AcpiThermalDevice.GetTemperatureDeviceData(AcpiThermalItem, ref temperatureDeviceInstances);
                         if ((temperatureDeviceInstances == null) || (temperatureDeviceInstances.Length == 0))
                         {
                             throw new Exception("No ACPI Thermal temperature devices found with ItemId: " + item);
@@ -1503,14 +1503,14 @@ namespace Intel.PerfTune.DeviceData
             {
                 // If the ACPI device reports absent, itemData stays null and no exception is
                 // thrown.
-                if (AcpiThermalInfo._IsDevicePresent((uint)AcpiThermalItem, AcpiThermalInfo.AcpiThermalDeviceEnumeration.ENUM_ACPI_THERMAL_FAN_DEVICES, 0))
+                if (AcpiThermalInfo._IsDevicePresent(AcpiThermalItem, AcpiThermalInfo.AcpiThermalDeviceEnumeration.ENUM_ACPI_THERMAL_FAN_DEVICES, 0))
                 {
                     if (item >= ItemId.CFG_RO_FAN_UNIT_RPM_1 && item <= ItemId.CFG_RO_FAN_UNIT_RPM_14)
                     {
                         System.Array FanDeviceInst = null;
                         try
                         {
-                            m_AcpiThermalDevice.GetFanDeviceData((uint)AcpiThermalItem, ref FanDeviceInst);
+                            m_AcpiThermalDevice.GetFanDeviceData(AcpiThermalItem, ref FanDeviceInst);
                             if ((FanDeviceInst == null) || (FanDeviceInst.Length == 0))
                             {
                                 throw new Exception("No ACPI Thermal Fan devices found with ItemId: " + item);

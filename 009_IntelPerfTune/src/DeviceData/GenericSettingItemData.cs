@@ -343,11 +343,11 @@ namespace Intel.PerfTune.DeviceData
 
         #region Implementation of IItemData
         /// <summary>
-        /// The cast to IComparable always succeeds, because T is constrained to IComparable.
+        /// T is constrained to IComparable, so the value is handed on as it is.
         /// </summary>
         IComparable IItemData.GetValueFromData(object hardwareData)
         {
-            return (IComparable)GetValueFromData(hardwareData);
+            return GetValueFromData(hardwareData);
         }
 
         /// <summary>
@@ -395,12 +395,12 @@ namespace Intel.PerfTune.DeviceData
 
         IComparable IInitializedContinuousSetting.Minimum
         {
-            get { return (IComparable)m_Min; }
+            get { return m_Min; }
         }
 
         IComparable IInitializedContinuousSetting.Maximum
         {
-            get { return (IComparable)m_Max; }
+            get { return m_Max; }
         }
 
         #endregion
@@ -494,7 +494,7 @@ namespace Intel.PerfTune.DeviceData
                     List<IComparable> result = new List<IComparable>(m_Settings.Count);
                     foreach (var pair in m_Settings)
                     {
-                        result.Add((IComparable)pair.Value);
+                        result.Add(pair.Value);
                     }
                     return result.AsReadOnly();
                 }
@@ -579,12 +579,12 @@ namespace Intel.PerfTune.DeviceData
 
         IComparable IParameterReaderContinuousNumeric.Minimum
         {
-            get { return (IComparable)Minimum; }
+            get { return Minimum; }
         }
 
         IComparable IParameterReaderContinuousNumeric.Maximum
         {
-            get { return (IComparable)Maximum; }
+            get { return Maximum; }
         }
 
         event DelegatePropertyChanged<IParameterReaderContinuousNumeric, IComparable> IParameterReaderContinuousNumeric.OnMinimumChanged

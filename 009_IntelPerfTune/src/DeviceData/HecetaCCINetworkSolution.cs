@@ -648,7 +648,7 @@ namespace Intel.PerfTune.DeviceData
             ushort hecetaTachCount = (ushort)(((byte)fanTachArray[1] << 8 | (byte)fanTachArray[0]) / 2);
             
             
-            return((ushort)Thermals.HecetaInfo.ConvertFanTachDataToRPM(hecetaTachCount));
+            return Thermals.HecetaInfo.ConvertFanTachDataToRPM(hecetaTachCount);
             
         }
 

@@ -106,7 +106,7 @@ namespace Intel.PerfTune.DeviceData
                 // is why 1 is subtracted from them.
                 Byte mapIndex = (Byte)(IdOfItem - ItemId.TzTempTripPoint1_ThermalZone1);
                 // A map entry of 0 wraps to 255 as a byte and is rejected by the zone count check.
-                fanIndex = (byte)((byte)Thermals.HecetaInfo.TheHeceta.MappingTempUsageToZoneIndex[mapIndex] - 1);
+                fanIndex = (byte)(Thermals.HecetaInfo.TheHeceta.MappingTempUsageToZoneIndex[mapIndex] - 1);
                 //checked for zone index
                 if (fanIndex >= (byte)Thermals.HecetaCommon.ThermalZoneCountNum)
                 {
@@ -122,7 +122,7 @@ namespace Intel.PerfTune.DeviceData
             else if ((IdOfItem >= ItemId.TzTempTripPoint2_ThermalZone1) && (IdOfItem <= ItemId.TzTempTripPoint2_ThermalZone17))
             {
                 Byte mapIndex = (Byte)(IdOfItem - ItemId.TzTempTripPoint2_ThermalZone1);
-                fanIndex = (byte)((byte)Thermals.HecetaInfo.TheHeceta.MappingTempUsageToZoneIndex[mapIndex] - 1);
+                fanIndex = (byte)(Thermals.HecetaInfo.TheHeceta.MappingTempUsageToZoneIndex[mapIndex] - 1);
                 if (fanIndex >= (byte)Thermals.HecetaCommon.ThermalZoneCountNum)
                 {
                     throw new System.Exception("Invalid Zone Index");

@@ -690,7 +690,7 @@ namespace Intel.PerfTune.DeviceData
             {
                 // The mask limits the write to the upper nibble, so a read-modify-write leaves the
                 // lower four bits of the register as the chip holds them.
-                orMask = (byte)0xF0;
+                orMask = 0xF0;
                 // The lookup needs an exact float key. A value not present in RanxToRange's
                 // inverse table throws rather than rounding to a nearby range.
                 writtenValue = HecetaInfo.TheHeceta.RangeToRanx[appliedSetting];

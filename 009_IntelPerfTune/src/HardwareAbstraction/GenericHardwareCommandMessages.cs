@@ -71,7 +71,7 @@ namespace Intel.PerfTune.HardwareAbstraction
                         m_Msr.MsrRead(m_MsrAddressEnum, ref result);
                         // The 64-bit register value is boxed as IComparable so the owner receives
                         // it through the untyped ReturnValue of the response delegate.
-                        responseData = (IComparable)result;
+                        responseData = result;
                     }
                     catch (Exception genEx)
                     {

@@ -22,7 +22,7 @@ namespace Intel.PerfTune.HardwareAbstraction
         public MemoryMappedIoReadCommandMessage(uint ioAddress, uint dataWidth, HardwareCommandResponse cmdResponse, Object exceptionContext)
             : base(dataWidth, cmdResponse, exceptionContext)
         {
-            m_IoAddress = (uint?)ioAddress;
+            m_IoAddress = ioAddress;
         }
         #region IHardwareCommandProcessor Members
 
@@ -113,7 +113,7 @@ namespace Intel.PerfTune.HardwareAbstraction
         public MemoryMappedIoWriteCommandMessage(uint ioAddress, uint ioData, uint dataWidth, HardwareCommandResponse cmdResponse, Object exceptionContext)
             : base(dataWidth, cmdResponse, exceptionContext)
         {
-            m_IoAddress = (uint?)ioAddress;
+            m_IoAddress = ioAddress;
 
             // Cuts the value down to the width before storing it, so only the low bits reach the
             // device. For example, 0x1FF at width 1 is stored as 0xFF.
@@ -121,16 +121,16 @@ namespace Intel.PerfTune.HardwareAbstraction
             {
                 case 1:
                     Byte ioDataByte = (Byte)ioData;
-                    m_IoData = (uint?)ioDataByte;
+                    m_IoData = ioDataByte;
                     break;
 
                 case 2:
                     UInt16 ioDataWord = (UInt16)ioData;
-                    m_IoData = (uint?)ioDataWord;
+                    m_IoData = ioDataWord;
                     break;
 
                 case 4:
-                    m_IoData = (uint?)ioData;
+                    m_IoData = ioData;
                     break;
 
                 // An unsupported width leaves m_IoData null and marks the message not ready.
@@ -196,9 +196,9 @@ namespace Intel.PerfTune.HardwareAbstraction
         public MemoryMappedIoReadModifyWriteCommandMessage(uint ioAddress, uint ioAndMask, uint ioOrMask, uint dataWidth, HardwareCommandResponse cmdResponse, Object exceptionContext)
             : base(dataWidth, cmdResponse, exceptionContext)
         {
-            m_IoAddress = (uint?)ioAddress;
-            m_IoAndMask = (uint?)ioAndMask;
-            m_IoOrMask = (uint?)ioOrMask;
+            m_IoAddress = ioAddress;
+            m_IoAndMask = ioAndMask;
+            m_IoOrMask = ioOrMask;
         }
 
         #region IHardwareCommandProcessor Members
@@ -257,7 +257,7 @@ namespace Intel.PerfTune.HardwareAbstraction
         public PortIoReadCommandMessage(uint ioDataPort, uint dataWidth, HardwareCommandResponse cmdResponse, Object exceptionContext)
             : base(dataWidth, cmdResponse, exceptionContext)
         {
-            m_IoDataPort = (uint?)ioDataPort;
+            m_IoDataPort = ioDataPort;
         }
         #region IHardwareCommandProcessor Members
 
@@ -333,7 +333,7 @@ namespace Intel.PerfTune.HardwareAbstraction
         public PortIoWriteCommandMessage(uint ioDataPort, uint ioDataValue, uint dataWidth, HardwareCommandResponse cmdResponse, Object exceptionContext)
             : base(dataWidth, cmdResponse, exceptionContext)
         {
-            m_IoDataPort = (uint?)ioDataPort;
+            m_IoDataPort = ioDataPort;
 
             // The value 0x12345 at width 2 is stored as 0x2345. Any width other than 1, 2 or 4
             // marks the message not ready.
@@ -341,16 +341,16 @@ namespace Intel.PerfTune.HardwareAbstraction
             {
                 case 1:
                     Byte ioDataByte = (Byte)ioDataValue;
-                    m_IoData = (uint?)ioDataByte;
+                    m_IoData = ioDataByte;
                     break;
 
                 case 2:
                     UInt16 ioDataWord = (UInt16)ioDataValue;
-                    m_IoData = (uint?)ioDataWord;
+                    m_IoData = ioDataWord;
                     break;
 
                 case 4:
-                    m_IoData = (uint?)ioDataValue;
+                    m_IoData = ioDataValue;
                     break;
 
                 default:
@@ -412,9 +412,9 @@ namespace Intel.PerfTune.HardwareAbstraction
         public PortIoReadModifyWriteCommandMessage(uint ioDataPort, uint ioAndMask, uint ioOrMask, uint dataWidth, HardwareCommandResponse cmdResponse, Object exceptionContext)
             : base(dataWidth, cmdResponse, exceptionContext)
         {
-            m_IoDataPort = (uint?)ioDataPort;
-            m_IoAndMask = (uint?)ioAndMask;
-            m_IoOrMask = (uint?)ioOrMask;
+            m_IoDataPort = ioDataPort;
+            m_IoAndMask = ioAndMask;
+            m_IoOrMask = ioOrMask;
         }
 
         #region IHardwareCommandProcessor Members
@@ -474,9 +474,9 @@ namespace Intel.PerfTune.HardwareAbstraction
         public PortIndexIoReadCommandMessage(uint ioDataPort, uint indexPort, uint indexValue, uint dataWidth, HardwareCommandResponse cmdResponse, Object exceptionContext)
             : base(dataWidth, cmdResponse, exceptionContext)
         {
-            m_IoDataPort = (uint?)ioDataPort;
-            m_IoIndexPort = (uint?)indexPort;
-            m_IoIndexValue = (uint?)indexValue;
+            m_IoDataPort = ioDataPort;
+            m_IoIndexPort = indexPort;
+            m_IoIndexValue = indexValue;
         }
         #region IHardwareCommandProcessor Members
 
@@ -558,24 +558,24 @@ namespace Intel.PerfTune.HardwareAbstraction
         public PortIndexIoWriteCommandMessage(uint ioDataPort, uint ioIndexPort, uint ioIndexValue, uint ioDataValue, uint dataWidth, HardwareCommandResponse cmdResponse, Object exceptionContext)
             : base(dataWidth, cmdResponse, exceptionContext)
         {
-            m_IoDataPort = (uint?)ioDataPort;
-            m_IoIndexPort = (uint?)ioIndexPort;
-            m_IoIndexValue = (uint?)ioIndexValue;
+            m_IoDataPort = ioDataPort;
+            m_IoIndexPort = ioIndexPort;
+            m_IoIndexValue = ioIndexValue;
 
             switch (m_DataWidthInBytes)
             {
                 case 1:
                     Byte ioDataByte = (Byte)ioDataValue;
-                    m_IoData = (uint?)ioDataByte;
+                    m_IoData = ioDataByte;
                     break;
 
                 case 2:
                     UInt16 ioDataWord = (UInt16)ioDataValue;
-                    m_IoData = (uint?)ioDataWord;
+                    m_IoData = ioDataWord;
                     break;
 
                 case 4:
-                    m_IoData = (uint?)ioDataValue;
+                    m_IoData = ioDataValue;
                     break;
 
                 default:
@@ -644,11 +644,11 @@ namespace Intel.PerfTune.HardwareAbstraction
         public PortIndexIoReadModifyWriteCommandMessage(uint ioDataPort, uint ioIndexPort, uint ioIndexValue, uint ioAndMask, uint ioOrMask, uint dataWidth, HardwareCommandResponse cmdResponse, Object exceptionContext)
             : base(dataWidth, cmdResponse, exceptionContext)
         {
-            m_IoDataPort = (uint?)ioDataPort;
-            m_IoAndMask = (uint?)ioAndMask;
-            m_IoOrMask = (uint?)ioOrMask;
-            m_IoIndexPort = (uint?)ioIndexPort;
-            m_IoIndexValue = (uint?)ioIndexValue;
+            m_IoDataPort = ioDataPort;
+            m_IoAndMask = ioAndMask;
+            m_IoOrMask = ioOrMask;
+            m_IoIndexPort = ioIndexPort;
+            m_IoIndexValue = ioIndexValue;
         }
 
         #region IHardwareCommandProcessor Members

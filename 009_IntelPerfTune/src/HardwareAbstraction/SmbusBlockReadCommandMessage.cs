@@ -15,7 +15,7 @@ namespace Intel.PerfTune.HardwareAbstraction
 		/// <param name="cmdResponse">The reponse object defining the class where the response goes to </param>
 		/// <param name="exceptionContext">This is the exception Objects Contects</param>
         public SmbusBlockReadCommandMessage(Byte smbusAddress, HardwareCommandResponse cmdResponse, Object exceptionContext)
-			: base(smbusAddress, (Byte)0, cmdResponse, exceptionContext)
+			: base(smbusAddress, 0, cmdResponse, exceptionContext)
 		{
         }
 
@@ -30,7 +30,7 @@ namespace Intel.PerfTune.HardwareAbstraction
             set
             {
                 // Block reads always send command 0, whatever value is assigned.
-                m_SmbusCommand = (Byte)0;
+                m_SmbusCommand = 0;
             }
         }
 

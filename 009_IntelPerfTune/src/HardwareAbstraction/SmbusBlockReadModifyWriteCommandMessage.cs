@@ -18,7 +18,7 @@ namespace Intel.PerfTune.HardwareAbstraction
 		/// <param name="cmdResponse">The reponse object defining the class where the response goes to </param>
 		/// <param name="exceptionContext">This is the exception Objects Contects</param>
 		public SmbusBlockReadModifyWriteCommandMessage(Byte smbusAddress, Byte[][] smbusBlockReadModifyWriteArray, HardwareCommandResponse cmdResponse, Object exceptionContext)
-			: base(smbusAddress, (Byte)0, cmdResponse, exceptionContext)
+			: base(smbusAddress, 0, cmdResponse, exceptionContext)
 		{
 
 		    if(smbusBlockReadModifyWriteArray != null)
@@ -50,7 +50,7 @@ namespace Intel.PerfTune.HardwareAbstraction
 			set
 			{
 				// The command is always forced to 0, as in the block read message.
-				m_SmbusCommand = (Byte)0;
+				m_SmbusCommand = 0;
 			}
 		}
 
@@ -149,7 +149,7 @@ namespace Intel.PerfTune.HardwareAbstraction
             {
                 Int32 i;
 
-                Int32 length = (Int32)m_SmbusBlockReadModifyWriteMultiArray[0].Length;
+                Int32 length = m_SmbusBlockReadModifyWriteMultiArray[0].Length;
                 // All three rows must be the same length, because each position i pairs an index
                 // with its AND mask and its OR mask.
                 if (length.Equals(m_SmbusBlockReadModifyWriteMultiArray[1].Length) == true)
@@ -228,7 +228,7 @@ namespace Intel.PerfTune.HardwareAbstraction
 					{
 						
 						// Nothing is returned. Success is reported only through the error code.
-						m_Smbus.BlockReadModifyWrite(m_SmbusAddress.Value, m_SmbusCommand.Value,(Array)m_SmbusIndexArray, (Array)m_SmbusAndMaskArray, (Array)m_SmbusOrMaskArray);
+						m_Smbus.BlockReadModifyWrite(m_SmbusAddress.Value, m_SmbusCommand.Value, m_SmbusIndexArray, m_SmbusAndMaskArray, m_SmbusOrMaskArray);
 
 					}
 					catch(Exception temp)

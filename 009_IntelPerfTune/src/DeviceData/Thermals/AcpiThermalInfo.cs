@@ -28,7 +28,7 @@ namespace Intel.PerfTune.DeviceData.Thermals
 
         // In AcpiThermalInfo only
         public const int NumMicrosecondsPerSecond = 60000000;
-        public const double FanTachPeriod = (double)(11.111); // Milliseconds
+        public const double FanTachPeriod = 11.111; // Milliseconds
         public const int FanTachPulses = 2;
 
         // Arbitrary upper bounds
@@ -302,7 +302,7 @@ namespace Intel.PerfTune.DeviceData.Thermals
                                                                      m_Config.MaxFanSpeeds[fu].Value : m_Config.DefaultFanSpeedMax;
 
                     // process the fan speed MonitorRange<ushort>(MinimumValue, MaximumValue)
-                    _AddRange((ItemId)(ItemId.FAN1_MIN_SPEED_OR_OFF + i), new MonitorRange<ushort>((ushort)0, maxSpeedValue), ItemId.FAN1_MIN_SPEED_OR_OFF, ItemId.FAN4_MIN_SPEED_OR_OFF);
+                    _AddRange(ItemId.FAN1_MIN_SPEED_OR_OFF + i, new MonitorRange<ushort>(0, maxSpeedValue), ItemId.FAN1_MIN_SPEED_OR_OFF, ItemId.FAN4_MIN_SPEED_OR_OFF);
                 }
             }
         }
@@ -326,7 +326,7 @@ namespace Intel.PerfTune.DeviceData.Thermals
                 // its external sensors use usage 1 with indices 0-3. Chipset sensors use usage 8
                 // with indices 0-3. Battery segments use usage 6 with indices 0-7. Any other
                 // ItemId keeps usage id i and index 0.
-                switch ((ItemId)(ItemId.CPU_TEMP + i))
+                switch (ItemId.CPU_TEMP + i)
                 {
                     case ItemId.CPU/*i=1*/:
                         ThermalDeviceUsageId = 1;
@@ -448,11 +448,11 @@ namespace Intel.PerfTune.DeviceData.Thermals
                     {
                         Debug.Assert(false);
 
-                        float criticalThreshold = (float)(0);
-                                         float rangeTypicalMinTemperature = (float)(85);
-                        float rangeThrottleThreshold = (float)(95);
-                        float rangeHighWarningThreshold = (float)(105);
-                        float rangeMaxWorkingTemperature = (float)(0);
+                        float criticalThreshold = 0;
+                                         float rangeTypicalMinTemperature = 85;
+                        float rangeThrottleThreshold = 95;
+                        float rangeHighWarningThreshold = 105;
+                        float rangeMaxWorkingTemperature = 0;
 
                         #region Defaults and limits
                         // These out parameters replace the literal starting values above, so those
@@ -483,7 +483,7 @@ namespace Intel.PerfTune.DeviceData.Thermals
                         }
                     }
                     // process the thermal zone Temperature MonitorRange<float>(RegisterAddressZone1TempRangeMin, RegisterAddressZone1TempRangeMax);
-                    _AddRange((ItemId)(ItemId.CPU_TEMP + i), new MonitorRange<float>(rangeMin, rangeMax, nominalMin, nominalMax, rangeMin, highWarningThreshold), ItemId.CPU_TEMP, ItemId.BATTERY_SEGMENT_7_TEMP);
+                    _AddRange(ItemId.CPU_TEMP + i, new MonitorRange<float>(rangeMin, rangeMax, nominalMin, nominalMax, rangeMin, highWarningThreshold), ItemId.CPU_TEMP, ItemId.BATTERY_SEGMENT_7_TEMP);
                 }
             }
 
@@ -655,14 +655,14 @@ namespace Intel.PerfTune.DeviceData.Thermals
 
         public static float ConvertTemperatureByteToFloat(byte temperature)
         {
-            return ((float)(temperature));
+            return temperature;
         }
 
         public static float ConvertByteToFloat(byte dutyCycle)
         {
             // Maps a 0-255 duty byte to a whole percent, rounding to nearest. For example, 128 ->
             // 128/255*100 = 50.196 -> 50.
-            float FanSpeedPercentage =  (float)Math.Round(((double)(dutyCycle) / ((double)(255))) * ((double)(100)));
+            float FanSpeedPercentage =  (float)Math.Round((dutyCycle / ((double)(255))) * 100);
             return FanSpeedPercentage;
         }
 
@@ -670,7 +670,7 @@ namespace Intel.PerfTune.DeviceData.Thermals
         {
             // Maps a percent to a duty byte by truncation, not rounding. For example, 50 ->
             // 0.5*255 = 127.5 -> 127, so 128 -> 50% -> 127 does not round-trip.
-            byte FanSpeedByteValue = (byte)((((float)(dutyCycle)) / ((float)(100))) * ((float)(255)));
+            byte FanSpeedByteValue = (byte)((((float)(dutyCycle)) / 100) * 255);
             return FanSpeedByteValue;
         }
 
@@ -679,7 +679,7 @@ namespace Intel.PerfTune.DeviceData.Thermals
             // Voltage usages are 1-based offsets from PSU_12V. An id outside the
             // VOLTAGE_PSU_12V..VOLTAGE_MB_CPU_VDDQ_1_05V_TRACK block throws before any default
             // lookup.
-            ItemId id = (ItemId)(ItemId.PSU_12V + i);
+            ItemId id = ItemId.PSU_12V + i;
             if (id < ItemId.VOLTAGE_PSU_12V || id > ItemId.VOLTAGE_MB_CPU_VDDQ_1_05V_TRACK)
                 throw new ArgumentException("Unhandled voltage type");
 
@@ -791,7 +791,7 @@ namespace Intel.PerfTune.DeviceData.Thermals
                     _GetVoltageRanges(i, out rmin, out rmax, out nmin, out nmax, out wlow, out whigh);
 
                     // process the voltage range
-                    _AddRange((ItemId)(ItemId.PSU_12V + i), new MonitorRange<float>(rmin, rmax, nmin, nmax, wlow, whigh), ItemId.PSU_12V, ItemId.DRAM_VREFD_EVEN_R2);
+                    _AddRange(ItemId.PSU_12V + i, new MonitorRange<float>(rmin, rmax, nmin, nmax, wlow, whigh), ItemId.PSU_12V, ItemId.DRAM_VREFD_EVEN_R2);
                 }
             }
         }

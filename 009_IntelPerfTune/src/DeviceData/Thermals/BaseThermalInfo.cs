@@ -86,7 +86,7 @@ namespace Intel.PerfTune.DeviceData.Thermals
                 // The setting id is offset by the controller index, so controller 2 maps to the id
                 // two places after the setting. The result must stay within
                 // FanControllersMin..FanControllersMax or _AddRange throws.
-                _EnableFanController((ItemId)((Int32)i_settings + (Int32)i), tmp);
+                _EnableFanController((ItemId)((Int32)i_settings + i), tmp);
             }
         }
 
@@ -228,7 +228,7 @@ namespace Intel.PerfTune.DeviceData.Thermals
             nmin = normal_min.HasValue ? Math.Min(Math.Min(normal_min.Value, noncrit), nominal) : Math.Min(noncrit, nominal);
             nmax = Math.Max(noncrit, nominal);
             hwt = Math.Min(crit, nre);
-            rmax = (Single)(relative ? 0 : 127);
+            rmax = relative ? 0 : 127;
 
             // Nominal is kept only if it falls in the middle third of [nmin, nmax]; otherwise the
             // midpoint is used. For example, normal_min 25, noncrit 85 and nominal 40 give a third

@@ -686,37 +686,37 @@ namespace Intel.PerfTune.DeviceData.Thermals
                     // Only the zone-selection bits are kept. Example: a raw value of 0x62 masks to
                     // 0x62 & 0xE8 = 0x60 (PwmOutputOnFull). That falls into the default branch
                     // below.
-                    byte autoModeSettingByte = (byte)((byte)dataCfg & (byte)Constants.MaskPwmConfigZoneAlt);
+                    byte autoModeSettingByte = (byte)(dataCfg & (byte)Constants.MaskPwmConfigZoneAlt);
                     MappingFanControllerToAutoModeSetting.Add(fanController, autoModeSettingByte);
                     
                     switch (autoModeSettingByte)
                     {
                         case (byte)Constants.PwmAutoControlledByZone1:
-                            zoneIndexArray.Add((byte)1);
+                            zoneIndexArray.Add(1);
                             break;
                         case (byte)Constants.PwmAutoControlledByZone2:
-                            zoneIndexArray.Add((byte)2);
+                            zoneIndexArray.Add(2);
                             break;
                         case (byte)Constants.PwmAutoControlledByZone3:
-                            zoneIndexArray.Add((byte)3);
+                            zoneIndexArray.Add(3);
                             break;
                         case (byte)Constants.PwmAutoControlledByZone4:
-                            zoneIndexArray.Add((byte)4);
+                            zoneIndexArray.Add(4);
                             break;
                         case (byte)Constants.PwmAutoControlledByZones123:
-                            zoneIndexArray.Add((byte)1);
-                            zoneIndexArray.Add((byte)2);
-                            zoneIndexArray.Add((byte)3);
+                            zoneIndexArray.Add(1);
+                            zoneIndexArray.Add(2);
+                            zoneIndexArray.Add(3);
                             break;
                         case (byte)Constants.PwmAutoControlledByZones1234:
-                            zoneIndexArray.Add((byte)1);
-                            zoneIndexArray.Add((byte)2);
-                            zoneIndexArray.Add((byte)3);
-                            zoneIndexArray.Add((byte)4);
+                            zoneIndexArray.Add(1);
+                            zoneIndexArray.Add(2);
+                            zoneIndexArray.Add(3);
+                            zoneIndexArray.Add(4);
                             break;
                         case (byte)Constants.PwmAutoControlledByZones23:
-                            zoneIndexArray.Add((byte)2);
-                            zoneIndexArray.Add((byte)3);
+                            zoneIndexArray.Add(2);
+                            zoneIndexArray.Add(3);
                             break;
                         // Full-on, off, manual and any other unmapped setting do not name a zone.
                         // The controller is then tied to its own zone (PWM n to zone n), and the
@@ -725,15 +725,15 @@ namespace Intel.PerfTune.DeviceData.Thermals
                             switch (fanController)
                             {
                             case Pwm1:
-                                zoneIndexArray.Add((byte)1);
+                                zoneIndexArray.Add(1);
                                 MappingFanControllerToAutoModeSetting[fanController] = (byte)Constants.PwmAutoControlledByZone1;
                                 break;
                             case Pwm2:
-                                zoneIndexArray.Add((byte)2);
+                                zoneIndexArray.Add(2);
                                 MappingFanControllerToAutoModeSetting[fanController] = (byte)Constants.PwmAutoControlledByZone2;
                                 break;
                             case Pwm3:
-                                zoneIndexArray.Add((byte)3);
+                                zoneIndexArray.Add(3);
                                 MappingFanControllerToAutoModeSetting[fanController] = (byte)Constants.PwmAutoControlledByZone3;
                                 break;
                             default:
@@ -766,7 +766,7 @@ namespace Intel.PerfTune.DeviceData.Thermals
                     {
                         var allowedOffMode = new List<bool>();
                         allowedOffMode.Add(false); // no OffMode supported
-                        AllowedOffModes.Add((ItemId)(ItemId.Fan1ControlMode + fanController), allowedOffMode);
+                        AllowedOffModes.Add(ItemId.Fan1ControlMode + fanController, allowedOffMode);
 
                         switch (fanController)
                         {
@@ -805,7 +805,7 @@ namespace Intel.PerfTune.DeviceData.Thermals
                         var allowedOffModes = new List<bool>();
                         allowedOffModes.Add(true);  // OffMode IS supported
                         allowedOffModes.Add(false); // also allow OffMode to be disabled
-                        AllowedOffModes.Add((ItemId)(ItemId.Fan1ControlMode + fanController), allowedOffModes);
+                        AllowedOffModes.Add(ItemId.Fan1ControlMode + fanController, allowedOffModes);
                     } //endif
                 } //endif
             } //endfor
@@ -859,7 +859,7 @@ namespace Intel.PerfTune.DeviceData.Thermals
                         fanSpeedDefaultMax = m_Config.DefaultFanSpeedMax;
                     }
                     _AddRange(
-                        (ItemId)(ItemId.FirstFanSpeed + fanIndex),
+                        ItemId.FirstFanSpeed + fanIndex,
                         new MonitorRange<ushort>(0, ushort.MinValue, fanSpeedDefaultMax, ushort.MaxValue),
                         ItemId.FIRST_FAN_SPEED_USAGE, ItemId.LAST_FAN_SPEED_USAGE); // last one is read after this algorithm so doesn't have to be exactly right
                     MappingFanUsageToFanIndex.Add(fanIndex, fanUsage);
@@ -927,7 +927,7 @@ namespace Intel.PerfTune.DeviceData.Thermals
 
             StringBuilder sb;
 
-            for (byte zoneIndex = (byte)1; zoneIndex <= (byte)Constants.MaxHecetaZones; zoneIndex++)
+            for (byte zoneIndex = 1; zoneIndex <= (byte)Constants.MaxHecetaZones; zoneIndex++)
             {
                 byte tempUsage = 0;
                 int associatedFansCount;
@@ -997,7 +997,7 @@ namespace Intel.PerfTune.DeviceData.Thermals
                         if (zoneIndex < (byte)Constants.MaxHecetaZones)
                         {
                             const byte RegnminOffset = (byte)Constants.RegisterAddressZone1LowHighTemp;
-                            const byte RegnmaxOffset = (byte)(RegnminOffset + 1);
+                            const byte RegnmaxOffset = RegnminOffset + 1;
                             const byte RegHWTOffset = (byte)Constants.RegisterAddressZone1TempRange;
 
                             regnmin = (byte)(RegnminOffset + ((zoneIndex - 1) * 2));
@@ -1007,7 +1007,7 @@ namespace Intel.PerfTune.DeviceData.Thermals
                         else
                         {
                             regnmin = (byte)Constants.RegisterAddressZone4LowHighTemp;
-                            regnmax = (byte)((byte)Constants.RegisterAddressZone4LowHighTemp + 1);
+                            regnmax = (byte)Constants.RegisterAddressZone4LowHighTemp + 1;
                             regHWT = (byte)Constants.RegisterAddressZone4TempRange;
                         }
 
@@ -1022,7 +1022,7 @@ namespace Intel.PerfTune.DeviceData.Thermals
                         // The RANx field is the upper nibble. Example: a raw value of 0xA3 gives
                         // 0x0A = 10, which is a 20 degree span. A nibble of 0 to 15 always has a
                         // table entry.
-                        regHWTRead = (byte)((byte)regHWTRead >> 4);
+                        regHWTRead = (byte)(regHWTRead >> 4);
                         float rangex = (float)RanxToRange[regHWTRead];
 
                         // The limit registers hold two's-complement values, so they are read as
@@ -1072,7 +1072,7 @@ namespace Intel.PerfTune.DeviceData.Thermals
 
                         // rmin is the lower of the low limit and the fan-on minimum. nmin equals
                         // rmin, so the "rmin > nmin_derived" check below never fires.
-                        rmin = (float)Math.Min(lwt, regminRead);
+                        rmin = Math.Min(lwt, regminRead);
                         float nmin_derived = rmin;
                         nmin = nmin_derived;
 
@@ -1095,7 +1095,7 @@ namespace Intel.PerfTune.DeviceData.Thermals
                         // When the absolute-limit register reads 0x80, this block is skipped. The
                         // thresholds then keep the values from above, and no high-warning item is
                         // published.
-                        if (regAbsTempLimitRead != (byte)0x80)
+                        if (regAbsTempLimitRead != 0x80)
                         {
                             // nmax is pulled to 10% below the absolute limit, measured over the
                             // span from the fan-on minimum. Example: limit 100 and min 40 give 100
@@ -1204,33 +1204,33 @@ namespace Intel.PerfTune.DeviceData.Thermals
                     // auto-control target temperature item of this temp usage. ItemIds are
                     // computed by adding tempUsage to the first ItemId of each group.
                     _AddRange(
-                    (ItemId)(ItemId.FirstTemperature + tempUsage),
+                    ItemId.FirstTemperature + tempUsage,
                     new MonitorRange<float>(rmin, rmax, nmin, nmax, rmin, hwt),
                     ItemId.FIRST_TEMP_USAGE, ItemId.LAST_TEMP_USAGE); // last one is read after this algorithm so doesn't have to be exactly right
 
                     _AddRange(
-                        (ItemId)(ItemId.FirstFan1AutoControlPointTempTemp + tempUsage),
+                        ItemId.FirstFan1AutoControlPointTempTemp + tempUsage,
                         new MonitorRange<float>(rmin, rmax, nmin, nmax, rmin, hwt),
                         ItemId.FIRST_FAN_AUTO_CONTROLLED_TARGET_TEMP, ItemId.LAST_FAN_AUTO_CONTROLLED_TARGET_TEMP);
 
                     // Prime defaults
-                    RebootRequired.Add((ItemId)(ItemId.FirstTemperature + tempUsage), false);
-                    IsWritable.Add((ItemId)(ItemId.FirstTemperature + tempUsage), true);
+                    RebootRequired.Add(ItemId.FirstTemperature + tempUsage, false);
+                    IsWritable.Add(ItemId.FirstTemperature + tempUsage, true);
 
-                    RebootRequired.Add((ItemId)(ItemId.FirstFanAssociatedTemp + tempUsage), false);
-                    IsWritable.Add((ItemId)(ItemId.FirstFanAssociatedTemp + tempUsage), true);
+                    RebootRequired.Add(ItemId.FirstFanAssociatedTemp + tempUsage, false);
+                    IsWritable.Add(ItemId.FirstFanAssociatedTemp + tempUsage, true);
 
                     // A high-warning item exists only when the absolute limit adjusted the
                     // thresholds.
                     if (adjustedTempThresholds)
                     {
                         _AddRange(
-                            (ItemId)(ItemId.FirstHighWarningTemp + tempUsage),
+                            ItemId.FirstHighWarningTemp + tempUsage,
                             new MonitorRange<float>(rmin, rmax, nmin, nmax, rmin, hwt), 
                             ItemId.FIRST_HIGH_WARNING_TEMPERATURE_THRESHOLD, ItemId.LAST_HIGH_WARNING_TEMPERATURE_THRESHOLD); // last one is read after this algorithm so doesn't have to be exactly right
 
-                        RebootRequired.Add((ItemId)(ItemId.FirstHighWarningTemp + tempUsage), false);
-                        IsWritable.Add((ItemId)(ItemId.FirstHighWarningTemp + tempUsage), true);
+                        RebootRequired.Add(ItemId.FirstHighWarningTemp + tempUsage, false);
+                        IsWritable.Add(ItemId.FirstHighWarningTemp + tempUsage, true);
                     }
                 }
             }
@@ -1561,7 +1561,7 @@ namespace Intel.PerfTune.DeviceData.Thermals
         public static float ConvertByteToFloat(byte dutyCycle)
         {
             // Duty byte to a whole percentage. Example: 128 gives 50.2, which rounds to 50.
-            return (float)Math.Round((((double)dutyCycle / 255.0) * 100), 0);
+            return (float)Math.Round(((dutyCycle / 255.0) * 100), 0);
         }
 
         public static byte ConvertFloatToByte(float dutyCycle)

@@ -117,7 +117,7 @@ namespace Intel.PerfTune.ServerUtilities.ProcessorDetails
 
                 // Bit i adds 2^i. On the last step PowerOf2 overflows to 0 without error, since
                 // unchecked arithmetic is the default.
-                output += ((UInt64)bit * PowerOf2);
+                output += (bit * PowerOf2);
                 PowerOf2 *= 2;
             }
 
@@ -130,7 +130,7 @@ namespace Intel.PerfTune.ServerUtilities.ProcessorDetails
         /// </summary>
         private static Single _GetNextValue(UInt64 count, Single minVal, Single steps)
         {
-            return (Single)((Single)count * steps);
+            return (Single)(count * steps);
         }
   
         private static UInt64 _GetTotalNoOfValues(UInt16 width)
@@ -414,7 +414,7 @@ namespace Intel.PerfTune.ServerUtilities.ProcessorDetails
             // types that have no step.
             shiftValue = msrReadValue & AndMask;
             shiftValue = shiftValue >> retPdr.ProcessorDataOffset;
-            currentValue = (Single)shiftValue * retPdr.ProcessorDataStepSize;
+            currentValue = shiftValue * retPdr.ProcessorDataStepSize;
 
             return currentValue;
         }

@@ -119,7 +119,7 @@ namespace Intel.PerfTune.ServerUtilities.XMP
             byte profile_size = 35;
             // Each profile block is 35 bytes long, so profile 0 uses the base offsets and profile
             // 1 adds 35, e.g. 0xB9 + 35 = 0xDC.
-            byte profile_offset = (byte)(profileNum * (int)profile_size);
+            byte profile_offset = (byte)(profileNum * profile_size);
 
             //Sets raw revision
             profile.RawRevision = revision;
@@ -151,70 +151,70 @@ namespace Intel.PerfTune.ServerUtilities.XMP
             mtb = profile.MediumTimebase;
 
             // Voltage is decoded by GetModuleVoltage, e.g. 0x2A gives 1 + 10 * 0.05 = 1.5.
-            smb.ByteRead(memoryStick, (byte)(OFFSET_VDD_VOLTAGE + (int)profile_offset), out temp_byte);
+            smb.ByteRead(memoryStick, (byte)(OFFSET_VDD_VOLTAGE + profile_offset), out temp_byte);
 
             profile.SetProfileValue<float>(XmpProfileSettings.MODULE_VOLTAGE, GetModuleVoltage(temp_byte));
 
-            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTCK + (int)profile_offset), out temp_byte);
+            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTCK + profile_offset), out temp_byte);
             // Timing bytes count timebase units, so each is multiplied by mtb to get a time.
             profile.SetProfileValue<float>(XmpProfileSettings.TCK, temp_byte * mtb);
 
-            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTAA + (int)profile_offset), out temp_byte);
+            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTAA + profile_offset), out temp_byte);
             profile.SetProfileValue<float>(XmpProfileSettings.TAA, temp_byte * mtb);
 
             // The CAS field spans two bytes and is read as one word that holds the support flags.
-            smb.WordRead(memoryStick, (byte)(OFFSET_SUPPORTEDCAS + (int)profile_offset), out temp_ushort);
+            smb.WordRead(memoryStick, (byte)(OFFSET_SUPPORTEDCAS + profile_offset), out temp_ushort);
             profile.SupportedCL = (XmpCasSupported)temp_ushort;
 
-            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTCWL + (int)profile_offset), out temp_byte);
+            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTCWL + profile_offset), out temp_byte);
             profile.SetProfileValue<float>(XmpProfileSettings.TCWL, temp_byte * mtb);
 
-            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTRP + (int)profile_offset), out temp_byte);
+            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTRP + profile_offset), out temp_byte);
             profile.SetProfileValue<float>(XmpProfileSettings.TRP, temp_byte * mtb);
 
-            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTRCD + (int)profile_offset), out temp_byte);
+            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTRCD + profile_offset), out temp_byte);
             profile.SetProfileValue<float>(XmpProfileSettings.TRCD, temp_byte * mtb);
 
-            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTWR + (int)profile_offset), out temp_byte);
+            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTWR + profile_offset), out temp_byte);
             profile.SetProfileValue<float>(XmpProfileSettings.TWR, temp_byte * mtb);
 
             // This byte holds the upper bits of both tRAS (low nibble) and tRC (high nibble). It
             // must be read before both of them.
-            smb.ByteRead(memoryStick, (byte)(OFFSET_UNIBBLE_TRAS_TRC + (int)profile_offset), out temp_nibble);
+            smb.ByteRead(memoryStick, (byte)(OFFSET_UNIBBLE_TRAS_TRC + profile_offset), out temp_nibble);
 
-            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTRAS + (int)profile_offset), out temp_byte);
+            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTRAS + profile_offset), out temp_byte);
             // The low nibble becomes bits 8-11, e.g. nibble 0x21 with byte 0x20 gives 0x120 = 288
             // units.
             temp_ushort = (ushort)(((temp_nibble & 0x0f) << 8) | temp_byte);
             profile.SetProfileValue<float>(XmpProfileSettings.TRAS, temp_ushort * mtb);
 
-            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTRC + (int)profile_offset), out temp_byte);
+            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTRC + profile_offset), out temp_byte);
             // The high nibble is already in bits 4-7, so shifting by 4 puts it in bits 8-11, e.g.
             // 0x21 with byte 0x30 gives 0x230.
             temp_ushort = (ushort)(((temp_nibble & 0xf0) << 4) | temp_byte);
             profile.SetProfileValue<float>(XmpProfileSettings.TRC, temp_ushort * mtb);
 
             // tREFI and tRFC are 16-bit counts read as words.
-            smb.WordRead(memoryStick, (byte)(OFFSET_MAXTREFI + (int)profile_offset), out temp_ushort);
+            smb.WordRead(memoryStick, (byte)(OFFSET_MAXTREFI + profile_offset), out temp_ushort);
             profile.SetProfileValue<float>(XmpProfileSettings.TREF, temp_ushort * mtb);
 
-            smb.WordRead(memoryStick, (byte)(OFFSET_MINTRFC + (int)profile_offset), out temp_ushort);
+            smb.WordRead(memoryStick, (byte)(OFFSET_MINTRFC + profile_offset), out temp_ushort);
             profile.SetProfileValue<float>(XmpProfileSettings.TRFC1, temp_ushort * mtb);
 
-            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTRTP + (int)profile_offset), out temp_byte);
+            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTRTP + profile_offset), out temp_byte);
             profile.SetProfileValue<float>(XmpProfileSettings.TRTP, temp_byte * mtb);
 
-            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTRRD + (int)profile_offset), out temp_byte);
+            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTRRD + profile_offset), out temp_byte);
             profile.SetProfileValue<float>(XmpProfileSettings.TRRD, temp_byte * mtb);
 
             // Only the low nibble of this byte is used, as bits 8-11 of tFAW.
-            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTFAW_UN + (int)profile_offset), out temp_nibble);
+            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTFAW_UN + profile_offset), out temp_nibble);
 
-            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTFAW + (int)profile_offset), out temp_byte);
+            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTFAW + profile_offset), out temp_byte);
             temp_ushort = (ushort)(((temp_nibble & 0x0f) << 8) | temp_byte);
             profile.SetProfileValue<float>(XmpProfileSettings.TFAW, temp_ushort * mtb);
 
-            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTWTR + (int)profile_offset), out temp_byte);
+            smb.ByteRead(memoryStick, (byte)(OFFSET_MINTWTR + profile_offset), out temp_byte);
             profile.SetProfileValue<float>(XmpProfileSettings.TWTR, temp_byte * mtb);
 
             // The high nibble gives RWTR1 and the low nibble gives RWTR2.
@@ -222,11 +222,11 @@ namespace Intel.PerfTune.ServerUtilities.XMP
             profile.SetProfileValue<XmpReadWriteOptimizations>(XmpProfileSettings.RWTR1, (XmpReadWriteOptimizations)((byte)((temp_byte & 0xf0) >> 4)));
             profile.SetProfileValue<XmpReadWriteOptimizations>(XmpProfileSettings.RWTR2, (XmpReadWriteOptimizations)((byte)(temp_byte & 0x0f)));
 
-            smb.ByteRead(memoryStick, (byte)(OFFSET_PULLIN_BTB + (int)profile_offset), out temp_byte);
+            smb.ByteRead(memoryStick, (byte)(OFFSET_PULLIN_BTB + profile_offset), out temp_byte);
             // The high nibble of this byte is not read here.
             profile.SetProfileValue<XmpReadWriteOptimizations>(XmpProfileSettings.WTRTR, (XmpReadWriteOptimizations)((byte)(temp_byte & 0x0f)));
 
-            smb.ByteRead(memoryStick, (byte)(OFFSET_CMDRATE + (int)profile_offset), out temp_byte);
+            smb.ByteRead(memoryStick, (byte)(OFFSET_CMDRATE + profile_offset), out temp_byte);
             // The cast to byte drops any fraction of the product.
             profile.SetProfileValue<byte>(XmpProfileSettings.COMMAND_RATE, (byte)(temp_byte * mtb));
 
@@ -234,7 +234,7 @@ namespace Intel.PerfTune.ServerUtilities.XMP
             // in the same format as the module voltage.
             if (revision >= REVISION_BYTE_1_2)
             {
-                smb.ByteRead(memoryStick, (byte)(OFFSET_MEMCTRL_VOLTAGE + (int)profile_offset), out temp_byte);
+                smb.ByteRead(memoryStick, (byte)(OFFSET_MEMCTRL_VOLTAGE + profile_offset), out temp_byte);
                 profile.SetProfileValue<float>(XmpProfileSettings.MEMCTRL_VOLTAGE, GetModuleVoltage(temp_byte));
             }
 

@@ -57,7 +57,7 @@ namespace Intel.PerfTune.ServerUtilities.XMP
             XmpProfileValues values;
             // The default is an int zero converted to T, so a missing setting or a null profile
             // value returns zero for other numeric types such as byte or float.
-            IComparable platformValue = (IComparable)0;
+            IComparable platformValue = 0;
             if (m_settings.TryGetValue(setting, out values))
             {
                 if(values.Profile != null)
@@ -189,7 +189,7 @@ namespace Intel.PerfTune.ServerUtilities.XMP
         {
             // The divisor must be set first: with the default of 0 the float division gives
             // Infinity or NaN, not an exception. For example, 1 / 8 gives 0.125.
-            get { return (float)m_pTBDividend / (float)m_pTBDivisor; }
+            get { return m_pTBDividend / (float)m_pTBDivisor; }
         }
 
         public byte RawRevision
