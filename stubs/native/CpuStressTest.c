@@ -1,4 +1,4 @@
-/* Stand-in for the native CpuStressTest.dll that 001 PerfTuneStressTest calls: InitStressTest prepares the
+/* Stand-in for the native CpuStressTest.dll that PerfTuneStressTest calls: InitStressTest prepares the
  * operands of the workload, BeginCpuStressTest loads numThreads threads with floating-point and integer work
  * for runTime seconds and returns when all of them have finished. Built into bin/libCpuStressTest.so. */
 #include <math.h>
