@@ -70,27 +70,6 @@ namespace PerfTuneGui
 	}
 	
 	/// <summary>
-	/// Hides Component.Dispose, so it runs only when called through this type. Each row goes
-	/// through RemoveAt, which unhooks its parameter events.
-	/// </summary>
-	public new void Dispose()
-	{
-	    base.Dispose();
-	    m_LockRW.AcquireWriterLock(Int32.MaxValue);
-	    try
-	    {
-	        while (this.Items.Count > 0)
-	        {
-	            this.RemoveAt(0);
-	        }
-	    }
-	    finally
-	    {
-	        m_LockRW.ReleaseWriterLock();
-	    }
-	}
-	
-	/// <summary>
 	/// Builds a fresh row for a registered parameter, one sub-item per column. Throws
 	/// ArgumentException for a parameter that is not registered.
 	/// </summary>
@@ -292,6 +271,9 @@ namespace PerfTuneGui
 	    this._ParameterChanged(sender);
 	}
 	
+	/// <summary>
+	/// Each row goes through RemoveAt, which unhooks its parameter events.
+	/// </summary>
 	protected override void Dispose(bool disposing)
 	{
 	    if (disposing)
