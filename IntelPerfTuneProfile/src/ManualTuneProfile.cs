@@ -2233,6 +2233,12 @@ namespace Intel.PerfTune.Profile
                             {
                                 sdictKey = Convert.ChangeType(sdictKeyValueString, u1Type);
                             }
+                            else if (u1Type == typeof(QstTempResponseUnit))
+                            {
+                                // A QST weight's key holds only its usage, until
+                                // DeserializePostProcessQst joins it to the TempResponseUnits entry.
+                                ((QstTempResponseUnit)sdictKey).Usage = new ProfileParameter<TempUsagesSensors>((TempUsagesSensors)Enum.Parse(typeof(TempUsagesSensors), sdictKeyValueString));
+                            }
                             else
                             {
                                 throw new Exception("Unexpected type encountered within SerializableDictionary Key parsing");
@@ -2788,26 +2794,33 @@ namespace Intel.PerfTune.Profile
                     profileWriter.WriteStartElement(valueObject.GetType().Name.Split(GENERIC_SEPARATOR)[0]);
                     profileWriter.WriteAttributeString("Name", field.Name);
 
-                    if (valueObject is SerializableDictionary<QstTempResponseUnit, ProfileParameter>)
+                    if (valueObject is SerializableDictionary<QstTempResponseUnit, ProfileParameter<byte>>)
                     {
-                        SerializableDictionary<QstTempResponseUnit, ProfileParameter> dict =
-                            (SerializableDictionary<QstTempResponseUnit, ProfileParameter>)(valueObject);
+                        SerializableDictionary<QstTempResponseUnit, ProfileParameter<byte>> dict =
+                            (SerializableDictionary<QstTempResponseUnit, ProfileParameter<byte>>)(valueObject);
                         foreach (QstTempResponseUnit q in dict.Keys)
                         {
                             profileWriter.Indentation += 1;
                             profileWriter.WriteStartElement(q.GetType().Name);
-                            profileWriter.WriteAttributeString("Key", q.ToString());
+                            // A weight's key is written as its usage; DeserializePostProcessQst
+                            // joins it to the TempResponseUnits entry of that usage.
+                            profileWriter.WriteAttributeString("Key", q.Usage.Value.ToString());
 
-                            paramTypeNameString = dict[q].GetType().Name.Split (GENERIC_SEPARATOR)[0];
-                            if (dict[q] is ProfileParameter<int>)
+                            ProfileParameter weight = dict[q];
+                            paramTypeNameString = weight.GetType().Name.Split (GENERIC_SEPARATOR)[0];
+                            if (weight is ProfileParameter<byte>)
+                            {
+                                genConversion = typeof(byte).Name.ToString ();
+                            }
+                            else if (weight is ProfileParameter<int>)
                             {
                                 genConversion = typeof(int).Name.ToString ();
                             }
-                            else if (dict[q] is ProfileParameter<bool>)
+                            else if (weight is ProfileParameter<bool>)
                             {
                                 genConversion = typeof(bool).Name.ToString ();
                             }
-                            else if (dict[q] is ProfileParameter<float>)
+                            else if (weight is ProfileParameter<float>)
                             {
                                 genConversion = typeof(float).Name.ToString ();
                             }
@@ -2816,11 +2829,8 @@ namespace Intel.PerfTune.Profile
                                 throw new ApplicationException("New ProfileParameter generic type added to the MemoryTimingProfile class");
                             }
 
-                            profileWriter.WriteStartElement(paramTypeNameString);
-                            profileWriter.WriteAttributeString("GenericType", genConversion);
-                            profileWriter.WriteAttributeString("Value", dict[q].Value.ToString());
-                                                    
-                            profileWriter.WriteEndElement();
+                            _WriteProfileEntry(profileWriter, paramTypeNameString, weight.Value.ToString(),
+                                false, "Value", genConversion);
                             profileWriter.WriteEndElement();
                             profileWriter.Indentation -= 1;
                         }
@@ -3021,7 +3031,8 @@ namespace Intel.PerfTune.Profile
             Type[] preTypes = {typeof(MemoryTimingParameters), typeof(TempUsagesSensors),
 								typeof(SerializableDictionary<,>), typeof(List<>),
 								typeof(HecetaFanController), typeof(ThermalControlMode), 
-								typeof(HecetaZone), typeof(ManualFanController), typeof(FanUsages)};
+								typeof(HecetaZone), typeof(ManualFanController), typeof(FanUsages),
+								typeof(QstFanController), typeof(QstTempResponseUnit)};
             Type classType = null;
             int cnt;
             string qualifiedTypeName;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Intel.GenericParameters.ReadOnly;
 using Intel.PerfTune.Profile;
@@ -24,6 +25,11 @@ namespace PerfTune.Tests
             saved.Multiplier = new ProfileParameter<float>(21.5f);
             saved.TurboModeEnable = new ProfileParameter<bool>(true);
             saved.Mode = new ProfileParameter<ThermalControlMode>(ThermalControlMode.HecetaAuto);
+            ManualTuneProfile.QstTempResponseUnit unit = new ManualTuneProfile.QstTempResponseUnit { Usage = new ProfileParameter<TempUsagesSensors>(TempUsagesSensors.CPU_CORE) };
+            saved.TempResponseUnits = new List<ManualTuneProfile.QstTempResponseUnit> { unit };
+            ManualTuneProfile.QstFanController fan = new ManualTuneProfile.QstFanController { TemperatureResponseUnitWeights = new SerializableDictionary<ManualTuneProfile.QstTempResponseUnit, ProfileParameter<byte>>() };
+            fan.TemperatureResponseUnitWeights.Add(unit, new ProfileParameter<byte>(70));
+            saved.QstFanControllers = new List<ManualTuneProfile.QstFanController> { fan };
             saved.SaveProfile(m_File);
 
             ManualTuneProfile loaded = new ManualTuneProfile();
@@ -33,6 +39,10 @@ namespace PerfTune.Tests
             Assert.True(processor.TurboModeEnable.Value);
             Assert.Equal(ThermalControlMode.HecetaAuto, ((IManualTuneReaderThermals)loaded).Mode.Value);
             Assert.Null(processor.CpuVoltage);
+            // A QST fan's weight comes back keyed by the loaded temperature response unit.
+            var weight = Assert.Single(loaded.QstFanControllers[0].TemperatureResponseUnitWeights);
+            Assert.Same(loaded.TempResponseUnits[0], weight.Key);
+            Assert.Equal((byte)70, weight.Value.Value);
         }
 
         [Fact]
