@@ -511,8 +511,8 @@ namespace Intel.PerfTune.Implementation
         /// <summary>
         /// Builds the input and measured pair for one configurable voltage. When the feature is
         /// disabled, both fields stay null. Some rails have no measured meter at all, so a non-null
-        /// Input can come with a null Actual. The rail names and meter types here are paired by
-        /// these cases, not by their names: Memory reads VMchPll and IOH reads Vccddr.
+        /// Input can come with a null Actual. Each rail reads the meter that the hardware monitor
+        /// setter registers for it: Memory reads Vccddr and IOH reads Vrccupll.
         /// </summary>
         private VoltageSummary _GetVoltageSummary(ConfigurableVoltages cv)
         {
@@ -545,14 +545,14 @@ namespace Intel.PerfTune.Implementation
                     if (!m_DisabledFeatures[ManualTuneFeatures.InputMemoryVoltage])
                     {
                         summary.Input = (IParameterReader<float>)m_CloneableInterfaces[ManualTuneFeatures.InputMemoryVoltage];
-                        summary.Actual = (IMeterReader<float>)((IHardwareMonitorReader)m_CopyByRefStuff[_ImpliedFeatures.HardwareMonitor]).GetMeter(MeterTypes.VMchPll);
+                        summary.Actual = (IMeterReader<float>)((IHardwareMonitorReader)m_CopyByRefStuff[_ImpliedFeatures.HardwareMonitor]).GetMeter(MeterTypes.Vccddr);
                     }
                     break;
                 case ConfigurableVoltages.IOH:
                     if (!m_DisabledFeatures[ManualTuneFeatures.InputIohVoltage])
                     {
                         summary.Input = (IParameterReader<float>)m_CloneableInterfaces[ManualTuneFeatures.InputIohVoltage];
-                        summary.Actual = (IMeterReader<float>)((IHardwareMonitorReader)m_CopyByRefStuff[_ImpliedFeatures.HardwareMonitor]).GetMeter(MeterTypes.Vccddr);
+                        summary.Actual = (IMeterReader<float>)((IHardwareMonitorReader)m_CopyByRefStuff[_ImpliedFeatures.HardwareMonitor]).GetMeter(MeterTypes.Vrccupll);
                     }
                     break;
                 case ConfigurableVoltages.Pcie:

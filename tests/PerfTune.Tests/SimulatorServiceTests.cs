@@ -32,6 +32,8 @@ namespace PerfTune.Tests
                 int[] before = fans.Select(f => f.Value).ToArray();
                 Thread.Sleep(1500);
                 Assert.NotEqual(before, fans.Select(f => f.Value).ToArray());
+                // The memory rail's measured value is the memory voltage meter.
+                Assert.Equal(MeterTypes.Vccddr, factory.GetPerfTuneReadOnly().ManualTune.Summary.VoltageSummaries[ConfigurableVoltages.Memory].Actual.MeterType);
             }
             finally
             {
