@@ -602,13 +602,12 @@ namespace Intel.PerfTune.Server
         }
 
         /// <summary>
-        /// The flag passed to EnableFeature and returned is always the ApplicationTarget entry of
-        /// EnabledParameters, whichever feature and ipa are passed in.
+        /// The flag passed to EnableFeature and returned is the EnabledParameters entry of ipa.
         /// </summary>
         protected bool _EnableAutoTuningFeature(IAutoTune iat, AutoTuneFeatures feature,  InputParameters.AutoTune ipa, AutoTuneConfig atc)
         {
-            iat.EnableFeature(feature,            atc.EnabledParameters[InputParameters.AutoTune.TuningTarget]);
-            return atc.EnabledParameters[InputParameters.AutoTune.TuningTarget];
+            iat.EnableFeature(feature,            atc.EnabledParameters[ipa]);
+            return atc.EnabledParameters[ipa];
         }
 
         private void _ConfigureVoltageOptions(IAutoTune iat, ConfigurableVoltages voltage_feature)

@@ -5,6 +5,9 @@ using System.Threading;
 using System.Xml.Linq;
 using ChipsetAccessLib;
 using Intel.PerfTune.CmdHandler;
+using Intel.PerfTune.Config;
+using Intel.PerfTune.FullControl;
+using Intel.PerfTune.Implementation;
 using Intel.PerfTune.Profile;
 using Intel.PerfTune.Public;
 using Intel.PerfTune.Server;
@@ -89,6 +92,15 @@ namespace PerfTune.Tests
             m_Server.AutoTuneStopped(reboot);
         }
 
+        /// <summary>The auto-tune configuration with AllowReboots off, applied by the server to a new platform object: whether it offers AllowReboots and the tuning target.</summary>
+        public bool[] AutoTuneOffersWithRebootsOff()
+        {
+            PerfTuneConfig config = new PerfTuneConfig();
+            config.AutoTune.EnabledParameters[InputParameters.AutoTune.AllowReboots] = false;
+            IAutoTuneInput auto_tune = m_Server.ApplyAutoTuneConfiguration(config.AutoTune);
+            return new[] { auto_tune.AllowReboots != null, auto_tune.TuningTarget != null };
+        }
+
         /// <summary>A stress-test stage of the auto-tune engine with the server's tuning functions; throttled: the MSR reports throttling meanwhile.</summary>
         public bool StressTestPasses(TestingModes mode, bool throttled)
         {
@@ -119,6 +131,13 @@ namespace PerfTune.Tests
         public void AutoTuneStopped(bool reboot)
         {
             _OnAutoTuneStopped(reboot, false);
+        }
+
+        public IAutoTune ApplyAutoTuneConfiguration(AutoTuneConfig config)
+        {
+            IAutoTune auto_tune = PerfTuneFactory.CreatePerfTune().AutoTune;
+            _ApplyAutoTuneConfiguration(auto_tune, config);
+            return auto_tune;
         }
     }
 
@@ -280,6 +299,12 @@ namespace PerfTune.Tests
             Assert.True(m_Server.Host.StressTestPasses(TestingModes.Cpu, false));
             Assert.True(m_Server.Host.StressTestPasses(TestingModes.CpuMemory, false));
             Assert.False(m_Server.Host.StressTestPasses(TestingModes.Cpu, true));
+        }
+
+        [Fact]
+        public void EachAutoTuneFeatureIsOfferedByItsOwnConfigurationFlag()
+        {
+            Assert.Equal(new[] { false, true }, m_Server.Host.AutoTuneOffersWithRebootsOff());
         }
 
         [Fact]
