@@ -215,10 +215,9 @@ namespace StressTestWrapper
 
 		public bool TestSuccess { get { return m_successfull; } }
 		/// <summary>
-		/// True only while the worker thread is in the Running state, not while it sleeps between
-		/// polls.
+		/// True while the worker thread is alive, also while it sleeps between polls.
 		/// </summary>
-		public bool IsRunning { get { return (m_thread != null && m_thread.ThreadState == System.Threading.ThreadState.Running) ? true : false; } }
+		public bool IsRunning { get { return (m_thread != null && m_thread.IsAlive) ? true : false; } }
 		#endregion
 		#endregion
 	}

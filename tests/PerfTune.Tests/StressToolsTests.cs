@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using Intel.MemoryStressTestLogic;
 using PlatformCheck;
 using StressTestWrapper;
@@ -64,6 +65,15 @@ namespace PerfTune.Tests
             Assert.True(cpu.TestSuccess);
 
             IStressTest memory = new StressTestMemory(0, TimeSpan.Zero);
+            memory.Start();
+            memory.Join();
+            Assert.False(memory.TestSuccess);
+
+            // A start while the run goes on (its worker sleeping between polls) leaves the stop asked for in force.
+            memory = new StressTestMemory(4096, TimeSpan.FromSeconds(4));
+            memory.Start();
+            Thread.Sleep(1500);
+            memory.Stop();
             memory.Start();
             memory.Join();
             Assert.False(memory.TestSuccess);
