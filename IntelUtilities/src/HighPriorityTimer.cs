@@ -85,14 +85,13 @@ namespace Intel.Utilities
                     {
                         if (null != m_LoopState)
                         {
-                            // If a one-shot loop has already stopped itself, m_LoopState is kept
-                            // here, so it is never cleared.
                             if (m_LoopState.m_KeepRunning == true)
                             {
                                 m_LoopState.m_KeepRunning = false;
-                                // make sure we forget old loop states
-                                m_LoopState = null;
                             }
+                            // make sure we forget old loop states, also one that a one-shot loop
+                            // has already stopped itself, so that enabling starts a new loop
+                            m_LoopState = null;
                         }
                     }
                     else

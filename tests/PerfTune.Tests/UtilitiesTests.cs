@@ -119,12 +119,18 @@ namespace PerfTune.Tests
         }
 
         [Fact]
-        public void HighPriorityTimerFiresOnce()
+        public void HighPriorityTimerFiresOnceEachTimeItIsEnabled()
         {
             using (ManualResetEvent fired = new ManualResetEvent(false))
             using (HighPriorityTimer timer = new HighPriorityTimer { Interval = 10, AutoReset = false })
             {
                 timer.Elapsed += (sender, time) => fired.Set();
+                timer.Enabled = true;
+                Assert.True(fired.WaitOne(5000));
+
+                // disabled and enabled again, it fires once more
+                fired.Reset();
+                timer.Enabled = false;
                 timer.Enabled = true;
                 Assert.True(fired.WaitOne(5000));
             }
