@@ -24,6 +24,7 @@ namespace PerfTuneGui
         private System.Windows.Forms.Label labelLastTuning;
         private System.Windows.Forms.Label labelModulesTuned;
         private string m_processorName;
+        private string m_lastTuning;
 
         protected override void Dispose(bool disposing)
         {
@@ -152,8 +153,8 @@ namespace PerfTuneGui
 
         private void IPTGCPUType_Load(object sender, EventArgs e)
         {
-            // m_processorName is set only by Connect, so Connect must run before the control loads
-            // or the name label stays empty.
+            // m_processorName and m_lastTuning are set only by Connect, so Connect must run before
+            // the control loads or the name label stays empty.
             labelCpuName.Text = m_processorName;
 
             ManagementClass mgtClass = new ManagementClass("Win32_Processor");
@@ -163,7 +164,7 @@ namespace PerfTuneGui
             {
                 labelCaption.Text = tempName["Caption"].ToString();
 
-                labelLastTuning.Text = "";
+                labelLastTuning.Text = m_lastTuning;
 
                 labelModulesTuned.Text = "";
                 // The unboxing cast needs the value to be exactly UInt32; a missing speed throws
@@ -204,7 +205,7 @@ namespace PerfTuneGui
                     // A null IsCpuTuned means no result yet, so the label is not touched.
                     if (stats != null && stats.IsCpuTuned != null)
                     {
-                        labelLastTuning.Text = stats.IsCpuTuned.Value ? PerfTuneGui.Properties.Resources.LastTuningSuccessful : PerfTuneGui.Properties.Resources.LastTuningUnsuccessful;
+                        labelLastTuning.Text = m_lastTuning = stats.IsCpuTuned.Value ? PerfTuneGui.Properties.Resources.LastTuningSuccessful : PerfTuneGui.Properties.Resources.LastTuningUnsuccessful;
                     }
                 }
                 catch (Exception)

@@ -67,6 +67,10 @@ namespace PerfTune.Tests
                 string memorySpeed = (memory.MemoryMultiplier.Value * (processor.HostClockFrequency.Value / memory.ReferenceFrequencyMhz.Value)) + " MHz";
                 line = (IPTGSummaryLine)form.Controls.Find("m_LineMemoryBus", true)[0];
                 Assert.Equal(new[] { memorySpeed, memorySpeed }, new[] { line.TextLabels[1], line.TextLabels[2] });
+                // The last tuning's result, taken in Connect, still shows once the window has loaded.
+                form.Show();
+                Application.DoEvents();
+                Assert.StartsWith("Last AutoTuning was", ((Label)form.Controls.Find("labelLastTuning", true)[0]).Text);
 
                 // The first meter (the stand-in's CPU fan) under its name, refilled by the updates
                 // the server pushes each second.
