@@ -321,7 +321,7 @@ namespace PerfTuneGui
     /// <summary>
     /// Reconnecting is allowed, because any earlier connection is torn down first. A column set to
     /// ValueAtAutoTuneStart reads from state_at_auto_tune_start only when that argument is not
-    /// null. Otherwise it reads the live value.
+    /// null. Otherwise it reads the live value. Returns whether any row connected.
     /// </summary>
     public bool Connect(PerfTuneClient client, IManualTuneReader state_at_auto_tune_start)
     {
@@ -523,7 +523,7 @@ namespace PerfTuneGui
         _Reposition();
       }
       finally { m_Lock.ReleaseWriterLock(); }
-      return false;
+      return m_LineResults.ContainsValue(true);
     }
 
     public override void Disconnect()
