@@ -476,8 +476,7 @@ namespace Intel.PerfTune.DeviceData
         }
 
         /// <summary>
-        /// Each command is read with a byte read message, even though the settings here use 16-bit
-        /// masks.
+        /// Each command is read with a word read message, as the settings here use 16-bit masks.
         /// </summary>
         public override List<IHardwareCommandMessage> GetReadMessage(HardwareCommandResponse hwResponse, object exceptionContext)
         {
@@ -489,7 +488,7 @@ namespace Intel.PerfTune.DeviceData
 
             foreach (Byte cmd in offset)
             {
-                value.Add(new SmbusByteReadCommandMessage(m_SmbusAddress.Value, cmd, hwResponse, exceptionContext));
+                value.Add(new SmbusWordReadCommandMessage(m_SmbusAddress.Value, cmd, hwResponse, exceptionContext));
             }
             return value;
         }
