@@ -128,6 +128,7 @@ namespace Intel.PerfTune.Implementation
 				clone.Slot = this.Slot;
 				clone.TimingInfo = (this.TimingInfo == null ? null : (MemoryTiming)this.TimingInfo.Clone());
 				clone.Type = this.Type;
+				clone.m_CustomRamTypes = (GenericParameters.FullControl.IParameter<String>)this.m_CustomRamTypes.Clone();
 			}
 
 			return clone;
