@@ -238,13 +238,21 @@ namespace Intel.PerfTune.DeviceData
         }
 
         /// <summary>
-        /// Hashes the list by reference. This class does not override Equals, so the == operator
-        /// compares references too.
+        /// Hashes the setting count, which Equals compares.
         /// </summary>
         public override int GetHashCode()
         {
-            return settings.GetHashCode();
+            return settings.Count;
         }     
+
+        /// <summary>
+        /// Settings are compared one by one in order, as SmbusBlockSettingsInitData compares them.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            SmbusSettingsInitData<T> temp = obj as SmbusSettingsInitData<T>;
+            return (object)temp != null && this.settings.SequenceEqual(temp.settings);
+        }
 
         /// <summary>
         /// Determines whether the SmbusSettingsInitData<T> objects are equal.
