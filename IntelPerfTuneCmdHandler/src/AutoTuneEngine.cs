@@ -1268,9 +1268,10 @@ namespace Intel.PerfTune.CmdHandler
                                 // In ascending order the scan moves past every entry at or below
                                 // the target and stops on the first one above it, then uses the
                                 // entry before it. If every entry is at or below the target, no
-                                // break occurs and index stays at -1.
+                                // break occurs and index stays at the last entry.
                                 if (svs[i].CompareTo(new_value) <= 0)
                                 {
+                                    index = i;
                                     continue;
                                 }
                                 else if (i != 0)
