@@ -38,6 +38,11 @@ namespace Intel.PerfTune.RemotingServer
 		public int EventModerationInterval = 200;
 		protected object m_Lock = new object();
 		protected Utilities.SerializableDictionary<object, OrderEnforcer> m_Pending = new Utilities.SerializableDictionary<object, OrderEnforcer>();
+		/// <summary>
+		/// Subscribers removed after a failed delivery. The events are fields of the derived
+		/// classes, so a removed subscriber stays in its event and each round passes it by.
+		/// </summary>
+		protected List<Delegate> m_Removed = new List<Delegate>();
 
 		#endregion
 
@@ -99,7 +104,7 @@ namespace Intel.PerfTune.RemotingServer
 						Utilities.ExceptionHandling.Log(EventLogEntryType.Warning,
 							string.Format(Properties.Resources.FailedToDeliverEvent, this.GetType()),
 							e);
-						Delegate.Remove(data.Delegate, data.Event);
+						m_Removed.Add(data.Delegate);
 					}
 			}
 		}
@@ -156,6 +161,9 @@ namespace Intel.PerfTune.RemotingServer
 				bool remove_;
 				foreach(Delegate d in delegates)
 				{
+					lock(m_Lock)
+						if(m_Removed.Contains(d))
+							continue;
 					result = null;
 					try
 					{
@@ -191,7 +199,7 @@ namespace Intel.PerfTune.RemotingServer
 								Utilities.ExceptionHandling.Log(EventLogEntryType.Warning,
 									string.Format(Properties.Resources.FailedToDeliverEvent, this.GetType()),
 									e);
-								Delegate.Remove(d, multicast_delegate);
+								m_Removed.Add(d);
 							}
 
 						result = null;

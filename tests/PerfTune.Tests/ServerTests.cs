@@ -93,6 +93,20 @@ namespace PerfTune.Tests
         }
     }
 
+    /// <summary>
+    /// A subscriber whose handler fails.
+    /// </summary>
+    public class FailingListener : MarshalByRefObject
+    {
+        public int Calls;
+
+        public void OnChanged(Intel.GenericParameters.ReadOnly.IParameterReader<float> sender, float value)
+        {
+            Interlocked.Increment(ref Calls);
+            throw new InvalidOperationException();
+        }
+    }
+
     [Collection("Handlers")]
     public class ServerTests : IClassFixture<ServerFixture>
     {
@@ -134,6 +148,29 @@ namespace PerfTune.Tests
             finally
             {
                 factory.ReleasePerfTuneInput(input);
+            }
+        }
+
+        [Fact]
+        public void SubscriberWhoseHandlerFailsIsRemoved()
+        {
+            IPerfTuneInput input = m_Server.Factory.GetPerfTuneInput(new Client());
+            try
+            {
+                var ratio = input.ManualTune.Processor.Multiplier;
+                FailingListener listener = new FailingListener();
+                ratio.OnProposedValueChanged += listener.OnChanged;
+                ratio.Value = ratio.SupportedValues.First(v => v > ratio.Value);
+                Assert.True(SpinWait.SpinUntil(() => listener.Calls == 1, 5000));
+                Thread.Sleep(1000);
+                ratio.Value = ratio.SupportedValues.First(v => v > ratio.ProposedValue);
+                Thread.Sleep(1000);
+                Assert.Equal(1, listener.Calls);
+            }
+            finally
+            {
+                input.ManualTune.ResetProposedValue(ResetOperations.ToCurrentValue);
+                m_Server.Factory.ReleasePerfTuneInput(input);
             }
         }
 
