@@ -151,7 +151,7 @@ namespace Intel.PerfTune.RemotingServer
         {
             RemotingConfiguration.RegisterWellKnownServiceType(typeof(_PerfTuneFactory), typeof(IPerfTunePublicFactory).ToString(), WellKnownObjectMode.SingleCall);
 
-            SecurityIdentifier sid = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
+            SecurityIdentifier sid = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null);
 
             m_Channels = new List<IpcChannel>();
             ListDictionary properties = new ListDictionary();
