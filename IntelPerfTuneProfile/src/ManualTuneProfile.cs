@@ -2806,31 +2806,10 @@ namespace Intel.PerfTune.Profile
                             // joins it to the TempResponseUnits entry of that usage.
                             profileWriter.WriteAttributeString("Key", q.Usage.Value.ToString());
 
-                            ProfileParameter weight = dict[q];
-                            paramTypeNameString = weight.GetType().Name.Split (GENERIC_SEPARATOR)[0];
-                            if (weight is ProfileParameter<byte>)
-                            {
-                                genConversion = typeof(byte).Name.ToString ();
-                            }
-                            else if (weight is ProfileParameter<int>)
-                            {
-                                genConversion = typeof(int).Name.ToString ();
-                            }
-                            else if (weight is ProfileParameter<bool>)
-                            {
-                                genConversion = typeof(bool).Name.ToString ();
-                            }
-                            else if (weight is ProfileParameter<float>)
-                            {
-                                genConversion = typeof(float).Name.ToString ();
-                            }
-                            else
-                            {
-                                throw new ApplicationException("New ProfileParameter generic type added to the MemoryTimingProfile class");
-                            }
-
-                            _WriteProfileEntry(profileWriter, paramTypeNameString, weight.Value.ToString(),
-                                false, "Value", genConversion);
+                            // The weights are ProfileParameter<byte>, so their generic type is Byte.
+                            paramTypeNameString = dict[q].GetType().Name.Split (GENERIC_SEPARATOR)[0];
+                            _WriteProfileEntry(profileWriter, paramTypeNameString, dict[q].Value.ToString(),
+                                false, "Value", typeof(byte).Name);
                             profileWriter.WriteEndElement();
                             profileWriter.Indentation -= 1;
                         }

@@ -85,10 +85,7 @@ namespace Intel.Utilities
                     {
                         if (null != m_LoopState)
                         {
-                            if (m_LoopState.m_KeepRunning == true)
-                            {
-                                m_LoopState.m_KeepRunning = false;
-                            }
+                            m_LoopState.m_KeepRunning = false;
                             // make sure we forget old loop states, also one that a one-shot loop
                             // has already stopped itself, so that enabling starts a new loop
                             m_LoopState = null;

@@ -154,7 +154,7 @@ namespace PerfTuneGui
         private void IPTGCPUType_Load(object sender, EventArgs e)
         {
             // m_processorName and m_lastTuning are set only by Connect, so Connect must run before
-            // the control loads or the name label stays empty.
+            // the control loads or their labels stay empty.
             labelCpuName.Text = m_processorName;
 
             ManagementClass mgtClass = new ManagementClass("Win32_Processor");
